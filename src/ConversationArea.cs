@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no members of its own.
+/// </summary>
+public class ConversationArea : MonoBehaviour
+{	
+}

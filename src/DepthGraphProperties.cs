@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class DepthGraphProperties {
+	public GraphColor graphColor;
+	public int		GraphTime;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DestroyRigidBody : MonoBehaviour
+{
+	private float sec = 3.0F;
+
+	void Start()
+	{
+		Destroy(gameObject.rigidbody, sec);
+	}
+}

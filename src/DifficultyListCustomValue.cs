@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DifficultyListCustomValue : MonoBehaviour
+{
+    private DropdownList dropdownList;
+
+    private void Start()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GadgetRemoteModem : PlayerGadget {
+
+    public GadgetRemoteModem()
+    {
+        // This gadget opts out of throwing.
+        IsThrowable = false;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GenerateMapIconReference : MonoBehaviour {
+	public GameObject interactableObject;
+
+	public void Awake() {
+
+	}
+}

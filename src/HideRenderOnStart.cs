@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class HideRenderOnStart : MonoBehaviour {
+	
+	void Start () {
+		renderer.enabled = false;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+/// <summary>
+/// This component carries no behaviour.
+/// </summary>
+public class KeybindingButtonManager : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SpawningPropability : MonoBehaviour
+{
+	[HideInInspector]
+	public float possibility;
+}
