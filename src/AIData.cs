@@ -496,8 +496,8 @@ public abstract class AIData
 		var knowledge = character.GetComponent<AIKnowledge>();
 		knowledge.waitingForConversation = waitingForConversation;
 
-		// Conversation binding is registered only when the game role is SinglePlayerServer.
-		if( !String.IsNullOrEmpty( bindName ) && GameInfo.gameRole == GameRoleType.SinglePlayerServer )
+		// Conversation binding is registered only when the game role is Agent.
+		if( !String.IsNullOrEmpty( bindName ) && GameInfo.gameRole == GameRole.Agent )
 		{
 			var conversationInfo = character.GetComponent<AIConversationInfo>();
 			conversationInfo.BindName = bindName;

@@ -178,7 +178,7 @@ public class AIHealth : HealthBase {
 			aiCoordinator.RemoveAI(gameObject);
 		}
 		// Stats count guards only. A lethal takedown adds to both the kill and the takedown stats.
-		if (SteamManager.Initialized && steamStats != null && knowledge.aiType == AIType.Guard) {
+		if (SteamManager.Initialized && steamStats != null && knowledge.aiType == AIType.Enemy) {
 			if (isKilled) {
 				steamStats.IncreaseEnemiesKilledStat();
 			}

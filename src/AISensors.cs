@@ -426,7 +426,7 @@ public abstract class AISensors : Photon.MonoBehaviour {
 	#region UpdatePlayerAwareness
 	void UpdatePlayerAwareness()
 	{
-		bool hasInvestigation = aiCoordinator.currentInvestigation != Investigation.None &&
+		bool hasInvestigation = aiCoordinator.currentInvestigation != InvestigationType.None &&
 			MiscUtils.WithinDistance(aiCoordinator.currentInvestigationPosition, player.transform.position, investigationAssociationDistance);
 		
 		// Check if the player is inside the awareness boundary and the AI can see one of they're points.
@@ -690,7 +690,7 @@ public abstract class AISensors : Photon.MonoBehaviour {
 					if(characterMemory.timeTrespassing > 15) {
 						newThreatLevel = ThreatLevel.Threatening;
 					}
-					if (aiCoordinator.currentInvestigation != Investigation.None &&
+					if (aiCoordinator.currentInvestigation != InvestigationType.None &&
 						MiscUtils.WithinDistance(aiCoordinator.currentInvestigationPosition, character.transform.position, investigationAssociationDistance)) {
 						newThreatLevel = ThreatLevel.Threatening;
 					}

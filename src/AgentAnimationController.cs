@@ -427,7 +427,7 @@ public class AgentAnimationController : Photon.MonoBehaviour
 		animator.SetFloat("AtCornerBlend", 		aimingAtSideCorner		? 1 : 0, 0.2f, Time.deltaTime);
 
 		// Bone Override
-		if (GameInfo.gameRole == Role.Agent && photonView.isMine)
+		if (GameInfo.gameRole == GameRole.Agent && photonView.isMine)
 		{
 			// Eases the aiming weight toward 1 or 0 at 5 units per second, so a full switch takes
 			// about 0.2 s.

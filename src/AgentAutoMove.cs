@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public delegate void DoneCallback();
-
 /// <summary>
 /// Turns on the spot if the target is over 30 degrees off, then runs straight until within
 /// doneThreshold and calls the callback once.

@@ -89,7 +89,7 @@ public class AgentCameraController : Photon.MonoBehaviour
 	{
 		if(MissionFlowManager.gameHasStarted)
 		{
-			if(GameInfo.gameRole == MCChar.Agent || GameInfo.IsAlnevan || GameInfo.IsHackerInDialogue)
+			if(GameInfo.gameRole == GameRole.Agent || GameInfo.IsAlnevan || GameInfo.IsHackerInDialogue)
 			{
 				if(toggleCamera || InfoLevel.instance.debugDialogCamera)
 				{				

@@ -78,9 +78,9 @@ public class AgentCoverController : Photon.MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// Skips the whole frame before the game starts, for non-owners, in dialog, for any role
-		// other than ReGenMI, or while lock picking or chat is open; inCoverPrev is then not
+		// other than Agent, or while lock picking or chat is open; inCoverPrev is then not
 		// updated either.
-		if (!MissionFlowManager.gameHasStarted || !photonView.isMine || ConversationHandler.instance.ConversationState == ConversationStates.Dialog || GameInfo.gameRole != GameRole.ReGenMI || ((LockPickingHUD.instance != null && LockPickingHUD.instance.IsVisible) || GameInfo.IsChatOpened)) return;
+		if (!MissionFlowManager.gameHasStarted || !photonView.isMine || ConversationHandler.instance.ConversationState == ConversationStates.Dialog || GameInfo.gameRole != GameRole.Agent || ((LockPickingHUD.instance != null && LockPickingHUD.instance.IsVisible) || GameInfo.IsChatOpened)) return;
 		
 		HandleHUDPromt();
 

@@ -20,7 +20,7 @@ public abstract class AgentLocomotionState {
 
 		// The camera is found only for the role that owns the agent camera; otherwise agentCamera
 		// and cameraForward stay null and GetInput3D cannot be used.
-		if (GameInfo.IsSingle() || (!GameInfo.IsSingle() && (GameInfo.IsOnlyPlayerInCoop || GameInfo.gameRole == GameInfo.Role.Spy || GameInfo.IsAlnevan))) {
+		if (GameInfo.IsSingle() || (!GameInfo.IsSingle() && (GameInfo.IsOnlyPlayerInCoop || GameInfo.gameRole == GameRole.Agent || GameInfo.IsAlnevan))) {
 			agentCamera = GameObject.FindGameObjectWithTag("AgentCamera");
 			cameraForward = agentCamera.GetComponent<ForwardXZ>();
 		}

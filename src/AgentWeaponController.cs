@@ -91,7 +91,7 @@ public class AgentWeaponController : Photon.MonoBehaviour, ISaveMissionData
 
     public void Init()
     {
-        if (GameInfo.gameRole == GameInfo.GameRole.Spy)
+        if (GameInfo.gameRole == GameRole.Agent)
         {
             agentCameraTransform = GameObject.FindGameObjectWithTag("AgentCamera").transform;
             crossHair = agentCameraTransform.GetComponent<CrossHair>();
@@ -487,7 +487,7 @@ public class AgentWeaponController : Photon.MonoBehaviour, ISaveMissionData
 
     private void HandleHolsteringControls()
     {
-        if (MissionFlowManager.gameHasStarted && photonView.isMine && GameInfo.gameRole == GameInfo.GameRole.Spy && ConversationHandler.instance.ConversationState != ConversationStates.Dialog && !GadgetController.instance.aimingThrow && !LockPickingHUD.instance.IsVisible
+        if (MissionFlowManager.gameHasStarted && photonView.isMine && GameInfo.gameRole == GameRole.Agent && ConversationHandler.instance.ConversationState != ConversationStates.Dialog && !GadgetController.instance.aimingThrow && !LockPickingHUD.instance.IsVisible
             && !animationController.InDropGunState() && !animationController.InClimbState() && !animationController.InReloadState() && !animationController.InTakedownState()
             && !animationController.InActivateRadioGadgetArmedState() && !animationController.InUnholsterState() && !animationController.InHolterState())
         {
@@ -585,7 +585,7 @@ public class AgentWeaponController : Photon.MonoBehaviour, ISaveMissionData
         {
             PutWeaponOnHand();
 
-            if (GameInfo.gameRole == GameInfo.GameRole.Spy)
+            if (GameInfo.gameRole == GameRole.Agent)
             {
                 if (currentWeapon != null)
                 {
@@ -823,7 +823,7 @@ public class AgentWeaponController : Photon.MonoBehaviour, ISaveMissionData
         if (otherSwitchWeapon == true)
         {
             ReleaseWeapon(dropPosition, dropRotation); 
-            if (GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameInfo.GameRole.Spy)
+            if (GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameRole.Agent)
             {
                 photonView.RPC("ReleaseWeapon", PhotonTargets.Others, dropPosition, dropRotation);
             }           
@@ -848,7 +848,7 @@ public class AgentWeaponController : Photon.MonoBehaviour, ISaveMissionData
 
         ReleaseWeapon(dropPosition, dropRotation);
         
-        if (GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameInfo.GameRole.Spy)
+        if (GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameRole.Agent)
         {
             photonView.RPC("ReleaseWeapon", PhotonTargets.Others, dropPosition, dropRotation);
         }        

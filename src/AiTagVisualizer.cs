@@ -38,9 +38,9 @@ public class AiTagVisualizer : MonoBehaviour {
             return;
         }
 
-        // Only the PC role fetches the agent camera. It is cached once and never refreshed while
+        // Only the MC role fetches the agent camera. It is cached once and never refreshed while
         // it stays non-null.
-        if ( GameInfo.gameRole == GameRole.PC && cam == null )
+        if ( GameInfo.gameRole == GameRole.MC && cam == null )
         {
             cam = GameInfoHelper.GetAgentCamera().camera;
         }
@@ -79,8 +79,8 @@ public class AiTagVisualizer : MonoBehaviour {
             EnemyObj myEnemy = ai.GetComponent<MissionCtrlElements>().taggingObj.GetComponent<EnemyObj>();
             UISprite sprite = ai.GetComponent<MissionCtrlElements>().missionCtrlTagMarker.GetComponent<UISprite>();
 
-            if ( ( GameInfo.IsSingle() && GameInfo.gameRole == GameRole.PC ) ||
-                ( GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameRole.PC ) )
+            if ( ( GameInfo.IsSingle() && GameInfo.gameRole == GameRole.MC ) ||
+                ( GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameRole.MC ) )
             {
                 if ( cam == null )
                 {

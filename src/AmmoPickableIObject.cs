@@ -45,7 +45,7 @@ public class AmmoPickableIObject : PickableIObject
     {
         // Only the spy role refills anything. Other roles get true and consume the pickup without
         // any change.
-        if (GameInfo.gameRole == GameInfo.GameType.PlayerSpy)
+        if (GameInfo.gameRole == GameRole.Agent)
         {
             Weapon pWeapon = GameInfoHelper.GetMyAvatar().GetComponent<AgentWeaponController>().currentWeapon;
             if (pWeapon)

@@ -84,7 +84,7 @@ public class BarkController : MonoBehaviour {
 		}
 
 		// Periodic barks run only in single player or on the multiplayer server.
-		if ( GameInfo.IsSingle() || (GameInfo.IsMulti() && GameInfo.gameRole == GameInfo.GameRole.Server) ) {
+		if ( GameInfo.IsSingle() || (GameInfo.IsMulti() && GameInfo.gameRole == GameRole.Agent) ) {
 			if ( bribedBarkTimer.CheckFixed() ) {
 				BribedBark();
 				bribedBarkTimer.Reset();
@@ -144,7 +144,7 @@ public class BarkController : MonoBehaviour {
 	private void IdleBark() {
 		if ( aiConversationInfo.DisableIdleBarks ) return;
 		if ( !animationController.InStunnedState() && health.IsConscious() ) {
-			if ( knowledge.state == State.Idle ) {
+			if ( knowledge.state == AIState.Patrolling ) {
 				// Idle barks are skipped when no audible audio bus is found.
 				if ( this.AudioZoneActor.GetAudibleBus(0f) == null )
 					return;

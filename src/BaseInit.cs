@@ -16,7 +16,7 @@ public class BaseInit : Photon.MonoBehaviour
 
         // Single career always sets up the base; coop and versus only when this client is the only
         // player, so the flow manager is created by one client.
-        if (GameInfo.gameMode == GameMode.SingleCareer)
+        if (GameInfo.gameMode == GameMode.Single)
         {
             GameObject _basePrefab = PhotonNetwork.Instantiate("Base/BaseFlowManager", Vector3.zero, Quaternion.identity, 0);
             _basePrefab.GetComponent<BaseFlowManager>().StartBaseSetup();

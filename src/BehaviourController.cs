@@ -70,7 +70,7 @@ public class BehaviourController : BABehaviorLib_AgentBlueprint {
     /// </summary>
     public void Init()
     {
-        BehaveTree = BLBehaviorLib.InstantiateTree((knownledge.aiType == AIType.Guard) ? BLBehaviorLib.TreeType.Guard : BLBehaviorLib.TreeType.Civilian, this);
+        BehaveTree = BLBehaviorLib.InstantiateTree((knownledge.aiType == AIType.Enemy) ? BLBehaviorLib.TreeType.Guard : BLBehaviorLib.TreeType.Civilian, this);
     }
 
     void Update() {
@@ -586,7 +586,7 @@ public class BehaviourController : BABehaviorLib_AgentBlueprint {
         // The waypoint's act is started only while waiting, when no act is already playing, and
         // when layer 0 is not mid-transition. Starting it during a transition could be lost, so it
         // is retried on later ticks.
-        if (waypointController.IsWaiting() && !animationController.InActState() && waypointController.targetWaypoint.act != ActName.NoAct && !animationController.IsInTransition(0))
+        if (waypointController.IsWaiting() && !animationController.InActState() && waypointController.targetWaypoint.act != Act.NoAct && !animationController.IsInTransition(0))
         {
             int actHashID = (int)waypointController.targetWaypoint.act;
             animationController.PlayAct(actHashID);
@@ -826,7 +826,7 @@ public class BehaviourController : BABehaviorLib_AgentBlueprint {
         if(aiCoordinator.investigators != null && aiCoordinator.investigators.Contains(gameObject))
             aiCoordinator.investigators.Remove(gameObject);
 
-        if (aiCoordinator.investigators != null && aiCoordinator.currentInvestigation != AIInvestigationType.None && aiCoordinator.investigators.Count == 0)
+        if (aiCoordinator.investigators != null && aiCoordinator.currentInvestigation != InvestigationType.None && aiCoordinator.investigators.Count == 0)
         {
             aiCoordinator.StopInvestigation();
         }
@@ -892,7 +892,7 @@ public class BehaviourController : BABehaviorLib_AgentBlueprint {
 
     public override Behave.Runtime.BehaveResult TickPlayActAction(Behave.Runtime.Tree sender)
     {
-        if (waypointController.targetWaypoint.act == ActName.NoAct)
+        if (waypointController.targetWaypoint.act == Act.NoAct)
             return Behave.Runtime.BehaveResult.Success;
 
         int actHashID = (int)waypointController.targetWaypoint.act;

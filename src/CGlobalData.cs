@@ -2,6 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Assets.Resources.Scripts.Internal.Playback;
+using Assets.Resources.Scripts.Internal.Playback.Nodes;
 
 /// <summary>
 /// Scene-wide singleton holding the loaded domain and the map from node type or category to its

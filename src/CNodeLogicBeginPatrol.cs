@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using Assets.Resources.Scripts.Internal.Playback;
 
 [CNodeLogicBinding(NodeType = CName.BeginPatrol)]
 public class CNodeLogicBeginPatrol : CNodeLogic {

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Assets.Resources.Scripts.Internal.Playback;
+using Assets.Resources.Scripts.Internal.Playback.Nodes;
 
 [CNodeLogicBinding(NodeType = CName.Option)]
 [CNodeLogicBinding(NodeType = CName.NPCSpeech)]

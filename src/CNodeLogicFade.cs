@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Resources.Scripts.Internal.Playback;
 
 [CNodeLogicBinding(NodeType = CName.FadeOut)]
 [CNodeLogicBinding(NodeType = CName.FadeIn)]

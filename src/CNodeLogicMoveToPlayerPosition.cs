@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Resources.Scripts.Internal.Playback;
 
 [CNodeLogicBinding(NodeType = CName.MoveToPlayerPosition)]
 public class CNodeLogicMoveToPlayerPosition : CNodeLogic {

@@ -1,4 +1,6 @@
 using UnityEngine;
+using Assets.Resources.Scripts.Internal.Playback;
+using Assets.Resources.Scripts.Internal.Playback.Nodes;
 
 [CNodeLogicBinding(NodeType = CName.PlaySound)]
 [CNodeLogicBinding(NodeType = CName.StopSound)]

@@ -1,5 +1,7 @@
 using UnityEngine;
 using Audio.Music;
+using Assets.Resources.Scripts.Internal.Playback;
+using Assets.Resources.Scripts.Internal.Playback.Nodes;
 
 [CNodeLogicBinding(NodeType = CName.StopMusic)]
 [CNodeLogicBinding(NodeType = CName.StartMusic)]

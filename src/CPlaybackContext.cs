@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
+using Assets.Resources.Scripts.Internal.Playback;
 
 public class CPlaybackContext : MonoBehaviour
 {

@@ -23,7 +23,7 @@ public class CheckPoint : MonoBehaviour, ISaveGenericGuidBased
     {
         // Saving only happens for the avatar role. Re-entering the current checkpoint does
         // nothing.
-        if (col.transform.tag == "Player" && GameInfo.gameRole == GameRole.Avatar && CheckPointManager.instance.latestCheckPoint != this)
+        if (col.transform.tag == "Player" && GameInfo.gameRole == GameRole.Agent && CheckPointManager.instance.latestCheckPoint != this)
         {
 
             // Disabling before saving means this checkpoint's own saved state already reads as

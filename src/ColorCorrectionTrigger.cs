@@ -82,7 +82,7 @@ public class ColorCorrectionTrigger : MonoBehaviour
 	{
 		// Agents and the MC each only affect their own camera, so the other role's character
 		// entering the trigger is ignored.
-		if(col.CompareTag("Player") && GameInfo.gameRole == GameRole.Agents)
+		if(col.CompareTag("Player") && GameInfo.gameRole == GameRole.Agent)
 		{
 			// The camera's CC_Levels is looked up once and then cached.
 			if(ccLevels01 == null)

@@ -50,7 +50,7 @@ public class CompassManager : MonoBehaviour {
        newMarker.transform.localScale = Vector3.one;
        newMarker.transform.localPosition = new Vector3( newMarker.transform.localPosition.x, 9f, 0 );
 
-       string newMarkerSprite = marker.GetComponent<MarkerHandler>().ObjectiveMarkerType == Objectives.objectiveMarkerType.primary ? iconPrimary : iconSecondary;
+       string newMarkerSprite = marker.GetComponent<MarkerHandler>().ObjectiveMarkerType == MarkerHandler.ObjectiveType.Primary ? iconPrimary : iconSecondary;
        newMarker.GetComponent<UISprite>().spriteName = newMarkerSprite;
 
        // Dictionary.Add throws if the same objective is registered twice.

@@ -335,7 +335,7 @@ public class Conversation
 						_ownerAIKnowledge.beenInCombat ||
 							
 						// Knows about the player
-						_ownerAIKnowledge.state != AIState.Idle ||
+						_ownerAIKnowledge.state != AIState.Patrolling ||
 							
 						//Criminal immediately recognized
 						_ownerAIKnowledge.GetRecentCriminal() != null
@@ -355,7 +355,7 @@ public class Conversation
 					
 					if(
 						// Knows about the player
-						knowledge.state != AIState.Idle ||
+						knowledge.state != AIState.Patrolling ||
 							
 						// Has been in Combat
 						knowledge.beenInCombat )

@@ -3,6 +3,7 @@ using System;
 using Behave.Runtime;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Resources.Scripts.Internal.Playback;
 
 
 

@@ -733,7 +733,7 @@ public class ConversationSceneTrigger : MonoBehaviour
                     if (knowledge == null)
                         continue;
 
-                    if (knowledge.state != AIState.Patrol)
+                    if (knowledge.state != AIState.Patrolling)
                     {
                         return false;
                     }

@@ -52,8 +52,8 @@ public class CrossHair : MonoBehaviour
 
     private void Update()
     {
-        // Runs only in single-player after the mission has started.
-        if (GameInfo.gameRole != GameInfo.GameRoles.Single || !MissionFlowManager.gameHasStarted || !gameObject.activeSelf)
+        // Runs only for the agent after the mission has started.
+        if (GameInfo.gameRole != GameRole.Agent || !MissionFlowManager.gameHasStarted || !gameObject.activeSelf)
 			return;
 
         if (weaponController.currentWeapon != null)
@@ -92,7 +92,7 @@ public class CrossHair : MonoBehaviour
 
 	private void OnGUI()
 	{
-        if (GameInfo.gameRole != GameInfo.GameRoles.Single || !MissionFlowManager.gameHasStarted || !gameObject.activeSelf)
+        if (GameInfo.gameRole != GameRole.Agent || !MissionFlowManager.gameHasStarted || !gameObject.activeSelf)
 			return;
 
         // Drawn only while conscious, outside dialogue, with the HUD hidden, no end-mission screen

@@ -139,8 +139,8 @@ public class DepthOfFieldController : Photon.MonoBehaviour
             return;
         }
                 
-        // Depth of field runs only on clients, for Alnevan, or for the hacker in dialogue.
-        if (GameInfo.gameRole != PhotonNetwork.Role.CLIENT && !GameInfo.IsAlnevan && !GameInfo.IsHackerInDialogue)
+        // Depth of field runs only for the agent, for Alnevan, or for the hacker in dialogue.
+        if (GameInfo.gameRole != GameRole.Agent && !GameInfo.IsAlnevan && !GameInfo.IsHackerInDialogue)
         {
             return;
         }

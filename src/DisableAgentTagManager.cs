@@ -6,7 +6,7 @@ public class DisableAgentTagManager : MonoBehaviour {
         
 		// Hidden in single player and for the coop server. Every other player keeps the tag
 		// visualizer.
-		if (GameInfo.IsSingle() || (GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameRole.Server))
+		if (GameInfo.IsSingle() || (GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameRole.Agent))
 		{
 			GetComponent<AiTagVisualizer>().enabled = false;
 		}

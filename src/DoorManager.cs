@@ -313,7 +313,7 @@ public class DoorManager : InteractableObject
 
     protected virtual void SwitchDoorState(bool isAI = false)
     {
-        if (GameInfo.gameRole == GameRole.Player || GameInfo.IsAlnevan)
+        if (GameInfo.gameRole == GameRole.Agent || GameInfo.IsAlnevan)
         {
             AgentLocomotionController agentLocomotionController = GameInfoHelper.GetPlayerGameObject().GetComponent<AgentLocomotionController>();
             if (agentLocomotionController != null)
@@ -580,7 +580,7 @@ public class DoorManager : InteractableObject
     private void LateUpdate()
     {
         // Only the server instance of a player pulls its avatar to the lock.
-        if(GameInfo.isServer && GameInfo.gameRole == GameRole.Player)
+        if(GameInfo.isServer && GameInfo.gameRole == GameRole.Agent)
         {
             if (_snapTowardLocker)
             {

@@ -156,5 +156,3 @@ public class ElevatorController : Photon.MonoBehaviour {
 
     #endregion
 }
-
-public enum DoorState { Closed, Opened };

@@ -67,7 +67,7 @@ public class ElevatorSoundEffectsPlayer : MonoBehaviour
 
     void ElevatorEntranceDoorStateChangedHandler(ElevatorEntrance entrance, DoorState state)
     {
-        if (state == DoorState.CLOSED) {
+        if (state == DoorState.Closed) {
             JallaTec.Factory.New(elevatorDoorClose, entrance.transform.position, AudioBusManager.GetLevelBus()).InstantiateAndPlay();
         } else {
             JallaTec.Factory.New(elevatorDoorOpen, entrance.transform.position, AudioBusManager.GetLevelBus()).InstantiateAndPlay();

@@ -24,7 +24,7 @@ public class EmailAttachmentDownload : MonoBehaviour {
 	public void StartDownloadingFile()
 	{
 		// The Hacker role never downloads; the same guard appears on every button change below.
-		if (GameInfo.gameRole == GameRole.Hacker)
+		if (GameInfo.gameRole == GameRole.MC)
 			return;
 
 		EmailManagerReference.StartDownloadingAttachment ();
@@ -44,7 +44,7 @@ public class EmailAttachmentDownload : MonoBehaviour {
 
 	public void OnHoverOver()
 	{
-		if (GameInfo.gameRole == GameRole.Hacker)
+		if (GameInfo.gameRole == GameRole.MC)
 			return;
 
 		if(!LocalStoryDictionary.instance.HasEmailAttachment(EmailManagerReference.CurrentEmailID))
@@ -53,7 +53,7 @@ public class EmailAttachmentDownload : MonoBehaviour {
 
 	public void OnHoverOut()
 	{
-		if (GameInfo.gameRole == GameRole.Hacker)
+		if (GameInfo.gameRole == GameRole.MC)
 			return;
 
 		if(!LocalStoryDictionary.instance.HasEmailAttachment(EmailManagerReference.CurrentEmailID))
@@ -62,7 +62,7 @@ public class EmailAttachmentDownload : MonoBehaviour {
 
 	public void SetButtonAsAlreadyRead()
 	{
-		if (GameInfo.gameRole == GameRole.Hacker)
+		if (GameInfo.gameRole == GameRole.MC)
 			return;
 
 		label.color = Color.magenta;
@@ -76,7 +76,7 @@ public class EmailAttachmentDownload : MonoBehaviour {
 
 	public void ResetAttachmentButtonProperties()
 	{
-		if (GameInfo.gameRole == GameRole.Hacker)
+		if (GameInfo.gameRole == GameRole.MC)
 			return;
 
 		this.GetComponent<Collider>().enabled = true;

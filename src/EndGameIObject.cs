@@ -18,9 +18,9 @@ public class EndGameIObject : InteractableObject
     {
     	type = InteractableObjectType.EndGame;
 
-		// For the Houseinfiltrator role the whole root object is switched off, so that role never
+		// For the MC role the whole root object is switched off, so that role never
 		// sees the exit.
-		if (GameInfo.gameRole == GameType.Houseinfiltrator) {
+		if (GameInfo.gameRole == GameRole.MC) {
 			transform.root.gameObject.SetActive (false);
 		}
     }

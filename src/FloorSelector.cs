@@ -66,7 +66,7 @@ public class FloorSelector : Singleton<FloorSelector> {
 
 		if (GameInfo.gameRole == GameRole.MC) {
 			_player = GameInfoHelper.GetMyAgent();
-		} else if (GameInfo.gameRole == GameRole.Hacker) {
+		} else if (GameInfo.gameRole == GameRole.Agent) {
 			_player = GameInfoHelper.GetMyAvatar();
 		}
 		

@@ -81,7 +81,7 @@ public class GadgetController : Photon.MonoBehaviour
 			return null;
 
 		// Only the spy spawns the object; on other roles gadgetInstance stays null.
-		if (GameInfo.gameRole == GameInfo.GameRoles.Spy) {
+		if (GameInfo.gameRole == GameRole.Agent) {
 			CurrentGadget.SetCurrentHand(atWhichHand);
 			Transform hand = CurrentGadget.GetCurrentHand();
 			gadgetInstance = InstantiateGadget (CurrentGadget.GetCurrentPrefabString (), hand.position, hand.rotation);
@@ -241,7 +241,7 @@ public class GadgetController : Photon.MonoBehaviour
 	{
 		// Fallback: if the throw animation event never fires, the gadget is still thrown once 3 s
 		// have passed.
-		if (GameInfo.gameRole == GameInfo.GameRoles.Spy && thrownGadget != null && (Time.time - startThrowTime) > fallbackTimeThreshold) {
+		if (GameInfo.gameRole == GameRole.Agent && thrownGadget != null && (Time.time - startThrowTime) > fallbackTimeThreshold) {
 			Debug.LogError ("ERROR: Animation event for throwing has not been received. Throwing gadget now to prevent errors");
 			SpawnAndThrowGadget();
 		}

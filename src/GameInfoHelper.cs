@@ -26,7 +26,7 @@ public static class GameInfoHelper
     {
         try
         {
-            if (GameInfo.gameMode == GameMode.Singleplayer)
+            if (GameInfo.gameMode == GameMode.Single)
                 return GameInfo.gameRoleID;
             if (GameInfo.gameMode == GameMode.MultiCoop)
             {
@@ -129,7 +129,7 @@ public static class GameInfoHelper
     {
         // In singleplayer the local player always decides; in coop every agent decides; in other
         // modes only the master client does.
-        if (GameInfo.gameMode == GameMode.Singleplayer)
+        if (GameInfo.gameMode == GameMode.Single)
         {
             return true;
         }
@@ -189,7 +189,7 @@ public static class GameInfoHelper
     public static GameObject GetMyAgent()
     {
         // With a single agent in the scene, the first object tagged Player is taken as the agent.
-        if (GameInfo.gameMode == GameMode.Singleplayer || GameInfo.IsOnlyPlayerInCoop)
+        if (GameInfo.gameMode == GameMode.Single || GameInfo.IsOnlyPlayerInCoop)
         {
             GameObject player = GameObject.FindGameObjectWithTag("Player");
             return player;

@@ -32,7 +32,7 @@ public class GameModeAudioController : MonoBehaviour
 	
 	/// <summary>
 	/// The camera effect wins over every role check: with it enabled the filtered chain applies
-	/// even for attackers or during hacker dialogue.
+	/// even for the agent or during hacker dialogue.
 	/// </summary>
 	bool ShouldApplyMCFilter {
 		get {
@@ -41,7 +41,7 @@ public class GameModeAudioController : MonoBehaviour
 				return true;
 			}
 
-			if(GameInfo.gameRole == Team.Attacker)
+			if(GameInfo.gameRole == GameRole.Agent)
 			{
 				return false;
 			}

@@ -65,7 +65,7 @@ public class GrenadeExplosion : Photon.MonoBehaviour {
 			GameModeAudioController.ActivateGrenadeExplosionBusConfiguration();
 		}
 		// Noise is reported only offline or on the server, so guards are alerted once.
-		if(GameInfo.gameMode == GameInfo.GameModes.Offline || GameInfo.gameRole == GameInfo.GameRoles.Server) {
+		if(GameInfo.gameMode == GameMode.Single || GameInfo.gameRole == GameRole.Agent) {
 			this.aiCoordinator.ReportNoise(this.transform.position, GameInfoHelper.GetMyAgent(), this.noiseRange, NoiseType.Alarming);
 		}
 	}

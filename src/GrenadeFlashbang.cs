@@ -38,7 +38,7 @@ public class GrenadeFlashbang : PlayerGrenade
 
 			// Only the spy checks for enemies and breaks objects, so the effects are not applied
 			// twice on other clients.
-			if (GameInfo.gameRole == GameInfo.GameRoles.Spy) {
+			if (GameInfo.gameRole == GameRole.Agent) {
 				ge.CheckForNearbyEnemies (this);
 				ge.DestroyBreakableObjects(true);
 

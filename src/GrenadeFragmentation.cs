@@ -31,7 +31,7 @@ public class GrenadeFragmentation : PlayerGrenade
 		grenadeExplosion.ExplosionRadius = radius;
 		grenadeExplosion.NoiseRange = noise;
 
-		if (GameInfo.gameRole == GameInfo.GameRoles.Spy) {
+		if (GameInfo.gameRole == GameRole.Agent) {
 			grenadeExplosion.CheckForNearbyEnemies(this);
 			grenadeExplosion.DestroyBreakableObjects(false);
 		}

@@ -32,7 +32,7 @@ public class GrenadeKnockout : PlayerGrenade
 			grenadeExplosion.ExplosionRadius = radius;
 			grenadeExplosion.NoiseRange = noise;
 
-			if (GameInfo.gameRole == GameInfo.GameRoles.Spy) {
+			if (GameInfo.gameRole == GameRole.Agent) {
 				grenadeExplosion.CheckForNearbyEnemies (this);
 			}
 		} else {

@@ -29,10 +29,10 @@ public class HackerAvatarPresence : MonoBehaviour
 	void LateUpdate ()
 	{
 		// Only agents see the marker, and only after the game starts with a target set.
-		if (!MissionFlowManager.gameHasStarted || GameInfo.gameRole != GameRole.Agents || currentTarget == null)
+		if (!MissionFlowManager.gameHasStarted || GameInfo.gameRole != GameRole.Agent || currentTarget == null)
 			return;
 		
-		if (GameInfo.gameRole == GameRole.Agents && cam == null)
+		if (GameInfo.gameRole == GameRole.Agent && cam == null)
 		{
 			cam = GameInfoHelper.GetAgentCamera().camera;
 		}

@@ -1,8 +1,6 @@
-using Debug;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Team;
 using UnityEngine;
 using Utilities;
 

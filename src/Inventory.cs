@@ -152,7 +152,7 @@ public class Inventory : Photon.MonoBehaviour, ISaveMissionData
 			{
 				// Only the host binds magazines to HUD sliders. Other clients get magazines with
 				// no UI, all Ball ammo.
-				if (GameInfo.gameRole == GameRole.Host)
+				if (GameInfo.gameRole == GameRole.Agent)
 				{
 					spareMagazines.Add(new Magazine(AmmunitionType.Ball, ((WeaponType)(Enum.Parse(typeof(WeaponType), weaponType))), AgentHUDManager.instance.sliderMag01.gameObject));
 					spareMagazines.Add(new Magazine(AmmunitionType.Ball, ((WeaponType)(Enum.Parse(typeof(WeaponType), weaponType))), AgentHUDManager.instance.sliderMag02.gameObject));
@@ -261,7 +261,7 @@ public class Inventory : Photon.MonoBehaviour, ISaveMissionData
 
 		// On the host, a save or a headquarters load leaves currentMagazine unset here. Non-host
 		// clients always get a plain magazine with no HUD slider.
-		if (!MissionFlowManager.IsLoadingFromSave && GameInfo.gameRole == GameRole.Host)
+		if (!MissionFlowManager.IsLoadingFromSave && GameInfo.gameRole == GameRole.Agent)
 		{
 			if (!GameInfo.IsLoadingFromKBE || GameInfo.IsTutorial())
 			{
@@ -269,7 +269,7 @@ public class Inventory : Photon.MonoBehaviour, ISaveMissionData
 			}
 			// If loading from save, the loaded magazine is assigned in LoadMagazineData()
 		}
-		else if(GameInfo.gameRole != GameRole.Host)
+		else if(GameInfo.gameRole != GameRole.Agent)
 		{
 			tempWeapon.currentMagazine = new Magazine(AmmunitionType.Ball, tempWeapon.weaponType, null);
 		}

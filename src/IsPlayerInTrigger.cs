@@ -24,7 +24,7 @@ public class IsPlayerInTrigger : MonoBehaviour
         // In the current implementation, the player avatar is copied on to the server, so the trigger returns a true even for the AVATAR of a client. 
         // All the clients need to do is to ignore inputs that are NOT FROM THEIR AVATARS.
 
-        if (col.tag == "Player" && GameInfo.gameRole == notOptimizedEnums.GameRoles.client)
+        if (col.tag == "Player" && GameInfo.gameRole == GameRole.Agent)
         {
             // Matches only the avatar owned by this client, so copies of other players' avatars do
             // not set the flag.
@@ -51,7 +51,7 @@ public class IsPlayerInTrigger : MonoBehaviour
     /// </summary>
     public virtual void OnTriggerExit(Collider col)
     {
-        if (col.tag == "Player" && GameInfo.gameRole == notOptimizedEnums.GameRoles.client)
+        if (col.tag == "Player" && GameInfo.gameRole == GameRole.Agent)
         {
             if (GameInfoHelper.GetMyAvatar() == col.transform.gameObject && GameInfoHelper.GetMyAvatar().GetPhotonView().isMine)
             {

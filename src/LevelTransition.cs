@@ -270,11 +270,11 @@ public class LevelTransition : Photon.MonoBehaviour
 	
 	public void LoadHq(bool isLoadingFromSave = true)
 	{	
-        // Resumes from the HQ save only when one exists for this profile; otherwise loading starts
-        // from multiplayer defaults.
+        // Resumes from the HQ save only when one exists for this profile; otherwise the HQ starts
+        // fresh, as a new game.
         MissionFlowManager.LoadingType = isLoadingFromSave && SaveManager.DoesHqSaveExist(ProfileManager.CurrentProfile.Number)
-			? SaveManager.GameLoading.NextAvailableLevelData
-			: SaveManager.GameLoading.Multiplayer;
+			? SaveManager.GameLoading.Headquarters
+			: SaveManager.GameLoading.NotLoading;
         
 		LoadLevelNetworked(GetKBEVersion());		
 	}
@@ -299,7 +299,7 @@ public class LevelTransition : Photon.MonoBehaviour
     {
 		MissionSaveData missionSaveData;
 		MissionFlowManager.LoadingType = SaveManager.instance.TryGetProgressOtherwiseStartData(ProfileManager.CurrentProfile.Number, out missionSaveData)
-			? SaveManager.GameLoading.CurrentMissionData
+			? SaveManager.GameLoading.MissionProgressData
 			: SaveManager.GameLoading.MissionStartData;
 
 		// An empty gameLevel in the loaded save data falls back to HQ instead of parsing.

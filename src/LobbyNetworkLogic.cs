@@ -288,7 +288,7 @@ public class LobbyNetworkLogic : Photon.MonoBehaviour
 				}
 				else
 				{
-					MissionFlowManager.LoadingType = SaveManager.DoesHqSaveExist(ProfileManager.CurrentProfile.Number) ? SaveManager.GameLoading.HQ : SaveManager.GameLoading.NotLoading;
+					MissionFlowManager.LoadingType = SaveManager.DoesHqSaveExist(ProfileManager.CurrentProfile.Number) ? SaveManager.GameLoading.Headquarters : SaveManager.GameLoading.NotLoading;
 					string levelName = LevelTransition.GetKBEVersion().ToString();
 					LoadAndInitializeLevel.StartMultiTransferSequence(levelName);
 				}

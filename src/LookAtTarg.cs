@@ -11,7 +11,7 @@ public class LookAtTarg : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         // Runs only for the hacker role, and only after the mission has started.
-        if (GameInfo.gameRole == GameRole.Hacker && MissionFlowManager.gameHasStarted)
+        if (GameInfo.gameRole == GameRole.MC && MissionFlowManager.gameHasStarted)
         {
             if (target == null)
             {

@@ -340,7 +340,7 @@ public class MainMenuLobbyManager : MonoBehaviour
 	{
 		// In single player, back returns to the main menu; otherwise it returns to the multiplayer
 		// lobby.
-		if(GameInfo.gameMode == GameInfo.eGameMode.SinglePlayer)
+		if(GameInfo.gameMode == GameMode.Single)
 		{
 			NGUITools.SetActive(MissionSelectionLoadoutManager, false);	
 			NGUITools.SetActive(MultiplayerLobby, false);

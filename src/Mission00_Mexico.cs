@@ -803,7 +803,7 @@ public class Mission00_Mexico : ObjectivesStory, IDisposable
                 logic = new Tutorial_Hacker_HighSecurityDoor(owner, objectiveId);
                 break;
             case GUID_Hacker_TacticalMap:
-                logic = new Tutorial_Hacker_TacticalMap(owner, objectiveId);
+                logic = new Tutorial_Hacker_SwapToTacticalMap(owner, objectiveId);
                 break;
             case GUID_Hacker_Console:
                 logic = new Tutorial_Hacker_Console(owner, objectiveId);

@@ -98,7 +98,7 @@ public class Mission02_London : ObjectivesStory
         base.Timer();
 
         // Radio message advising agent to leave the lobby
-        if ((GameInfo.gameRole == GameInfo.GameRole.AGENT) && (!LocalStoryDictionary.instance.GetBool("LeavePublicSpacePlayed")) && (SecurityZoneManager.GetSecurityLevel(GameInfoHelper.GetMyAvatar()) != SecurityLevel.Public))
+        if ((GameInfo.gameRole == GameRole.Agent) && (!LocalStoryDictionary.instance.GetBool("LeavePublicSpacePlayed")) && (SecurityZoneManager.GetSecurityLevel(GameInfoHelper.GetMyAvatar()) != SecurityLevel.Public))
         {
             RadioMessageTrigger.PlayRadioMessage("LeavePublicSpace");
             LocalStoryDictionary.instance.SetVariable("LeavePublicSpacePlayed", true);

@@ -59,9 +59,9 @@ public class Mission07_Paris : ObjectivesStory
 				}
 			}
 			MiscUtils.GetFirstInteractableObjectByTag("DevTempleWardrobe").IsDeactivated = true;
-			this.ObjectivesScript.AddGoal("CheckSurveillanceTeam", LocalizationGUI.instance.GetLocalizedText("ParisCheckSurveillanceTeam"), Objective.Status.Active, Objective.Owner.Agent, true, 2500, true);
+			ObjectivesScript.AddGoal("CheckSurveillanceTeam", LocalizationGUI.instance.GetLocalizedText("ParisCheckSurveillanceTeam"), Objective.Status.Active, Objective.Owner.Agent, true, 2500, true);
 			this.AddObjectiveMarker(2, "CheckSurveillanceTeam", ConversationBindNames.Instance.GetParticipantFromBindName("FelicienRicard").GameObject, MarkerHandler.ObjectiveType.Secondary);
-			this.ObjectivesScript.AddGoal("CheckExtractionTeam", LocalizationGUI.instance.GetLocalizedText("ParisCheckExtractionTeam"), Objective.Status.Active, Objective.Owner.Agent, true, 2500, true);
+			ObjectivesScript.AddGoal("CheckExtractionTeam", LocalizationGUI.instance.GetLocalizedText("ParisCheckExtractionTeam"), Objective.Status.Active, Objective.Owner.Agent, true, 2500, true);
 			this.AddObjectiveMarker(3, "CheckExtractionTeam", ConversationBindNames.Instance.GetParticipantFromBindName("FredericBusson").GameObject, MarkerHandler.ObjectiveType.Secondary);
 			RadioMessageTrigger.PlayRadioMessage("Insertion");
 		}
@@ -168,7 +168,7 @@ public class Mission07_Paris : ObjectivesStory
 		if (flag)
 		{
 			LocalStoryDictionary.instance.SetVariable("MainGoalAdded", true);
-			this.ObjectivesScript.AddGoal("FindGrishinsSafehouse", LocalizationGUI.instance.GetLocalizedText("ParisFindGrishinsSafehouse"), Objective.Status.Active, Objective.Owner.Agent, false, 10000, true);
+			ObjectivesScript.AddGoal("FindGrishinsSafehouse", LocalizationGUI.instance.GetLocalizedText("ParisFindGrishinsSafehouse"), Objective.Status.Active, Objective.Owner.Agent, false, 10000, true);
 			this.AddObjectiveMarker(1, "FindGrishinsSafehouse", MiscUtils.GetFirstInteractableObjectByTag("PC_Boss").gameObject, MarkerHandler.ObjectiveType.Primary);
 			SaveManager.instance.SaveMissionData(false);
 		}
@@ -179,7 +179,7 @@ public class Mission07_Paris : ObjectivesStory
 	{
 		this.UpdateGoal("FindGrishinsSafehouse", Objective.Status.Completed);
 		this.RemoveGoalMarker(1);
-		this.ObjectivesScript.AddGoal("ConfrontGrishin", LocalizationGUI.instance.GetLocalizedText("ParisConfrontGrishin"), Objective.Status.Active, Objective.Owner.Agent, false, 10000, true);
+		ObjectivesScript.AddGoal("ConfrontGrishin", LocalizationGUI.instance.GetLocalizedText("ParisConfrontGrishin"), Objective.Status.Active, Objective.Owner.Agent, false, 10000, true);
 		this.AddObjectiveMarker(1, "ConfrontGrishin", ConversationBindNames.Instance.GetParticipantFromBindName("Grishin").GameObject, MarkerHandler.ObjectiveType.Primary);
 	}
 
@@ -216,7 +216,7 @@ public class Mission07_Paris : ObjectivesStory
 			RadioMessageTrigger.PlayRadioMessage("SafehouseDesk");
 			this.UpdateGoal("FindGrishinsSafehouse", Objective.Status.Completed);
 			this.RemoveGoalMarker(1);
-			this.ObjectivesScript.AddGoal("ConnectToGrishinsPC", LocalizationGUI.instance.GetLocalizedText("ParisConnectToGrishinsPC"), Objective.Status.Active, Objective.Owner.Agent, false, 3000, true);
+			ObjectivesScript.AddGoal("ConnectToGrishinsPC", LocalizationGUI.instance.GetLocalizedText("ParisConnectToGrishinsPC"), Objective.Status.Active, Objective.Owner.Agent, false, 3000, true);
 			this.AddObjectiveMarker(1, "ConnectToGrishinsPC", MiscUtils.GetFirstInteractableObjectByTag("PC_Boss").gameObject, MarkerHandler.ObjectiveType.Primary);
 		}
 		MissionObjectiveManager.instance.RemoveTriggeredFunction(objectiveTrigger, true);
@@ -301,7 +301,7 @@ public class Mission07_Paris : ObjectivesStory
 		// before reusing it.
 		this.UpdateGoal("ConnectToGrishinsPC", Objective.Status.Completed);
 		this.RemoveGoalMarker(1);
-		this.ObjectivesScript.AddGoal("Regroup", LocalizationGUI.instance.GetLocalizedText("ParisRegroup"), Objective.Status.Active, Objective.Owner.Agent, false, 3000, true);
+		ObjectivesScript.AddGoal("Regroup", LocalizationGUI.instance.GetLocalizedText("ParisRegroup"), Objective.Status.Active, Objective.Owner.Agent, false, 3000, true);
 		this.AddObjectiveMarker(1, "Regroup", MiscUtils.GetFirstInteractableObjectByTag("TriggerEscapePathMarker01").gameObject, MarkerHandler.ObjectiveType.Primary);
 	}
 
@@ -360,7 +360,7 @@ public class Mission07_Paris : ObjectivesStory
 		LocalStoryDictionary.instance.SetVariable("SemtexObjectiveActive", true);
 		this.UpdateGoal("Regroup", Objective.Status.Completed);
 		this.RemoveGoalMarker(1);
-		this.ObjectivesScript.AddGoal("RetrieveExplosives", LocalizationGUI.instance.GetLocalizedText("ParisRetrieveExplosives"), Objective.Status.Active, Objective.Owner.Agent, false, 2000, true);
+		ObjectivesScript.AddGoal("RetrieveExplosives", LocalizationGUI.instance.GetLocalizedText("ParisRetrieveExplosives"), Objective.Status.Active, Objective.Owner.Agent, false, 2000, true);
 		this.AddObjectiveMarker(1, "RetrieveExplosives", MiscUtils.GetFirstInteractableObjectByTag("SemtexPickup").gameObject, MarkerHandler.ObjectiveType.Primary);
 		SaveManager.instance.SaveMissionData(false);
 	}
@@ -371,7 +371,7 @@ public class Mission07_Paris : ObjectivesStory
 		LocalStoryDictionary.instance.SetVariable("ExfilAvailable", true);
 		this.UpdateGoal("RetrieveExplosives", Objective.Status.Completed);
 		this.RemoveGoalMarker(1);
-		this.ObjectivesScript.AddGoal("Escape", LocalizationGUI.instance.GetLocalizedText("ParisEscape"), Objective.Status.Active, Objective.Owner.Agent, false, 2000, true);
+		ObjectivesScript.AddGoal("Escape", LocalizationGUI.instance.GetLocalizedText("ParisEscape"), Objective.Status.Active, Objective.Owner.Agent, false, 2000, true);
 		this.AddObjectiveMarker(1, "Escape", GameObject.Find("ConversationTrigger EndMission"), MarkerHandler.ObjectiveType.Primary);
 		MissionObjectiveManager.instance.RemoveTriggeredFunction(objectiveTrigger, false);
 		SaveManager.instance.SaveMissionData(false);
@@ -405,7 +405,7 @@ public class Mission07_Paris : ObjectivesStory
 		bool flag = LocalStoryDictionary.instance.GetBool("WardrobePrimed");
 		if (flag)
 		{
-			SingleInteractionObject firstInteractableObjectByTag = MiscUtils.GetFirstInteractableObjectByTag("DevTempleWardrobe");
+			InteractableObject firstInteractableObjectByTag = MiscUtils.GetFirstInteractableObjectByTag("DevTempleWardrobe");
 			firstInteractableObjectByTag.IsDeactivated = false;
 		}
 		else

@@ -34,7 +34,7 @@ public class MissionEvaluationHUDManager : MissionEvaluationScreen
 		base.DisableOtherUI();
 		title.enabled = true;
 
-		if( GameInfo.gameRole == GameInfo.GameRole.CLIENT )
+		if( GameInfo.gameRole == GameRole.MC )
 		{
 			StartCoroutine("LoadStatsHUD");
 		}

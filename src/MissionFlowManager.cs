@@ -754,7 +754,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
                 spawner.Spawn();
             } else {
                 if (IsLoadingFromSave && LoadingType != SaveManager.GameLoading.LevelTransition) continue;
-                else if (enemySpawner.spawnerType != SpawnerType.Initial) continue;
+                else if (enemySpawner.spawnerType != EnemySpawnerType.OnInit) continue;
                 else spawner.Spawn();
             }
         }
@@ -782,7 +782,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
             if(enemySpawner == null) {
                 spawner.Init();
             } else {
-                if(enemySpawner.spawnerType != SpawnerType.Initial) continue;
+                if(enemySpawner.spawnerType != EnemySpawnerType.OnInit) continue;
                 spawner.Init();
             }
         }

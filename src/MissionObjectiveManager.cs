@@ -744,7 +744,7 @@ public class MissionObjectiveManager : Photon.MonoBehaviour {
 		CopyObjectivesFromSaveFile (data);
 
 		if (MissionFlowManager.LoadingType != SaveManager.GameLoading.LevelTransition &&
-			(GameVersionUtil.StringToGV (data.gameVersion) >= GameVersionUtil.GameVersion.V5_1_0) && 
+			(GameVersionUtil.StringToGV (data.gameVersion) >= GameVersion.V5_1_0) && 
 		    data.activeObjectiveTriggers!=null) 
 			
 		{

@@ -129,7 +129,7 @@ public class ObjectivesCM : ObjectivesScript
 		case Objective.MissionType.Exfiltrate:
 			// Setup runs only on the authority or in coop. On other clients, counters and markers
 			// are left untouched.
-			if (GameInfo.gameRole == GameInfo.GameRoles.Authority || GameInfo.gameMode == GameInfo.GameModes.Coop)
+			if (GameInfo.gameRole == GameRole.Agent || GameInfo.gameMode == GameMode.MultiCoop)
 			{
 				List<InteractableObject> allTriggers = MiscUtils.GetInteractableObjectByType(typeof(MissionObjectiveTrigger));
 				for (int i = 0; i < allTriggers.Count; i ++)
@@ -158,7 +158,7 @@ public class ObjectivesCM : ObjectivesScript
 			// The localized name is loaded on every role, so later pickup text has a name even
 			// where the setup below is skipped.
 			textSmashGrab = LocalizationGUI.instance.GetLocalizedText("SmashAndGrabObjective");
-			if (GameInfo.gameRole == GameInfo.GameRoles.Authority || GameInfo.gameMode == GameInfo.GameModes.Coop)
+			if (GameInfo.gameRole == GameRole.Agent || GameInfo.gameMode == GameMode.MultiCoop)
 			{
 				List<InteractableObject> allPickables = MiscUtils.GetInteractableObjectByTagName(eventTagToCheck);
 				// The intel total is fixed here at level start. Intel added later is not counted,
@@ -247,7 +247,7 @@ public class ObjectivesCM : ObjectivesScript
 				{
 					textCleaner = LocalizationGUI.instance.GetLocalizedText("CleanerObjective");
 				}
-				if (GameInfo.gameRole == GameInfo.GameRoles.Authority || GameInfo.gameMode == GameInfo.GameModes.Coop)
+				if (GameInfo.gameRole == GameRole.Agent || GameInfo.gameMode == GameMode.MultiCoop)
 				{
 					// Counts dead or unconscious guards, not reinforcements, plus purged AI.
 					// Knocking a guard out counts the same as killing one.

@@ -477,7 +477,7 @@ public abstract class ObjectivesScript : IDisposable, ISaveMissionData
         {
             // The server shows the box to everyone through networking. A multiplayer client only
             // builds its box locally.
-            if (GameInfo.gameRole == GameRole.Server)
+            if (GameInfo.gameRole == GameRole.Agent)
             {
                 MissionObjectiveManager.instance.DisplayChoiceBoxNetworking(title, text, buttonLeftLabel, buttonRightLabel);
             }
@@ -657,7 +657,7 @@ public abstract class ObjectivesScript : IDisposable, ISaveMissionData
             // Markers are restored only for non-transition loads of saves whose version is at
             // least GV_0_101. A level transition gets the saved objectives but no markers, and
             // older saves carry no marker entries that this parser can read.
-            if (MissionFlowManager.LoadingType != SaveManager.GameLoading.LevelTransition && GameVersionUtil.StringToGV(data.gameVersion) >= GameVersionUtil.GameVersion.GV_0_101)
+            if (MissionFlowManager.LoadingType != SaveManager.GameLoading.LevelTransition && GameVersionUtil.StringToGV(data.gameVersion) >= GameVersion.GV_0_101)
             {
 				for (int i = 0; i < data.objectiveMarkers.Count; i++)
 				{

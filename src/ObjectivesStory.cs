@@ -198,7 +198,7 @@ public class ObjectivesStory : ObjectivesScript
 
         // The initial music key is assigned only for a new game, and only if the controller
         // exists.
-        if (MusicController.IsInstantiated && MissionFlowManager.LoadingType == SaveManager.GameLoading.NewGame)
+        if (MusicController.IsInstantiated && MissionFlowManager.LoadingType == SaveManager.GameLoading.NotLoading)
         {
             MusicController.Instance.AssignInitialDictionaryKey();
         }

@@ -206,7 +206,7 @@ public class PersonalHeatMapController : MonoBehaviour
 	/// </summary>
 	public Vector3 GetInvestigationMoveToPosition(Vector3 aiPosition)
 	{
-		if (aiCoordinator.currentInvestigation == InvestigationType.Off)
+		if (aiCoordinator.currentInvestigation == InvestigationType.None)
 		{
 			Debug.LogError("No investigation going on");
 			return base.transform.position;

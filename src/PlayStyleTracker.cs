@@ -96,18 +96,18 @@ public class PlayStyleTracker : MonoBehaviour
         for (int i = 0; i < evaluatedPlayerStyles.Count; i++)
         {
             MissionNumber missionNumber;
-            if (evaluatedPlayerStyles[i].Second.HasSucceeded())
+            if (evaluatedPlayerStyles[i].Item2.HasSucceeded())
             {
                 if (GameInfoHelper.TryGetCurrentLevelNumber(out missionNumber))
                 {
-                    evaluatedPlayStyles.Add(evaluatedPlayerStyles[i].First);
+                    evaluatedPlayStyles.Add(evaluatedPlayerStyles[i].Item1);
 
-                    var roleForStyle = MiscUtils.GetAttributeOfType<StyleRole>(evaluatedPlayerStyles[i].First);
+                    var roleForStyle = MiscUtils.GetAttributeOfType<StyleRole>(evaluatedPlayerStyles[i].Item1);
 
                     if (GameInfo.IsSingle()
                         || (roleForStyle != null && GameInfo.IsMulti() && roleForStyle.Value == GameInfo.gameRole))
                     {
-                        TrackingSerialization.TryAdd(GetGlobalDictionaryKey(evaluatedPlayerStyles[i].First), missionNumber);
+                        TrackingSerialization.TryAdd(GetGlobalDictionaryKey(evaluatedPlayerStyles[i].Item1), missionNumber);
                     }
                 }
             }
@@ -176,7 +176,7 @@ public class PlayStyleTracker : MonoBehaviour
 
     public void SaveData(ref MissionSaveData missionSaveData)
     {
-        if (GameInfo.GameVersion < GameVersions.LivingAlone)
+        if (GameInfo.GameVersion < GameVersion.LivingAlone)
         {
             return;
         }
@@ -185,9 +185,9 @@ public class PlayStyleTracker : MonoBehaviour
 
         for (int i = 0; i < activePlayStyles.Count; i++)
         {
-            if (activePlayStyles[i].Second.IsStillValid())
+            if (activePlayStyles[i].Item2.IsStillValid())
             {
-                seriBuilder.Append(activePlayStyles[i].First.ToString() + ';');
+                seriBuilder.Append(activePlayStyles[i].Item1.ToString() + ';');
             }
         }
 
@@ -196,7 +196,7 @@ public class PlayStyleTracker : MonoBehaviour
 
     public void LoadData(MissionSaveData missionSaveData)
     {
-        if (GameVersionUtil.StringToGV(missionSaveData.gameVersion) < GameVersions.LivingAlone)
+        if (GameVersionUtil.StringToGV(missionSaveData.gameVersion) < GameVersion.LivingAlone)
         {
             return;
         }

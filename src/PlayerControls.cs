@@ -318,7 +318,7 @@ public class PlayerControls : Photon.MonoBehaviour
         }
 
         // SPY CONTROLS
-        if (GameInfo.gameRole == GameRole.Agent || GameInfo.IsAlnevan || GameInfo.gameMode == GameMode.SingleMissionTraining || GameInfo.IsOnlyPlayerInCoop)
+        if (GameInfo.gameRole == GameRole.Agent || GameInfo.IsAlnevan || GameInfo.gameMode == GameMode.Single || GameInfo.IsOnlyPlayerInCoop)
         {
             if (camController == null)
             {
@@ -438,7 +438,7 @@ public class PlayerControls : Photon.MonoBehaviour
                 MissionControllerKeys();
             } 
 
-            if (GameInfo.gameMode == GameMode.SingleMissionTraining || GameInfo.IsOnlyPlayerInCoop)
+            if (GameInfo.gameMode == GameMode.Single || GameInfo.IsOnlyPlayerInCoop)
             {
                 if (!PCLoginHUD.instance.IsEnabled
                     && !NetworkViewLogic.instance.EmailClient.IsEmailClientEnabled()
@@ -548,7 +548,7 @@ public class PlayerControls : Photon.MonoBehaviour
         // Switch States
         _isPausemenuVisible = !_isPausemenuVisible;
 
-        if (GameInfo.gameMode == GameMode.SingleMissionTraining && LoadingScreenManager.instance == null)
+        if (GameInfo.gameMode == GameMode.Single && LoadingScreenManager.instance == null)
         {
             Time.timeScale = _isPausemenuVisible ? 0 : 1;
 
@@ -842,7 +842,7 @@ public class PlayerControls : Photon.MonoBehaviour
 
         Screen.lockCursor = false;
 
-        if (GameInfo.gameMode == GameMode.SingleMissionTraining)
+        if (GameInfo.gameMode == GameMode.Single)
         {
             //Hide / Show conversation HUD
             ConversationHUDManager.instance.EnableDisableDialog(!_isHackerViewActive);

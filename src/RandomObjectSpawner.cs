@@ -25,7 +25,7 @@ public class RandomObjectSpawner : Photon.MonoBehaviour, ISaveGenericGuidBased
 
 	public void SpawnRandomly()
 	{
-		if (GameInfo.gameMode == GameMode.Singleplayer ||
+		if (GameInfo.gameMode == GameMode.Single ||
 		(GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameRole.MC))
 		{
 			Spawn();

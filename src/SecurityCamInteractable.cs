@@ -378,7 +378,7 @@ public class SecurityCamInteractable : InteractableObject, IDestroyable, ISpyTag
         // for the hacker in auto mode, in every online game, and when playing alone in co-op. Note
         // that && binds tighter than ||, so the role and mode check only applies to the first
         // clause.
-        if (GameInfo.gameRole == GameRole.Hacker && cameraMode == SecurityCamMode.Auto || GameInfo.gameMode == GameModeType.Online || GameInfo.IsOnlyPlayerInCoop)
+        if (GameInfo.gameRole == GameRole.MC && cameraMode == SecurityCamMode.Auto || GameInfo.gameMode == GameMode.MultiCoop || GameInfo.IsOnlyPlayerInCoop)
         {
             // The cooldown lasts durationCooldownAfterDisabled (30 s) from ApplyCooldown. When it
             // ends, the beam comes back on.

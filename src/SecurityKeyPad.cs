@@ -327,7 +327,7 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
 	private void SetState(SecurityKeyPadStates state){
 		currentKeyPadState = state ;
 		// Only the host broadcasts; clients apply it through SetStateInMC without re-sending.
-		if(GameInfo.IsMulti() && GameInfo.gameRole == GameRole.Host){
+		if(GameInfo.IsMulti() && GameInfo.gameRole == GameRole.Agent){
 			photonView.RPC("SetStateInMC", PhotonTargets.Others, (int)state);
 		}
 
@@ -362,7 +362,7 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
 			if(!containsEmbebedSecurityDoor){
 				if(keypadtrigger)
 					keypadtrigger.enabled=false;
-				if (GameInfo.gameRole == GameRole.Host) {
+				if (GameInfo.gameRole == GameRole.Agent) {
                     RemovePromptMessage(); //Remove Message fro mobject
                 }
 			}
@@ -375,7 +375,7 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
 			if(!containsEmbebedSecurityDoor){
 				if(keypadtrigger)
 					keypadtrigger.enabled=false;
-				if (GameInfo.gameRole == GameRole.Host) {
+				if (GameInfo.gameRole == GameRole.Agent) {
                     RemovePromptMessage(); //Remove Message fro mobject
                 }
 			}
@@ -387,7 +387,7 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
 			}
 			if(keypadtrigger)
 				keypadtrigger.enabled=true;
-			if (GameInfo.gameRole == GameRole.Host) {
+			if (GameInfo.gameRole == GameRole.Agent) {
                 RemovePromptMessage(); //Remove Message fro mobject
             }
 			break;
@@ -419,7 +419,7 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
 				TriggerDoorEvent();
 				if(keypadtrigger)
 					keypadtrigger.enabled=false;
-				if (GameInfo.gameRole == GameRole.Host) {
+				if (GameInfo.gameRole == GameRole.Agent) {
                     RemovePromptMessage(); //Remove Message fro mobject
                 }
 			}
@@ -434,7 +434,7 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
 			}else{
 				if(keypadtrigger)
 					keypadtrigger.enabled=false;
-				if (GameInfo.gameRole == GameRole.Host) {
+				if (GameInfo.gameRole == GameRole.Agent) {
                     RemovePromptMessage(); //Remove Message fro mobject
                 }
             }
@@ -446,7 +446,7 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
 			}
 			if(keypadtrigger)
 				keypadtrigger.enabled=true;
-			if (GameInfo.gameRole == GameRole.Host) {
+			if (GameInfo.gameRole == GameRole.Agent) {
                 RemovePromptMessage(); //Remove Message fro mobject
             }
 			break;
@@ -465,7 +465,7 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
 			doorManager.enabled = true;
 		}
 		TriggerDoorEvent();
-		if (GameInfo.gameRole == GameRole.Host) {
+		if (GameInfo.gameRole == GameRole.Agent) {
             RemovePromptMessage(); //Remove Message fro mobject
         }
 	
@@ -606,7 +606,7 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
 	void Update ()
 	{
 		// Code checking runs only on the host, for the keypad whose HUD is open.
-		if (GameInfo.gameRole == GameRole.Host) {
+		if (GameInfo.gameRole == GameRole.Agent) {
 			if (KeyPadNumHUDHandler.instance.IsVisible && KeyPadNumHUDHandler.instance.CurrentActiveKeyPad == this) {
 				if (currentKeyPadState == SecurityKeyPadStates.BeingHacked) {
 					if (keypadCode == KeyPadNumHUDHandler.instance.CurrentIntroducedPwd) {

@@ -80,7 +80,7 @@ public class SetSecurityDoorIcon : SetMapIcon
 		{
 			doorSec = (DoorSecurity) ioList[i];
 			
-			if (doorSec.CurrentDoorState == DoorConstants.DoorState.OpenState)
+			if (doorSec.CurrentDoorState == DoorState.Opened)
 			{
 				openStateCount++;
 			} 

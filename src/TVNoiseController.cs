@@ -69,7 +69,7 @@ public class TVNoiseController : MonoBehaviour
                 }
             }
 
-            if (GameInfo.gameRole == GameRole.Spy)
+            if (GameInfo.gameRole == GameRole.Agent)
             {
                 TVNoise.SetActive(false);
                 StopCoroutine("UpdateNoiseTexture");
@@ -90,7 +90,7 @@ public class TVNoiseController : MonoBehaviour
             StartCoroutine("UpdateNoiseTexture", 1 / Frequency);
         }
 
-        if (GameInfo.gameRole == GameRole.Spy)
+        if (GameInfo.gameRole == GameRole.Agent)
         {
             TVNoise.SetActive(false);
             StopCoroutine("UpdateNoiseTexture");

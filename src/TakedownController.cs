@@ -169,7 +169,7 @@ public class TakedownController : Photon.MonoBehaviour
 			return;
 		}
 
-		if (GameInfo.gameRole == GameRoles.Player)
+		if (GameInfo.gameRole == GameRole.Agent)
 		{
 			GameObject gameObject = GameObject.FindGameObjectWithTag("AgentCamera");
 			cameraTransform = gameObject.transform;

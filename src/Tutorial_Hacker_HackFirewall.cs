@@ -5,7 +5,7 @@ using System.Linq;
 /// </summary>
 public class Tutorial_Hacker_HackFirewall : TutorialObjectiveLogic {
 
-	public Tutorial_Hacker_HackFirewall( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_HackFirewall( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Tutorial_Hacker_HighSecurityDoor : TutorialObjectiveLogicWithStates {
 
-	public Tutorial_Hacker_HighSecurityDoor( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_HighSecurityDoor( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

@@ -8,7 +8,7 @@ public class Tutorial_Hacker_MinMax : TutorialObjectiveLogic {
 
 	private HighlightElement[] buttonHighlightElements;
 	
-	public Tutorial_Hacker_MinMax( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_MinMax( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 		// Maximizing is enabled at construction, before the step starts, so the control already
 		// works when the prompt appears.
 		HackersControls.instance.MaximizingEnabled = true;

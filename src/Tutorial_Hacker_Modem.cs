@@ -7,7 +7,7 @@ public class Tutorial_Hacker_Modem : TutorialObjectiveLogic {
 	private readonly PCInteractableObject pc;
 	private bool hasCreatePrompt;
 
-	public Tutorial_Hacker_Modem( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_Modem( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 		pc = MiscUtils.GetFirstInteractableObjectByTag<PCInteractableObject>("NewWarehouseDomain");
 	}
 

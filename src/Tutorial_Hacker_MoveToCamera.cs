@@ -5,7 +5,7 @@ public class Tutorial_Hacker_MoveToCamera : Tutorial_Hacker_MoveToNode {
 
 	public override string NodeId { get { return "Camera_Courtyard_2"; } }
 
-	public Tutorial_Hacker_MoveToCamera( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_MoveToCamera( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

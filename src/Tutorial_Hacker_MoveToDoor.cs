@@ -7,7 +7,7 @@ public class Tutorial_Hacker_MoveToDoor : Tutorial_Hacker_MoveToNode {
 
 	private readonly string nodeId;
 
-	public Tutorial_Hacker_MoveToDoor( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_MoveToDoor( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 		var allButtons = NetworkViewLayout.instance.GetNetworkViewButtonsList();
 		if( allButtons != null ) {
 			// If several buttons share the name, the last match wins; if none match, nodeId stays

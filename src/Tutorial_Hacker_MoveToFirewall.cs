@@ -8,7 +8,7 @@ public class Tutorial_Hacker_MoveToFirewall : Tutorial_Hacker_MoveToNode {
 
 	private readonly string nodeId;
 
-	public Tutorial_Hacker_MoveToFirewall( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_MoveToFirewall( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 		var allButtons = NetworkViewLayout.instance.GetNetworkViewButtonsList();
 		if( allButtons != null ) {
 			for( int i = 0; i < allButtons.Count; i++ ) {

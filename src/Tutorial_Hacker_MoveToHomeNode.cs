@@ -9,7 +9,7 @@ public class Tutorial_Hacker_MoveToHomeNode : Tutorial_Hacker_MoveToNode {
 	private readonly PCInteractableObject pc;
 	private bool hasCreatePrompt;
 
-	public Tutorial_Hacker_MoveToHomeNode( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_MoveToHomeNode( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 		pc = MiscUtils.GetFirstInteractableObjectByTag<PCInteractableObject>( "NewWarehouseDomain" );
 
 		var allButtons = NetworkViewLayout.instance.GetNetworkViewButtonsList();

@@ -10,7 +10,7 @@ public abstract class Tutorial_Hacker_MoveToNode : TutorialObjectiveLogic {
 
 	public abstract string NodeId { get; }
 
-	public Tutorial_Hacker_MoveToNode( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_MoveToNode( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 
 	}
 

@@ -10,7 +10,7 @@ public class Tutorial_Hacker_MultipleFloors : TutorialObjectiveLogic {
 
 	private float delayOnFinish = 1.5f;
 
-	public Tutorial_Hacker_MultipleFloors( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_MultipleFloors( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

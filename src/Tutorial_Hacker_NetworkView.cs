@@ -25,7 +25,7 @@ public class Tutorial_Hacker_NetworkView : TutorialObjectiveLogicWithStates {
 	private float originalZoomScale;
 	
 
-	public Tutorial_Hacker_NetworkView( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_NetworkView( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 		// Replaced when State.Second begins, so only moves made after that prompt count.
 		originalNode = HackersControls.instance.CurrentHackerNode;
 		if( GameInfoHelper.GetNetworkViewCamera() != null ) {

@@ -13,7 +13,7 @@ public class Tutorial_Hacker_Pager : TutorialObjectiveLogic {
 
 	private bool hasCreatedPrompt;
 
-	public Tutorial_Hacker_Pager( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_Pager( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 	}
 
 	/// <summary>

@@ -14,7 +14,7 @@ public class Tutorial_Hacker_StaticCamera : TutorialObjectiveLogicWithStates {
 	private float timeOfManualRotationUpdate;
 	private bool canStart;
 
-	public Tutorial_Hacker_StaticCamera( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_StaticCamera( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 		securityCam = MiscUtils.GetFirstInteractableObjectByTag<SecurityCamInteractable>( CAMERA_TAG );
 
 		spytagHelper = securityCam.GetComponent<SpyTagHelper>();

@@ -3,7 +3,7 @@
 /// </summary>
 public class Tutorial_Hacker_SwapToCameraFeed : TutorialObjectiveLogic {
 
-	public Tutorial_Hacker_SwapToCameraFeed( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_SwapToCameraFeed( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

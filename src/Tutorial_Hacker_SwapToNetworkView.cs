@@ -3,7 +3,7 @@
 /// </summary>
 public class Tutorial_Hacker_SwapToNetworkView : TutorialObjectiveLogic {
 
-	public Tutorial_Hacker_SwapToNetworkView( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_SwapToNetworkView( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

@@ -3,7 +3,7 @@
 /// </summary>
 public class Tutorial_Hacker_SwapToTacticalMap : TutorialObjectiveLogic {
 
-	public Tutorial_Hacker_SwapToTacticalMap( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_SwapToTacticalMap( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

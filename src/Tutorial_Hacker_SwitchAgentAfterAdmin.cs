@@ -3,7 +3,7 @@
 /// </summary>
 public class Tutorial_Hacker_SwitchAgentAfterAdmin : Tutorial_SwitchToOther {
 
-	public Tutorial_Hacker_SwitchAgentAfterAdmin( Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
+	public Tutorial_Hacker_SwitchAgentAfterAdmin( Objective.Owner owner, string objectiveIdPar ) : base( owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

@@ -3,7 +3,7 @@
 /// </summary>
 public class Tutorial_Hacker_SwitchAgentAfterCamera : Tutorial_SwitchToOther {
 
-	public Tutorial_Hacker_SwitchAgentAfterCamera( Owner owner, string objectiveIdPar ) : base(owner, objectiveIdPar ) {
+	public Tutorial_Hacker_SwitchAgentAfterCamera( Objective.Owner owner, string objectiveIdPar ) : base(owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

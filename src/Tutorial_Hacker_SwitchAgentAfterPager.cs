@@ -3,7 +3,7 @@
 /// </summary>
 public class Tutorial_Hacker_SwitchAgentAfterPager : Tutorial_SwitchToOther {
 
-	public Tutorial_Hacker_SwitchAgentAfterPager( Owner owner, string objectiveIdPar ) : base(owner, objectiveIdPar ) {
+	public Tutorial_Hacker_SwitchAgentAfterPager( Objective.Owner owner, string objectiveIdPar ) : base(owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

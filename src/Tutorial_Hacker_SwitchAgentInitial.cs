@@ -3,7 +3,7 @@
 /// </summary>
 public class Tutorial_Hacker_SwitchAgentInitial : Tutorial_SwitchToOther {
 
-	public Tutorial_Hacker_SwitchAgentInitial( Owner owner, string objectiveIdPar ) : base(owner, objectiveIdPar ) {
+	public Tutorial_Hacker_SwitchAgentInitial( Objective.Owner owner, string objectiveIdPar ) : base(owner, objectiveIdPar ) {
 	}
 
 	public override void OnStart() {

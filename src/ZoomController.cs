@@ -39,7 +39,7 @@ public class ZoomController : MonoBehaviour
 	void Update()
 	{
 		// Zoom logic runs only after the game has started and only for the spy or Alnevan.
-		if (!MissionFlowManager.gameHasStarted || (GameInfo.gameRole != GameRole.Spy && !GameInfo.IsAlnevan))
+		if (!MissionFlowManager.gameHasStarted || (GameInfo.gameRole != GameRole.Agent && !GameInfo.IsAlnevan))
 			return;
 
 		if (AgentCameraController.instance.IsCameraDetachedAndUnlocked)

@@ -184,7 +184,7 @@ namespace Analytics
         {
             // In co-op only the SC role sends spy events and only the MC role sends hacker events;
             // single player sends both sets.
-            if (GameInfo.IsSingle() || (GameInfo.IsMulti() && GameInfo.gameRole == GameRole.SC))
+            if (GameInfo.IsSingle() || (GameInfo.IsMulti() && GameInfo.gameRole == GameRole.Agent))
             {
                 // Spy player only events
                 SendAggregatedEvent(prefix + AnalyticsEvent.ShotsFired, true);
@@ -355,7 +355,7 @@ namespace Analytics
 
 		public static string GetCurrentPlaymode() {
 			// Any multiplayer role other than SC counts as "CoopHacker".
-			return GameInfo.IsMulti() ? (GameInfo.gameRole == GameRole.SC ? "CoopSpy" : "CoopHacker") : "Single";
+			return GameInfo.IsMulti() ? (GameInfo.gameRole == GameRole.Agent ? "CoopSpy" : "CoopHacker") : "Single";
 		}
     }
 }

@@ -127,8 +127,8 @@ namespace Audio
 
 		private static void Play(SECTR_AudioCue asset)
 		{
-			// Panned left on the SFX bus: -0.4 for the Thief role, -0.2 for others.
-			JallaTec.Factory.New(asset).SetAudioBus(AudioBusManager.GetSFXBus()).SetPan2D(GameInfo.gameRole == GameRole.Thief ? -0.4f : -0.2f).SetPausable(true).InstantiateAndPlay();
+			// Panned left on the SFX bus: -0.4 for the Agent role, -0.2 for others.
+			JallaTec.Factory.New(asset).SetAudioBus(AudioBusManager.GetSFXBus()).SetPan2D(GameInfo.gameRole == GameRole.Agent ? -0.4f : -0.2f).SetPausable(true).InstantiateAndPlay();
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace Assets.Resources.Scripts.Internal.Playback.Nodes
             if (this.Node.TypeName == CName.EnterHackerView)
             {
                 // Entering applies only when the player is not already in the MC role.
-                if (GameInfo.gameMode == GameMode.SinglePlayer && GameInfo.gameRole != GameRole.MC)
+                if (GameInfo.gameMode == GameMode.Single && GameInfo.gameRole != GameRole.MC)
                 {
                     PlayerControls.instance.ShowHideHackerView(PlayerControls.MCInterfaceState.Enabled, true, true);
                     // Lets the view toggle work while the hacker view is shown.
@@ -24,7 +24,7 @@ namespace Assets.Resources.Scripts.Internal.Playback.Nodes
             else if (this.Node.TypeName == CName.ExitHackerView)
             {
                 // Exiting applies only when the player currently holds the MC role.
-                if (GameInfo.gameMode == GameMode.SinglePlayer && GameInfo.gameRole == GameRole.MC)
+                if (GameInfo.gameMode == GameMode.Single && GameInfo.gameRole == GameRole.MC)
                 {
                     PlayerControls.instance.ShowHideHackerView(PlayerControls.MCInterfaceState.Disabled, true, true);
                     // Ends the override set on entering, so view toggling follows the context

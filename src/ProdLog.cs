@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// The log kept in release builds too: messages go to the player log.
+/// </summary>
+public static class ProdLog
+{
+	public static void Log(string message)
+	{
+		Debug.Log(message);
+	}
+}
