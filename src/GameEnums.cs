@@ -66,6 +66,24 @@ public enum AIType
     Enemy
 }
 
+/// <summary>
+/// An alarm node's on/off state; the node casts 0 for anything but Disabled, so Enabled stays 0.
+/// </summary>
+public enum AlarmOnOffState
+{
+    Enabled,
+    Disabled
+}
+
+/// <summary>
+/// An alarm node's sound state; the node casts 0 for an alarm that is On, so TurnOn stays 0.
+/// </summary>
+public enum AlarmSoundStates
+{
+    TurnOn,
+    TurnOff
+}
+
 public enum AmmunitionType
 {
     None,
@@ -75,6 +93,31 @@ public enum AmmunitionType
     Salvo,
     Uranium,
     Airfoil
+}
+
+/// <summary>
+/// How the line between two network nodes is drawn.
+/// </summary>
+public enum AnimationLines
+{
+    Null,
+    Animated,
+    AnimatedInverted,
+    ImmediateConnect,
+    ImmediateDisconnect,
+    Disconnected
+}
+
+/// <summary>
+/// Progress of an animation the AI waits for (a turn on the spot, an unholster, a one-shot):
+/// Initianted once asked for, Playing once its state is seen, Done once it has been left. Done is
+/// 0, so a field not yet used reads as Done.
+/// </summary>
+public enum AnimationSequence
+{
+    Done,
+    Initianted,
+    Playing
 }
 
 public enum Armor
@@ -537,6 +580,18 @@ public enum Glasses
     GogglesHelmet
 }
 
+/// <summary>
+/// Depth-first search colours of the network layout: White not reached, Gray on the path, Black
+/// done, Red met again.
+/// </summary>
+public enum GraphColor
+{
+    White,
+    Gray,
+    Black,
+    Red
+}
+
 public enum Hair
 {
     Random,
@@ -580,6 +635,29 @@ public enum IncapacitationType
     Steampipe,
     Transformer,
     FallThroughGeometry
+}
+
+/// <summary>
+/// What a spawned AI does first: Patrol follows its waypoints, Wait stands passive until its
+/// conversation (or a target) comes.
+/// </summary>
+public enum InitialBehaviour
+{
+    Patrol,
+    Wait
+}
+
+/// <summary>
+/// The names are the info device prefab names under "InfoDevices/", and are saved by name.
+/// </summary>
+public enum IntelObject
+{
+    Random,
+    InfoDeviceCasette,
+    InfoDeviceCD,
+    InfoDeviceFloppy,
+    InfoDeviceMD,
+    InfoDeviceVHS
 }
 
 public enum InteractableObjectType
@@ -636,6 +714,33 @@ public enum LowerBody
     Boots
 }
 
+/// <summary>
+/// The hacker's tool window that takes the controls.
+/// </summary>
+public enum MC_View
+{
+    NetworkView,
+    CameraFeed,
+    TacticalMap,
+    NetworkPC,
+    PasswordNuker,
+    HashRipper,
+    LocalAssetList
+}
+
+/// <summary>
+/// What the mission controller player looks at; Normal is the default.
+/// </summary>
+public enum MCView
+{
+    Normal,
+    Alnevan3rdPerson,
+    Dialogue,
+    Desktop,
+    MapView,
+    MultiPlayerView
+}
+
 public enum MercenaryType
 {
     Random,
@@ -649,6 +754,42 @@ public enum Mustache
     Random,
     Enabled,
     Disabled
+}
+
+/// <summary>
+/// The names are localization keys.
+/// </summary>
+public enum NetworkViewCamOnOffStates
+{
+    On,
+    Off,
+    Broken
+}
+
+/// <summary>
+/// Network map node types; the names are sprite names, so keep them exact.
+/// </summary>
+public enum NetWorkViewTypeIcons
+{
+    PC,
+    PCOff,
+    Domain,
+    Firewall,
+    FirewallLock,
+    Server,
+    SurveillanceCamera,
+    Door,
+    Elevator,
+    Printer,
+    Alarm,
+    Connector,
+    Lights,
+    Ventilation,
+    Power,
+    PressureControl,
+    PCHomenode,
+    Computer,
+    RemoteModem
 }
 
 public enum Nightvision

@@ -104,7 +104,7 @@ public class GrenadeExplosion : Photon.MonoBehaviour {
 		if( explosionBlast != null ) {		
 			explosionBlast.enabled = true;
 			Hashtable parameters = iTween.Hash( "from", 1.0f, "to", 0.0f, "time", 
-			                                   explosionLightTime, "onupdate", "changeMotionBlur" );
+			                                   explosionLightTime, "onupdate", "changeLightIntensity" );
 			iTween.ValueTo (this.gameObject, parameters);
 			// The light object is removed after 1.5 seconds regardless of explosionLightTime.
 			Destroy( explosionBlast.gameObject, 1.5f );

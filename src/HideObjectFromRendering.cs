@@ -34,7 +34,7 @@ public class HideObjectFromRendering : MonoBehaviour {
 		{
 			// The 0 key on the top row moves every listed object to the HeatMap layer; no key here
 			// moves them back.
-			go.SetLayerRecursively(LayerMask.NameToLayer(("HeatMap")));
+			go.transform.SetLayer(LayerMask.NameToLayer(("HeatMap")));
 		}
 	}
 }

@@ -24,6 +24,7 @@ public abstract class InteractableObject : Photon.MonoBehaviour
     }
 
     public const string DYNAMIC_GUID = "Dynamic";
+    public const int INVALID_ID_ACTION = -1000;
 
     [Tooltip("Root gameobject reference  in case the interactable object script is not in the root")]
     public GameObject IORoot;

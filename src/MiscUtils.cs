@@ -80,15 +80,6 @@ public static class MiscUtils
 		return gameObjects;
 	}
 
-	public static void SetLayerRecursively(this GameObject root, int layer)
-	{
-		root.layer = layer;
-		for (int i = 0; i < root.transform.childCount; i++)
-		{
-			root.transform.GetChild(i).gameObject.SetLayerRecursively(layer);
-		}
-	}
-
 	public static void DisableChildren(Transform parent)
 	{
 		for (int i = 0; i < parent.childCount; i++)

@@ -7,6 +7,7 @@ using UnityEngine;
 /// character by character; ScreenHasFinished fires once it has stayed on screen for
 /// timeOnScreen, and its subscribers then reload the level or run the evaluation.
 /// </summary>
+[RequireComponent(typeof(TypeOnScreenHelper))]
 public class MissionDoneScreenManager : MonoBehaviour
 {
 	public enum ScreenReason
@@ -31,13 +32,15 @@ public class MissionDoneScreenManager : MonoBehaviour
 
 	public GameObject screen;
 	public UILabel label;
-	public TypeOnScreenHelper typeOnScreenHelper;
 	public float timeToType = 2f;
 	public float timeOnScreen = 3f;
+
+	private TypeOnScreenHelper typeOnScreenHelper;
 
 	void Awake()
 	{
 		instance = this;
+		typeOnScreenHelper = GetComponent<TypeOnScreenHelper>();
 		typeOnScreenHelper.OnCharacterTyped = delegate
 		{
 			if (OnCharacterTyped != null)

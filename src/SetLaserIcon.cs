@@ -86,7 +86,7 @@ public class SetLaserIcon : SetMapIcon {
 		// Unlike the base method, this does no reparenting and no selection scaling; it only keeps
 		// the panel on the active layer.
 		if(nguiPanel.layer != LayerMask.NameToLayer("MinimapActive")) {
-			MiscUtils.SetLayerRecursively(nguiPanel, LayerMask.NameToLayer("MinimapActive"));
+			nguiPanel.transform.SetLayer(LayerMask.NameToLayer("MinimapActive"));
 		}
 
 		SetMarkerColor();
@@ -94,7 +94,7 @@ public class SetLaserIcon : SetMapIcon {
 	}
 
 	public override void EnableSelection() {
-		MiscUtils.SetLayerRecursively(nguiPanel, LayerMask.NameToLayer("MinimapActive"));
+		nguiPanel.transform.SetLayer(LayerMask.NameToLayer("MinimapActive"));
 
 		GameObject mapRoot = TacticalMapHelper.MapRoot();
 		if(mapRoot != null) {

@@ -128,7 +128,7 @@ public class SetMapIcon : Photon.MonoBehaviour {
 		}
 
 		if(nguiPanel.layer != gameObject.layer) {
-			MiscUtils.SetLayerRecursively(nguiPanel, gameObject.layer);
+			nguiPanel.transform.SetLayer(gameObject.layer);
 		}
 	}
 
@@ -286,7 +286,7 @@ public class SetMapIcon : Photon.MonoBehaviour {
 			}
 			
 			if(nguiPanel.layer != LayerMask.NameToLayer("MinimapActive")) {
-				MiscUtils.SetLayerRecursively(nguiPanel, LayerMask.NameToLayer("MinimapActive"));
+				nguiPanel.transform.SetLayer(LayerMask.NameToLayer("MinimapActive"));
 			}
 			
 			//selection scale
@@ -388,7 +388,7 @@ public class SetMapIcon : Photon.MonoBehaviour {
 		nguiPanelTransform.localPosition = Vector3.zero;
 		nguiPanelTransform.localScale = Vector3.one;
 		
-		MiscUtils.SetLayerRecursively(nguiPanel, LayerMask.NameToLayer("MinimapActive"));
+		nguiPanel.transform.SetLayer(LayerMask.NameToLayer("MinimapActive"));
 		
 		selection.GetComponent<UISprite>().spriteName = "SelectCursorComputer";
 		

@@ -236,7 +236,7 @@ namespace Character.Animation.EventFilter
                             }
                         }
                         // This only activates a layer; nothing in this component deactivates it.
-                        AnimationEventFilter.Get(_gameObject).ActivateLayer(_animationEventLayerName);
+                        AnimationEventLayer.Get(_gameObject).SetActiveLayer(_animationEventLayerName, true);
                     }
                 }
             }

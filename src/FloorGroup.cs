@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// An entry of FloorGroups.floorGroupList.
+/// </summary>
+[Serializable]
+public class FloorGroup
+{
+}

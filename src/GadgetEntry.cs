@@ -1,0 +1,7 @@
+/// <summary>
+/// A gadget in the loadout menu.
+/// </summary>
+public class GadgetEntry : ItemEntry
+{
+	public GadgetType gadgetType;
+}

@@ -1,0 +1,21 @@
+// Stand-in for NGUI: TweenScale, tweens the local scale of its object.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	protected override void OnUpdate(float factor)
+	{
+		transform.localScale = Vector3.Lerp(from, to, factor);
+	}
+
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+	{
+		TweenScale comp = Begin<TweenScale>(go, duration);
+		comp.from = go.transform.localScale;
+		comp.to = scale;
+		return comp;
+	}
+}
