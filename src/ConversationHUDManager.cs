@@ -98,7 +98,7 @@ public class ConversationHUDManager : MonoBehaviour {
             // coop, or while in map view, so the dialog panel stays off in those cases.
             if ((GameInfo.IsSingle() && GameInfo.gameRole == GameRole.MC) ||
                 (GameInfo.IsMulti() && GameInfo.gameRole == GameRole.MC && GameInfo.IsOnlyPlayerInCoop) ||
-                (GameInfo.IsMulti() && GameInfo.gameRole == GameRole.MC && GameInfo.MCGameView == MCGameView.MapView))
+                (GameInfo.IsMulti() && GameInfo.gameRole == GameRole.MC && GameInfo.MCGameView == MCView.MapView))
             {
                 EnableDisableDialog(false);
             }

@@ -84,7 +84,7 @@ public class ConversationHandler : Photon.MonoBehaviour
                 return;
             }
 
-            PlayerControls.instance.ShowHideHackerView(active ? PlayerControls.MCInterfaceState.HackingView : PlayerControls.MCInterfaceState.DesktopView, false);
+            PlayerControls.instance.ShowHideHackerView(active ? PlayerControls.MCInterfaceState.Enabled : PlayerControls.MCInterfaceState.Disabled, false);
 
             AgentCameraController.instance.gameObject.SetActive(active);
             ConversationHUDManager.instance.gameObject.SetActive(active);

@@ -202,7 +202,7 @@ public static class GameInfoHelper
                 // The MC's agent is the Player that is not owned locally, and it is looked for
                 // only in the multiplayer view; in any other view this falls through to the error
                 // and returns null.
-                if (GameInfo.MCGameView == MCGameView.MultiPlayerView && !agents[i].GetPhotonView().isMine)
+                if (GameInfo.MCGameView == MCView.MultiPlayerView && !agents[i].GetPhotonView().isMine)
                 {
                     return agents[i];
                 }

@@ -120,7 +120,7 @@ public class NetworkViewSaveData : MonoBehaviour
         for (int i = 0; i < loadedData.Count; i++)
         {
             var loadedNodeInfo = SaveSerialization.DecodeSaveData(loadedData[i]);
-            string nodeId = loadedNodeInfo[NetworkViewIconInfo.SavedData.id.ToString()];
+            string nodeId = loadedNodeInfo[NetworkViewIconSavedData.id.ToString()];
 
             var netWorkIconInfo = nvLayout.Where(x => x.id == nodeId).FirstOrDefault();
 

@@ -66,12 +66,12 @@ public class PCLoginHUD : MonoBehaviour
 		
 		PCInteractableObject pcInteractableObject = MiscUtils.GetFirstInteractableObjectByTag<PCInteractableObject>(currentPCTag);
 		// An unhacked PC shows the login window; a hacked one goes straight to the inbox.
-		if(pcInteractableObject.HackState == EHackingGUI.HackState.NOT_HACKED)
+		if(pcInteractableObject.HackState == PCInteractableObject.PCHackStates.Normal)
 		{			
 			NGUITools.SetActive(emailManager.gameObject, false);			
 			NGUITools.SetActive(welcomeLogInWindow, true);					
 			
-			if(networkViewIconInfoPC.nodeState == EHackingGUINode.Node_State.LOCKED)
+			if(networkViewIconInfoPC.nodeState == NetworkViewIconInfo.NodeState.Hacked)
 			{						
 				_currentpassword = networkViewIconInfoPC.GetPCPassword();
 				NGUITools.SetActive(passwordMessageGO, true);

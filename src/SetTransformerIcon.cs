@@ -40,9 +40,9 @@ public class SetTransformerIcon : SetMapIcon
 
             switch (io.State)
             {
-                case TransformerIObject.TransformState.Normal:
+                case TransformerIObject.TransformState.Default:
                     break;
-                // Colour is set every frame from the state; Normal and Hacked leave the sprite
+                // Colour is set every frame from the state; Default and Hacked leave the sprite
                 // colour unchanged.
                 case TransformerIObject.TransformState.Overloaded:
                     currentMarker.GetComponent<UISprite>().color = Color.yellow;
@@ -72,8 +72,8 @@ public class SetTransformerIcon : SetMapIcon
     protected override bool IsAlternateState()
     {
         var io = interactableObject as TransformerIObject;
-        // Any state except Normal counts as alternate, including Hacked, Overloaded and Fired.
-        if (io != null && io.State != TransformerIObject.TransformState.Normal)
+        // Any state except Default counts as alternate, including Hacked, Overloaded and Fired.
+        if (io != null && io.State != TransformerIObject.TransformState.Default)
             return true;
         return false;
     }

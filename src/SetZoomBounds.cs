@@ -13,7 +13,7 @@ public class SetZoomBounds : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(GameInfo.gameRole == GameRole.MC) {
-			if(HackersControls.instance.activeMCView == HackersControls.ActiveMCView.NETWORKVIEW) {
+			if(HackersControls.instance.activeMCView == MC_View.NetworkView) {
 				zoom.maxzoom = zoomBounds.maxZoom;
 				zoom.minzoom = zoomBounds.minZoom;
 				zoom.zoomScale = zoomScale;

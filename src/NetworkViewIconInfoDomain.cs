@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Domain node; each domain starts an island of the network.
+/// </summary>
+public class NetworkViewIconInfoDomain : NetworkViewIconInfo
+{
+}

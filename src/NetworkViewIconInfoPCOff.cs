@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A computer that is switched off.
+/// </summary>
+public class NetworkViewIconInfoPCOff : NetworkViewIconInfo
+{
+}
