@@ -187,7 +187,7 @@ public class PlayCutscene : Photon.MonoBehaviour
         {
             if (_briefingMovieAudio)
             {
-                _briefingMovieAudio.FadeOut(2f, stopPlaying:true);
+                _briefingMovieAudio.FadeOut(2f, stopWhenDone:true);
             }
             
             if (LevelTransition.instance == null)
@@ -258,7 +258,7 @@ public class PlayCutscene : Photon.MonoBehaviour
 
                     if (_briefingMovieAudio != null)
                     {
-                        _briefingMovieAudio.FadeOut(2f, stopPlaying:true);
+                        _briefingMovieAudio.FadeOut(2f, stopWhenDone:true);
                     }
                 }
                 else

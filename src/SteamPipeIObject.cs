@@ -355,7 +355,7 @@ public class SteamPipeIObject : InteractableObject, ISpyTaggable
     private void FireValve()
     {
         particleEffect.Play();
-        JallaTecSourceInstance instance = JallaTec.Factory.NewWithHighestPriority(explosionSound, transform.position, null);
+        JallaTec.Factory instance = JallaTec.Factory.NewWithHighestPriority(explosionSound, transform.position, null);
         instance.SetTemplate("HAZARD");
         instance.SetAudioBus(AudioBusManager.GetLevelSFXBus());
         instance.InstantiateAndPlay();

@@ -265,7 +265,7 @@ public class TransformerIObject : InteractableObject, ISpyTaggable
     private void TriggerFireEffect(Transform lightningTarget)
     {
         SetParticlesActive(true);
-        JallaTecSourceInstance instance = JallaTec.Factory.NewWithHighestPriority(explosionSound, transform.position, null);
+        JallaTec.Factory instance = JallaTec.Factory.NewWithHighestPriority(explosionSound, transform.position, null);
         instance.SetTemplate("HAZARD");
         instance.SetAudioBus(AudioBusManager.GetLevelSFXBus());
         instance.InstantiateAndPlay();
