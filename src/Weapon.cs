@@ -47,7 +47,14 @@ public class Weapon : Photon.MonoBehaviour
 	public float noiseRange = 40f;
 	public float silencedNoiseRange = 8f;
 
-	public GameObject CurrentWeaponController { get; private set; }
+	/// <summary>
+	/// The model of the current weapon type.
+	/// </summary>
+	public GameObject CurrentWeaponController
+	{
+		get { return weaponControllers[(int)weaponType]; }
+	}
+
 	public AmmunitionType chamberedRound { get; private set; }
 	public bool SlideOpen { get; private set; }
 	public bool Automatic { get; private set; }
@@ -92,7 +99,6 @@ public class Weapon : Photon.MonoBehaviour
 		{
 			weaponControllers[i].SetActive(i == (int)weaponType);
 		}
-		CurrentWeaponController = weaponControllers[(int)weaponType];
 
 		GunAttachments gunAttachments = CurrentWeaponController.GetComponent<GunAttachments>();
 		for (int i = 0; i < equippedAttachments.Count; i++)
@@ -104,7 +110,7 @@ public class Weapon : Photon.MonoBehaviour
 
 	/// <summary>
 	/// Makes the weapon one a character carries rather than a pickup. Every caller passes an empty
-	/// string.
+	/// string, which changes nothing.
 	/// </summary>
 	public void InitInventoryWeapon(string weaponName)
 	{
