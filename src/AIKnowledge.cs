@@ -225,7 +225,7 @@ public class AIKnowledge : Photon.MonoBehaviour {
 		Vector3 investigationDirection = MiscUtils.NormalizeXZ(point - transform.position);
 		// locomotionController and behaviourController are only set on the server, so these calls
 		// require the server.
-		locomotionController.TurnTo(investigationDirection, lookAround:true);
+		locomotionController.TurnTo(investigationDirection);
 		curiousInvestigation = true;
 		behaviourController.ManualInterrupt();
 	}

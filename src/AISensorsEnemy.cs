@@ -49,7 +49,7 @@ public class AISensorsEnemy : AISensors {
 		// In combat any noise with a known source refreshes that character's memory before the
 		// type checks below, so alarming-noise handling can still update a target it then ignores.
 		if ( noise.character != null && knowledge.IsInCombat() ) {
-			ProcessCharacterMemory(noise.character, force: true);
+			ProcessCharacterMemory(noise.character, forced: true);
 		}
 
 		if ( noise.noiseType == NoiseType.Alarming ) {
@@ -60,7 +60,7 @@ public class AISensorsEnemy : AISensors {
 			// Same-faction sources never become targets, but the alarming investigation below is
 			// still requested for them.
 			if ( !IsCharacterFromAIFaction(noise) ) {
-				ForceTarget(noise.character, forceAwareness: true);
+				ForceTarget(noise.character, forceCombat: true);
 				// lint:ignore LAA1002
 				Vector3 from = MiscUtils.NoiseDirection(gameObject, noise.character == null ? noise.position : noise.character.transform.position);
 				animationController.EnterCombatNoise(from);
@@ -157,7 +157,7 @@ public class AISensorsEnemy : AISensors {
 
 		// Memory is refreshed and sorted first so the lookup below finds this character; if it
 		// still is missing, the event is only logged.
-		ProcessCharacterMemory(character, force: true);
+		ProcessCharacterMemory(character, forced: true);
 		knowledge.SortKnowCharacters();
 		CharacterMemory memory = knowledge.knownCharacters.Find(x => (x.gameObject == character));
 		if ( memory != null ) {
@@ -263,7 +263,7 @@ public class AISensorsEnemy : AISensors {
 	}
 
 	public override void OnImpact( GameObject shooter ) {
-		ForceTarget(shooter, forceAwareness: true);
+		ForceTarget(shooter, forceCombat: true);
 	}
 
 	public override void OnPartialAwareness() {
@@ -278,9 +278,9 @@ public class AISensorsEnemy : AISensors {
 
 	public override void OnFullAwareness() {
 		base.OnFullAwareness();
-		// Full awareness targets the player without forcing awareness, unlike impacts and bullet
+		// Full awareness targets the player without forcing combat, unlike impacts and bullet
 		// passbys.
-		ForceTarget(player, forceAwareness: false);
+		ForceTarget(player, forceCombat: false);
 	}
 
 	public override void OnBulletPassby( GameObject shooter ) {
@@ -288,7 +288,7 @@ public class AISensorsEnemy : AISensors {
 			return;
 		}
 
-		ForceTarget(shooter, forceAwareness: true);
+		ForceTarget(shooter, forceCombat: true);
 		// lint:ignore LAA1002
 		Vector3 from = MiscUtils.NoiseDirection(gameObject, shooter.transform.position);
 		animationController.EnterCombatNoise(from);

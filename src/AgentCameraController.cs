@@ -161,7 +161,7 @@ public class AgentCameraController : Photon.MonoBehaviour
     Vector3 prevPosition;
     Vector2 _prevV2Rotation;
 
-    CameraProperties _currentDialogCameraProperties = null;
+    CameraProperties _currentDialogCameraProperties;
 
     /// <summary>
     /// Picks the camera mode by priority: lockpicking, dialogue, zoom, then the third-person

@@ -29,7 +29,7 @@ public class AlarmAudio : MonoBehaviour
 
 		// Level ambience only resumes when the alarm is safe and no dialogue is running; every
 		// other state fades it over 0.2 seconds.
-		if ( alarmState == AlarmInteractable.AlarmStates.Safe && ConversationHandler.IsInDialog() == false)
+		if ( alarmState == AlarmInteractable.AlarmStates.Off && ConversationHandler.IsInDialog() == false)
 		{
 			levelSound.Activate();
 		}

@@ -345,7 +345,7 @@ public class AlarmInteractable : SecurityKeyPad, ISpyTaggable
         if (SpyTagHelper.AssertHelperExists(spyTagHelper))
         {
             DisableFlashingAlarm();
-            spyTagHelper.HandleOnTagged(null, inServer: true, typeOfAction: SpyTagHelper.TypeOfAction.Confirmation);
+            spyTagHelper.HandleOnTagged(null, playBark: true, typeOfAction: SpyTagHelper.TypeOfAction.Confirmation);
         }
     }
 

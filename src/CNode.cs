@@ -92,8 +92,8 @@ public class CNode
 			return 0f; // To be safe
 		var parsingUnits = Structure.Meta.ParsingTimeUnit;
 		switch (parsingUnits) {
-		case CNodeStructureMeta.TimeUnit.ms:
-			// Values are stored in milliseconds when the structure is set to ms, e.g. 2500 gives
+		case CNodeStructureMeta.TimeUnit.Milliseconds:
+			// Values are stored in milliseconds when the structure is set to Milliseconds, e.g. 2500 gives
 			// 2.5 s.
 			return p.FloatValue * 0.001f;
 		default:

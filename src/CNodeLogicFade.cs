@@ -26,13 +26,13 @@ public class CNodeLogicFade : CNodeLogic {
 		if ( PlaybackContext.IsLocal == false ) 
 		{
 			if ( GameInfo.gameRole == GameRole.MC && PlaybackContext.NodeStructure.Meta.ShowCinematicForHacker && PlaybackContext.IsDisplayed ) {
-				var direction = Node.TypeName == CName.FadeIn ? FadeScreen.Direction.In : FadeScreen.Direction.Out;
+				var direction = Node.TypeName == CName.FadeIn ? FadeScreen.Direction.FromColor : FadeScreen.Direction.ToColor;
                 ScreenEffects.FadeScreen.Fade(direction, _duration, Color.black);
             }
 		}
         else 
 		{
-			var direction = Node.TypeName == CName.FadeIn ? FadeScreen.Direction.In : FadeScreen.Direction.Out;
+			var direction = Node.TypeName == CName.FadeIn ? FadeScreen.Direction.FromColor : FadeScreen.Direction.ToColor;
 			ScreenEffects.FadeScreen.Fade(direction, _duration, Color.black);
 		}
 		

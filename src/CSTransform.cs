@@ -78,4 +78,12 @@ public static class CSTransform
 		Vector3 scale = new Vector3(transform.localScale.x, transform.localScale.y, z);
 		transform.localScale = scale;
 	}
+
+	/// <summary>
+	/// The topmost transform above this one (itself when it has no parent).
+	/// </summary>
+	public static Transform GetTopParent(this Transform transform)
+	{
+		return transform.root;
+	}
 }

@@ -8,7 +8,7 @@ public static class CameraExtensions
     static float clickTime;
     static float delay = 0.3f;
     //Check if camera selected by checking if mouseclick was in the camera space
-    public static bool ClickedInCameraRegion(Camera camera)
+    public static bool ClickedInCameraRegion(this Camera camera)
     {
         bool quickClick = false;
 
@@ -37,7 +37,7 @@ public static class CameraExtensions
         return false;
     }
 
-    public static Ray MousePosRelativeToCam(Camera cam)
+    public static Ray MousePosRelativeToCam(this Camera cam)
     {
         return cam.ScreenPointToRay(Input.mousePosition);
     }

@@ -120,7 +120,7 @@ public class FallingController : Photon.MonoBehaviour
             }
             else if (this.fallDistance > hardFallDistance)
             {
-                this.health.FallDamage(fallSpeed);
+                this.health.FallDamage(fallSpeed, false);
 
                 // Put bold animation for fall. 
                 this.animationController.StartLanding(true);
@@ -130,7 +130,7 @@ public class FallingController : Photon.MonoBehaviour
                 //No damage for short falls.
 
                 //Start normal landing
-                this.animationController.StartLanding();
+                this.animationController.StartLanding(false);
             }
         }
     }

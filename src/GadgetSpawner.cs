@@ -9,8 +9,7 @@ public class GadgetSpawner : SpawnerBase {
 
 	public override GameObject Spawn()
 	{
-		// This spawns the gun prefab, not a path built from gadgetsPrefabPath and gadgetType.
-		GameObject newLootGO = PhotonNetwork.Instantiate ("Items/Weapons/Gunprefab", transform.position,
+		GameObject newLootGO = PhotonNetwork.Instantiate (gadgetsPrefabPath + gadgetType, transform.position,
 		                                                  transform.rotation, 0);
 		
 		InteractableObjectTrigger colScript = newLootGO.GetComponentInChildren<InteractableObjectTrigger>();
@@ -21,6 +20,10 @@ public class GadgetSpawner : SpawnerBase {
 		SaveManager.SetGuid(newLootGO.GetComponent<InteractableObject>(), "Dynamic");
 
 		return newLootGO;
+	}
+
+	public override void Init ()
+	{
 	}
 
 }

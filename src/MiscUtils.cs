@@ -67,6 +67,20 @@ public static class MiscUtils
 	}
 
 	/// <summary>
+	/// The first T on the object or on one of its parents, going up.
+	/// </summary>
+	public static T GetComponentInParents<T>(this GameObject gameObject) where T : Component
+	{
+		for (Transform t = gameObject.transform; t != null; t = t.parent)
+		{
+			T component = t.GetComponent<T>();
+			if (component != null)
+				return component;
+		}
+		return null;
+	}
+
+	/// <summary>
 	/// root and every object below it.
 	/// </summary>
 	public static GameObject[] GetAllInHierarchy(GameObject root, bool includeInactive = false)

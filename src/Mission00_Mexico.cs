@@ -912,7 +912,7 @@ public class Mission00_Mexico : ObjectivesStory, IDisposable
 
     void OnAlarmStateSwitched(AlarmInteractable.AlarmStates newState)
     {
-        if (newState == AlarmInteractable.AlarmStates.ON)
+        if (newState == AlarmInteractable.AlarmStates.On)
         {
             MissionDoneScreenManager.instance.ScreenHasFinished += DelayedReloadGame;
             MissionDoneScreenManager.instance.EnableScreen(MissionDoneScreenManager.ScreenReason.TutorialAlarm);

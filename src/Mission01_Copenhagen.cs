@@ -21,7 +21,7 @@ public class Mission01_Copenhagen : ObjectivesStory
                 LocalStoryDictionary.instance.SetVariable("ServerEmailRandomiser", Random.Range(1, 4));
                 // Counts the intel pickups in the first level only. Each later level adds its own
                 // count, so after Christiansborg the value is the total over all three levels.
-                LocalStoryDictionary.instance.SetVariable("TotalIntelObjects", FindObjectsOfType<IntelPickupIObject>().Length);
+                LocalStoryDictionary.instance.SetVariable("TotalIntelObjects", UnityEngine.Object.FindObjectsOfType<IntelPickupIObject>().Length);
 
                 ObjectivesScript.AddGoal("ReachLibraryGarden", LocalizationGUI.instance.GetLocalizedText("CopenhagenReachLibraryGarden"), Objective.Status.Active, Objective.Owner.Agent, false, 1000, true);
                 AddObjectiveMarker(1, "ReachLibraryGarden", MiscUtils.GetFirstInteractableObjectByTag("LevelTransition").gameObject, MarkerHandler.ObjectiveType.Primary);
@@ -57,7 +57,7 @@ public class Mission01_Copenhagen : ObjectivesStory
             }
             else if (GameInfo.GetLevelName() == "Mission01_Slotsholmen")
             {
-                LocalStoryDictionary.instance.SetVariable("TotalIntelObjects", LocalStoryDictionary.instance.GetInt("TotalIntelObjects") + FindObjectsOfType<IntelPickupIObject>().Length);
+                LocalStoryDictionary.instance.SetVariable("TotalIntelObjects", LocalStoryDictionary.instance.GetInt("TotalIntelObjects") + UnityEngine.Object.FindObjectsOfType<IntelPickupIObject>().Length);
 
                 UpdateGoal("ReachLibraryGarden", Objective.Status.Completed);
                 
@@ -90,7 +90,7 @@ public class Mission01_Copenhagen : ObjectivesStory
             }
             else if (GameInfo.GetLevelName() == "Mission01_Christiansborg")
             {
-                LocalStoryDictionary.instance.SetVariable("TotalIntelObjects", LocalStoryDictionary.instance.GetInt("TotalIntelObjects") + FindObjectsOfType<IntelPickupIObject>().Length);
+                LocalStoryDictionary.instance.SetVariable("TotalIntelObjects", LocalStoryDictionary.instance.GetInt("TotalIntelObjects") + UnityEngine.Object.FindObjectsOfType<IntelPickupIObject>().Length);
 
                 UpdateGoal("InfiltrateChristiansborg", Objective.Status.Completed);
 
@@ -135,7 +135,7 @@ public class Mission01_Copenhagen : ObjectivesStory
         // play on after a participant is dead. Only the first matching trigger is handled.
         if (sender.GetComponent<AIConversationInfo>().BindName == "PoliceDanishStreetFlanker01" || sender.GetComponent<AIConversationInfo>().BindName == "PoliceDanishStreetFlanker02")
         {
-            foreach (ConversationSceneTrigger trigger in FindObjectsOfType<ConversationSceneTrigger>())
+            foreach (ConversationSceneTrigger trigger in UnityEngine.Object.FindObjectsOfType<ConversationSceneTrigger>())
             {
                 if (trigger.gameObject.name == "ConversationTrigger PoliceExterior")
                 {

@@ -393,7 +393,7 @@ public class Mission03_Warsaw : ObjectivesStory
 
 	public void TurnGuestWingPublic()
 	{
-		SecurityZone[] zones = Array.ConvertAll (FindObjectsOfType(typeof(SecurityZone)), item => item as SecurityZone);
+		SecurityZone[] zones = Array.ConvertAll (UnityEngine.Object.FindObjectsOfType(typeof(SecurityZone)), item => item as SecurityZone);
 		for( int i = 0; i < zones.Length; i++ )
 		{
 			if (zones[i].name == "Security Zone Upper Guest Wing")

@@ -133,7 +133,7 @@ public class Mission09_Cyprus : ObjectivesStory
 			{
 				// Outside the escape, the level's scripted radio triggers are switched off so
 				// their messages do not play.
-				var radios = FindObjectsOfType<RadioMessageTrigger>();
+				var radios = UnityEngine.Object.FindObjectsOfType<RadioMessageTrigger>();
 				foreach (var item in radios)
 				{
 					item.gameObject.SetActive(false);
@@ -331,7 +331,7 @@ public class Mission09_Cyprus : ObjectivesStory
 		// The done flag stops the conversation wait from being released twice.
 		if(LocalStoryDictionary.instance.GetBool("KBE_ESCAPE_ACTIVE") && !LocalStoryDictionary.instance.GetBool("TantalusBravo_Done"))
 		{
-			var ais = FindObjectsOfType<AIConversationInfo>().Where(ai => ai.BindName.StartsWith("TantalusBravo")).Select(ai => ai.GetComponent<AIKnowledge>()).ToArray();
+			var ais = UnityEngine.Object.FindObjectsOfType<AIConversationInfo>().Where(ai => ai.BindName.StartsWith("TantalusBravo")).Select(ai => ai.GetComponent<AIKnowledge>()).ToArray();
 			foreach (var ai in ais)
 				ai.waitingForConversation = false;
 			LocalStoryDictionary.instance.SetVariable("TantalusBravo_Done", true);
@@ -364,7 +364,7 @@ public class Mission09_Cyprus : ObjectivesStory
 			
 			// Waypoints are matched to controllers by position in the array, so "WP
 			// StandDownTantalus 1", 2, 3... must exist for as many controllers as are found.
-			var wpcs = FindObjectsOfType<AIConversationInfo>().Where(ai => ai.BindName.StartsWith("TantalusAlpha") || ai.BindName.StartsWith("TantalusCharlie")).Select(ai => ai.GetComponent<WaypointController>()).ToArray();
+			var wpcs = UnityEngine.Object.FindObjectsOfType<AIConversationInfo>().Where(ai => ai.BindName.StartsWith("TantalusAlpha") || ai.BindName.StartsWith("TantalusCharlie")).Select(ai => ai.GetComponent<WaypointController>()).ToArray();
 			Debug.LogError("Tantalus alpha and charlie waypoint controllers: " + wpcs.Length);
 			for (int i = 0; i < wpcs.Length; i++)
 				wpcs[i].SetNewPatrolPath(FindWaypoint("WP StandDownTantalus " + (i + 1)));

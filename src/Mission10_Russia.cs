@@ -94,7 +94,7 @@ public class Mission10_Russia : ObjectivesStory
             if (LocalStoryDictionary.instance.GetInt("RussiaExteriorKillcount") < 5)
             {
                 // Deactivate RadioMessageTrigger GrishinPA_PatrolNeutralised
-                RadioMessageTrigger[] triggers = FindObjectsOfType<RadioMessageTrigger>();
+                RadioMessageTrigger[] triggers = UnityEngine.Object.FindObjectsOfType<RadioMessageTrigger>();
                 for (int i = 0; i < triggers.Length; i++)
                 {
                     if (triggers[i].gameObject.name == "RadioMessageTrigger GrishinPA_PatrolNeutralised")
@@ -175,7 +175,7 @@ public class Mission10_Russia : ObjectivesStory
                 RadioMessageTrigger.PlayRadioMessage("GrishinPA_Intruder");
 
                 // Pricks now patrol excitedly.
-                AILocomotionController[] allAIs = FindObjectsOfType<AILocomotionController>();
+                AILocomotionController[] allAIs = UnityEngine.Object.FindObjectsOfType<AILocomotionController>();
                 for (int i = 0; i < allAIs.Length; i++)
                 {
                     allAIs[i].agitatedPatrol = true;

@@ -358,7 +358,7 @@ public class Mission_KBEHQ : ObjectivesStory
 
 					// objectives
 					ObjectivesScript.AddGoal("StartNextMission", LocalizationGUI.instance.GetLocalizedText("HQStartNextMission"),Objective.Status.Active, Objective.Owner.Both, false, 0, true);
-					AddObjectiveMarker(1, "StartNextMission", FindObjectOfType<TriggerMissionSelectionHUD>().gameObject, MarkerHandler.ObjectiveType.Primary);	
+					AddObjectiveMarker(1, "StartNextMission", UnityEngine.Object.FindObjectOfType<TriggerMissionSelectionHUD>().gameObject, MarkerHandler.ObjectiveType.Primary);	
 			
 					ObjectivesScript.AddGoal("SpeakToJosiah", LocalizationGUI.instance.GetLocalizedText("HQSpeakToJosiah"),Objective.Status.Active, Objective.Owner.Agent, true, 0, true);
 					AddObjectiveMarker(2, "SpeakToJosiah", ConversationBindNames.Instance.GetParticipantFromBindName("Josiah").GameObject, MarkerHandler.ObjectiveType.Secondary);
@@ -367,10 +367,10 @@ public class Mission_KBEHQ : ObjectivesStory
                     ObjectivesScript.AddGoal("SpeakToRadko", LocalizationGUI.instance.GetLocalizedText("HQSpeakToRadko"), Objective.Status.Active, Objective.Owner.Agent, true, 0, true);
                     AddObjectiveMarker(4, "SpeakToRadko", ConversationBindNames.Instance.GetParticipantFromBindName("Radko").GameObject, MarkerHandler.ObjectiveType.Secondary);
 
-                    // The DialogueName.HQ folder never gets a Daniel goal. HQMission03 gets its
+                    // The HQMission01 folder never gets a Daniel goal. HQMission03 gets its
                     // own rec-room text. Every other folder gets the standard text. The
                     // SpeakToDaniel id stays the same, so Timer completes either version.
-                    if (InfoLevel.instance.dialogueFolder != InfoLevel.DialogueName.HQ &&
+                    if (InfoLevel.instance.dialogueFolder != InfoLevel.DialogueName.HQMission01 &&
                         InfoLevel.instance.dialogueFolder != InfoLevel.DialogueName.HQMission03 )
                     {
 					    ObjectivesScript.AddGoal("SpeakToDaniel", LocalizationGUI.instance.GetLocalizedText("HQSpeakToDaniel"),Objective.Status.Active, Objective.Owner.Agent, true, 0, true);

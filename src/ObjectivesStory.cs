@@ -232,7 +232,7 @@ public class ObjectivesStory : ObjectivesScript
                         //Change public space indicators visability.
                         SecurityZoneManager.OverrideSecurityLevels(SecurityLevel.LowSecurity);  // Set all security zones to LowSecurity.
 
-                        SecurityZoneVisualisation[] securityZoneVisualisations = FindObjectsOfType<SecurityZoneVisualisation>();
+                        SecurityZoneVisualisation[] securityZoneVisualisations = UnityEngine.Object.FindObjectsOfType<SecurityZoneVisualisation>();
                         foreach (var securityZone in securityZoneVisualisations)
                         {
                             securityZone.IsDeactivated = true;

@@ -66,12 +66,12 @@ namespace Assets.Resources.Scripts.Internal.Playback.Nodes
                     outputName = InfoLevel.instance.dialogueFolder == Node.GetParameter(CName.MissionNumber).AsEnumValue<InfoLevel.DialogueName>() ? CName.True : CName.False;
                     break;
                 case CName.PlayerCharacter:
-                    // The role chooses the outlet: MC maps to Agent47, any other role to
-                    // MolotovGuy_LowProfile.
-                    outputName = GameInfo.gameRole == GameRole.MC ? CName.Agent47 : CName.MolotovGuy_LowProfile;
+                    // The role chooses the outlet: MC maps to Hacker, any other role to
+                    // Katya.
+                    outputName = GameInfo.gameRole == GameRole.MC ? CName.Hacker : CName.Katya;
                     break;
                 case CName.PlayerOutfit:
-                    outputName = IsLowProfile() ? CName.TTT03_00_LowProfile : CName.BetterSuit;
+                    outputName = IsLowProfile() ? CName.LowProfile : CName.BetterSuit;
                     break;
                 case CName.CheckStoryInteger:
                     outputName = GetRelationName(Node.GetParameter(CName.Amount).IntegerValue, GlobalStoryDictionary.instance.GetInt(Node.GetParameter(CName.Flag).EnumStringValue));
