@@ -445,7 +445,7 @@ public class NetworkViewIconInfo : Photon.MonoBehaviour
 		}
 		else if (node.IsDisconnected())
 		{
-			node.buttonSprite.color = Color.gray;
+			node.buttonSprite.color = new Color(0.5f, 0.5f, 0.5f, 1f);
 		}
 		else
 		{

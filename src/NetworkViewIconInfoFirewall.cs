@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Firewall node. The hacker passes it once it is hacked; its locks (NetworkViewIconInfoFirewallLock)
-/// open the firewall tool. The hacked state is kept the same on every player's node.
+/// Firewall node. The hacker passes it once it is hacked; its locks
+/// (NetworkViewIconInfoFirewallLock) open the firewall tool. The hacked state is kept the same on
+/// every player's node.
 /// </summary>
 public class NetworkViewIconInfoFirewall : NetworkViewIconInfo
 {

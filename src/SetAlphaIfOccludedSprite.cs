@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -22,9 +23,12 @@ public class SetAlphaIfOccludedSprite : MonoBehaviour
 			return;
 		}
 
+		// A collider nearer than the object, and not one of its own, hides it.
+		Vector3 from = Camera.main.transform.position;
+		Vector3 toObject = objectToCheckPos.position - from;
 		RaycastHit hit;
-		bool isOccluded = Physics.Linecast(Camera.main.transform.position, objectToCheckPos.position, out hit)
-			&& !hit.transform.IsChildOf(objectToCheckPos);
+		bool isOccluded = Physics.Raycast(from, toObject, out hit) && hit.distance < toObject.magnitude
+			&& Array.IndexOf(objectToCheckPos.GetComponentsInChildren<Collider>(), hit.collider) < 0;
 		sprite.alpha = isOccluded ? occludedAlpha : 1f;
 	}
 }
