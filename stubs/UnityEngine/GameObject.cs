@@ -161,6 +161,7 @@ namespace UnityEngine
 					if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)
 						AddComponent(needed);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			FillSerializedFields(c, 0);
 			Attach(c);
 			if (m_Running)
 				c.Activate();

@@ -136,6 +136,36 @@ namespace UnityEngine
 			}
 		}
 
+		// As Unity's serializer does for a new script object: a serialized field of the game's that is
+		// null gets an empty value (string "", empty array or List, a new [Serializable] object).
+		internal static void FillSerializedFields(object obj, int depth)
+		{
+			for (Type t = obj.GetType(); t != null && !IsEngineBase(t); t = t.BaseType)
+			{
+				if (!IsScriptType(t))
+					continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
+						|| typeof(Object).IsAssignableFrom(ft) || ft.IsValueType || !IsCopyable(ft, true) || f.GetValue(obj) != null)
+						continue;
+					if (ft == typeof(string))
+						f.SetValue(obj, "");
+					else if (ft.IsArray)
+						f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType)
+						f.SetValue(obj, Activator.CreateInstance(ft));
+					else if (depth < k_MaxDepth)
+					{
+						object value = CreateBlank(ft);
+						FillSerializedFields(value, depth + 1);
+						f.SetValue(obj, value);
+					}
+				}
+			}
+		}
+
 		static bool IsCopyable(Type t, bool script)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || typeof(Object).IsAssignableFrom(t))

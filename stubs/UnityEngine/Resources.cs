@@ -26,7 +26,8 @@ namespace UnityEngine
 			return (T)Load(path, typeof(T));
 		}
 
-		// A registered asset, else a data file as a TextAsset, else for art a blank placeholder named after the path;
+		// A registered asset, else a data file as a TextAsset, else for art or a settings asset a blank placeholder
+		// named after the path (its serialized fields empty, as a new asset's are);
 		// a prefab (GameObject or component) that is not there is null with an error, as for a wrong path.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -59,6 +60,7 @@ namespace UnityEngine
 				if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 					return null;
 				loaded = (Object)Activator.CreateInstance(type, true);
+				Object.FillSerializedFields(loaded, 0);
 				loaded.name = Path.GetFileName(path);
 			}
 			if ((object)loaded != null)

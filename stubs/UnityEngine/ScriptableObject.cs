@@ -7,7 +7,9 @@ namespace UnityEngine
 	{
 		public static ScriptableObject CreateInstance(Type type)
 		{
-			return (ScriptableObject)Activator.CreateInstance(type, true);
+			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			FillSerializedFields(so, 0);
+			return so;
 		}
 
 		public static T CreateInstance<T>() where T : ScriptableObject
