@@ -248,13 +248,13 @@ public abstract class AIData
 	}
 
 	/// <summary>
-	/// Walks the saved orders in index order, but resultOrder is overwritten on each pass, so the
-	/// return value depends only on the last entry. Any parse error is logged and whatever is built
-	/// so far is returned.
+	/// Walks the saved orders in index order and links them back into their follow-up chain. Any
+	/// parse error is logged and whatever is built so far is returned.
 	/// </summary>
 	private Order LoadOrder( SaveDictionary aiInfo )
 	{
 		Order resultOrder = null;
+		Order lastOrder = null;
 		try
 		{
 			// The key is "ordersCount", because enum + string concatenation uses the member name.
@@ -291,21 +291,26 @@ public abstract class AIData
 				}
 				else if( type == typeof( RunToOrder ) )
 				{
-					readOrder = new PerformArrestOrder( aiInfo, orderDataName );
+					readOrder = new RunToOrder( aiInfo, orderDataName );
 				}
 				else if( type == typeof( TurnOffAlarmOrder ) )
 				{
-					readOrder = new PerformArrestOrder( aiInfo, orderDataName );
+					readOrder = new TurnOffAlarmOrder( aiInfo, orderDataName );
 				}
 				else
 				{
 					Debug.LogError( "Loading uknown order type" );
 				}
 
-				resultOrder = readOrder;
-				if( resultOrder != null )
+				if( readOrder != null )
 				{
-					resultOrder = resultOrder.followUpOrder;
+					// The saved chain is rebuilt in its order: the first order read is the head,
+					// each later one the follow-up of the one before.
+					if( resultOrder == null )
+						resultOrder = readOrder;
+					else
+						lastOrder.followUpOrder = readOrder;
+					lastOrder = readOrder;
 				}
 				else
 				{

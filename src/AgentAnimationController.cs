@@ -1005,7 +1005,7 @@ public class AgentAnimationController : Photon.MonoBehaviour
 
 		if (photonView.isMine && GameInfo.IsMulti())
 		{
-			photonView.RPC("Switch_Cover", PhotonTargets.Others, switchDistance);
+			photonView.RPC("SwitchCover", PhotonTargets.Others, switchDistance, pos, rot);
 		}
 	}
 

@@ -23,9 +23,11 @@ public class AnalyticsMB : MonoBehaviour {
         //Adding new levels
         string name = GameInfo.GetLevelName ();
         
-        // Each non-lobby scene triggers SetEvents only on its first load.
-        if (name != "Lobby" && !scenes.Contains (name)) {
-            scenes.Add (name);
+        // Each non-lobby scene runs SetEvents on every load, so its events carry its own level's
+        // prefix also when the player comes back to it.
+        if (name != "Lobby") {
+            if (!scenes.Contains (name))
+                scenes.Add (name);
             ClandestineAnalytics.SetEvents ();
            
         }

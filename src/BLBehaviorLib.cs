@@ -2,10 +2,10 @@ using Behave.Runtime;
 
 /// <summary>
 /// The AI behaviour library: the Guard and Civilian trees over the handlers of
-/// BABehaviorLib_AgentBlueprint. Each tree runs ManualInterrupt and then a priority selector over
-/// the branches, highest first; each branch is a sequence of actions in its context
-/// (Tree.ActiveContext), which tells a shared handler such as MoveTo, TurnTo, See or HasOrder what
-/// it is about.
+/// BABehaviorLib_AgentBlueprint. Each tree runs ManualInterrupt beside a priority selector over
+/// the branches, highest first, so an interrupt fails the whole tree on its next tick; each branch
+/// is a sequence of actions in its context (Tree.ActiveContext), which tells a shared handler such
+/// as MoveTo, TurnTo, See or HasOrder what it is about.
 /// </summary>
 public static class BLBehaviorLib
 {
@@ -116,7 +116,7 @@ public static class BLBehaviorLib
 	{
 		BABehaviorLib_AgentBlueprint a = (BABehaviorLib_AgentBlueprint)agent;
 		Node root = (type == TreeType.Guard) ? GuardTree(a) : CivilianTree(a);
-		return new Tree(agent, new Sequence(Act(ActionType.ManualInterrupt, a.TickManualInterruptAction), root));
+		return new Tree(agent, new Parallel(Act(ActionType.ManualInterrupt, a.TickManualInterruptAction), root));
 	}
 
 	static Node GuardTree(BABehaviorLib_AgentBlueprint a)

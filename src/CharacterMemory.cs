@@ -8,6 +8,7 @@ using UnityEngine;
 /// memory when they are of the same character: both the sort order and Equals go by the
 /// character's name, so a memory read back from a save still matches its list entry.
 /// </summary>
+[Serializable]
 public class CharacterMemory : IComparable<CharacterMemory>
 {
 	public GameObject gameObject;

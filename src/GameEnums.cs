@@ -886,15 +886,13 @@ public enum PopupBlock
 }
 
 /// <summary>
-/// Button layout of a popup. OK and CancelOK are the new-profile popup's layouts.
+/// Button layout of a popup.
 /// </summary>
 public enum PopupButton
 {
     None,
     One,
-    Two,
-    OK,
-    CancelOK
+    Two
 }
 
 public enum Race

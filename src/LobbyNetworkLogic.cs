@@ -527,6 +527,9 @@ public class LobbyNetworkLogic : Photon.MonoBehaviour
 		{
 			GameInfo.gameRole = GameRole.MC;
 			GameInfo.gameRoleID = GameRoleID.MCOne;
+			GameInfo.gameMode = GameMode.MultiCoop;
+			GameInfo.isServer = false;
+			GameInfo.isClient = true;
 		}
 	}
 	

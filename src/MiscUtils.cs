@@ -131,6 +131,8 @@ public static class MiscUtils
 		if (aiKnowledge != null) aiKnowledge.Init();
 		AIHealth aiHealth = character.GetComponent<AIHealth>();
 		if (aiHealth != null) aiHealth.Init();
+		AISensors aiSensors = character.GetComponent<AISensors>();
+		if (aiSensors != null) aiSensors.Init();
 		AIWeaponController aiWeaponController = character.GetComponent<AIWeaponController>();
 		if (aiWeaponController != null) aiWeaponController.Init();
 		BehaviourController behaviourController = character.GetComponent<BehaviourController>();
@@ -154,6 +156,8 @@ public static class MiscUtils
 		if (takedownController != null) takedownController.Init();
 		ArrestController arrestController = character.GetComponent<ArrestController>();
 		if (arrestController != null) arrestController.Init();
+		AgentLocomotionController locomotionController = character.GetComponent<AgentLocomotionController>();
+		if (locomotionController != null) locomotionController.Init();
 		ClimbController climbController = character.GetComponent<ClimbController>();
 		if (climbController != null) climbController.Init();
 

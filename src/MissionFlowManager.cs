@@ -134,7 +134,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
         }
 
         if(IsLoadingFromSave) {
-            if (GameInfo.IsSingle() && GameInfo.gameRole != GameRole.MC) {
+            if (GameInfo.IsSingle() && GameInfo.gameRole == GameRole.MC) {
                 GameInfo.gameRole = GameRole.Agent;
                 Debug.LogError("This should have been resolved previously through LoadLevelNetworked!");
             }
@@ -147,7 +147,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
 		GameObject.FindGameObjectWithTag("MissionInit").GetComponent<MissionInit>().InitiateCameras();
 
         // Generics
-        if(GameInfo.gameRole == GameRole.MC || GameInfo.IsAlnevan) {
+        if(GameInfo.gameRole == GameRole.Agent || GameInfo.IsAlnevan) {
             // A saved mission type only applies to non-transition loads with a stored type; KBE HQ
             // levels never have their mission type changed.
             if (IsLoadingFromSave && LoadingType != SaveManager.GameLoading.LevelTransition && !string.IsNullOrEmpty(SaveManager.instance.saveData.missionType))
@@ -176,7 +176,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
             // set on InfoLevel.
             FilterPlayerSpawnersby_MissionType(); //Remove patrol spawners only for ChapterMissions who has the missionType of the current Mission
 
-            if (GameInfo.gameRole == GameRole.MC) {
+            if (GameInfo.gameRole == GameRole.Agent) {
                 if(IsLoadingFromSave && LoadingType != SaveManager.GameLoading.LevelTransition) {
                     // Scene pickables are cleared first so loaded ones do not duplicate those
                     // placed in the scene.
@@ -189,7 +189,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
                 }
             }
 
-            if(GameInfo.gameRole == GameRole.MC) {
+            if(GameInfo.gameRole == GameRole.Agent) {
                 if(IsLoadingFromSave && LoadingType != SaveManager.GameLoading.LevelTransition) {
                     SaveManager.instance.LoadIntelCountInMission();
                     SaveManager.instance.LoadIntelCountInScene();
@@ -207,7 +207,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
 					InfoLevel.instance.CollectibleIntelCount = intelCount;
 					InfoLevel.instance.CollectibleIntelInScene = intelCount;
                 }
-                // Only the MC counts intel; the other player receives totals over RPC.
+                // Only the agent counts intel; the other player receives totals over RPC.
                 photonView.RPC("SyncIntelTotalCount", PhotonTargets.Others, InfoLevel.instance.CollectibleIntelCount);
 
                 if(IsLoadingFromSave && LoadingType == SaveManager.GameLoading.LevelTransition) {
@@ -216,7 +216,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
                 photonView.RPC("SyncIntelAmount", PhotonTargets.Others, InfoLevel.instance.collectibleIntelValue);
             }
 
-            if (GameInfo.gameRole == GameRole.MC) {
+            if (GameInfo.gameRole == GameRole.Agent) {
                 InstantiateSpawners();
                 InstantiateMCAgentLevelTransitionHandler();
 
@@ -232,7 +232,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
                     SaveManager.instance.LoadPlayer();
                 }
             } else {
-                // Non-MC Alnevan side spawns and initialises its own spawner, found by tag twice.
+                // The MC in Alnevan's view spawns and initialises its own avatar, found by tag twice.
                 GameObject.FindGameObjectWithTag("AgentOwnedSpawner_2").GetComponent<AlnevanSpawner>().Spawn();
                 GameObject.FindGameObjectWithTag("AgentOwnedSpawner_2").GetComponent<AlnevanSpawner>().Init();
             }
@@ -351,7 +351,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
             SyncRandomSpawners();
         }
 
-		if(GameInfo.gameRole == GameRole.MC) {
+		if(GameInfo.gameRole == GameRole.Agent) {
 			InitializeInteractableObjects();
 		}
         // Floor selector failures are logged and swallowed so the rest of the start sequence still
@@ -504,7 +504,7 @@ public class MissionFlowManager : Photon.MonoBehaviour {
 
         // Start data is saved on fresh starts and level transitions, not when resuming a save.
         if (!IsLoadingFromSave || LoadingType == SaveManager.GameLoading.LevelTransition) {
-            if (GameInfo.gameRole == GameRole.MC) {
+            if (GameInfo.gameRole == GameRole.Agent) {
                 SaveManager.instance.SaveMissionStartData();
             }
         }

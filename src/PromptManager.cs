@@ -128,7 +128,7 @@ public class PromptManager : MonoBehaviour
 			return;
 		}
 
-		currentSender = best.sender;
+		Select(best.sender);
 		List<QueuedPrompt> shown = queue.FindAll(queued => queued.sender == currentSender);
 		shown.Sort((a, b) => promptMessages.promptInfo[a.prompt].priority.CompareTo(promptMessages.promptInfo[b.prompt].priority));
 
@@ -151,8 +151,22 @@ public class PromptManager : MonoBehaviour
 
 	private void HidePrompts()
 	{
-		currentSender = null;
+		Select(null);
 		NGUITools.SetActive(promptLabel.gameObject, false);
 		NGUITools.SetActive(holdButtonIcon, false);
+	}
+
+	/// <summary>
+	/// The sender of the shown prompts is the interactable object the interact key acts on.
+	/// </summary>
+	private void Select(GameObject sender)
+	{
+		if (currentSender == sender)
+			return;
+		if (currentSender != null && currentSender.GetComponent<InteractableObject>() != null)
+			currentSender.GetComponent<InteractableObject>().MarkSelected(false);
+		currentSender = sender;
+		if (sender != null && sender.GetComponent<InteractableObject>() != null)
+			sender.GetComponent<InteractableObject>().MarkSelected(true);
 	}
 }

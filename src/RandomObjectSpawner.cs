@@ -27,7 +27,7 @@ public class RandomObjectSpawner : Photon.MonoBehaviour, ISaveGenericGuidBased
 	public void SpawnRandomly()
 	{
 		if (GameInfo.gameMode == GameMode.Single ||
-		(GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameRole.MC))
+		(GameInfo.gameMode == GameMode.MultiCoop && GameInfo.gameRole == GameRole.Agent))
 		{
 			Spawn();
 		}

@@ -24,8 +24,7 @@ public class RunToOrder : Order
 
 	public RunToOrder(SaveDictionary saveDictionary, string prefix) : base(saveDictionary, prefix)
 	{
-		// The position key read here is built differently from the one written in GetSaveData.
-		position = SaveSerialization.ParseVec3(saveDictionary, prefix + saveDictionary[Enum<SavedRunToOrder>.ToString(SavedRunToOrder.runToPosition)]);
+		position = SaveSerialization.ParseVec3(saveDictionary, prefix + Enum<SavedRunToOrder>.ToString(SavedRunToOrder.runToPosition));
 		// Invariant culture keeps a decimal point in saves whatever the system locale is.
 		stoppingDistance = float.Parse(saveDictionary[prefix + Enum<SavedRunToOrder>.ToString(SavedRunToOrder.runToStoppingDistance)], CultureInfo.InvariantCulture);
 	}

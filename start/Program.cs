@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -11,55 +12,60 @@ using UnityEngine;
 public static class Program
 {
 	// Each entry: object name, tag ("" for none), then the classes on it, created by name.
+	// The managers of every game scene (the lobby, the HQs and the missions).
 	static readonly string[][] Managers =
 	{
 		new[] { "GameConnectionManager", "GameConnectionManager", "PhotonView", "LobbyNetworkLogic", "MissionFlowManager" },
-		new[] { "LevelTransition", "", "PhotonView", "LevelTransition" },
 		new[] { "SaveManager", "SaveManager", "SaveManager" },
 		new[] { "LocalizationManager", "", "LocalizationManager", "LocalizationNetworkViewIcons", "LocalizationConversation", "LocalizationKBE_Backend", "LocalizationPrompts", "LocalizationGUI", "LocalizationTutorial" },
 		new[] { "GameOptions", "", "GameOptions", "SetupDefaultKeys" },
+		new[] { "AudioManager", "", "AudioManager" },
 		new[] { "AnalyticsMB", "", "AnalyticsMB" },
-		new[] { "SteamStatsAndAchievements", "", "PhotonView", "SteamStatsAndAchievements", "GameAchievements" },
+		new[] { "SteamStatsAndAchievements", "", "PhotonView", "SteamManager", "SteamStatsAndAchievements", "GameAchievements" },
 	};
 
-	static readonly Dictionary<string, string[][]> Scenes = new Dictionary<string, string[][]>
+	// A cutscene scene: its movie player and the scene it leads to.
+	static readonly Dictionary<string, string> Cutscenes = new Dictionary<string, string>
 	{
-		{ "StartLogo", new[] { new[] { "PlayCutscene", "", "PhotonView", "LevelSelector", "PlayCutscene" } } },
-		{ "IntroCinematic", new[] { new[] { "PlayCutscene", "", "PhotonView", "LevelSelector", "PlayCutscene" } } },
-		{ "Lobby", new[]
-			{
-				new[] { "MainMenu", "", "PhotonView", "MainMenuLobbyManager", "EarlyAccessInfo", "ClandestineVersion", "MainMenuMTC" },
-				new[] { "Profiles", "", "DropdownList", "NewProfilePopupManager", "DeleteProfileButton" },
-				new[] { "LobbyCoopMenu", "", "LobbyCoopMenu" },
-				new[] { "PopupController", "PopupWindow", "PopupController" },
-			}
-		},
-		{ "Credits", new string[0][] },
+		{ "StartLogo", "Lobby" },
+		{ "IntroCinematic", "Mission00_Mexico" },
 	};
 
-	// The managers of a mission or HQ scene: every scene that is not listed above.
+	static readonly string[][] Lobby =
+	{
+		new[] { "MainMenu", "", "PhotonView", "MainMenuLobbyManager", "EarlyAccessInfo", "Audio.Music.MainMenuMTC" },
+		new[] { "VersionLabel", "", "UILabel", "ClandestineVersion" },
+		new[] { "ProfileDropdown", "", "DropdownList" },
+		new[] { "NewProfilePopup", "", "NewProfilePopupManager" },
+		new[] { "DeleteProfileButton", "", "DeleteProfileButton" },
+		new[] { "LobbyCoopMenu", "", "LobbyCoopMenu" },
+	};
+
+	// The managers of a mission or HQ scene.
 	static readonly string[][] Mission =
 	{
 		new[] { "StoryDictionaries", "", "PhotonView", "GlobalStoryDictionary", "LocalStoryDictionary" },
 		new[] { "InfoLevel", "InfoLevel", "PhotonView", "InfoLevel", "CheatManager" },
+		new[] { "MissionInit", "MissionInit", "MissionInit" },
 		new[] { "MissionObjectiveManager", "MissionObjectiveManager", "PhotonView", "MissionObjectiveManager" },
-		new[] { "AIManager", "AIManager", "PhotonView", "AICoordinator", "HeatMapManager" },
+		new[] { "AIManager", "AIManager", "PhotonView", "AICoordinator", "HeatMapGenerator", "HeatMapManager" },
 		new[] { "PlayerControls", "PlayerControls", "PlayerControls" },
 		new[] { "Hacker", "Hacker", "PhotonView", "HackerController", "HackersControls" },
 		new[] { "NetworkViewLayout", "", "PhotonView", "NetworkViewLayout" },
 		new[] { "ConversationHandler", "", "PhotonView", "ConversationHandler" },
 		new[] { "CheckPointManager", "", "CheckPointManager" },
 		new[] { "GameParametersReader", "", "GameParametersReader" },
-		new[] { "MissionSelectionLoadoutHandler", "", "PhotonView", "MissionSelectionLoadoutHandler" },
+		new[] { "MissionSelectionLoadoutHandler", "", "PhotonView", "MissionSelectionLoadoutHandler", "WeaponsAddonManager" },
 		new[] { "KBE_BackendParser", "", "KBE_BackendParser" },
-		new[] { "Console", "Console", "ConsoleWindow" },
+		new[] { "Console", "Console", "PhotonView", "ConsoleWindow" },
 		new[] { "MusicController", "", "PhotonView", "MusicController" },
-		new[] { "AgentSpawner", "", "AgentSpawner" },
+		new[] { "AgentSpawner", "", "PhotonView", "AgentSpawner" },
 	};
 
 	public static int Main(string[] args)
 	{
 		int frames = args.Length > 0 ? int.Parse(args[0]) : int.MaxValue;
+		RegisterPrefabs();
 		PlayerLoop.SceneLoader = LoadScene;
 		Application.LoadLevel("StartLogo");
 		PlayerLoop.Run(frames);
@@ -67,27 +73,49 @@ public static class Program
 		return 0;
 	}
 
+	// The prefabs the start chain instantiates from Resources.
+	static void RegisterPrefabs()
+	{
+		Prefab("NetworkCommunication/SpawnObjectsOnLoad", "GameSpawnerManager", "SpawnOnLoad");
+		Prefab("NetworkCommunication/LevelTransition", "", "PhotonView", "LevelTransition");
+	}
+
+	static void Prefab(string path, string tag, params string[] classes)
+	{
+		var entry = new string[classes.Length + 2];
+		entry[0] = path.Substring(path.LastIndexOf('/') + 1);
+		entry[1] = tag;
+		classes.CopyTo(entry, 2);
+		GameObject go = Create(entry);
+		PlayerLoop.RegisterAsset(path, go);
+		go.SetActive(true);
+	}
+
 	static void LoadScene(string scene)
 	{
 		Debug.Log("Start: loading scene " + scene);
-		string[][] own;
-		if (!Scenes.TryGetValue(scene, out own))
-		{
-			own = Mission;
-		}
 		var created = new List<GameObject>();
-		foreach (string[] entry in Managers)
+		string next;
+		if (Cutscenes.TryGetValue(scene, out next))
 		{
-			// The managers are in every scene; one kept over a load (DontDestroyOnLoad) is not made twice.
-			if (GameObject.Find(entry[0]) == null)
+			created.Add(CreateCutscene(scene, next));
+		}
+		else if (scene != "Credits")
+		{
+			foreach (string[] entry in Managers)
 			{
-				created.Add(Create(entry, scene));
+				// A manager kept over a load (DontDestroyOnLoad) is not made twice.
+				if (GameObject.Find(entry[0]) == null)
+				{
+					created.Add(Create(entry));
+				}
+			}
+			foreach (string[] entry in scene == "Lobby" ? Lobby : Mission)
+			{
+				created.Add(Create(entry));
 			}
 		}
-		foreach (string[] entry in own)
-		{
-			created.Add(Create(entry, scene));
-		}
+		Wire(created);
 		// Activated together, as a scene's objects are: every Awake runs before any Start.
 		foreach (GameObject go in created)
 		{
@@ -95,7 +123,21 @@ public static class Program
 		}
 	}
 
-	static GameObject Create(string[] entry, string scene)
+	static GameObject CreateCutscene(string scene, string next)
+	{
+		GameObject go = Create(new[] { "PlayCutscene", "", "PhotonView", "GUITexture", "GUIStyles", "LevelSelector", "PlayCutscene" });
+		Component selector = Find(go, "LevelSelector");
+		Component cutscene = Find(go, "PlayCutscene");
+		if (selector != null && cutscene != null)
+		{
+			// The scene's inspector values: the scene it leads to, and its movie (a blank placeholder).
+			selector.GetType().GetField("options").SetValue(selector, new[] { next });
+			cutscene.GetType().GetField("MovieTextureList").SetValue(cutscene, new List<Texture> { Resources.Load<MovieTexture>("Movies/" + scene) });
+		}
+		return go;
+	}
+
+	static GameObject Create(string[] entry)
 	{
 		var go = new GameObject(entry[0]);
 		go.SetActive(false);
@@ -105,7 +147,7 @@ public static class Program
 		}
 		for (int i = 2; i < entry.Length; i++)
 		{
-			Type type = Type.GetType(entry[i] + ", Assembly-CSharp") ?? Type.GetType(entry[i] + ", Plugins");
+			Type type = Type.GetType(entry[i] + ", Assembly-CSharp") ?? Type.GetType(entry[i] + ", Plugins") ?? Type.GetType("UnityEngine." + entry[i] + ", UnityEngine");
 			if (type == null)
 			{
 				Debug.LogWarning("The referenced script (" + entry[i] + ") on this Behaviour (Game Object '" + entry[0] + "') is missing!");
@@ -116,13 +158,49 @@ public static class Program
 				go.AddComponent(type);
 			}
 		}
-		Type selectorType = Type.GetType("LevelSelector, Assembly-CSharp");
-		Component selector = selectorType == null ? null : go.GetComponent(selectorType);
-		if (selector != null)
-		{
-			// The inspector value of each cutscene scene: the scene it leads to.
-			selector.GetType().GetField("options").SetValue(selector, new[] { scene == "StartLogo" ? "Lobby" : "Mission00_Mexico" });
-		}
 		return go;
+	}
+
+	static Component Find(GameObject go, string className)
+	{
+		Type type = Type.GetType(className + ", Assembly-CSharp");
+		return type == null ? null : go.GetComponent(type);
+	}
+
+	/// <summary>
+	/// The scene's references between its managers: an empty inspector field of a component type
+	/// gets the one component of that type that the scene holds.
+	/// </summary>
+	static void Wire(List<GameObject> created)
+	{
+		var components = new List<Component>();
+		foreach (GameObject go in created)
+		{
+			components.AddRange(go.GetComponents<MonoBehaviour>());
+		}
+		foreach (Component component in components)
+		{
+			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (!typeof(Component).IsAssignableFrom(field.FieldType) || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) || (Component)field.GetValue(component) != null)
+				{
+					continue;
+				}
+				Component only = null;
+				int count = 0;
+				foreach (Component candidate in components)
+				{
+					if (field.FieldType.IsInstanceOfType(candidate) && candidate != component)
+					{
+						only = candidate;
+						count++;
+					}
+				}
+				if (count == 1)
+				{
+					field.SetValue(component, only);
+				}
+			}
+		}
 	}
 }

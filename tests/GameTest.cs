@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -14,11 +16,48 @@ public abstract class GameTest : IDisposable
 	{
 		folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(folder, "persistent"));
-		// The game keeps its saves and ini files under the local application data folder.
-		Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(folder, "local"));
+		// The game keeps its saves and ini files under the local application data folder, which
+		// must exist for the runtime to give its path.
+		Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(folder, "local")).FullName);
 		PlayerLoop.Reset();
 		PlayerLoop.ClearAssets();
 		PlayerLoop.SceneLoader = null;
+		RestoreStatics();
+	}
+
+	// The game's and the plugins' static state as a fresh process has it (flags, enums, numbers,
+	// strings, singleton instances), taken once and put back before each test, so no test sees what
+	// an earlier one left. Static collections are not copied: a test that fills one empties it.
+	static List<KeyValuePair<FieldInfo, object>> statics;
+
+	static void RestoreStatics()
+	{
+		if (statics == null)
+		{
+			statics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Assembly assembly in new[] { typeof(GameInfo).Assembly, typeof(PhotonNetwork).Assembly })
+			{
+				foreach (Type type in assembly.GetTypes())
+				{
+					if (type.IsGenericTypeDefinition)
+					{
+						continue;
+					}
+					foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						Type t = field.FieldType;
+						if (!field.IsLiteral && !field.IsInitOnly && (t.IsValueType || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t)))
+						{
+							statics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
+						}
+					}
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> entry in statics)
+		{
+			entry.Key.SetValue(null, entry.Value);
+		}
 	}
 
 	public void Dispose()

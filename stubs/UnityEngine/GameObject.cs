@@ -117,15 +117,17 @@ namespace UnityEngine
 		}
 
 		// Applies a change of activation to this object and its children: Awake/OnEnable or OnDisable.
+		// The whole hierarchy takes its new state first, so a script's Awake finds its children active.
 		internal void RefreshActivation()
 		{
-			bool run = ShouldRun();
-			if (run != m_Running)
+			var changed = new List<GameObject>();
+			ApplyRunning(changed);
+			foreach (GameObject go in changed)
 			{
-				m_Running = run;
-				foreach (Component c in m_Components.ToArray())
+				bool run = go.m_Running;
+				foreach (Component c in go.m_Components.ToArray())
 				{
-					if (m_Running != run)
+					if (go.m_Running != run)
 						break;
 					if (run)
 						c.Activate();
@@ -133,8 +135,18 @@ namespace UnityEngine
 						c.Deactivate();
 				}
 			}
-			foreach (Transform child in m_Transform.m_Children.ToArray())
-				child.m_GameObject.RefreshActivation();
+		}
+
+		void ApplyRunning(List<GameObject> changed)
+		{
+			bool run = ShouldRun();
+			if (run != m_Running)
+			{
+				m_Running = run;
+				changed.Add(this);
+			}
+			foreach (Transform child in m_Transform.m_Children)
+				child.m_GameObject.ApplyRunning(changed);
 		}
 
 		internal void Attach(Component c)
@@ -160,7 +172,7 @@ namespace UnityEngine
 				foreach (Type needed in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)
 						AddComponent(needed);
-			Component c = (Component)Activator.CreateInstance(componentType, true);
+			Component c = (Component)CreateBlank(componentType);
 			FillSerializedFields(c, 0);
 			Attach(c);
 			if (m_Running)

@@ -87,7 +87,8 @@ namespace UnityEngine
 			return dst;
 		}
 
-		static object CreateBlank(Type type)
+		// Like Unity, a script without a parameterless constructor is still made, its own constructor not run.
+		internal static object CreateBlank(Type type)
 		{
 			try
 			{
@@ -96,11 +97,15 @@ namespace UnityEngine
 			catch (MissingMethodException)
 			{
 				object o = RuntimeHelpers.GetUninitializedObject(type);
-				Object uo = o as Object;
-				if ((object)uo != null)
+				// The engine's base classes are constructed as usual; the script's own fields stay unset.
+				for (Type t = type.BaseType; t != null; t = t.BaseType)
 				{
-					uo.m_InstanceID = ++s_NextInstanceID;
-					uo.m_Name = "";
+					ConstructorInfo ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+					if (ctor != null)
+					{
+						ctor.Invoke(o, null);
+						break;
+					}
 				}
 				return o;
 			}

@@ -1,9 +1,9 @@
-// Stand-in for the Unity engine: QualitySettings, the quality levels (Unity's default ones) and the settings, held (and reset by PlayerLoop.Reset).
+// Stand-in for the Unity engine: QualitySettings, the project's quality levels (Unity's default ones, then the game's Custom, last) and the settings, held (and reset by PlayerLoop.Reset).
 namespace UnityEngine
 {
 	public static class QualitySettings
 	{
-		static readonly string[] s_Names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+		static readonly string[] s_Names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic", "Custom" };
 
 		static QualitySettings()
 		{

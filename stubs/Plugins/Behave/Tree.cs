@@ -1,4 +1,4 @@
-// Stand-in for the Behave runtime: a behaviour tree of selectors, sequences and actions, ticked over the agent's action handlers.
+// Stand-in for the Behave runtime: a behaviour tree of selectors, sequences, parallels and actions, ticked over the agent's action handlers.
 using System.Collections.Generic;
 
 namespace Behave.Runtime
@@ -118,6 +118,41 @@ namespace Behave.Runtime
 			if (m_Running != -1)
 				m_Children[m_Running].Reset(tree);
 			m_Running = -1;
+		}
+	}
+
+	// Ticks every child on each tick: fails as soon as one fails (the others are reset), runs while any
+	// child runs, succeeds once all have succeeded.
+	public class Parallel : Node
+	{
+		private readonly Node[] m_Children;
+
+		public Parallel(params Node[] children)
+		{
+			m_Children = children;
+		}
+
+		protected override BehaveResult OnTick(Tree tree)
+		{
+			BehaveResult result = BehaveResult.Success;
+			for (int i = 0; i < m_Children.Length; i++)
+			{
+				BehaveResult child = m_Children[i].Tick(tree);
+				if (child == BehaveResult.Failure)
+				{
+					OnReset(tree);
+					return child;
+				}
+				if (child == BehaveResult.Running)
+					result = child;
+			}
+			return result;
+		}
+
+		protected override void OnReset(Tree tree)
+		{
+			for (int i = 0; i < m_Children.Length; i++)
+				m_Children[i].Reset(tree);
 		}
 	}
 
