@@ -44,9 +44,10 @@ public class HackerBribeTool : Photon.MonoBehaviour
 		//Get Networked
 		int id = aiTransform.GetComponent<PhotonView>().viewID;
 
-		// In single player the RPC to Others would reach nobody, so it is applied locally.
+		// In single player the RPC to Others would reach nobody, so the agent's side is applied
+		// locally: the guard is bribed and listed above already, only the footprint is left.
 		if(GameInfo.IsSingle()) {
-			RPC_BribeToAgent(id);
+			FootprintManager.instance.HasSmallBribed();
 		}
 
 		photonView.RPC("RPC_BribeToAgent", PhotonTargets.Others, id);

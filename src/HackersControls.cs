@@ -350,9 +350,9 @@ public class HackersControls : Photon.MonoBehaviour
 
     if (activeMCView != MC_View.NetworkPC)
     {
-      // The same input event serves both directions, so the key that was released decides which
+      // The same input event serves both directions, so the key that was pressed decides which
       // way to cycle.
-      if (LAInput.GetKeyUp(Controls.Hacker.CycleActiveWindow))
+      if (LAInput.GetKeyDown(Controls.Hacker.CycleActiveWindow))
       {
         cameraCount = cameraCount + 1;
         cameraCount = cameraCount % previousMainMCView.Count;
@@ -374,7 +374,7 @@ public class HackersControls : Photon.MonoBehaviour
         {
           ChangeToView(previousMainMCView[cameraCount]);
         }
-      } else if (LAInput.GetKeyUp(Controls.Hacker.CycleActiveWindowBackwards))
+      } else if (LAInput.GetKeyDown(Controls.Hacker.CycleActiveWindowBackwards))
       {
         cameraCount = cameraCount - 1;
         // C# % keeps the sign, so the count is added back: with 3 windows, -1 becomes (-1 + 3) % 3

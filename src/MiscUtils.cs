@@ -445,8 +445,8 @@ public static class MiscUtils
 	}
 
 	/// <summary>
-	/// The tactical map colour of an AI by its alert state: red in combat, yellow while
-	/// investigating, white otherwise.
+	/// The tactical map colour of an AI: Katya's colour once bribed (as HackerBribeTool paints
+	/// it), else by its alert state: red in combat, yellow while investigating, white otherwise.
 	/// </summary>
 	public static Color GetAITacMapColor(Transform ai)
 	{
@@ -454,6 +454,10 @@ public static class MiscUtils
 		if (knowledge == null)
 		{
 			return Color.white;
+		}
+		if (knowledge.bribed)
+		{
+			return ColorHelper.KatyaTacMapColor;
 		}
 		if (knowledge.state == AIState.Combat)
 		{

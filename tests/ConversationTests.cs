@@ -7,7 +7,7 @@ public class ConversationTests : MissionSceneTest
 	GameObject guard;
 
 	/// <summary>A character the conversations can bind: the rig head tracking needs, and his bind name.</summary>
-	static GameObject Character(string bindName, Vector3 position)
+	internal static GameObject Character(string bindName, Vector3 position)
 	{
 		GameObject go = Tagged("AI", typeof(PhotonView), typeof(Joints), typeof(HeadLookController), typeof(ConversationHeadtracking),
 			typeof(AIConversationInfo), typeof(BarkController));

@@ -7,7 +7,7 @@ using Xunit;
 using Xunit.Abstractions;
 
 /// <summary>E: the hacker on the network map (CM_Corporate's map from Resources/Networks).</summary>
-public class HackerTests : GameTest, IDisposable
+public partial class HackerTests : GameTest, IDisposable
 {
 	readonly ITestOutputHelper output;
 	readonly StringWriter errors = new StringWriter();
@@ -28,6 +28,7 @@ public class HackerTests : GameTest, IDisposable
 	}
 
 	NetworkViewLayout layout;
+	NetworkViewZoom zoom;
 
 	static GameObject Tagged(string name, string tag, params Type[] components)
 	{
@@ -64,14 +65,15 @@ public class HackerTests : GameTest, IDisposable
 	{
 		GameObject prefab = NodePrefab("Test/NetworkNode");
 		Active("Steam", typeof(SteamStatsAndAchievements));
+		Active("SetupDefaultKeys", typeof(SetupDefaultKeys));
 		Active("AudioManager", typeof(AudioManager), typeof(AudioBusManager));
-		foreach (string tag in new[] { "CameraFeed", "Console", "MinimapCamera" })
-		{
-			Tagged(tag, tag).SetActive(true);
-		}
-		// The tactical map window; its maximizing layout is not part of this scene.
+		Tagged("MinimapCamera", "MinimapCamera").SetActive(true);
+		McInterface();
+		GameObject feed = Tagged("CameraFeed", "CameraFeed", typeof(CameraFeedMaximizeInfo));
+		Maximizable(feed.GetComponent<ControlView>());
+		feed.SetActive(true);
 		GameObject map = Tagged("TacticalMap", "TacticalMap", typeof(TacticalMapPopup), typeof(TacticalMapSelection), typeof(TacticalMapMaximizeInfo));
-		map.GetComponent<TacticalMapMaximizeInfo>().enabled = false;
+		Maximizable(map.GetComponent<ControlView>());
 		map.SetActive(true);
 		GameObject hud = Tagged("AgentHUD", "AgentHUDElements");
 		Active("HUDCamera", typeof(Camera)).transform.parent = hud.transform;
@@ -102,10 +104,12 @@ public class HackerTests : GameTest, IDisposable
 		tools.SetActive(true);
 
 		GameObject contextMenu = Tagged("ContextMenu", "ContextMenu", typeof(BoxCollider), typeof(NetworkViewLogic), typeof(CenterOnNetworkviewNode));
-		GameObject camera = Tagged("NetworkViewCamera", "NetworkViewCamera", typeof(Camera), typeof(CameraNetworkView));
+		GameObject camera = Tagged("NetworkViewCamera", "NetworkViewCamera", typeof(Camera), typeof(CameraNetworkView), typeof(CameraPostRender));
 		Active("Panel", typeof(UIPanel)).transform.parent = camera.transform;
 		GameObject zoom = Inactive("Zoom", typeof(Camera), typeof(NetworkViewZoom));
 		zoom.transform.parent = camera.transform;
+		this.zoom = zoom.GetComponent<NetworkViewZoom>();
+		this.zoom.camera = zoom.GetComponent<Camera>();
 		Tagged("PopUpMenu", "PopUpMenuNetwork").SetActive(true);
 		Tagged("HackerIcon", "HackerIcon", typeof(UISprite), typeof(UISpriteAnimation), typeof(ShowHackerIcon)).SetActive(true);
 		Tagged("AdminEye", "Admin", typeof(UISprite), typeof(ControlAdminEye)).SetActive(true);
@@ -117,14 +121,21 @@ public class HackerTests : GameTest, IDisposable
 		Active("FileTransferManager", typeof(FileTransferManager)).GetComponent<FileTransferManager>().fileTransferPrefab = transfer;
 
 		GameObject logic = Tagged("NetworkviewLogic", "NetworkviewLogic", typeof(PhotonView), typeof(NetworkViewLayout), typeof(PasswordGeneration),
-			typeof(ConnectionLinesAnimation), typeof(SetZoomBounds), typeof(AddNetworkAccessPoint), typeof(NetworkViewSelection));
+			typeof(ConnectionLinesAnimation), typeof(SetZoomBounds), typeof(AddNetworkAccessPoint), typeof(NetworkViewSelection), typeof(NetworkviewMaximizeInfo));
+		Maximizable(logic.GetComponent<ControlView>());
+		logic.GetComponent<NetworkviewMaximizeInfo>().tooltipCamera = Active("TooltipCamera", typeof(Camera)).GetComponent<Camera>();
 		layout = logic.GetComponent<NetworkViewLayout>();
 		layout.buttonNetworView = layout.buttonNetworViewCamera = layout.buttonNetworViewDoor = prefab;
 		layout.buttonNetworViewFirewall = layout.buttonNetworViewFirewallLock = prefab;
 		layout.networkViewPanel = camera.GetComponentsInChildren<UIPanel>(true)[0];
 		layout.crackedLine = new Material(Shader.Find("Unlit"));
-		logic.GetComponent<SetZoomBounds>().zoom = zoom.GetComponent<NetworkViewZoom>();
+		SetZoomBounds bounds = logic.GetComponent<SetZoomBounds>();
+		bounds.zoom = this.zoom;
+		bounds.zoomBounds = new SetZoomBounds.ZoomBounds(0.15f, 0.35f);
+		bounds.zoomScale = 0.05f;
 
+		// The map is in NGUI's world space, which the UI root scales down to screen units.
+		contextMenu.transform.localScale = new Vector3(0.0025f, 0.0025f, 0.0025f);
 		contextMenu.SetActive(true);
 		camera.SetActive(true);
 		layout.GenerateNetworkViewIcons();
@@ -136,11 +147,50 @@ public class HackerTests : GameTest, IDisposable
 		hacker.GetComponent<HackersControls>().cameraList.Add(Active("UICamera", typeof(Camera), typeof(UICamera)).GetComponent<UICamera>());
 		hacker.SetActive(true);
 		logic.SetActive(true);
+		zoom.SetActive(true);
 		GameObject admin = Inactive("AdminAI", typeof(ParticleSystem), typeof(AdminAICoordinator), typeof(AdminMovementManager));
 		admin.GetComponent<AdminMovementManager>().DDOSParticleSystem = admin.GetComponent<ParticleSystem>();
 		admin.GetComponent<AdminMovementManager>().debugAdminTarget = false;
 		admin.GetComponent<AdminAICoordinator>().PulsatingBackground = Active("Pulse", typeof(UISprite)).GetComponent<UISprite>();
 		admin.SetActive(true);
+	}
+
+	// The hacker's screen: the icon bar and each window's widgets that a maximized layout moves
+	// (EditOnMaximize anchors: sprites, labels, then the minimize button).
+	static void McInterface()
+	{
+		GameObject go = Tagged("MCInterface", "MissionControlInterface", typeof(MaximizeMissionControllerView));
+		MaximizeMissionControllerView view = go.GetComponent<MaximizeMissionControllerView>();
+		view.iconBar = Active("IconBar", typeof(Camera));
+		view.iconBar.GetComponent<Camera>().rect = new Rect(0f, 0f, 0.05f, 1f);
+		view.middleScreenCross = Active("ScreenCross", typeof(UISprite));
+		view.networkView = Anchors("NetworkWindow", 3, 1);
+		view.cameraFeed = Anchors("CameraWindow", 3, 2);
+		view.tacticalMap = Anchors("MapWindow", 3, 1);
+		view.suspiciousMeter = Anchors("SuspicionMeter", 1, 0);
+		view.suspiciousMeter.GetComponent<EditOnMaximize>().cameraList = new[] { Active("SuspicionCamera", typeof(Camera), typeof(ViewportFixed)).GetComponent<Camera>() };
+		go.SetActive(true);
+	}
+
+	static GameObject Anchors(string name, int sprites, int labels)
+	{
+		GameObject window = Active(name, typeof(EditOnMaximize));
+		var anchors = new GameObject[sprites + labels + 1];
+		for (int i = 0; i < anchors.Length; i++)
+		{
+			anchors[i] = Active(name + i, i >= sprites && i < sprites + labels ? typeof(UILabel) : typeof(UISprite));
+			anchors[i].transform.parent = window.transform;
+		}
+		anchors[anchors.Length - 1].AddComponent<UIButton>();
+		window.GetComponent<EditOnMaximize>().anchors = anchors;
+		return window;
+	}
+
+	// A window's own view camera, which a maximized window stretches over the screen.
+	static void Maximizable(ControlView window)
+	{
+		window.debuggingControlView = Active(window.name + "View", typeof(Camera), typeof(ViewportFixed));
+		window.debuggingControlView.GetComponent<Camera>().rect = new Rect(0.5f, 0f, 0.5f, 0.5f);
 	}
 
 	static UILabel Label(string name, Transform parent)
@@ -220,7 +270,7 @@ public class HackerTests : GameTest, IDisposable
 		GameObject list = Active("ConsoleText", typeof(UITextList));
 		UILabel text = Label("ConsoleLabel", list.transform);
 		text.gameObject.tag = "consoleLabel";
-		GameObject go = Inactive("ConsoleWindow", typeof(PhotonView), typeof(ConsoleWindow));
+		GameObject go = Tagged("ConsoleWindow", "Console", typeof(PhotonView), typeof(ConsoleWindow));
 		ConsoleWindow console = go.GetComponent<ConsoleWindow>();
 		console.fileSystem = new TextAsset("<FileSystem><Documents/></FileSystem>");
 		console.usernames = new[] { "root" };
@@ -240,7 +290,7 @@ public class HackerTests : GameTest, IDisposable
 	}
 
 	// A solo hacker in CM_Corporate, once the mission has set the map up: on the home node.
-	void StartHacker()
+	void StartHacker(string scene = "CM_Corporate")
 	{
 		GameInfo.gameMode = GameMode.Single;
 		GameInfo.gameRole = GameRole.MC;
@@ -249,8 +299,8 @@ public class HackerTests : GameTest, IDisposable
 		MissionFlowManager.gameHasStarted = false;
 		PhotonNetwork.offlineMode = true;
 		PhotonNetwork.CreateRoom(null);
-		PlayerLoop.SceneLoader = scene => BuildScene();
-		Application.LoadLevel("CM_Corporate");
+		PlayerLoop.SceneLoader = name => BuildScene();
+		Application.LoadLevel(scene);
 		PlayerLoop.Run(2);
 		layout.Initialize();
 		PlayerLoop.Run(1);
@@ -327,6 +377,84 @@ public class HackerTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void J32_ZoomKeys_ZoomTheNetworkMapWithinItsBoundsWhileItHasFocus()
+	{
+		StartHacker();
+		Camera view = zoom.camera;
+		// The widest view takes in the whole map, as the layout worked it out.
+		float widest = layout.GetComponent<SetZoomBounds>().zoomBounds.minZoom;
+		view.orthographicSize = 0.6f;
+		PlayerLoop.mousePosition = new Vector3(640f, 360f, 0f);
+
+		PlayerLoop.SetAxis("Mouse ScrollWheel", -1f);
+		PlayerLoop.Run(5);
+		Assert.Equal(widest, view.orthographicSize, 4);
+		PlayerLoop.SetAxis("Mouse ScrollWheel", 1f);
+		PlayerLoop.Run(15);
+		Assert.Equal(0.15f, view.orthographicSize, 4);
+
+		HackersControls.instance.CameraMaximizeWindow();
+		PlayerLoop.SetAxis("Mouse ScrollWheel", -1f);
+		PlayerLoop.Run(2);
+		Assert.Equal(0.15f, view.orthographicSize, 4);
+
+		PlayerLoop.SetAxis("Mouse ScrollWheel", 0f);
+		HackersControls.instance.NetworkMaximizeWindow();
+		PlayerLoop.RunFrame();
+		Assert.Equal(0.3f, view.orthographicSize, 4);
+		PlayerLoop.SetAxis("Mouse ScrollWheel", -1f);
+		PlayerLoop.Run(30);
+		Assert.Equal(2 * widest, view.orthographicSize, 4);
+		PlayerLoop.SetAxis("Mouse ScrollWheel", 0f);
+		HackersControls.instance.NetworkMaximizeWindow();
+		PlayerLoop.RunFrame();
+		Assert.Equal(widest, view.orthographicSize, 4);
+	}
+
+	// A key tapped within the frame, and the handler its key event runs.
+	static void Tap(KeyCode key, Action handler)
+	{
+		PlayerLoop.PressKey(key);
+		handler();
+		PlayerLoop.RunFrame();
+	}
+
+	[Fact]
+	public void J32_CycleAndMaximizeKeys_MoveTheFocusAndKeepOneWindowMaximized()
+	{
+		StartHacker();
+		HackersControls controls = HackersControls.instance;
+		ControlView feed = GameObject.FindWithTag("CameraFeed").GetComponent<ControlView>();
+		ControlView map = GameObject.FindWithTag("TacticalMap").GetComponent<ControlView>();
+		UIWidget feedField = GameObject.Find("CameraWindow0").GetComponent<UIWidget>();
+
+		Tap(KeyCode.Tab, controls.ChangeFocusWindow);
+		Assert.Equal(MC_View.CameraFeed, controls.activeMCView);
+		Tap(KeyCode.Tab, controls.ChangeFocusWindow);
+		Assert.Equal(MC_View.TacticalMap, controls.activeMCView);
+		Tap(KeyCode.LeftControl, controls.ChangeFocusWindow);
+		Assert.Equal(MC_View.CameraFeed, controls.activeMCView);
+
+		controls.MaximizeWindow();
+		PlayerLoop.RunFrame();
+		Assert.Same(feed, NetworkViewLogic.instance.CurrentMaximeWindow);
+		Assert.Equal(-3, feedField.rightAnchor.absolute);
+		Assert.Equal(new Rect(0.05f, 0f, 1f, 1f), feed.debuggingControlView.GetComponent<Camera>().rect);
+
+		Tap(KeyCode.Tab, controls.ChangeFocusWindow);
+		Assert.Equal(MC_View.TacticalMap, controls.activeMCView);
+		Assert.Same(map, NetworkViewLogic.instance.CurrentMaximeWindow);
+		Assert.False(feed.isInMaximizedView);
+		Assert.Equal(0, feedField.rightAnchor.absolute);
+		Assert.Equal(new Rect(0.5f, 0f, 0.5f, 0.5f), feed.debuggingControlView.GetComponent<Camera>().rect);
+
+		controls.MaximizeWindow();
+		PlayerLoop.RunFrame();
+		Assert.False(map.isInMaximizedView);
+		Assert.Null(NetworkViewLogic.instance.CurrentMaximeWindow);
+	}
+
+	[Fact]
 	public void J33_ActionKeyOnADoorNode_CracksItAndOpensTheDoor()
 	{
 		StartHacker();
@@ -361,6 +489,85 @@ public class HackerTests : GameTest, IDisposable
 		NetworkViewLogic.instance.ClickedIcon = Node("DOOR_LOBBY");
 		NetworkViewLogic.instance.RebootNetworkView();
 		Assert.False(NetworkViewLogic.instance.ExecuteAction("Connect"));
+	}
+
+	// A plant's network in a row from the home node: a domain, a power node and a pressure
+	// control, each node given as id, type guid and tag; the administrator has no baked ways here.
+	static void PlantNetwork()
+	{
+		string[] nodes = { "HOME", "4dd88465-762f-4d13-92d0-899ab205b4b6", "HomeNode", "DOMAIN", "d43b1f2c-6515-4a91-8edd-26437f439557", "Domain",
+			"POWER", "f1f26883-9722-4144-970a-aab6278d2ac5", "Transformer", "PRESSURE", "e0dc0073-59aa-4413-acbc-a51958e0e43d", "SteamPipe" };
+		string xml = "<Network>";
+		for (int i = 0; i < nodes.Length; i += 3)
+		{
+			xml += "<Node Id='" + nodes[i] + "' Guid='" + nodes[i + 1] + "'><Area X='" + i * 100 + "' Y='0' Width='40' Height='40'/>"
+				+ "<Parameter guid='02c59e5b-f663-4cd1-be84-4cc72a93f065' value='" + nodes[i + 2] + "'/></Node>"
+				+ (i == 0 ? "" : "<Link node1='" + nodes[i - 3] + "' node2='" + nodes[i] + "' connector1='out' connector2='in'/>");
+		}
+		PlayerLoop.RegisterAsset("Networks/Test_Plant", new TextAsset(xml + "</Network>"));
+		PlayerLoop.RegisterAsset("BakedInfoNV/Test_Plant_NVBakedInfo", new TextAsset("<Nodes/>"));
+		PlayerLoop.RegisterAsset("BakedInfoNV/Test_Plant_NVBakedInfoPaths", new TextAsset("<Nodes/>"));
+	}
+
+	[Fact]
+	public void J33_ActionOnPowerAndPressureNodes_HacksTheTransformerAndSteamPipe()
+	{
+		PlantNetwork();
+		StartHacker("Test_Plant");
+		Tagged("AIManager", "AIManager", typeof(PhotonView), typeof(AICoordinator)).SetActive(true);
+		GameObject go = Inactive("Transformer", typeof(PhotonView), typeof(TransformerIObject));
+		TransformerIObject transformer = go.GetComponent<TransformerIObject>();
+		Set(transformer, "firedParticleEffect", Active("Sparks", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+		transformer.tag = "Transformer";
+		go.SetActive(true);
+		go = Inactive("SteamPipe", typeof(PhotonView), typeof(SteamPipeIObject));
+		Active("Valve", typeof(Rigidbody)).transform.parent = go.transform;
+		SteamPipeIObject pipe = go.GetComponent<SteamPipeIObject>();
+		pipe.tag = "SteamPipe";
+		go.SetActive(true);
+		PlayerLoop.RunFrame();
+		Controls.RightMovement();
+		Controls.RightMovement();
+		var power = (NetworkViewIconInfoTransformer)Node("POWER");
+
+		Controls.DoAction();
+		Assert.Equal(NetworkViewIconInfoTransformer.State.Hacking, power.CurrentState);
+		Assert.False(NetworkViewLogic.instance.ExecuteAction(power.mainAction));
+		Controls.RightMovement();
+		Assert.Equal("POWER", Here);
+		PlayerLoop.Run(190);
+		Assert.Equal(TransformerIObject.TransformState.Hacked, transformer.State);
+		Assert.False(NetworkViewLogic.instance.ExecuteAction(power.mainAction));
+		Controls.RightMovement();
+		Controls.DoAction();
+		PlayerLoop.Run(190);
+		Assert.Equal(SteamPipeIObject.SteamPipeState.Hacked, pipe.state);
+
+		// The reboot after the administrator's catch sets every node back.
+		power.ResetStatus();
+		Node("PRESSURE").ResetStatus();
+		Assert.Equal(TransformerIObject.TransformState.Default, transformer.State);
+		Assert.Equal(SteamPipeIObject.SteamPipeState.Default, pipe.state);
+		Assert.Same(Node("PRESSURE"), NetworkViewLogic.instance.ClickedIcon);
+		Assert.True(NetworkViewLogic.instance.ExecuteAction("Connect"));
+	}
+
+	[Fact]
+	public void J33_ServerNode_TakesTheActionOnlyWhileTheMissionOpensIt()
+	{
+		StartHacker();
+		NetworkViewLogic.instance.ClickedIcon = Node("SERVER_DATA");
+		Assert.False(NetworkViewLogic.instance.ExecuteAction("Connect"));
+		MissionControllerManager.instance.ChangeServerNodeState("DoorLobby", true);
+		MissionControllerManager.instance.ChangeServerNodeState("ServerData", true);
+		MissionControllerManager.instance.ChangeServerNodeState("ServerData", false);
+		Assert.False(NetworkViewLogic.instance.ExecuteAction("Connect"));
+
+		MissionControllerManager.instance.ChangeServerNodeState("ServerData", true);
+		Assert.True(NetworkViewLogic.instance.ExecuteAction("Connect"));
+		PlayerLoop.Run(190);
+
+		Assert.Equal(NetworkViewIconInfo.NodeState.Hacked, Node("SERVER_DATA").nodeState);
 	}
 
 	[Fact]
@@ -668,15 +875,15 @@ public class HackerTests : GameTest, IDisposable
 		Assert.Null(controls.CurrentCamera);
 	}
 
-	[Fact]
-	public void J39_AmmoAssetOnAStashSpot_SpawnsTheDeadDropAndUsesTheCharge()
+	// A stash spot in the level, with its marker on the tactical map, and the pickup prefab the
+	// hacker's dead drop brings there.
+	static DeadDropLogic StashSpot(string pickup, Vector3 position)
 	{
-		StartHacker();
-		GameObject pickup = Inactive("AmmoDeadDrop", typeof(PhotonView));
-		PlayerLoop.RegisterAsset("Spawners/AmmoDeadDrop", pickup);
-		pickup.SetActive(true);
+		GameObject prefab = Inactive(pickup.Substring(9), typeof(PhotonView));
+		PlayerLoop.RegisterAsset(pickup, prefab);
+		prefab.SetActive(true);
 		GameObject spot = new GameObject("StashSpot");
-		spot.transform.position = new Vector3(4f, 0f, 9f);
+		spot.transform.position = position;
 		GameObject go = Inactive("DeadDrop", typeof(PhotonView), typeof(DeadDropLogic));
 		go.transform.parent = spot.transform;
 		DeadDropLogic deadDrop = go.GetComponent<DeadDropLogic>();
@@ -686,18 +893,21 @@ public class HackerTests : GameTest, IDisposable
 		deadDrop.normalMarker.GetComponent<UIButtonMessage>().functionName = "ClickEvent";
 		deadDrop.nguiPanel = Active("Panel");
 		go.SetActive(true);
-		GameObject button = Inactive("AmmoButton", typeof(UISprite), typeof(UIButton), typeof(LocalAssetButton));
-		LocalAssetButton ammo = button.GetComponent<LocalAssetButton>();
-		ammo.localAssetType = LocalAssetType.Ammo;
-		ammo.AmountLeftLabel = Label("Left", button.transform);
-		button.GetComponent<UIButton>().onClick.Add(new EventDelegate(ammo.SelectLocalAsset));
-		button.SetActive(true);
+		return deadDrop;
+	}
+
+	[Fact]
+	public void J39_AmmoAssetOnAStashSpot_SpawnsTheDeadDropAndUsesTheCharge()
+	{
+		StartHacker();
+		DeadDropLogic deadDrop = StashSpot(DeadDropLogic.pathAmmoDeadDrop, new Vector3(4f, 0f, 9f));
+		LocalAssetButton ammo = AssetButton(LocalAssetType.Ammo);
 		PlayerLoop.RunFrame();
 
 		deadDrop.normalMarker.SendMessage("OnClick");
 		PlayerLoop.Run(10);
 		Assert.Null(GameObject.Find("AmmoDeadDrop(Clone)"));
-		button.SendMessage("OnClick");
+		ammo.SendMessage("OnClick");
 		Assert.Equal(LocalAssetType.Ammo, HackerController.instance.SelectedLocalAsssetType);
 		Assert.True(deadDrop.nguiPanel.activeSelf);
 		deadDrop.normalMarker.SendMessage("OnClick");
@@ -708,7 +918,7 @@ public class HackerTests : GameTest, IDisposable
 		Assert.Equal(0, HackerController.instance.AvailableAmmo);
 		Assert.Equal(LocalAssetType.None, HackerController.instance.SelectedLocalAsssetType);
 		Assert.Equal("0", ammo.AmountLeftLabel.text);
-		Assert.False(button.GetComponent<UIButton>().isEnabled);
+		Assert.False(ammo.GetComponent<UIButton>().isEnabled);
 		Assert.True(deadDrop.isDepleted);
 	}
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>D: the agent in the field: gadgets, world objects, pickups, tags, damage and respawn.</summary>
-public class WorldTests : GameTest
+public partial class WorldTests : GameTest
 {
 	GameObject katya;
 	// How often the mission scene was loaded.
@@ -146,6 +146,8 @@ public class WorldTests : GameTest
 		}
 		katya.GetComponent<Joints>().ReferenceJoints();
 		MiscUtils.CallInits(katya);
+		// The agent's own init (AgentInit.Init, by its buffered RPC) makes her the one the audio is heard by.
+		katya.SendMessage("InitAgentAuditor");
 		AgentInit.InitializeAgentCameraComponents();
 		PlayerControls.instance.Init();
 		MissionFlowManager.gameHasStarted = true;
@@ -184,8 +186,10 @@ public class WorldTests : GameTest
 		scene.Add(Inactive("LocalizationManager", typeof(LocalizationNetworkViewIcons), typeof(LocalizationConversation), typeof(LocalizationKBE_Backend),
 			typeof(LocalizationPrompts), typeof(LocalizationGUI), typeof(LocalizationTutorial), typeof(LocalizationManager)));
 		scene.Add(Inactive("StoryDictionaries", typeof(PhotonView), typeof(GlobalStoryDictionary), typeof(LocalStoryDictionary)));
-		scene.Add(Tagged("InfoLevel", "InfoLevel", typeof(PhotonView), typeof(CC_ChannelMixer), typeof(CC_Levels), typeof(Tonemapping), typeof(InfoLevel), typeof(CheatManager)));
-		scene.Add(Tagged("AIManager", "AIManager", typeof(PhotonView), typeof(AICoordinator)));
+		GameObject level = Tagged("InfoLevel", "InfoLevel", typeof(PhotonView), typeof(CC_ChannelMixer), typeof(CC_Levels), typeof(Tonemapping), typeof(InfoLevel), typeof(CheatManager));
+		level.GetComponent<InfoLevel>().ambientSecurityLevel = SecurityLevel.Public;
+		scene.Add(level);
+		scene.Add(Tagged("AIManager", "AIManager", typeof(PhotonView), typeof(AICoordinator), typeof(SecurityZoneManager)));
 		scene.Add(Inactive("ConversationHandler", typeof(PhotonView), typeof(ConversationHandler)));
 		scene.Add(Inactive("GameParametersReader", typeof(GameParametersReader)));
 		scene.Add(Tagged("FootprintManager", "FootprintManager", typeof(PhotonView), typeof(FootprintManager)));
@@ -227,16 +231,31 @@ public class WorldTests : GameTest
 		}
 		scene.Add(keypadHud);
 		scene.Add(Hud("AgentChat", "", typeof(AgentTextChatManager)));
-		scene.Add(Hud("ReadablePopUp", "", typeof(ReadableIObjectPopUp)));
+		GameObject readable = Hud("ReadablePopUp", "", typeof(ReadableIObjectPopUp));
+		ReadableIObjectPopUp papers = readable.GetComponent<ReadableIObjectPopUp>();
+		foreach (GameObject paper in new[] { papers.PostitGO, papers.DotMatrixGO, papers.LetterGO, papers.NotepadGO, papers.PrintoutGO, papers.BookGO, papers.FolderGO, papers.NewspaperGO })
+		{
+			Part<ReadableIObjectHUDText>(paper);
+		}
+		scene.Add(readable);
 		scene.Add(Hud("NetworkViewLogic", "", typeof(NetworkViewLogic)));
 		scene.Add(Tagged("NetworkViewCamera", "NetworkViewCamera", typeof(Camera)));
+		GameObject console = Tagged("ConsoleWindow", "Console", typeof(PhotonView), typeof(ConsoleWindow));
+		ConsoleWindow consoleWindow = console.GetComponent<ConsoleWindow>();
+		consoleWindow.fileSystem = new TextAsset("<FileSystem><Documents/></FileSystem>");
+		consoleWindow.usernames = consoleWindow.passwords = new[] { "root" };
+		consoleWindow.suspiciousMeter = new Material(Shader.Find("Unlit"));
+		consoleWindow.ConsoleTextLabel = Tagged("ConsoleLabel", "consoleLabel", typeof(UILabel)).GetComponent<UILabel>();
+		consoleWindow.ConsoleTextLabel.transform.parent = new GameObject("ConsoleText", typeof(UITextList)).transform;
+		consoleWindow.ConsoleTextLabel.gameObject.SetActive(true);
+		scene.Add(console);
 		scene.Add(Inactive("NetworkViewLayout", typeof(PhotonView), typeof(NetworkViewLayout)));
 		scene.Add(Tagged("AgentCamera", "AgentCamera", typeof(Camera), typeof(CrossHair), typeof(ZoomController), typeof(DepthOfFieldController), typeof(ForwardXZ), typeof(AgentCameraController), typeof(SpyTagCaster), typeof(CameraEnemyDetection)));
 		scene.Add(Tagged("Hacker", "Hacker", typeof(PhotonView), typeof(UnlockProgressionManager), typeof(HackerController), typeof(HackerTagTool)));
 		scene.Add(Tagged("PlayerControls", "PlayerControls", typeof(PlayerControls)));
 		katya = Tagged("Katya", "Player", typeof(PhotonView), typeof(CharacterController), typeof(Animator), typeof(Joints), typeof(AgentInit), typeof(PlayerSaveLoadData),
 			typeof(AgentLocomotionController), typeof(AgentAnimationController), typeof(PlayerHealth), typeof(Inventory), typeof(GadgetController), typeof(TrajectorySimulation),
-			typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(AgentCoverController), typeof(AgentWeaponController), typeof(TakedownController), typeof(ArrestController));
+			typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(AgentCoverController), typeof(AgentWeaponController), typeof(TakedownController), typeof(ArrestController), typeof(CharacterDataController));
 		katya.layer = LayerMask.NameToLayer("Player");
 		Rig(katya.transform);
 		hud.SetActive(true);
@@ -251,11 +270,14 @@ public class WorldTests : GameTest
 	GameObject Guard(Vector3 position)
 	{
 		GameObject guard = Tagged("Guard", "AI", typeof(PhotonView), typeof(BoxCollider), typeof(CharacterController), typeof(Animator), typeof(NavMeshAgent), typeof(Joints), typeof(AIKnowledge), typeof(AIHealth),
-			typeof(AIAnimationController), typeof(WaypointController), typeof(BehaviourController), typeof(MissionCtrlElements), typeof(SpyTagEnemy));
+			typeof(AIAnimationController), typeof(AILocomotionController), typeof(WaypointController), typeof(BehaviourController), typeof(MissionCtrlElements), typeof(SpyTagEnemy));
 		guard.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
 		guard.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
 		guard.layer = LayerMask.NameToLayer("AI");
 		guard.transform.position = position;
+		guard.GetComponent<AIKnowledge>().aiType = AIType.Enemy;
+		guard.GetComponent<AIHealth>().bloodParticle = new GameObject("Blood");
+		guard.GetComponent<AIHealth>().bloodParticleNonlethal = new GameObject("BloodNonlethal");
 		Wire(guard.GetComponent<MissionCtrlElements>(), guard.transform);
 		Rig(guard.transform);
 		guard.SetActive(true);
@@ -319,6 +341,8 @@ public class WorldTests : GameTest
 		explosion.renderers = new GameObject("Model");
 		explosion.renderers.transform.parent = grenade.transform;
 		explosion.startAfterSec = 1f;
+		explosion.particleEffectPath = "Effects/Explosion";
+		PlayerLoop.RegisterAsset(explosion.particleEffectPath, new GameObject("Explosion"));
 		grenade.GetComponent<Rigidbody>().isKinematic = true;
 		PlayerLoop.RegisterAsset(PlayerGadget.GetPrefabString(type), grenade);
 		grenade.SetActive(true);

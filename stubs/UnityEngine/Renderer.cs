@@ -149,7 +149,8 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		[NonSerialized] List<Vector3> m_Positions = new List<Vector3>();
+		// A new line renderer has two points, as in Unity.
+		[NonSerialized] List<Vector3> m_Positions = new List<Vector3> { Vector3.zero, Vector3.zero };
 
 		public void SetVertexCount(int count)
 		{

@@ -67,8 +67,8 @@ namespace Assets.Resources.Scripts.Internal.Playback.Nodes
                 else
                 {
                     // Never repeats the last pick when there are two or more outputs. Example: 4
-                    // outputs, previous 2: a roll of 0 or 1 stays, 2 becomes 3, 3 wraps to 0.
-                    index = UnityEngine.Random.Range(0, outputLength);
+                    // outputs, previous 2: a roll of 0 or 1 stays, 2 becomes 3.
+                    index = UnityEngine.Random.Range(0, outputLength - 1);
                     if (index >= previousIndex)
                     {
                         index = (index + 1) % outputLength;
