@@ -381,7 +381,7 @@ public class AITests : GameTest, IDisposable
 		player.AddComponent<ArrestController>().Init();
 		Weapon gun = GunSpawner.SpawnGun(Vector3.zero, Quaternion.identity, WeaponType.Grishin1911).GetComponent<Weapon>();
 		player.GetPhotonView().RPC("ReferenceWeaponOnClient", PhotonNetwork.player, gun.photonView.viewID);
-		Localization();
+		LocalizationObject().SetActive(true);
 		GameObject done = Inactive("MissionDoneScreen", typeof(MissionDoneScreenManager));
 		done.GetComponent<MissionDoneScreenManager>().screen = Inactive("Screen");
 		done.GetComponent<MissionDoneScreenManager>().label = Active("Label", typeof(UILabel)).GetComponent<UILabel>();
@@ -455,16 +455,10 @@ public class AITests : GameTest, IDisposable
 		Assert.IsType<HeatMapInvestigationOrder>(order.followUpOrder);
 	}
 
-	static void Localization()
-	{
-		Active("LocalizationManager", typeof(LocalizationNetworkViewIcons), typeof(LocalizationConversation), typeof(LocalizationKBE_Backend),
-			typeof(LocalizationPrompts), typeof(LocalizationGUI), typeof(LocalizationTutorial), typeof(LocalizationManager));
-	}
-
 	/// <summary>What saving a mission reads beside the AI.</summary>
 	static void SaveScene()
 	{
-		Localization();
+		LocalizationObject().SetActive(true);
 		Active("PlayerMessageManager", typeof(PlayerMessageManager));
 		Active("SaveManager", typeof(PhotonView), typeof(SaveManager));
 		Active("StoryDictionaries", typeof(PhotonView), typeof(LocalStoryDictionary), typeof(GlobalStoryDictionary));

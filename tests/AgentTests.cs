@@ -126,8 +126,7 @@ public class AgentTests : GameTest, IDisposable
 		all.Add(Inactive("AudioManager", typeof(AudioManager), typeof(AudioBusManager)));
 		all.Add(Tagged("MissionControllerCamera", typeof(Camera), typeof(OptionsCamera)));
 		all.Add(Inactive("SetupDefaultKeys", typeof(SetupDefaultKeys)));
-		all.Add(Inactive("LocalizationManager", typeof(LocalizationNetworkViewIcons), typeof(LocalizationConversation), typeof(LocalizationKBE_Backend),
-			typeof(LocalizationPrompts), typeof(LocalizationGUI), typeof(LocalizationTutorial), typeof(LocalizationManager)));
+		all.Add(LocalizationObject());
 		all.Add(Tagged("InfoLevel", typeof(PhotonView), typeof(InfoLevel), typeof(CheatManager), typeof(CC_ChannelMixer), typeof(CC_Levels), typeof(Tonemapping), typeof(GlobalFog)));
 		all.Add(Inactive("GameOptions", typeof(GameOptions)));
 		all.Add(Tagged("AIDespawner"));

@@ -95,4 +95,55 @@ public abstract class GameTest : IDisposable
 		go.SetActive(true);
 		return go;
 	}
+	/// <summary>A child of the parent with the given components, active.</summary>
+	protected static GameObject Under(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = Inactive(name, components);
+		go.transform.parent = parent.transform;
+		go.SetActive(true);
+		return go;
+	}
+
+	/// <summary>
+	/// The localisation object every game scene holds, with its six tables; inactive, so that it
+	/// starts with the rest of the scene.
+	/// </summary>
+	protected static GameObject LocalizationObject()
+	{
+		return Inactive("LocalizationManager", typeof(LocalizationManager), typeof(LocalizationNetworkViewIcons), typeof(LocalizationConversation),
+			typeof(LocalizationKBE_Backend), typeof(LocalizationPrompts), typeof(LocalizationGUI), typeof(LocalizationTutorial));
+	}
+
+	/// <summary>
+	/// A popup window: its text, a one-button (OK) row and a two-button (OK, Cancel) row, the
+	/// buttons calling the window's handlers.
+	/// </summary>
+	protected static PopupController PopupWindow(GameObject go)
+	{
+		PopupController popup = go.GetComponent<PopupController>();
+		popup.UiLabel = Under(go, "Text", typeof(UILabel)).GetComponent<UILabel>();
+		popup.buttonOK = Under(go, "ButtonOK", typeof(PopupButtons));
+		PopupButtons one = popup.buttonOK.GetComponent<PopupButtons>();
+		one.OK_Button = Under(popup.buttonOK, "OK", typeof(UIButton), typeof(UILabel));
+		popup.buttonOK_Cancel = Under(go, "ButtonOKCancel", typeof(PopupButtons));
+		PopupButtons two = popup.buttonOK_Cancel.GetComponent<PopupButtons>();
+		two.OK_Button = Under(popup.buttonOK_Cancel, "OK", typeof(UIButton), typeof(UILabel));
+		two.Cancel_Button = Under(popup.buttonOK_Cancel, "Cancel", typeof(UIButton), typeof(UILabel));
+		foreach (GameObject ok in new[] { one.OK_Button, two.OK_Button })
+		{
+			ok.GetComponent<UIButton>().onClick.Add(new EventDelegate(popup.OKButtonPressed));
+		}
+		two.Cancel_Button.GetComponent<UIButton>().onClick.Add(new EventDelegate(popup.CancelButtonPressed));
+		return popup;
+	}
+
+	/// <summary>The popup window prefab Popup.CreatePopup instantiates.</summary>
+	protected static void PopupPrefab()
+	{
+		GameObject go = Inactive("PopupWindow", typeof(PopupController));
+		go.tag = "PopupWindow";
+		PopupWindow(go);
+		PlayerLoop.RegisterAsset("PopupWindow", go);
+		go.SetActive(true);
+	}
 }

@@ -79,8 +79,7 @@ public partial class HackerTests : GameTest, IDisposable
 		Active("HUDCamera", typeof(Camera)).transform.parent = hud.transform;
 		hud.SetActive(true);
 		Active("PlayerControls", typeof(PlayerControls));
-		Active("LocalizationManager", typeof(LocalizationNetworkViewIcons), typeof(LocalizationConversation), typeof(LocalizationKBE_Backend),
-			typeof(LocalizationPrompts), typeof(LocalizationGUI), typeof(LocalizationTutorial), typeof(LocalizationManager));
+		LocalizationObject().SetActive(true);
 		Active("StoryDictionaries", typeof(PhotonView), typeof(LocalStoryDictionary), typeof(GlobalStoryDictionary));
 		Active("UnlockProgressionManager", typeof(UnlockProgressionManager));
 		GameObject objectives = Inactive("ObjectiveMessageScreen", typeof(ObjectiveMessageScreen));

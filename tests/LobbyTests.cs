@@ -43,8 +43,7 @@ public class LobbyTests : GameTest
 		connection.tag = "GameConnectionManager";
 		objects.Add(connection);
 		objects.Add(Inactive("LevelTransition", typeof(LevelTransition)));
-		objects.Add(Inactive("LocalizationManager", typeof(LocalizationManager), typeof(LocalizationNetworkViewIcons), typeof(LocalizationConversation),
-			typeof(LocalizationKBE_Backend), typeof(LocalizationPrompts), typeof(LocalizationGUI), typeof(LocalizationTutorial)));
+		objects.Add(LocalizationObject());
 		if (scene == "Lobby")
 		{
 			objects.AddRange(LobbyMenus());
@@ -118,30 +117,6 @@ public class LobbyTests : GameTest
 		dropdown.DropdownListItems = new List<string>(items);
 		return dropdown;
 	}
-
-	static GameObject Under(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = Inactive(name, components);
-		go.transform.parent = parent.transform;
-		go.SetActive(true);
-		return go;
-	}
-
-	// The popup window prefab Popup.CreatePopup instantiates: a text and a one- and a two-button row.
-	static void PopupPrefab()
-	{
-		GameObject go = Inactive("PopupWindow", typeof(PopupController));
-		PopupController popup = go.GetComponent<PopupController>();
-		popup.UiLabel = Under(go, "Text", typeof(UILabel)).GetComponent<UILabel>();
-		popup.buttonOK = Under(go, "ButtonOK", typeof(PopupButtons));
-		popup.buttonOK.GetComponent<PopupButtons>().OK_Button = Under(popup.buttonOK, "OK", typeof(UIButton), typeof(UILabel));
-		popup.buttonOK_Cancel = Under(go, "ButtonOKCancel", typeof(PopupButtons));
-		popup.buttonOK_Cancel.GetComponent<PopupButtons>().OK_Button = Under(popup.buttonOK_Cancel, "OK", typeof(UIButton), typeof(UILabel));
-		popup.buttonOK_Cancel.GetComponent<PopupButtons>().Cancel_Button = Under(popup.buttonOK_Cancel, "Cancel", typeof(UIButton), typeof(UILabel));
-		PlayerLoop.RegisterAsset("PopupWindow", go);
-		go.SetActive(true);
-	}
-
 	// The loading screen prefab LoadingScreenManager.LoadingBarValue instantiates.
 	static void LoadingScreenPrefab()
 	{

@@ -87,22 +87,6 @@ public class MissionSetupTests : GameTest, IDisposable
 		go.SetActive(true);
 		return go;
 	}
-
-	static void PopupPrefab()
-	{
-		GameObject go = Inactive("PopupWindow", typeof(PopupController));
-		go.tag = "PopupWindow";
-		PopupController popup = go.GetComponent<PopupController>();
-		popup.UiLabel = Child<UILabel>(go, "Text", typeof(UILabel));
-		popup.buttonOK = Child<PopupButtons>(go, "ButtonOK", typeof(PopupButtons)).gameObject;
-		popup.buttonOK.GetComponent<PopupButtons>().OK_Button = Child<UIButton>(popup.buttonOK, "OK", typeof(UIButton), typeof(UILabel)).gameObject;
-		popup.buttonOK_Cancel = Child<PopupButtons>(go, "ButtonOKCancel", typeof(PopupButtons)).gameObject;
-		popup.buttonOK_Cancel.GetComponent<PopupButtons>().OK_Button = Child<UIButton>(popup.buttonOK_Cancel, "OK", typeof(UIButton), typeof(UILabel)).gameObject;
-		popup.buttonOK_Cancel.GetComponent<PopupButtons>().Cancel_Button = Child<UIButton>(popup.buttonOK_Cancel, "Cancel", typeof(UIButton), typeof(UILabel)).gameObject;
-		PlayerLoop.RegisterAsset("PopupWindow", go);
-		go.SetActive(true);
-	}
-
 	// The loading screen: its bar, whose change event tells the completion image, and its labels.
 	static void LoadingScreenPrefab()
 	{

@@ -65,22 +65,6 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		}
 		FreshStart();
 	}
-
-	static GameObject Under(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = Inactive(name, components);
-		go.transform.parent = parent.transform;
-		go.SetActive(true);
-		return go;
-	}
-
-	// The localisation object every scene holds.
-	static GameObject Localization()
-	{
-		return Active("LocalizationManager", typeof(LocalizationManager), typeof(LocalizationNetworkViewIcons), typeof(LocalizationConversation),
-			typeof(LocalizationKBE_Backend), typeof(LocalizationPrompts), typeof(LocalizationGUI), typeof(LocalizationTutorial));
-	}
-
 	// The audio root the first scene brings, with its buses.
 	static void Audio()
 	{
@@ -95,36 +79,6 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		dropdown.ArrowSprite = Under(go, "Arrow", typeof(UISprite)).GetComponent<UISprite>();
 		return dropdown;
 	}
-
-	// A popup window: its text, a one-button (OK) row and a two-button (OK, Cancel) row, the
-	// buttons calling the window's handlers.
-	static PopupController PopupWindow(GameObject go)
-	{
-		PopupController popup = go.GetComponent<PopupController>();
-		popup.UiLabel = Under(go, "Text", typeof(UILabel)).GetComponent<UILabel>();
-		popup.buttonOK = Under(go, "ButtonOK", typeof(PopupButtons));
-		PopupButtons one = popup.buttonOK.GetComponent<PopupButtons>();
-		one.OK_Button = Under(popup.buttonOK, "OK", typeof(UIButton), typeof(UILabel));
-		popup.buttonOK_Cancel = Under(go, "ButtonOKCancel", typeof(PopupButtons));
-		PopupButtons two = popup.buttonOK_Cancel.GetComponent<PopupButtons>();
-		two.OK_Button = Under(popup.buttonOK_Cancel, "OK", typeof(UIButton), typeof(UILabel));
-		two.Cancel_Button = Under(popup.buttonOK_Cancel, "Cancel", typeof(UIButton), typeof(UILabel));
-		foreach (GameObject ok in new[] { one.OK_Button, two.OK_Button })
-		{
-			ok.GetComponent<UIButton>().onClick.Add(new EventDelegate(popup.OKButtonPressed));
-		}
-		two.Cancel_Button.GetComponent<UIButton>().onClick.Add(new EventDelegate(popup.CancelButtonPressed));
-		return popup;
-	}
-
-	static void PopupPrefab()
-	{
-		GameObject go = Inactive("PopupWindow", typeof(PopupController));
-		PopupWindow(go);
-		PlayerLoop.RegisterAsset("PopupWindow", go);
-		go.SetActive(true);
-	}
-
 	static PopupController ShownPopup()
 	{
 		return UnityEngine.Object.FindObjectsOfType<PopupController>().FirstOrDefault(p => p.gameObject.name == "PopupWindow(Clone)");
@@ -140,7 +94,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	// The lobby's main menu with its profile widgets, as the Lobby scene holds it.
 	void Lobby()
 	{
-		Localization();
+		LocalizationObject().SetActive(true);
 		PopupPrefab();
 		GameObject hud = Inactive("menu_LobbyHUD");
 		GameObject main = Inactive("MainMenu", typeof(MainMenuLobbyManager));
@@ -346,7 +300,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	[Fact]
 	public void J05_LocalizationManagerAwake_LoadsEveryTableAndLocalizesLabels()
 	{
-		Localization();
+		LocalizationObject().SetActive(true);
 		GameObject upper = Inactive("NewProfileLabel", typeof(UILabel), typeof(LALocalizeUILabel));
 		upper.GetComponent<LALocalizeUILabel>().localizationString = "CreateNewProfile";
 		upper.SetActive(true);
@@ -368,7 +322,12 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	public void J05_GuiTextOfALaterMission_IsLeftOutUntilThatMission()
 	{
 		Dictionary<string, Dictionary<string, string>> tables = new Dictionary<string, Dictionary<string, string>>();
-		PlayerLoop.SceneLoader = scene => tables[scene] = Localization().GetComponent<LocalizationGUI>().Localized_Data;
+		PlayerLoop.SceneLoader = scene =>
+		{
+			GameObject localization = LocalizationObject();
+			localization.SetActive(true);
+			tables[scene] = localization.GetComponent<LocalizationGUI>().Localized_Data;
+		};
 		foreach (string scene in new[] { "Lobby", "Mission00_Mexico", "Mission01_ConstructionSite", "Mission02_London" })
 		{
 			Application.LoadLevel(scene);
@@ -389,7 +348,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	[Fact]
 	public void J05_TutorialText_TakesTheVariantOfTheGameMode()
 	{
-		Localization();
+		LocalizationObject().SetActive(true);
 		GameInfo.gameMode = GameMode.Single;
 		Assert.StartsWith("Press [input]SwitchPerspective[/input]", LocalizationTutorial.instance.TryGetLocalizedData("PromptAgentSwitchHackerSecDoor"));
 		GameInfo.gameMode = GameMode.MultiCoop;
@@ -490,7 +449,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	[Fact]
 	public void J03_DifficultyPreset_SetsAllFiveValuesAndOneChangeMakesItCustom()
 	{
-		Localization();
+		LocalizationObject().SetActive(true);
 		GameObject hud;
 		GameObject options = OptionsMenu(out hud);
 		// Difficulty (section 4): DifficultyPreset (1), EnemyHealth (3).
@@ -524,7 +483,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	[Fact]
 	public void J03_QualityPreset_SetsItsEffectsAndOneTweakMakesItCustom()
 	{
-		Localization();
+		LocalizationObject().SetActive(true);
 		GameObject hud;
 		GameObject options = OptionsMenu(out hud);
 		// Video (section 2): QualityPreset (4), FXAA (8).
@@ -631,7 +590,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	[Fact]
 	public void J04_RebindKey_TakesTheNextKeyAndWritesControlsIni()
 	{
-		Localization();
+		LocalizationObject().SetActive(true);
 		Audio();
 		Active("SetupDefaultKeys", typeof(SetupDefaultKeys));
 		KeybindingList();
@@ -709,7 +668,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		PhotonNetwork.CreateRoom(null);
 		PlayerLoop.Run(1);
 
-		Localization();
+		LocalizationObject().SetActive(true);
 		Audio();
 		PopupPrefab();
 		Active("SaveManager", typeof(SaveManager));

@@ -27,8 +27,7 @@ public class SaveTests : GameTest, System.IDisposable
 		PhotonNetwork.CreateRoom(null);
 
 		Active("InfoLevel", typeof(InfoLevel)).GetComponent<InfoLevel>().enabled = false;
-		Active("LocalizationManager", typeof(LocalizationNetworkViewIcons), typeof(LocalizationConversation), typeof(LocalizationKBE_Backend),
-			typeof(LocalizationPrompts), typeof(LocalizationGUI), typeof(LocalizationTutorial), typeof(LocalizationManager));
+		LocalizationObject().SetActive(true);
 		Active("PlayerMessageManager", typeof(PlayerMessageManager));
 		Active("SaveManager", typeof(PhotonView), typeof(SaveManager));
 		Active("StoryDictionaries", typeof(PhotonView), typeof(LocalStoryDictionary), typeof(GlobalStoryDictionary));

@@ -314,6 +314,8 @@ public partial class WorldTests
 	public void J28_SteamPipe_TagRefusedUntilHacked_ThenItBurstsAfterThreeSecondsAndKillsTheGuardInItsJet()
 	{
 		Field();
+		// The level start loads the conversations, Alnevan's barks among them.
+		ConversationHandler.instance.OnDialogueFolderDetermined();
 		GameObject go = Tagged("SteamPipe", "InteractableObject", typeof(PhotonView), typeof(BoxCollider), typeof(SteamPipeIObject));
 		go.transform.position = new Vector3(0.4f, 1.4f, 6f);
 		go.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
@@ -336,9 +338,15 @@ public partial class WorldTests
 		pipe.FireSteamPipe();
 		Assert.Equal(SteamPipeIObject.SteamPipeState.Default, pipe.state);
 
-		// The hacker hacks it; the agent's confirmed tag sets it off.
+		// The hacker hacks it; alone, the agent's tag sets it off once Alnevan's radio bark ends.
 		pipe.HackSteamPipe();
-		pipe.FireSteamPipe();
+		PlayerLoop.Run(1);
+		PlayerLoop.PressKey(KeyCode.F);
+		PlayerLoop.Run(3);
+		Assert.Equal("On it.", ConversationHUDManager.instance.overheadElements.subtitleLabel.text);
+		Assert.Equal("Alnevan", ConversationHUDManager.instance.overheadElements.speakerNameLabel.text);
+		Assert.Equal(SteamPipeIObject.SteamPipeState.Hacked, pipe.state);
+		PlayerLoop.Run(3);
 		Assert.True(pipe.IsFiring);
 		PlayerLoop.Run(170);
 		Assert.True(inJet.GetComponent<AIHealth>().IsConscious());

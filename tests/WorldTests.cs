@@ -183,8 +183,7 @@ public partial class WorldTests : GameTest
 		scene.Add(Inactive("AudioManager", typeof(AudioManager)));
 		scene.Add(Inactive("SteamStatsAndAchievements", typeof(PhotonView), typeof(SteamManager), typeof(SteamStatsAndAchievements), typeof(GameAchievements)));
 		scene.Add(Inactive("GameOptions", typeof(GameOptions), typeof(SetupDefaultKeys)));
-		scene.Add(Inactive("LocalizationManager", typeof(LocalizationNetworkViewIcons), typeof(LocalizationConversation), typeof(LocalizationKBE_Backend),
-			typeof(LocalizationPrompts), typeof(LocalizationGUI), typeof(LocalizationTutorial), typeof(LocalizationManager)));
+		scene.Add(LocalizationObject());
 		scene.Add(Inactive("StoryDictionaries", typeof(PhotonView), typeof(GlobalStoryDictionary), typeof(LocalStoryDictionary)));
 		GameObject level = Tagged("InfoLevel", "InfoLevel", typeof(PhotonView), typeof(CC_ChannelMixer), typeof(CC_Levels), typeof(Tonemapping), typeof(InfoLevel), typeof(CheatManager));
 		level.GetComponent<InfoLevel>().ambientSecurityLevel = SecurityLevel.Public;
