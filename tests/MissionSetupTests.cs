@@ -405,42 +405,12 @@ public class MissionSetupTests : GameTest, IDisposable
 		Assert.Equal(Objective.MissionType.Story, InfoLevel.instance.missionType);
 	}
 
-	// A scene's wiring of a HUD: each empty inspector reference of the component (and of its
-	// [Serializable] groups) gets a child holding what it refers to.
-	static void Wire(object target, Transform parent, int depth = 1)
-	{
-		foreach (FieldInfo field in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			Type type = field.FieldType == typeof(UIWidget) ? typeof(UISprite) : field.FieldType;
-			object value = field.GetValue(target);
-			if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false))
-			{
-				continue;
-			}
-			if ((type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform)) && (UnityEngine.Object)(value as UnityEngine.Object) == null)
-			{
-				GameObject child = new GameObject(field.Name);
-				child.transform.parent = parent;
-				Component component = type == typeof(GameObject) ? null : child.AddComponent(type);
-				field.SetValue(target, type == typeof(GameObject) ? (object)child : component);
-				if (component != null && depth > 0)
-				{
-					Wire(component, child.transform, depth - 1);
-				}
-			}
-			else if (value != null && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && depth > 0)
-			{
-				Wire(value, parent, depth - 1);
-			}
-		}
-	}
-
 	static GameObject Hud(string name, params Type[] components)
 	{
 		GameObject go = Inactive(name, components);
 		foreach (Type type in components)
 		{
-			Wire(go.GetComponent(type), go.transform);
+			Wire(go.GetComponent(type), go.transform, 1);
 		}
 		return go;
 	}
@@ -486,7 +456,7 @@ public class MissionSetupTests : GameTest, IDisposable
 		Active("ConversationHandler", typeof(PhotonView), typeof(ConversationHandler));
 		GameObject conversationHud = Hud("ConversationHUD", typeof(ConversationHUDManager));
 		GameObject wheel = conversationHud.GetComponent<ConversationHUDManager>().OptionsWheelGameobj;
-		Wire(wheel.AddComponent<OptionsWheelController>(), wheel.transform);
+		Wire(wheel.AddComponent<OptionsWheelController>(), wheel.transform, 1);
 		conversationHud.SetActive(true);
 		Active("MissionIntro", typeof(PhotonView), typeof(MissionIntro));
 		Hud("ScreenEffects", typeof(FadeScreen), typeof(TypeOnScreen)).SetActive(true);
