@@ -7,9 +7,6 @@ public class FractalNoise
 	private readonly float lacunarity;
 	private readonly float octaves;
 
-	// A fixed permutation, so the same inputs always give the same noise.
-	private static readonly int[] perm = MakePermutation();
-
 	public FractalNoise(float inH, float inLacunarity, float inOctaves)
 	{
 		lacunarity = inLacunarity;
@@ -48,67 +45,9 @@ public class FractalNoise
 		return result;
 	}
 
-	private static int[] MakePermutation()
-	{
-		int[] p = new int[512];
-		Random random = new Random(0);
-		for (int i = 0; i < 256; i++)
-			p[i] = i;
-		for (int i = 255; i > 0; i--)
-		{
-			int j = random.Next(i + 1);
-			int swap = p[i];
-			p[i] = p[j];
-			p[j] = swap;
-		}
-		for (int i = 0; i < 256; i++)
-			p[256 + i] = p[i];
-		return p;
-	}
-
-	// Gradient noise in about [-1, 1], zero at the lattice points.
+	// Gradient (Perlin) noise in about [-1, 1]: the engine's, moved from [0, 1].
 	private static float Noise(float x, float y)
 	{
-		int xi = (int)Math.Floor(x);
-		int yi = (int)Math.Floor(y);
-		float xf = x - xi;
-		float yf = y - yi;
-		xi &= 255;
-		yi &= 255;
-		float u = Fade(xf);
-		float v = Fade(yf);
-		int aa = perm[perm[xi] + yi];
-		int ab = perm[perm[xi] + yi + 1];
-		int ba = perm[perm[xi + 1] + yi];
-		int bb = perm[perm[xi + 1] + yi + 1];
-		float x1 = Lerp(u, Grad(aa, xf, yf), Grad(ba, xf - 1f, yf));
-		float x2 = Lerp(u, Grad(ab, xf, yf - 1f), Grad(bb, xf - 1f, yf - 1f));
-		return Lerp(v, x1, x2);
-	}
-
-	private static float Fade(float t)
-	{
-		return t * t * t * (t * (t * 6f - 15f) + 10f);
-	}
-
-	private static float Lerp(float t, float a, float b)
-	{
-		return a + t * (b - a);
-	}
-
-	// One of eight gradient directions, picked by the hash.
-	private static float Grad(int hash, float x, float y)
-	{
-		switch (hash & 7)
-		{
-			case 0: return x + y;
-			case 1: return -x + y;
-			case 2: return x - y;
-			case 3: return -x - y;
-			case 4: return x;
-			case 5: return -x;
-			case 6: return y;
-			default: return -y;
-		}
+		return UnityEngine.Mathf.PerlinNoise(x, y) * 2f - 1f;
 	}
 }
