@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator (parameters, layer weights and IK goals stored and read back; no controller runs, so every state is a default state), its types, and the legacy Animation.
+// Stand-in for the Unity engine: Animator (parameters, layer weights and IK goals stored and read back; no controller runs: each layer's states and the root motion are what the host set through PlayerLoop, else a default state and none), its types, and the legacy Animation.
 using System;
 using System.Collections.Generic;
 
@@ -37,22 +37,27 @@ namespace UnityEngine
 		}
 	}
 
-	// the state of a layer: without a controller, a default state that has no name or tag
+	// the state of a layer, as the host set it (PlayerLoop.SetAnimatorState); else a default state that has no name or tag
 	public struct AnimatorStateInfo
 	{
+		internal string m_Name;
+		internal string m_Tag;
+		internal float m_NormalizedTime;
+
+		// the state's name as the scripts write it ("Layer.State")
 		public bool IsName(string name)
 		{
-			return false;
+			return m_Name != null && m_Name == name;
 		}
 
 		public bool IsTag(string tag)
 		{
-			return false;
+			return m_Tag != null && m_Tag == tag;
 		}
 
 		public float normalizedTime
 		{
-			get { return 0f; }
+			get { return m_NormalizedTime; }
 		}
 	}
 
@@ -79,6 +84,40 @@ namespace UnityEngine
 		[NonSerialized] float m_RecorderStartTime = -1f;
 		[NonSerialized] float m_RecorderStopTime = -1f;
 		[NonSerialized] float m_RecordingSince = -1f;
+		[NonSerialized] internal Dictionary<int, AnimatorStateInfo> m_Current = new Dictionary<int, AnimatorStateInfo>();
+		[NonSerialized] internal Dictionary<int, AnimatorStateInfo> m_Next = new Dictionary<int, AnimatorStateInfo>();
+		[NonSerialized] internal Vector3 m_RootVelocity;
+		[NonSerialized] internal Vector3 m_RootTurn;
+		[NonSerialized] Vector3 m_DeltaPosition;
+		[NonSerialized] Quaternion m_DeltaRotation = Quaternion.identity;
+
+		// The animation update, after Update: each animator's root motion for this frame (the host's velocity, in the
+		// animator's local space, and turn, over deltaTime); then OnAnimatorMove to the scripts on its object, or,
+		// when none has one, the root motion applied (through the object's CharacterController when it has one).
+		internal static void UpdateAll()
+		{
+			foreach (Component c in Component.s_All.ToArray())
+			{
+				Animator animator = c as Animator;
+				if ((object)animator == null || animator.m_Destroyed || !animator.m_EnabledSent)
+					continue;
+				Transform t = animator.transform;
+				animator.m_DeltaPosition = t.rotation * animator.m_RootVelocity * Time.deltaTime;
+				animator.m_DeltaRotation = Quaternion.Euler(animator.m_RootTurn * Time.deltaTime);
+				bool received = false;
+				foreach (Component script in animator.m_GameObject.m_Components.ToArray())
+					if (script is MonoBehaviour && !script.m_Destroyed && script.m_EnabledSent && Messages.Send(script, "OnAnimatorMove"))
+						received = true;
+				if (received || !animator.applyRootMotion)
+					continue;
+				CharacterController body = animator.GetComponent<CharacterController>();
+				if ((object)body != null && body.enabled)
+					body.Move(animator.m_DeltaPosition);
+				else
+					t.position += animator.m_DeltaPosition;
+				t.rotation = animator.m_DeltaRotation * t.rotation;
+			}
+		}
 
 		public void SetFloat(string name, float value)
 		{
@@ -162,33 +201,38 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo();
+			AnimatorStateInfo info;
+			m_Current.TryGetValue(layerIndex, out info);
+			return info;
 		}
 
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo();
+			AnimatorStateInfo info;
+			m_Next.TryGetValue(layerIndex, out info);
+			return info;
 		}
 
+		// in transition while the host has given the layer a next state
 		public bool IsInTransition(int layerIndex)
 		{
-			return false;
+			return m_Next.ContainsKey(layerIndex);
 		}
 
-		// no animation moves the root: it is where the transform is
+		// where this frame's root motion takes the transform (read in OnAnimatorMove)
 		public Vector3 rootPosition
 		{
-			get { return transform.position; }
+			get { return transform.position + m_DeltaPosition; }
 		}
 
 		public Quaternion rootRotation
 		{
-			get { return transform.rotation; }
+			get { return m_DeltaRotation * transform.rotation; }
 		}
 
 		public Vector3 deltaPosition
 		{
-			get { return Vector3.zero; }
+			get { return m_DeltaPosition; }
 		}
 
 		public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime = 1f)

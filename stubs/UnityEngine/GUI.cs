@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the immediate-mode GUI (GUI, GUILayout, GUIUtility, GUIStyle, GUIContent, Event); nothing is drawn and no control is ever pressed.
+// Stand-in for the Unity engine: the immediate-mode GUI (GUI, GUILayout, GUIUtility, GUIStyle, GUIContent, Event); nothing is drawn and no control is ever pressed; the text field takes the host's key events.
 using System;
 
 namespace UnityEngine
@@ -11,12 +11,13 @@ namespace UnityEngine
 
 	public sealed class Event
 	{
-		static readonly Event s_Current = new Event();
+		internal static Event s_Current = new Event();
 
 		public EventType type = EventType.Repaint;
+		public KeyCode keyCode;
 		public char character;
 
-		// no input reaches the GUI: the only event is the repaint
+		// the event OnGUI is handling: a key event the host gave (PlayerLoop.KeyEvent), else the repaint
 		public static Event current
 		{
 			get { return s_Current; }
@@ -102,6 +103,7 @@ namespace UnityEngine
 
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
 		{
+			func(id);
 			return clientRect;
 		}
 
@@ -126,9 +128,15 @@ namespace UnityEngine
 			return value;
 		}
 
+		// the text field has the keyboard: a key event types its character (not a control character) or, Backspace, deletes one
 		public static string TextField(string text)
 		{
-			return text;
+			Event e = Event.current;
+			if (e.type != EventType.KeyDown)
+				return text;
+			if (e.keyCode == KeyCode.Backspace || e.character == '\b')
+				return text.Length > 0 ? text.Substring(0, text.Length - 1) : text;
+			return e.character >= ' ' ? text + e.character : text;
 		}
 
 		public static Vector2 BeginScrollView(Vector2 scrollPosition)

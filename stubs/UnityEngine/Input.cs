@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input; no device here: keys and axes are what the host set through PlayerLoop, mouse buttons are up.
+// Stand-in for the Unity engine: Input; no device here: keys, mouse buttons (the keys Mouse0..) and axes are what the host set through PlayerLoop.
 using System;
 
 namespace UnityEngine
@@ -76,17 +76,17 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button)
 		{
-			return false;
+			return GetKey(KeyCode.Mouse0 + button);
 		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
-			return false;
+			return GetKeyDown(KeyCode.Mouse0 + button);
 		}
 
 		public static bool GetMouseButtonUp(int button)
 		{
-			return false;
+			return GetKeyUp(KeyCode.Mouse0 + button);
 		}
 
 		public static float GetAxis(string axisName)

@@ -145,12 +145,12 @@ namespace UnityEngine
 		}
 
 		// The per-frame messages: the parameterless method of that name, if the type has one.
-		static readonly Dictionary<Type, MethodInfo>[] s_Loop = { new Dictionary<Type, MethodInfo>(), new Dictionary<Type, MethodInfo>(), new Dictionary<Type, MethodInfo>() };
-		static readonly string[] s_LoopNames = { "Update", "LateUpdate", "FixedUpdate" };
+		static readonly Dictionary<Type, MethodInfo>[] s_Loop = { new Dictionary<Type, MethodInfo>(), new Dictionary<Type, MethodInfo>(), new Dictionary<Type, MethodInfo>(), new Dictionary<Type, MethodInfo>() };
+		static readonly string[] s_LoopNames = { "Update", "LateUpdate", "FixedUpdate", "OnGUI" };
 
-		internal const int Update = 0, LateUpdate = 1, FixedUpdate = 2;
+		internal const int Update = 0, LateUpdate = 1, FixedUpdate = 2, OnGUI = 3;
 
-		// Sends Update, LateUpdate or FixedUpdate to every started, enabled component of an active object.
+		// Sends Update, LateUpdate, FixedUpdate or OnGUI to every started, enabled component of an active object.
 		internal static void SendLoop(int which)
 		{
 			Dictionary<Type, MethodInfo> cache = s_Loop[which];

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: PlayerLoop, the host's handle on the engine (not a Unity API): the frame loop, scenes, assets and input.
+// Stand-in for the Unity engine: PlayerLoop, the host's handle on the engine (not a Unity API): the frame loop, scenes, assets, input and the animation's output.
 using System;
 using System.Collections.Generic;
 
@@ -28,8 +28,9 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_Tapped = new HashSet<KeyCode>();
 		internal static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+		static readonly List<Event> s_KeyEvents = new List<Event>();
 
-		// One frame: time, Start, fixed steps, frame hooks, Update, coroutines, Invoke, LateUpdate, end of frame.
+		// One frame: time, Start, fixed steps, frame hooks, Update, coroutines, Invoke, animation, LateUpdate, OnGUI, end of frame.
 		public static void RunFrame()
 		{
 			Time.BeginFrame();
@@ -49,7 +50,9 @@ namespace UnityEngine
 			Messages.SendLoop(Messages.Update);
 			Coroutine.Run(Coroutine.Phase.Update);
 			Invocation.RunDue();
+			Animator.UpdateAll();
 			Messages.SendLoop(Messages.LateUpdate);
+			SendOnGUI();
 			Coroutine.Run(Coroutine.Phase.EndOfFrame);
 			RunDestroys();
 			if (Application.s_PendingLevel != null)
@@ -187,6 +190,7 @@ namespace UnityEngine
 			s_Up.Clear();
 			s_Tapped.Clear();
 			s_Axes.Clear();
+			s_KeyEvents.Clear();
 			mousePosition = Vector3.zero;
 		}
 
@@ -239,6 +243,53 @@ namespace UnityEngine
 		public static void SetAxis(string axisName, float value)
 		{
 			s_Axes[axisName] = value;
+		}
+
+		// A key event for the GUI this frame (keyCode Return with character '\n', a letter with its character,
+		// Backspace): OnGUI is sent once for each, in order, before the frame's repaint.
+		public static void KeyEvent(KeyCode keyCode, char character)
+		{
+			s_KeyEvents.Add(new Event { type = EventType.KeyDown, keyCode = keyCode, character = character });
+		}
+
+		static void SendOnGUI()
+		{
+			Event[] events = s_KeyEvents.ToArray();
+			s_KeyEvents.Clear();
+			foreach (Event e in events)
+			{
+				Event.s_Current = e;
+				Messages.SendLoop(Messages.OnGUI);
+			}
+			Event.s_Current = new Event();
+			Messages.SendLoop(Messages.OnGUI);
+		}
+
+		// The animation's output, as the animator's assets would give it, kept until set again. The layer's current
+		// state (its name as the scripts write it, "Layer.State"; its tag; normalizedTime); setting it ends a transition.
+		public static void SetAnimatorState(Animator animator, int layer, string name, string tag, float normalizedTime = 0f)
+		{
+			animator.m_Current[layer] = new AnimatorStateInfo { m_Name = name, m_Tag = tag, m_NormalizedTime = normalizedTime };
+			animator.m_Next.Remove(layer);
+		}
+
+		// The state the layer is passing to: IsInTransition(layer) is true until it is set again with name null
+		// (or the current state is set).
+		public static void SetAnimatorNextState(Animator animator, int layer, string name, string tag, float normalizedTime = 0f)
+		{
+			if (name == null)
+				animator.m_Next.Remove(layer);
+			else
+				animator.m_Next[layer] = new AnimatorStateInfo { m_Name = name, m_Tag = tag, m_NormalizedTime = normalizedTime };
+		}
+
+		// The root motion, from the next animation update on: velocity in metres per second in the animator's local
+		// space (forward is where it faces), turn in degrees per second (Euler angles); each frame's deltaPosition is
+		// the velocity turned to world space times deltaTime. Zero for none.
+		public static void SetRootMotion(Animator animator, Vector3 velocity, Vector3 turn)
+		{
+			animator.m_RootVelocity = velocity;
+			animator.m_RootTurn = turn;
 		}
 
 		static void EndFrameInput()

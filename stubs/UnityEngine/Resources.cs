@@ -16,9 +16,21 @@ namespace UnityEngine
 			get { return Path.Combine(Application.dataPath, "Resources"); }
 		}
 
+		// the art a path's first folder holds: what an untyped load of a missing asset there gives a placeholder of
+		static readonly Dictionary<string, Type> s_ArtFolders = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase)
+		{
+			{ "Textures", typeof(Texture2D) },
+			{ "Materials", typeof(Material) },
+			{ "Audio", typeof(AudioClip) }
+		};
+
 		public static Object Load(string path)
 		{
-			return Load(path, typeof(Object));
+			Object loaded = Load(path, typeof(Object));
+			Type art;
+			if ((object)loaded == null && s_ArtFolders.TryGetValue(path.Split('/')[0], out art))
+				loaded = Load(path, art);
+			return loaded;
 		}
 
 		public static T Load<T>(string path) where T : Object
