@@ -9,7 +9,7 @@ using UnityEngine;
 /// FindObjectOfType), loads the first scene, StartLogo, and runs frames until Application.Quit or the
 /// frame limit given as the first argument. No scene content beyond that: no geometry, art or UI.
 /// </summary>
-public static class Program
+public static partial class Program
 {
 	// Each entry: object name, tag ("" for none), then the classes on it, created by name.
 	// The managers of every game scene (the lobby, the HQs and the missions).
@@ -33,32 +33,39 @@ public static class Program
 
 	static readonly string[][] Lobby =
 	{
-		new[] { "MainMenu", "", "PhotonView", "MainMenuLobbyManager", "EarlyAccessInfo", "Audio.Music.MainMenuMTC" },
+		new[] { "MainMenu", "", "PhotonView", "MainMenuLobbyManager", "Audio.Music.MainMenuMTC" },
+		new[] { "EarlyAccessInfo", "", "EarlyAccessInfo" },
 		new[] { "VersionLabel", "", "UILabel", "ClandestineVersion" },
-		new[] { "ProfileDropdown", "", "DropdownList" },
-		new[] { "NewProfilePopup", "", "NewProfilePopupManager" },
-		new[] { "DeleteProfileButton", "", "DeleteProfileButton" },
-		new[] { "LobbyCoopMenu", "", "LobbyCoopMenu" },
+		new[] { "MultiplayerLobby", "", "LobbyCoopMenu" },
+		new[] { "SpawnObjectsOnLoad", "GameSpawnerManager", "SpawnOnLoad" },
 	};
 
 	// The managers of a mission or HQ scene.
 	static readonly string[][] Mission =
 	{
 		new[] { "StoryDictionaries", "", "PhotonView", "GlobalStoryDictionary", "LocalStoryDictionary" },
-		new[] { "InfoLevel", "InfoLevel", "PhotonView", "InfoLevel", "CheatManager" },
+		new[] { "InfoLevel", "InfoLevel", "PhotonView", "InfoLevel", "CheatManager", "CC_ChannelMixer", "CC_Levels", "Tonemapping", "GlobalFog" },
 		new[] { "MissionInit", "MissionInit", "MissionInit" },
 		new[] { "MissionObjectiveManager", "MissionObjectiveManager", "PhotonView", "MissionObjectiveManager" },
 		new[] { "AIManager", "AIManager", "PhotonView", "AICoordinator", "HeatMapGenerator", "HeatMapManager" },
 		new[] { "PlayerControls", "PlayerControls", "PlayerControls" },
-		new[] { "Hacker", "Hacker", "PhotonView", "HackerController", "HackersControls" },
-		new[] { "NetworkViewLayout", "", "PhotonView", "NetworkViewLayout" },
+		new[] { "Hacker", "Hacker", "PhotonView", "HackerController", "HackersControls", "FuckUpMessagesController", "UnlockProgressionManager" },
+		new[] { "NetworkviewLogic", "NetworkviewLogic", "PhotonView", "NetworkViewLayout", "PasswordGeneration", "ConnectionLinesAnimation", "SetZoomBounds", "AddNetworkAccessPoint", "NetworkViewSelection", "NetworkviewMaximizeInfo" },
 		new[] { "ConversationHandler", "", "PhotonView", "ConversationHandler" },
 		new[] { "CheckPointManager", "", "CheckPointManager" },
 		new[] { "GameParametersReader", "", "GameParametersReader" },
 		new[] { "MissionSelectionLoadoutHandler", "", "PhotonView", "MissionSelectionLoadoutHandler", "WeaponsAddonManager" },
 		new[] { "KBE_BackendParser", "", "KBE_BackendParser" },
-		new[] { "Console", "Console", "PhotonView", "ConsoleWindow" },
-		new[] { "MusicController", "", "PhotonView", "MusicController" },
+		new[] { "Console", "Console", "PhotonView", "ConsoleWindow", "ConsoleMaximizeInfo" },
+		new[] { "MusicController", "", "PhotonView", "Audio.Music.MusicController" },
+		new[] { "PlayerMessageManager", "", "PhotonView", "PlayerMessageManager" },
+		new[] { "FootprintManager", "FootprintManager", "FootprintManager" },
+		new[] { "Managers", "", "TrajectorySimulation" },
+		new[] { "HackerManagers", "", "PhotonView", "NetworkViewLogic", "MissionControllerManager", "CameraEnemyDetection" },
+		new[] { "MissionIntro", "", "PhotonView", "MissionIntro" },
+		new[] { "DebugMissionController", "", "DebugMissionController" },
+		new[] { "SecurityZoneManager", "", "SecurityZoneManager" },
+		new[] { "NetworkViewSaveData", "", "NetworkViewSaveData" },
 		new[] { "AgentSpawner", "", "PhotonView", "AgentSpawner" },
 	};
 
@@ -74,10 +81,13 @@ public static class Program
 	}
 
 	// The prefabs the start chain instantiates from Resources.
-	static void RegisterPrefabs()
+	public static void RegisterPrefabs()
 	{
 		Prefab("NetworkCommunication/SpawnObjectsOnLoad", "GameSpawnerManager", "SpawnOnLoad");
 		Prefab("NetworkCommunication/LevelTransition", "", "PhotonView", "LevelTransition");
+		LoadingScreen();
+		Agents();
+		PopupWindow(Prefab("PopupWindow", "PopupWindow", typeof(PopupController))).gameObject.SetActive(true);
 	}
 
 	static void Prefab(string path, string tag, params string[] classes)
@@ -91,7 +101,7 @@ public static class Program
 		go.SetActive(true);
 	}
 
-	static void LoadScene(string scene)
+	public static void LoadScene(string scene)
 	{
 		Debug.Log("Start: loading scene " + scene);
 		var created = new List<GameObject>();
@@ -113,6 +123,14 @@ public static class Program
 			foreach (string[] entry in scene == "Lobby" ? Lobby : Mission)
 			{
 				created.Add(Create(entry));
+			}
+			if (scene == "Lobby")
+			{
+				LobbyContent(created);
+			}
+			else
+			{
+				MissionContent(created);
 			}
 		}
 		Wire(created);

@@ -21,8 +21,57 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(folder, "local")).FullName);
 		PlayerLoop.Reset();
 		PlayerLoop.ClearAssets();
-		PlayerLoop.SceneLoader = null;
 		RestoreStatics();
+		Program.RegisterPrefabs();
+		PlayerLoop.SceneLoader = Program.LoadScene;
+	}
+
+	/// <summary>
+	/// Loads the scene through the start's scene loader; the job's level content, if any, is added
+	/// as the scene loads, so the scene's scripts find it when they wake.
+	/// </summary>
+	protected static void Load(string scene, Action content = null)
+	{
+		Loader(scene, content);
+		Application.LoadLevel(scene);
+		PlayerLoop.RunFrame();
+	}
+
+	// The start's scene loader, adding the job's level content to that scene.
+	static void Loader(string scene, Action content)
+	{
+		PlayerLoop.SceneLoader = name =>
+		{
+			Program.LoadScene(name);
+			if (name == scene && content != null)
+			{
+				content();
+			}
+		};
+	}
+
+	/// <summary>Runs frames until the condition holds, at most max of them.</summary>
+	protected static void RunUntil(Func<bool> done, int max = 3000)
+	{
+		for (int i = 0; i < max && !done(); i++)
+		{
+			PlayerLoop.RunFrame();
+		}
+	}
+
+	/// <summary>
+	/// A solo game of the level with a new profile, as the menu sets it up (the offline room), the
+	/// level loaded by the game's level transfer, until it has started.
+	/// </summary>
+	protected static void Solo(string level, Action content = null)
+	{
+		ProfileManager.CreateNewCurrentProfile("Katya");
+		SaveManager.SaveNewProfileData();
+		LobbyNetworkLogic.SetSinglePlayerInfo();
+		LobbyNetworkLogic.SetToOffline();
+		Loader(level, content);
+		LoadAndInitializeLevel.StartMultiTransferSequence(level);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
 	}
 
 	// The game's and the plugins' static state as a fresh process has it (flags, enums, numbers,

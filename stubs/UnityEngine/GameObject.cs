@@ -120,8 +120,22 @@ namespace UnityEngine
 		// The whole hierarchy takes its new state first, so a script's Awake finds its children active.
 		internal void RefreshActivation()
 		{
+			if (s_SceneLoading != null)
+			{
+				ApplyRunning(s_SceneLoading);
+				return;
+			}
 			var changed = new List<GameObject>();
 			ApplyRunning(changed);
+			ActivateComponents(changed);
+		}
+
+		// While the host builds a scene, its objects take their active state at once and their
+		// scripts get Awake/OnEnable only after the whole scene is there, as in a Unity scene load.
+		internal static List<GameObject> s_SceneLoading;
+
+		internal static void ActivateComponents(List<GameObject> changed)
+		{
 			foreach (GameObject go in changed)
 			{
 				bool run = go.m_Running;
@@ -175,7 +189,7 @@ namespace UnityEngine
 			Component c = (Component)CreateBlank(componentType);
 			FillSerializedFields(c, 0);
 			Attach(c);
-			if (m_Running)
+			if (m_Running && s_SceneLoading == null)
 				c.Activate();
 			return c;
 		}

@@ -149,6 +149,7 @@ namespace UnityEngine
 			Time.s_LevelLoadTime = Time.s_Time;
 			if (SceneLoader != null)
 			{
+				GameObject.s_SceneLoading = new List<GameObject>();
 				try
 				{
 					SceneLoader(level);
@@ -157,6 +158,9 @@ namespace UnityEngine
 				{
 					Debug.LogException(e);
 				}
+				List<GameObject> scene = GameObject.s_SceneLoading;
+				GameObject.s_SceneLoading = null;
+				GameObject.ActivateComponents(scene);
 			}
 			foreach (Component c in Component.s_All.ToArray())
 				if (!c.m_Destroyed && c.m_GameObject.m_Running)
