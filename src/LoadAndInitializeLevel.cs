@@ -25,6 +25,9 @@ public class LoadAndInitializeLevel : MonoBehaviour
 			instance = go.AddComponent<LoadAndInitializeLevel>();
 		}
 		instance.levelToLoad = levelName;
+		// The new level has not started yet: objects loaded from its save replay their actions as
+		// before the start.
+		MissionFlowManager.gameHasStarted = false;
 
 		Debug.Log("Transferring to level: " + levelName);
 		// Non-master clients hold the master's RPCs until the new scene exists;
@@ -38,7 +41,8 @@ public class LoadAndInitializeLevel : MonoBehaviour
 
 	void OnLevelWasLoaded(int level)
 	{
-		if (Application.loadedLevelName == levelToLoad)
+		// A cinematic scene (the ending movies) plays its movie; it has no mission flow.
+		if (Application.loadedLevelName == levelToLoad && !GameInfo.IsCinematicScene())
 		{
 			StartCoroutine(StartFlowWhenStarted());
 		}

@@ -29,6 +29,8 @@ public static partial class Program
 	{
 		{ "StartLogo", "Lobby" },
 		{ "IntroCinematic", "Mission00_Mexico" },
+		{ "EndCinematicRogue", "Lobby" },
+		{ "EndCinematicLoyal", "Lobby" },
 	};
 
 	static readonly string[][] Lobby =
