@@ -193,6 +193,11 @@ public class LobbyNetworkLogic : Photon.MonoBehaviour
 	
 	void OnPhotonJoinRoomFailed(object[] codeAndMsg)
 	{
+		// The loading screen the join raised goes, so the popup shows over the lobby.
+		if (LoadingScreenManager.instance != null)
+		{
+			Destroy(LoadingScreenManager.instance.gameObject);
+		}
 		Popup.CreatePopup(PopupButton.One, LocalizationGUI.instance.GetLocalizedText("Error_FailedJoiningRoom")+": "+codeAndMsg[1], 
 							PopupBlock.Tinted, "OK", null, true, null, null, null, true, true);
 		ProdLog.Log("Failed to join the room for some reason: "+codeAndMsg[0]+" - "+codeAndMsg[1]);

@@ -61,6 +61,7 @@ public static partial class Program
 		new[] { "Console", "Console", "PhotonView", "ConsoleWindow", "ConsoleMaximizeInfo" },
 		new[] { "MusicController", "", "PhotonView", "Audio.Music.MusicController" },
 		new[] { "PlayerMessageManager", "", "PhotonView", "PlayerMessageManager" },
+		new[] { "TextChat", "", "PhotonView", "TextChatMessageManager" },
 		new[] { "FootprintManager", "FootprintManager", "FootprintManager" },
 		new[] { "Managers", "", "TrajectorySimulation" },
 		new[] { "HackerManagers", "", "PhotonView", "NetworkViewLogic", "MissionControllerManager", "CameraEnemyDetection" },

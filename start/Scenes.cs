@@ -73,11 +73,26 @@ public static partial class Program
 		GameObject hud = Hud(scene, "AgentHUD", typeof(HotbarManager), typeof(AgentHUDManager));
 		hud.tag = "AgentHUDElements";
 		Child<Camera>(hud, "HUDCamera");
-		foreach (Type type in new[] { typeof(PromptManager), typeof(LockPickingHUD), typeof(KeyPadNumHUDHandler),
-			typeof(LevelTransitionAgentPopup), typeof(ReadableIObjectPopUp), typeof(AgentTextChatManager) })
+		foreach (Type type in new[] { typeof(PromptManager), typeof(LockPickingHUD), typeof(KeyPadNumHUDHandler), typeof(ReadableIObjectPopUp) })
 		{
 			Hud(scene, type.Name, type);
 		}
+		// The agent's popup at a level exit: its texts, and its buttons (accept, cancel).
+		LevelTransitionAgentPopup exitPopup = Root(scene, "LevelTransitionPopup", typeof(LevelTransitionAgentPopup)).GetComponent<LevelTransitionAgentPopup>();
+		exitPopup.label_WishLeave = Child<UILabel>(exitPopup.gameObject, "WishLeave");
+		exitPopup.label_waitingHacker = Child<UILabel>(exitPopup.gameObject, "WaitingHacker");
+		exitPopup.buttonAccept = Child<LevelTransitionPopUpBtn>(exitPopup.gameObject, "Accept", typeof(UIButton)).gameObject;
+		exitPopup.buttonCancel = Child<LevelTransitionPopUpBtn>(exitPopup.gameObject, "Cancel", typeof(UIButton)).gameObject;
+		exitPopup.buttonCancel.GetComponent<LevelTransitionPopUpBtn>().functionality = LevelTransitionPopUpBtn.ButtonFunctionality.Cancel;
+		// The chat windows: the agent's lines and input, the hacker's input (his lines go to the console).
+		AgentTextChatManager agentChat = Root(scene, "AgentChat", typeof(AgentTextChatManager)).GetComponent<AgentTextChatManager>();
+		agentChat.UiTextList = Child<UITextList>(agentChat.gameObject, "Lines");
+		agentChat.UiTextList.textLabel = Child<UILabel>(agentChat.UiTextList.gameObject, "Label");
+		agentChat.InputControl = Child<UIInput>(agentChat.gameObject, "Input");
+		agentChat.EntryLabel = agentChat.InputControl.label = Child<UILabel>(agentChat.InputControl.gameObject, "Label");
+		HackerTextChatManager hackerChat = Root(scene, "HackerChat", typeof(HackerTextChatManager)).GetComponent<HackerTextChatManager>();
+		hackerChat.InputControl = Child<UIInput>(hackerChat.gameObject, "Input");
+		hackerChat.EntryLabel = hackerChat.InputControl.label = Child<UILabel>(hackerChat.InputControl.gameObject, "Label");
 		Hud(scene, "Radar", typeof(AgentRadarManager)).GetComponent<AgentRadarManager>().RadarCamera.gameObject.AddComponent<CameraPlayerFollow>();
 		CompassManager compass = Hud(scene, "Compass", typeof(CompassManager)).GetComponent<CompassManager>();
 		for (int i = 0; i < 4; i++)

@@ -1,57 +1,71 @@
-using System.Collections.Generic;
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A: boot, logo and intro movies.</summary>
-public class BootTests : GameTest
+/// <summary>A: boot, logo and ending movies.</summary>
+public class BootTests : GameTest, IDisposable
 {
-	string loaded;
+	readonly StringWriter errors = new StringWriter();
+	readonly TextWriter oldError = Console.Error;
 
-	PlayCutscene LogoScene(float movieSeconds)
+	public BootTests()
 	{
-		PlayerLoop.SceneLoader = scene => loaded = scene;
-		GameInfo.gameMode = GameMode.Single;
-		GameObject go = Inactive("PlayCutscene", typeof(GUITexture), typeof(LevelSelector), typeof(PlayCutscene));
-		go.GetComponent<LevelSelector>().options = new[] { "Lobby" };
-		var movie = Resources.Load<MovieTexture>("Movies/Logo");
+		Console.SetError(errors);
+	}
+
+	void IDisposable.Dispose()
+	{
+		Console.SetError(oldError);
+		Dispose();
+	}
+
+	// The game's first scene, its logo movie of the given length.
+	static void Logo(float movieSeconds)
+	{
+		MovieTexture movie = Resources.Load<MovieTexture>("Movies/StartLogo");
 		movie.duration = movieSeconds;
-		PlayCutscene cutscene = go.GetComponent<PlayCutscene>();
-		cutscene.MovieTextureList = new List<Texture> { movie };
-		go.SetActive(true);
-		return cutscene;
+		PlayerLoop.RegisterAsset("Movies/StartLogo", movie);
+		Load("StartLogo");
 	}
 
 	[Fact]
 	public void J01_LogoMovie_LoadsLobbyWhenItEnds()
 	{
-		LogoScene(2f);
+		Logo(2f);
 		PlayerLoop.Run(60);
-		Assert.Null(loaded);
+		Assert.Equal("StartLogo", Application.loadedLevelName);
 		PlayerLoop.Run(90);
-		Assert.Equal("Lobby", loaded);
+		Assert.Equal("Lobby", Application.loadedLevelName);
 	}
 
 	[Fact]
-	public void J01_EscTwiceWithinThreeSeconds_SkipsTheMovie()
+	public void J01_EscTwiceWithinThreeSeconds_SkipsTheMovie_LaterOnlyArmsTheSkipAgain()
 	{
-		LogoScene(60f);
-		PlayerLoop.Run(10);
-		PlayerLoop.PressKey(KeyCode.Escape);
-		PlayerLoop.Run(30);
-		PlayerLoop.PressKey(KeyCode.Escape);
-		PlayerLoop.Run(5);
-		Assert.Equal("Lobby", loaded);
-	}
-
-	[Fact]
-	public void J01_SecondEscAfterThreeSeconds_OnlyArmsTheSkipAgain()
-	{
-		LogoScene(60f);
+		Logo(60f);
 		PlayerLoop.Run(10);
 		PlayerLoop.PressKey(KeyCode.Escape);
 		PlayerLoop.Run(200);
 		PlayerLoop.PressKey(KeyCode.Escape);
 		PlayerLoop.Run(5);
-		Assert.Null(loaded);
+		Assert.Equal("StartLogo", Application.loadedLevelName);
+		PlayerLoop.Run(30);
+		PlayerLoop.PressKey(KeyCode.Escape);
+		PlayerLoop.Run(5);
+		Assert.Equal("Lobby", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void J01_EndingMovie_AfterTheLastMission_PlaysThenLeadsToTheLobby()
+	{
+		Solo("CM_Loft");
+		// The evaluation's way on after the last mission on the rogue branch.
+		LevelTransition.instance.SelectNewLevel(GameLevels.EndCinematicRogue.ToString());
+		LevelTransition.instance.LoadSelectedLevel();
+		RunUntil(() => Application.loadedLevelName == "EndCinematicRogue");
+		Assert.False(MissionFlowManager.gameHasStarted);
+		RunUntil(() => Application.loadedLevelName == "Lobby", 600);
+		Assert.Equal("Lobby", Application.loadedLevelName);
+		Assert.DoesNotContain("Exception", errors.ToString());
 	}
 }

@@ -74,9 +74,18 @@ public abstract class GameTest : IDisposable
 		RunUntil(() => MissionFlowManager.gameHasStarted);
 	}
 
+	/// <summary>A new run of the game: the engine and the statics as a new process has them; the files on disk stay.</summary>
+	protected static void NewRun()
+	{
+		PlayerLoop.Reset();
+		RestoreStatics();
+		PlayerLoop.SceneLoader = Program.LoadScene;
+	}
+
 	// The game's and the plugins' static state as a fresh process has it (flags, enums, numbers,
-	// strings, singleton instances), taken once and put back before each test, so no test sees what
-	// an earlier one left. Static collections are not copied: a test that fills one empties it.
+	// strings, singleton instances, references not set yet), taken once and put back before each
+	// test, so no test sees what an earlier one left. Static collections are not copied: a test that
+	// fills one empties it.
 	static List<KeyValuePair<FieldInfo, object>> statics;
 
 	static void RestoreStatics()
@@ -95,7 +104,7 @@ public abstract class GameTest : IDisposable
 					foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
 						Type t = field.FieldType;
-						if (!field.IsLiteral && !field.IsInitOnly && (t.IsValueType || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t)))
+						if (!field.IsLiteral && !field.IsInitOnly && (t.IsValueType || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t) || field.GetValue(null) == null))
 						{
 							statics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
 						}

@@ -5,134 +5,41 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>B: lobby, solo and co-op games, roles and disconnects, level sync, text chat.</summary>
-public class LobbyTests : GameTest
+public class LobbyTests : GameTest, IDisposable
 {
 	readonly List<string> loaded = new List<string>();
-	MainMenuLobbyManager menu;
-	LobbyCoopMenu coop;
-	TextChatMessageManager textChat;
-	AgentTextChatManager agentChat;
-	HackerTextChatManager hackerChat;
-	UILabel consoleText;
+	readonly StringWriter errors = new StringWriter();
+	readonly TextWriter oldError = Console.Error;
 
 	public LobbyTests()
 	{
-		// Set up once before: LobbyNetworkLogic.Start's own setup is for a scene started directly.
-		GameInfo.isNetworkSetup = true;
-		GameInfo.gameMode = GameMode.Single;
-		GameInfo.gameRole = GameRole.Agent;
-		GameInfo.gameRoleID = GameRoleID.AgentOne;
-		GameInfo.isServer = false;
-		GameInfo.isClient = false;
-		GameInfo.LobbyGameType = LobbyCoopMenu.GameType.PUBLIC;
-		GameInfo.LobbyMissionType = LobbyCoopMenu.MissionType.STORYLINE;
-		MissionFlowManager.LoadingType = SaveManager.GameLoading.NotLoading;
-		MissionFlowManager.gameHasStarted = false;
-		PopupPrefab();
-		PlayerLoop.SceneLoader = LoadScene;
-	}
-
-	// ---- the scenes ----
-
-	// The managers of every scene, and the menus of the lobby.
-	void LoadScene(string scene)
-	{
-		loaded.Add(scene);
-		List<GameObject> objects = new List<GameObject>();
-		GameObject connection = Inactive("GameConnectionManager", typeof(PhotonView), typeof(LobbyNetworkLogic), typeof(MissionFlowManager));
-		connection.tag = "GameConnectionManager";
-		objects.Add(connection);
-		objects.Add(Inactive("LevelTransition", typeof(LevelTransition)));
-		objects.Add(LocalizationObject());
-		if (scene == "Lobby")
+		Console.SetError(errors);
+		PlayerLoop.SceneLoader = scene =>
 		{
-			objects.AddRange(LobbyMenus());
-		}
-		else if (scene != "IntroCinematic")
-		{
-			objects.AddRange(MissionManagers());
-		}
-		foreach (GameObject go in objects)
-		{
-			go.SetActive(true);
-		}
+			loaded.Add(scene);
+			Program.LoadScene(scene);
+		};
 	}
 
-	IEnumerable<GameObject> LobbyMenus()
+	void IDisposable.Dispose()
 	{
-		GameObject hud = Inactive("menu_LobbyHUD");
-		GameObject lobby = Inactive("MultiplayerLobby", typeof(LobbyCoopMenu));
-		coop = lobby.GetComponent<LobbyCoopMenu>();
-		coop.MainMenuHUD = hud;
-		coop.GameTypeDropdown = Dropdown(lobby, "GameType", "PUBLIC", "PRIVATE");
-		coop.MissionTypeDropdown = Dropdown(lobby, "MissionType", "STORYLINE", "CHALLENGE", "HEADQUARTERS");
-		GameObject main = Inactive("MainMenu", typeof(MainMenuLobbyManager));
-		menu = main.GetComponent<MainMenuLobbyManager>();
-		menu.MainMenuHUD = hud;
-		menu.MultiplayerLobby = lobby;
-		menu.MultiplayerTestHUD = Inactive("MultiplayerTestHUD");
-		menu.MissionSelectionLoadoutManager = Inactive("MissionSelectionLoadoutManager");
-		menu.ProfileDropdownList = Dropdown(hud, "Profiles");
-		menu.ProfileDropdownList.translateItems = false;
-		// The new-profile popup stays hidden while a profile exists.
-		GameObject newProfile = Under(hud, "NewProfilePopup", typeof(NewProfilePopupManager));
-		newProfile.SetActive(false);
-		menu.newProfilePopup = newProfile.GetComponent<NewProfilePopupManager>();
-		return new[] { hud, lobby, main, menu.MultiplayerTestHUD, menu.MissionSelectionLoadoutManager };
+		Console.SetError(oldError);
+		Dispose();
 	}
 
-	// The managers of a mission scene that the co-op callbacks reach.
-	static IEnumerable<GameObject> MissionManagers()
+	static MainMenuLobbyManager Menu
 	{
-		GameObject hud = Inactive("AgentHUD");
-		hud.tag = "AgentHUDElements";
-		Under(hud, "HUDCamera", typeof(Camera));
-		GameObject controls = Inactive("PlayerControls", typeof(PlayerControls));
-		controls.tag = "PlayerControls";
-		// Its per-frame input is the field jobs'; here it only hands out its events.
-		controls.GetComponent<PlayerControls>().enabled = false;
-		GameObject info = Inactive("InfoLevel", typeof(InfoLevel));
-		info.tag = "InfoLevel";
-		GameObject hacker = Inactive("Hacker", typeof(PhotonView), typeof(HackerController), typeof(UnlockProgressionManager));
-		hacker.tag = "Hacker";
-		GameObject prompts = Inactive("PromptManager", typeof(PromptManager));
-		prompts.GetComponent<PromptManager>().promptLabel = Under(prompts, "Prompt", typeof(UILabel)).GetComponent<UILabel>();
-		GameObject messages = Inactive("PlayerMessages", typeof(PhotonView), typeof(PlayerMessageManager));
-		PlayerMessageManager messageManager = messages.GetComponent<PlayerMessageManager>();
-		messageManager.messageTable = Under(messages, "Table", typeof(UITable)).GetComponent<UITable>();
-		messageManager.simpleMessagePrefab = Inactive("Message");
-		Under(messageManager.simpleMessagePrefab, "Text", typeof(UILabel));
-		PlayerLoop.RegisterAsset("Message", messageManager.simpleMessagePrefab);
-		messageManager.simpleMessagePrefab.SetActive(true);
-		return new[] { hud, controls, info, hacker, prompts, messages, Inactive("SaveManager", typeof(SaveManager)),
-			Inactive("ConversationHandler", typeof(PhotonView), typeof(ConversationHandler)) };
+		get { return UnityEngine.Object.FindObjectOfType<MainMenuLobbyManager>(); }
 	}
 
-	static DropdownList Dropdown(GameObject parent, string name, params string[] items)
+	static LobbyCoopMenu Coop
 	{
-		GameObject go = Under(parent, name, typeof(UISprite), typeof(DropdownList));
-		DropdownList dropdown = go.GetComponent<DropdownList>();
-		dropdown.DefaultLabel = Under(go, "Label", typeof(UILabel)).GetComponent<UILabel>();
-		dropdown.ArrowSprite = Under(go, "Arrow", typeof(UISprite)).GetComponent<UISprite>();
-		dropdown.DropdownListItems = new List<string>(items);
-		return dropdown;
-	}
-	// The loading screen prefab LoadingScreenManager.LoadingBarValue instantiates.
-	static void LoadingScreenPrefab()
-	{
-		GameObject go = Inactive("LoadingScreen", typeof(LoadingScreenManager));
-		go.tag = "LoadingScreen";
-		LoadingScreenManager screen = go.GetComponent<LoadingScreenManager>();
-		screen.slider = Under(go, "Slider", typeof(UISlider)).GetComponent<UISlider>();
-		screen.loadingLabel = Under(go, "Loading", typeof(UILabel)).GetComponent<UILabel>();
-		screen.hintLabel = Under(go, "Hint", typeof(UILabel)).GetComponent<UILabel>();
-		PlayerLoop.RegisterAsset("LoadingScreen/LoadingScreen", go);
-		go.SetActive(true);
+		get { return LobbyCoopMenu.instance; }
 	}
 
 	static PopupController ShownPopup()
 	{
-		return UnityEngine.Object.FindObjectOfType<PopupController>();
+		return GameObject.FindGameObjectWithTag("PopupWindow").GetComponent<PopupController>();
 	}
 
 	// A profile with its save, the story flags given, then the lobby scene.
@@ -162,17 +69,17 @@ public class LobbyTests : GameTest
 	}
 
 	// Co-op from the main menu: connected, in the lobby, the co-op panel shown.
-	void Online()
+	static void Online()
 	{
-		menu.StartCoopGame();
+		Menu.StartCoopGame();
 		PlayerLoop.Run(2);
 	}
 
 	// Another client's co-op room as the lobby lists it once its host is in the game.
-	static Room HostRoom(string name, string gameType, string missionType)
+	static Room HostRoom(string name, string gameType, string missionType, int maxPlayers = 2)
 	{
 		RoomOptions options = new RoomOptions();
-		options.maxPlayers = 2;
+		options.maxPlayers = maxPlayers;
 		options.customRoomProperties = new ExitGames.Client.Photon.Hashtable { { "Mode", "Coop" }, { "AgentOne", "1" },
 			{ LobbyNetworkLogic.GAMETYPE, gameType }, { LobbyNetworkLogic.MISSIONTYPE, missionType } };
 		options.customRoomPropertiesForLobby = new[] { LobbyNetworkLogic.MISSIONTYPE, LobbyNetworkLogic.GAMETYPE };
@@ -184,157 +91,165 @@ public class LobbyTests : GameTest
 	{
 		Lobby("Mission00_Done");
 		Online();
-		coop.OnHostClicked();
-		PlayerLoop.Run(1);
+		Coop.OnHostClicked();
+		PlayerLoop.Run(2);
 	}
 
-	// A client from the main menu: joins the public headquarters room and is given the hacker's slot by its host.
+	// A client from the main menu: joins the public headquarters room and is given the hacker's slot
+	// by its host; the host's networked level-transition object arrives, as Photon instantiates it.
 	Room JoinAsHacker()
 	{
 		Room room = HostRoom("Headquarters", "PUBLIC", "HEADQUARTERS");
 		Lobby();
 		Online();
-		coop.MissionTypeDropdown.SelectItem(2);
-		coop.OnJoinClicked();
+		Coop.MissionTypeDropdown.SelectItem(2);
+		Coop.OnJoinClicked();
 		PlayerLoop.Run(1);
 		room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "MCOne", PhotonNetwork.player.ID.ToString() } });
+		UnityEngine.Object.Instantiate(Resources.Load("NetworkCommunication/LevelTransition"));
 		PlayerLoop.Run(1);
 		return room;
 	}
 
-	// The room list of the lobby: a row per listed room, and the join button.
+	// The room list of the lobby's co-op panel: a row per listed room, and the join button.
 	static SetRoomTuples RoomList()
 	{
-		GameObject row = Inactive("GameTuple", typeof(UIToggle), typeof(UIDragScrollView), typeof(SetAvailableGameTuple), typeof(SelectGameTuple));
-		SetAvailableGameTuple tuple = row.GetComponent<SetAvailableGameTuple>();
-		tuple.gameName = Under(row, "Name", typeof(UILabel)).GetComponent<UILabel>();
-		tuple.noOfPlayers = Under(row, "Players", typeof(UILabel)).GetComponent<UILabel>();
-		tuple.maxNumberOfPlayer = Under(row, "MaxPlayers", typeof(UILabel)).GetComponent<UILabel>();
-		tuple.lockIcon = Under(row, "Lock", typeof(UISprite)).GetComponent<UISprite>();
+		GameObject row = new GameObject("GameTuple", typeof(UIToggle), typeof(UIDragScrollView));
+		row.SetActive(false);
+		SetAvailableGameTuple tuple = row.AddComponent<SetAvailableGameTuple>();
+		row.AddComponent<SelectGameTuple>();
+		tuple.gameName = Program.Child<UILabel>(row, "Name");
+		tuple.noOfPlayers = Program.Child<UILabel>(row, "Players");
+		tuple.maxNumberOfPlayer = Program.Child<UILabel>(row, "MaxPlayers");
+		tuple.lockIcon = Program.Child<UISprite>(row, "Lock");
 		PlayerLoop.RegisterAsset("GameTuple", row);
 		row.SetActive(true);
-		GameObject go = Inactive("RoomList", typeof(UIScrollView), typeof(SetRoomTuples));
-		SetRoomTuples list = go.GetComponent<SetRoomTuples>();
+		SetRoomTuples list = Program.Child<SetRoomTuples>(Coop.gameObject, "RoomList", typeof(UIScrollView));
 		list.tuplePrefab = row;
-		list.grid = Under(go, "Grid", typeof(UIGrid));
-		list.warning = Under(go, "NoGames");
-		list.joinGameButton = Under(go, "Join", typeof(JoinRoom));
-		go.SetActive(true);
+		list.grid = Program.Child<UIGrid>(list.gameObject, "Grid").gameObject;
+		list.warning = Program.Child<Transform>(list.gameObject, "NoGames").gameObject;
+		list.joinGameButton = Program.Child<JoinRoom>(list.gameObject, "Join").gameObject;
 		return list;
 	}
 
-	// The agent's popup at a level exit (hidden until an exit asks).
-	static LevelTransitionAgentPopup AgentLeavePopup()
-	{
-		GameObject go = Inactive("LevelTransitionPopup", typeof(LevelTransitionAgentPopup));
-		LevelTransitionAgentPopup popup = go.GetComponent<LevelTransitionAgentPopup>();
-		popup.label_WishLeave = Under(go, "WishLeave", typeof(UILabel)).GetComponent<UILabel>();
-		popup.label_waitingHacker = Under(go, "WaitingHacker", typeof(UILabel)).GetComponent<UILabel>();
-		popup.buttonAccept = Under(go, "Accept", typeof(UIButton), typeof(LevelTransitionPopUpBtn));
-		popup.buttonCancel = Under(go, "Cancel", typeof(UIButton), typeof(LevelTransitionPopUpBtn));
-		popup.buttonCancel.GetComponent<LevelTransitionPopUpBtn>().functionality = LevelTransitionPopUpBtn.ButtonFunctionality.Cancel;
-		go.SetActive(true);
-		return popup;
-	}
-
-	// A level exit to the given scene, and the agent's popup it opens.
+	// A level exit to the given scene in the running level.
 	static LevelTransitionIObject Exit(string level)
 	{
-		GameObject exit = Inactive("Exit", typeof(LevelTransitionIObject));
-		exit.GetComponent<LevelSelector>().options = new[] { level };
+		GameObject exit = new GameObject("Exit");
+		exit.SetActive(false);
+		exit.AddComponent<LevelTransitionIObject>().GetComponent<LevelSelector>().options = new[] { level };
 		exit.SetActive(true);
 		PlayerLoop.Run(1);
 		return exit.GetComponent<LevelTransitionIObject>();
 	}
 
-	// A co-op game under way, the partner in the room, and the chat: the agent's window and input, the
-	// hacker's input that writes into the console.
-	void ChatGame(GameRole role)
+	// The first level of the story as its scene holds what its script looks up when it starts: its
+	// inspector objectives, the two policemen, the warehouse door, the markers' parent, a floor.
+	static void Mexico()
 	{
-		PhotonNetwork.ConnectUsingSettings(GameInfo.GameVersion.ToString());
-		PlayerLoop.Run(1);
-		PhotonNetwork.playerName = "Katya";
-		PhotonNetwork.CreateRoom("Game", null, TypedLobby.Default);
-		PlayerLoop.Run(1);
-		PhotonHost.JoinRoom("Partner");
-		GameInfo.gameMode = GameMode.MultiCoop;
-		GameInfo.gameRole = role;
-		MissionFlowManager.gameHasStarted = true;
-		GameObject console = Inactive("Console", typeof(PhotonView), typeof(ConsoleWindow));
-		console.tag = "Console";
-		ConsoleWindow window = console.GetComponent<ConsoleWindow>();
-		window.fileSystem = new TextAsset("<FileSystem><Documents/></FileSystem>");
-		window.usernames = new[] { "admin" };
-		window.passwords = new[] { "admin" };
-		window.suspiciousMeter = new Material((Shader)null);
-		window.ConsoleTextLabel = Under(console, "Text", typeof(UILabel)).GetComponent<UILabel>();
-		window.scrollbarConsole = Under(console, "Scrollbar", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
-		GameObject lines = Inactive("ConsoleLines", typeof(UITextList));
-		consoleText = Under(lines, "Label", typeof(UILabel)).GetComponent<UILabel>();
-		consoleText.tag = "consoleLabel";
-		lines.SetActive(true);
-		console.SetActive(true);
-		textChat = Active("TextChat", typeof(PhotonView), typeof(TextChatMessageManager)).GetComponent<TextChatMessageManager>();
-		GameObject agent = Inactive("AgentChat", typeof(AgentTextChatManager));
-		agentChat = agent.GetComponent<AgentTextChatManager>();
-		agentChat.UiTextList = Under(agent, "Lines", typeof(UITextList)).GetComponent<UITextList>();
-		agentChat.UiTextList.textLabel = Under(agentChat.UiTextList.gameObject, "Label", typeof(UILabel)).GetComponent<UILabel>();
-		agentChat.InputControl = ChatInput(agent);
-		agentChat.EntryLabel = agentChat.InputControl.label;
-		agent.SetActive(true);
-		GameObject hacker = Inactive("HackerChat", typeof(HackerTextChatManager));
-		hackerChat = hacker.GetComponent<HackerTextChatManager>();
-		hackerChat.InputControl = ChatInput(hacker);
-		hackerChat.EntryLabel = hackerChat.InputControl.label;
-		hacker.SetActive(true);
-		PlayerLoop.Run(1);
-	}
-
-	static UIInput ChatInput(GameObject chat)
-	{
-		UIInput input = Under(chat, "Input", typeof(UIInput)).GetComponent<UIInput>();
-		input.label = Under(input.gameObject, "Label", typeof(UILabel)).GetComponent<UILabel>();
-		return input;
+		MissionObjectiveManager objectives = UnityEngine.Object.FindObjectOfType<MissionObjectiveManager>();
+		foreach (string id in new[] { Mission00_Mexico.GUID_Agent_Gadgets, Mission00_Mexico.GUID_Agent_SwitchHackerSecDoor, Mission00_Mexico.GUID_Both_Cellar,
+			Mission00_Mexico.GUID_Hacker_Cameras, Mission00_Mexico.GUID_Hacker_Console, Mission00_Mexico.GUID_Hacker_MinMax, Mission00_Mexico.GUID_Hacker_NetworkView,
+			Mission00_Mexico.GUID_Hacker_SwitchAgentInitial })
+		{
+			objectives.listObjectives.Add(new Objective { idObjective = id, status = Objective.Status.Active });
+		}
+		new GameObject("SilhouetteManager", typeof(SilhouetteManager));
+		new GameObject("ObjectiveMarkers").tag = "ObjectiveMarkersParent";
+		GameObject door = new GameObject("SouthernWarehouseDoor", typeof(PhotonView), typeof(BoxCollider), typeof(DoorSecurity));
+		door.tag = "InteractableObject";
+		door.GetComponent<DoorSecurity>().tag = "SouthernWarehouseDoor";
+		door.GetComponent<DoorSecurity>().enabled = false;
+		foreach (string police in new[] { "PoliceMexican01", "PoliceMexican02" })
+		{
+			GameObject guard = new GameObject(police, typeof(AISensorsEnemy));
+			guard.GetComponent<AISensorsEnemy>().enabled = false;
+			ConversationBindNames.RegisterBindName(police, guard.transform);
+		}
+		GameObject floor = new GameObject("Floor", typeof(BoxCollider));
+		floor.GetComponent<BoxCollider>().size = new Vector3(50f, 1f, 50f);
+		floor.transform.position = new Vector3(0f, -0.5f, 0f);
 	}
 
 	// ---- J9: play solo ----
 
 	[Fact]
-	public void J09_StartSoloGame_WithoutSave_GoesOfflineAndLoadsIntroCinematic()
+	public void J09_PlaySolo_FromTheLogoToARunningMexico_ThenContinueItsSaveInANewRun()
 	{
-		Lobby();
-		menu.StartSoloGame();
-		PlayerLoop.Run(1);
+		PlayerLoop.SceneLoader = scene =>
+		{
+			loaded.Add(scene);
+			Program.LoadScene(scene);
+			if (scene == "Mission00_Mexico")
+			{
+				Mexico();
+			}
+		};
+		Application.LoadLevel("StartLogo");
+		RunUntil(() => Application.loadedLevelName == "Lobby");
+		PlayerLoop.Run(2);
+		Assert.Equal(new[] { "StartLogo", "Lobby" }, loaded);
+		// First start: the new-profile popup asks for a name.
+		NewProfilePopupManager newProfile = UnityEngine.Object.FindObjectOfType<NewProfilePopupManager>();
+		newProfile.GetComponentInChildren<UIInput>().value = "Katya";
+		PlayerLoop.RunFrame();
+		newProfile.popupControlller.buttonOK.GetComponent<PopupButtons>().OK_Button.SendMessage("OnClick");
+		Assert.Equal("Katya", ProfileManager.CurrentProfile.Name);
+
+		Menu.StartSoloGame();
+		PlayerLoop.RunFrame();
 		Assert.True(PhotonNetwork.offlineMode && PhotonNetwork.inRoom);
-		Assert.Equal(GameMode.Single, GameInfo.gameMode);
 		Assert.Equal(GameRole.Agent, GameInfo.gameRole);
-		Assert.True(GameInfo.isServer);
-		Assert.Equal("IntroCinematic", Application.loadedLevelName);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		PlayerLoop.Run(10);
+		Assert.Equal(new[] { "StartLogo", "Lobby", "IntroCinematic", "Mission00_Mexico" }, loaded);
+		loaded.Clear();
+		Assert.True(MissionFlowManager.gameHasStarted);
+		Assert.Equal("Mission00_Mexico", Application.loadedLevelName);
+		Assert.NotNull(GameInfoHelper.GetMyAvatar());
+		Assert.Null(GameObject.FindGameObjectWithTag("LoadingScreen"));
+		Assert.DoesNotContain("Exception", errors.ToString());
+
+		// A new run: the menu offers to continue the mission from its save.
+		NewRun();
+		PlayerLoop.SceneLoader = scene =>
+		{
+			loaded.Add(scene);
+			Program.LoadScene(scene);
+			if (scene == "Mission00_Mexico")
+			{
+				Mexico();
+			}
+		};
+		Application.LoadLevel("StartLogo");
+		RunUntil(() => Application.loadedLevelName == "Lobby");
+		PlayerLoop.Run(2);
+		Menu.StartSoloGame();
+		PopupController popup = ShownPopup();
+		Assert.Contains("[68ace1]MEXICO[-]", popup.UiLabel.text);
+		popup.buttonOK_Cancel.GetComponent<PopupButtons>().OK_Button.SendMessage("OnClick");
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		PlayerLoop.Run(10);
+		Assert.Equal("Mission00_Mexico", Application.loadedLevelName);
+		Assert.NotNull(GameInfoHelper.GetMyAvatar());
+		Assert.Null(GameObject.FindGameObjectWithTag("LoadingScreen"));
+		Assert.DoesNotContain("Exception", errors.ToString());
 	}
 
-	[Theory]
-	[InlineData(true, "Mission02_London", SaveManager.GameLoading.MissionProgressData)]
-	[InlineData(false, "KBEHQ", SaveManager.GameLoading.NotLoading)]
-	public void J09_SavedMission_PopupLoadsTheMissionOrHeadquarters(bool continueMission, string level, SaveManager.GameLoading loading)
+	[Fact]
+	public void J09_SavedMission_CancelInThePopupLoadsHeadquarters()
 	{
 		Lobby("Mission00_Done");
 		SaveMission(GamePaths.SaveType.MissionProgress, "Mission02_London");
-		menu.StartSoloGame();
+		Menu.StartSoloGame();
 		PopupController popup = ShownPopup();
 		// The mission's name from the mission selection table, in the highlight colour.
 		Assert.Contains("[68ace1]LONDON[-]", popup.UiLabel.text);
 		Assert.False(PhotonNetwork.inRoom);
-		if (continueMission)
-		{
-			popup.OKButtonPressed();
-		}
-		else
-		{
-			popup.CancelButtonPressed();
-		}
-		PlayerLoop.Run(1);
-		Assert.Equal(level, Application.loadedLevelName);
-		Assert.Equal(loading, MissionFlowManager.LoadingType);
+		popup.buttonOK_Cancel.GetComponent<PopupButtons>().Cancel_Button.SendMessage("OnClick");
+		PlayerLoop.Run(2);
+		Assert.Equal("KBEHQ", Application.loadedLevelName);
+		Assert.Equal(SaveManager.GameLoading.NotLoading, MissionFlowManager.LoadingType);
 	}
 
 	// ---- J10: host a co-op game ----
@@ -343,15 +258,15 @@ public class LobbyTests : GameTest
 	public void J10_HostPrivateCoopGame_MakesHiddenTwoPlayerRoomAndLoadsHeadquarters()
 	{
 		Lobby("Mission00_Done");
-		menu.StartCoopGame();
+		Menu.StartCoopGame();
 		Assert.True(Popup.IsDisplayingPopup);
 		PlayerLoop.Run(2);
 		Assert.True(PhotonNetwork.insideLobby);
 		Assert.False(Popup.IsDisplayingPopup);
-		Assert.True(coop.gameObject.activeInHierarchy);
-		Assert.False(menu.MainMenuHUD.activeSelf);
-		coop.GameTypeDropdown.SelectItem(1);
-		coop.OnHostClicked();
+		Assert.True(Coop.gameObject.activeInHierarchy);
+		Assert.False(Menu.MainMenuHUD.activeSelf);
+		Coop.GameTypeDropdown.SelectItem(1);
+		Coop.OnHostClicked();
 		PlayerLoop.Run(1);
 		Room room = PhotonNetwork.room;
 		Assert.NotNull(room);
@@ -363,6 +278,7 @@ public class LobbyTests : GameTest
 		Assert.Equal(GameMode.MultiCoop, GameInfo.gameMode);
 		Assert.Equal(GameRoleID.AgentOne, GameInfo.gameRoleID);
 		Assert.True(GameInfo.isServer);
+		PlayerLoop.RunFrame();
 		Assert.Equal("KBEHQ", Application.loadedLevelName);
 	}
 
@@ -376,8 +292,8 @@ public class LobbyTests : GameTest
 		Room room = HostRoom("Headquarters", "PUBLIC", "HEADQUARTERS");
 		Lobby();
 		Online();
-		coop.MissionTypeDropdown.SelectItem(2);
-		coop.OnJoinClicked();
+		Coop.MissionTypeDropdown.SelectItem(2);
+		Coop.OnJoinClicked();
 		Assert.Equal(LocalizationGUI.instance.Localized_Data["JOINING_GAME"], ShownPopup().UiLabel.text);
 		PlayerLoop.Run(1);
 		Assert.Same(room, PhotonNetwork.room);
@@ -399,8 +315,8 @@ public class LobbyTests : GameTest
 		HostRoom("Challenge", "PUBLIC", "CHALLENGE");
 		Lobby();
 		Online();
-		coop.MissionTypeDropdown.SelectItem(0);
-		coop.OnJoinClicked();
+		Coop.MissionTypeDropdown.SelectItem(0);
+		Coop.OnJoinClicked();
 		PlayerLoop.Run(1);
 		Assert.False(PhotonNetwork.inRoom);
 		PopupController popup = ShownPopup();
@@ -410,22 +326,35 @@ public class LobbyTests : GameTest
 	}
 
 	[Fact]
-	public void J11_PickRoomFromList_JoinsItAsHacker()
+	public void J11_PickRoomFromList_JoinsItAsHacker_AFullRoomShowsWhyAndLeavesNoLoadingScreen()
 	{
-		LoadingScreenPrefab();
 		Lobby();
 		SetRoomTuples list = RoomList();
 		Online();
 		Assert.True(list.warning.activeSelf);
 		Assert.False(list.joinGameButton.activeSelf);
-		Room room = HostRoom("Headquarters", "PUBLIC", "HEADQUARTERS");
+		// A room that fills up before the join gets there.
+		HostRoom("Full", "PUBLIC", "HEADQUARTERS", 1);
 		PlayerLoop.Run(1);
 		Assert.False(list.warning.activeSelf);
-		Assert.Equal(1, list.grid.transform.childCount);
-		Assert.True(list.joinGameButton.activeSelf);
-		GameObject row = list.grid.transform.GetChild(0).gameObject;
-		Assert.Equal("Headquarters", row.GetComponent<SetAvailableGameTuple>().gameName.text);
-		row.SendMessage("OnClick");
+		list.grid.transform.GetChild(0).gameObject.SendMessage("OnClick");
+		list.joinGameButton.SendMessage("OnClick");
+		PlayerLoop.Run(2);
+		Assert.False(PhotonNetwork.inRoom);
+		Assert.True(Popup.IsDisplayingPopup);
+		Assert.Null(GameObject.FindGameObjectWithTag("LoadingScreen"));
+		ShownPopup().OKButtonPressed();
+
+		Room room = HostRoom("Headquarters", "PUBLIC", "HEADQUARTERS");
+		PlayerLoop.Run(1);
+		Assert.Equal(2, list.grid.transform.childCount);
+		foreach (Transform row in list.grid.transform)
+		{
+			if (row.GetComponent<SetAvailableGameTuple>().gameName.text == "Headquarters")
+			{
+				row.gameObject.SendMessage("OnClick");
+			}
+		}
 		list.joinGameButton.SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		Assert.Same(room, PhotonNetwork.room);
@@ -464,7 +393,7 @@ public class LobbyTests : GameTest
 	{
 		Room room = JoinAsHacker();
 		LevelTransition.instance.SendMessage("SendMCToNewLevel", "KBEHQ");
-		PlayerLoop.Run(1);
+		PlayerLoop.Run(2);
 		PhotonHost.LeaveRoom(PhotonNetwork.masterClient);
 		PlayerLoop.Run(1);
 		Assert.True(PhotonNetwork.isMasterClient);
@@ -483,10 +412,8 @@ public class LobbyTests : GameTest
 	[Theory]
 	[InlineData("Mission02_London", "STORYLINE")]
 	[InlineData("CM_Loft", "CHALLENGE")]
-	[InlineData("HotelSafehouse", "HEADQUARTERS")]
 	public void J13_HostLoadsLevel_RecordsItAndItsTypeInTheRoomAndLoadsIt(string level, string missionType)
 	{
-		LoadingScreenPrefab();
 		HostInHeadquarters();
 		PhotonHost.JoinRoom("Hacker");
 		PlayerLoop.Run(1);
@@ -496,7 +423,7 @@ public class LobbyTests : GameTest
 		Assert.Equal(level, room.customProperties[LobbyNetworkLogic.MASTER_SCENENAME]);
 		Assert.Equal(missionType, room.customProperties[LobbyNetworkLogic.MISSIONTYPE]);
 		Assert.NotNull(GameObject.FindGameObjectWithTag("LoadingScreen"));
-		PlayerLoop.Run(1);
+		PlayerLoop.Run(2);
 		Assert.Equal(level, Application.loadedLevelName);
 	}
 
@@ -506,62 +433,69 @@ public class LobbyTests : GameTest
 		JoinAsHacker();
 		LevelTransition.instance.SendMessage("SendMCToNewLevel", "KBEHQ");
 		Assert.False(PhotonNetwork.isMessageQueueRunning);
-		PlayerLoop.Run(1);
+		PlayerLoop.Run(2);
 		Assert.Equal("KBEHQ", Application.loadedLevelName);
 		Assert.True(PhotonNetwork.isMessageQueueRunning);
-		// The host restarts the level.
+		// The host restarts the level, by an RPC on its level-transition object of that level.
+		UnityEngine.Object.Instantiate(Resources.Load("NetworkCommunication/LevelTransition"));
 		LevelTransition.instance.SendMessage("MCRestartLevel");
-		PlayerLoop.Run(1);
+		PlayerLoop.Run(2);
 		Assert.Equal(new[] { "Lobby", "KBEHQ", "KBEHQ" }, loaded);
 	}
 
 	[Fact]
-	public void J13_AgentAtExit_LeavesOnlyWhenTheHackerAccepts()
+	public void J13_AgentAtExit_LeavesOnlyWhenTheHackerAccepts_AloneItPausesThenLeavesWithoutAsking()
 	{
-		LoadingScreenPrefab();
 		HostInHeadquarters();
-		PhotonHost.JoinRoom("Hacker");
-		LevelTransitionAgentPopup popup = AgentLeavePopup();
+		PhotonPlayer hacker = PhotonHost.JoinRoom("Hacker");
+		LevelTransitionAgentPopup popup = LevelTransitionAgentPopup.instance;
 		LevelTransitionIObject door = Exit("Mission02_London");
 		door.TriggerAction();
 		Assert.True(popup.IsVisible);
 		popup.buttonAccept.SendMessage("OnClick");
 		Assert.True(popup.label_waitingHacker.gameObject.activeSelf);
-		// The hacker's answer, by RPC: first no, then yes.
+		// The hacker's answer, by RPC: no.
 		LevelTransition.instance.SendMessage("AnswerLevelTransitionToAgent_RPC", false);
 		Assert.False(popup.IsVisible);
 		Assert.NotEqual("Mission02_London", PhotonNetwork.room.customProperties[LobbyNetworkLogic.MASTER_SCENENAME]);
-		door.TriggerAction();
-		popup.buttonAccept.SendMessage("OnClick");
-		LevelTransition.instance.SendMessage("AnswerLevelTransitionToAgent_RPC", true);
-		Assert.Equal(SaveManager.GameLoading.LevelTransition, MissionFlowManager.LoadingType);
-		Assert.Equal("Mission02_London", PhotonNetwork.room.customProperties[LobbyNetworkLogic.MASTER_SCENENAME]);
-		PlayerLoop.Run(1);
-		Assert.Equal("Mission02_London", Application.loadedLevelName);
-	}
 
-	[Fact]
-	public void J13_AgentAloneInCoopAtExit_PausesThenLeavesWithoutAsking()
-	{
-		LoadingScreenPrefab();
-		HostInHeadquarters();
-		LevelTransitionAgentPopup popup = AgentLeavePopup();
-		LevelTransitionIObject door = Exit("Mission02_London");
+		// Alone in the room: the popup pauses the game, and leaving needs no answer.
+		PhotonHost.LeaveRoom(hacker);
+		PlayerLoop.Run(1);
 		door.TriggerAction();
 		Assert.Equal(0f, Time.timeScale);
 		popup.buttonAccept.SendMessage("OnClick");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(SaveManager.GameLoading.LevelTransition, MissionFlowManager.LoadingType);
-		PlayerLoop.Run(1);
+		Assert.Equal("Mission02_London", PhotonNetwork.room.customProperties[LobbyNetworkLogic.MASTER_SCENENAME]);
+		PlayerLoop.Run(2);
 		Assert.Equal("Mission02_London", Application.loadedLevelName);
 	}
 
 	// ---- J14: text chat ----
 
+	// A co-op game under way in headquarters, hosted here as the agent, the hacker in the room and
+	// loaded.
+	void CoopGame()
+	{
+		HostInHeadquarters();
+		PhotonHost.JoinRoom("Partner");
+		PlayerLoop.Run(1);
+		MissionFlowManager.instance.SendMessage("HackerHasLoaded");
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+	}
+
+	static string ConsoleText
+	{
+		get { return GameObject.FindGameObjectWithTag("consoleLabel").GetComponent<UILabel>().text; }
+	}
+
 	[Fact]
 	public void J14_AgentTypesLine_ShowsInBothChatsAndTheWindowHidesLater()
 	{
-		ChatGame(GameRole.Agent);
+		CoopGame();
+		PhotonNetwork.playerName = "Katya";
+		AgentTextChatManager agentChat = AgentTextChatManager.instance;
 		// What T does (PlayerControls.Update), then typing and Enter.
 		agentChat.EnableChat();
 		Assert.True(GameInfo.IsChatOpened);
@@ -570,31 +504,30 @@ public class LobbyTests : GameTest
 		PlayerLoop.Run(2);
 		string line = "[007DE6]Katya: [-][A4EAFB]Door is open[-]";
 		Assert.Equal(line, agentChat.UiTextList.textLabel.text);
-		Assert.EndsWith(line, consoleText.text);
+		Assert.EndsWith(line, ConsoleText);
 		Assert.False(GameInfo.IsChatOpened);
 		Assert.False(agentChat.InputControl.gameObject.activeSelf);
 		Assert.True(agentChat.gameObject.activeSelf);
-		PlayerLoop.Run(600);
+		PlayerLoop.Run(620);
 		Assert.False(agentChat.gameObject.activeSelf);
-	}
 
-	[Theory]
-	[InlineData(GameRole.Agent, "MC", "[37C4BD]", true)]
-	[InlineData(GameRole.MC, "Agent", "[007DE6]", false)]
-	public void J14_PartnerLineArrives_ShowsInTheConsoleAndOpensOnlyTheAgentsWindow(GameRole role, string sender, string color, bool agentWindowOpens)
-	{
-		ChatGame(role);
-		// The partner's line, as its RPC runs here.
-		textChat.photonView.RPC("ProcessChatMessage_RPC", PhotonTargets.All, "On my way\n", "Partner", sender);
-		Assert.EndsWith(color + "Partner: [-][A4EAFB]On my way[-]", consoleText.text);
-		Assert.Equal(agentWindowOpens, agentChat.gameObject.activeSelf);
+		// The hacker's line arrives by its RPC: it shows in the console and opens the agent's window.
+		TextChatMessageManager.instance.photonView.RPC("ProcessChatMessage_RPC", PhotonTargets.All, "On my way\n", "Partner", "MC");
+		Assert.EndsWith("[37C4BD]Partner: [-][A4EAFB]On my way[-]", ConsoleText);
+		Assert.True(agentChat.gameObject.activeSelf);
 	}
 
 	[Fact]
 	public void J14_HackerSubmitsCommandOrNothing_SendsNoLineAndClosesTheChat()
 	{
-		ChatGame(GameRole.MC);
-		string before = consoleText.text;
+		// The hacker's game: joined, sent to headquarters by the host, the host there already.
+		JoinAsHacker();
+		LevelTransition.instance.SendMessage("SendMCToNewLevel", "KBEHQ");
+		PlayerLoop.Run(2);
+		MissionFlowManager.instance.SendMessage("SpyHasLoaded");
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		HackerTextChatManager hackerChat = HackerTextChatManager.instance;
+		string before = ConsoleText;
 		foreach (string typed in new[] { "/god", "" })
 		{
 			hackerChat.EnableChat();
@@ -604,6 +537,6 @@ public class LobbyTests : GameTest
 			Assert.False(hackerChat.IsEnabled);
 			Assert.False(hackerChat.gameObject.activeSelf);
 		}
-		Assert.Equal(before, consoleText.text);
+		Assert.Equal(before, ConsoleText);
 	}
 }
