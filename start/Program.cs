@@ -68,6 +68,7 @@ public static partial class Program
 		new[] { "MissionIntro", "", "PhotonView", "MissionIntro" },
 		new[] { "DebugMissionController", "", "DebugMissionController" },
 		new[] { "SecurityZoneManager", "", "SecurityZoneManager" },
+		new[] { "MasterReverbZone", "", "MasterReverbZone" },
 		new[] { "NetworkViewSaveData", "", "NetworkViewSaveData" },
 		new[] { "AgentSpawner", "", "PhotonView", "AgentSpawner" },
 	};
