@@ -80,6 +80,7 @@ public static partial class Program
 		}
 		Hud(scene, "Radar", typeof(AgentRadarManager)).GetComponent<AgentRadarManager>().RadarCamera.gameObject.AddComponent<CameraPlayerFollow>();
 		CompassManager compass = Hud(scene, "Compass", typeof(CompassManager)).GetComponent<CompassManager>();
+		compass.gameObject.AddComponent<UIPanel>();
 		for (int i = 0; i < 4; i++)
 		{
 			compass.SeparatorSprites.Add(Child<UISprite>(compass.gameObject, "Separator" + i));
@@ -88,6 +89,28 @@ public static partial class Program
 		GameObject wheel = conversation.GetComponent<ConversationHUDManager>().OptionsWheelGameobj;
 		Wire(wheel.AddComponent<OptionsWheelController>(), wheel.transform, 1);
 		Hud(scene, "PCLoginHUD", typeof(PCLoginHUD)).GetComponent<PCLoginHUD>().emailManager.inbox.AddComponent<UITable>();
+		// The PC's login takes the typed password on Return; behind it the email client lists a row
+		// for each mail, from its row prefab, and downloads a mail's attachment on a click.
+		PCLoginHUD login = Get<PCLoginHUD>(scene);
+		login.passwordInput.label = login.password;
+		login.passwordInput.onSubmit.Add(new EventDelegate(login.ComparePassword));
+		EmailManager email = login.emailManager;
+		email.gameObject.AddComponent<EmailParser>();
+		email.inbox.AddComponent<EvenOddManager>();
+		GameObject mail = Prefab("UI/EmailRow", "", typeof(UISprite), typeof(UIButton), typeof(MailData));
+		Wire(mail.GetComponent<MailData>(), mail.transform, 0);
+		Child<EvenOddColoring>(mail, "Coloring");
+		mail.SetActive(true);
+		email.emailInstance = mail;
+		EmailAttachmentDownload download = email.AttachementsButton.AddComponent<EmailAttachmentDownload>();
+		email.AttachementsButton.AddComponent<UISprite>();
+		email.AttachementsButton.AddComponent<BoxCollider>();
+		download.EmailManagerReference = email;
+		download.label = email.AttachementsLabel;
+		email.AttachementsButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(download.StartDownloadingFile));
+		email.scrollBar.gameObject.AddComponent<UIScrollBar>();
+		Wire(email.scrollBar, email.scrollBar.transform, 0);
+		Get<HackersControls>(scene).emailManager = email;
 		// The objective list: a row for each objective, from its row prefab.
 		ObjectiveMessageScreen objectiveScreen = Root(scene, "ObjectivesHUD", typeof(ObjectiveMessageScreen)).GetComponent<ObjectiveMessageScreen>();
 		objectiveScreen.objectiveTable = Child<UITable>(objectiveScreen.gameObject, "Table");
@@ -110,28 +133,56 @@ public static partial class Program
 	static void HackerContent(List<GameObject> scene)
 	{
 		Tagged(scene, "HackerIcon", typeof(UISprite), typeof(UISpriteAnimation), typeof(ShowHackerIcon));
-		Tagged(scene, "Admin", typeof(UISprite), typeof(ControlAdminEye));
-		Tagged(scene, "ContextMenu", typeof(BoxCollider), typeof(NetworkViewLogic), typeof(CenterOnNetworkviewNode)).transform.localScale = new Vector3(0.0025f, 0.0025f, 0.0025f);
+		// The administrator's icon walks among the nodes, in the map's space.
+		Tagged(scene, "Admin", typeof(UISprite), typeof(ControlAdminEye)).transform.parent = Get<NetworkViewLogic>(scene).transform;
+		Get<NetworkViewLogic>(scene).transform.localScale = new Vector3(0.0025f, 0.0025f, 0.0025f);
 		GameObject camera = Tagged(scene, "NetworkViewCamera", typeof(Camera), typeof(CameraNetworkView), typeof(CameraPostRender));
 		NetworkViewZoom zoom = Child<NetworkViewZoom>(camera, "Zoom", typeof(Camera));
 		zoom.camera = zoom.GetComponent<Camera>();
 		NetworkViewLayout layout = Get<NetworkViewLayout>(scene);
 		layout.networkViewPanel = Child<UIPanel>(camera, "Panel");
+		// The node icon the editor builds the level's network from: its button, name, link ports,
+		// remote access point and selection frame.
+		GameObject node = Prefab("NetworkView/NodeIcon", "", typeof(UISprite), typeof(UIButton), typeof(PhotonView), typeof(NetworkViewIPAddress));
+		Child<UILabel>(node, "Label");
+		foreach (string port in new[] { "Input", "Output", "LeftIO", "RightIO" })
+		{
+			Child<UISprite>(node, port);
+		}
+		Child<Transform>(node, "AccessPoint");
+		Child<NetworkViewIconSelectionSprite>(node, "Selection", typeof(UISprite)).background = node.GetComponent<UISprite>();
+		node.SetActive(true);
+		layout.buttonNetworView = layout.buttonNetworViewCamera = layout.buttonNetworViewDoor = layout.buttonNetworViewFirewall = layout.buttonNetworViewFirewallLock = node;
+		layout.crackedLine = new Material((Shader)null);
 		SetZoomBounds bounds = layout.GetComponent<SetZoomBounds>();
 		bounds.zoom = zoom;
 		bounds.zoomBounds = new SetZoomBounds.ZoomBounds(0.15f, 0.35f);
 		bounds.zoomScale = 0.05f;
 		Maximizable(layout.GetComponent<ControlView>());
 		layout.GetComponent<NetworkviewMaximizeInfo>().tooltipCamera = Child<Camera>(layout.gameObject, "TooltipCamera");
-		Maximizable(Tagged(scene, "CameraFeed", typeof(CameraFeedMaximizeInfo)).GetComponent<ControlView>());
+		GameObject feed = Tagged(scene, "CameraFeed", typeof(CameraFeedMaximizeInfo));
+		Maximizable(feed.GetComponent<ControlView>());
+		// The feed's controls of a hacked security camera (manual mode, disable) and its noise.
+		ManualCameraController controls = Child<ManualCameraController>(feed, "CameraControls");
+		controls.OnOffToggle = Child<UIToggle>(controls.gameObject, "Auto", typeof(UISprite));
+		controls.OnOffToggle.onChange.Add(new EventDelegate(controls.CutFeed));
+		controls.CameraDisableToggle = Child<UIToggle>(controls.gameObject, "Disable", typeof(UISprite));
+		controls.CameraDisableToggle.onChange.Add(new EventDelegate(controls.DisableCamera));
+		Child<TVNoiseController>(feed, "TVNoise").TVNoise = Child<MeshRenderer>(feed, "Noise").gameObject;
 		GameObject map = Tagged(scene, "TacticalMap", typeof(TacticalMapPopup), typeof(TacticalMapSelection), typeof(TacticalMapMaximizeInfo));
 		Maximizable(map.GetComponent<ControlView>());
-		Child<FloorSelectorButtonsManager>(map, "FloorButtons", typeof(UIGrid));
+		// The floor buttons of the level's floors, from their prefab.
+		GameObject floor = Prefab("NetworkView/FloorButton", "", typeof(UISprite), typeof(ShowFloor));
+		floor.GetComponent<ShowFloor>().LabelFloor = Child<UILabel>(floor, "Name");
+		floor.SetActive(true);
+		Child<FloorSelectorButtonsManager>(map, "FloorButtons", typeof(UIGrid)).buttonPrefab = floor;
 		GameObject hacker = Get<HackersControls>(scene).gameObject;
 		hacker.GetComponent<HackersControls>().cameraList.Add(Child<UICamera>(hacker, "UICamera", typeof(Camera)));
 		MaximizeMissionControllerView view = Tagged(scene, "MissionControlInterface", typeof(MaximizeMissionControllerView)).GetComponent<MaximizeMissionControllerView>();
 		view.iconBar = Child<Camera>(view.gameObject, "IconBar").gameObject;
+		view.iconBar.GetComponent<Camera>().rect = new Rect(0f, 0f, 0.05f, 1f);
 		view.middleScreenCross = Child<UISprite>(view.gameObject, "ScreenCross").gameObject;
+		Child<UISpriteAnimation>(view.gameObject, "HealthMeter", typeof(UISprite)).tag = "HealthMeterTexture";
 		view.networkView = Anchors(view.gameObject, "NetworkWindow", 3, 1);
 		view.cameraFeed = Anchors(view.gameObject, "CameraWindow", 3, 2);
 		view.tacticalMap = Anchors(view.gameObject, "MapWindow", 3, 1);
@@ -139,9 +190,47 @@ public static partial class Program
 		Child<IconBarManager>(view.gameObject, "IconBar", typeof(UIWidget));
 		view.suspiciousMeter = Anchors(view.gameObject, "SuspicionMeter", 1, 0);
 		view.suspiciousMeter.GetComponent<EditOnMaximize>().cameraList = new[] { Child<Camera>(view.suspiciousMeter, "SuspicionCamera", typeof(ViewportFixed)) };
+		// His tool buttons: the password nuker, its window from a prefab; the DDoS, with its count
+		// and countdown (hidden while the story has not unlocked it); a button for each local asset,
+		// with its count.
+		GameObject nuker = Prefab("NetworkView/PasswordNuker", "", typeof(PasswordNukerBruteForceAttack));
+		nuker.GetComponent<PasswordNukerBruteForceAttack>().passwordLabel = Child<UILabel>(nuker, "Found");
+		nuker.SetActive(true);
+		Child<OpenPasswordNuker>(view.gameObject, "PasswordNukerButton").passwordNukerPrefab = nuker;
+		DDOSHelper ddos = Child<DDOSHelper>(view.gameObject, "DDOSButton", typeof(UISprite), typeof(UIButton));
+		ddos.availableDDOSLabel = Child<UILabel>(ddos.gameObject, "Available");
+		Child<UICountdownLabel>(ddos.gameObject, "Countdown", typeof(UILabel));
+		ddos.GetComponent<UIButton>().onClick.Add(new EventDelegate(ddos.LaunchDDOS));
+		hacker.GetComponent<HackerController>().DDosButtonGO = ddos.gameObject;
+		foreach (LocalAssetType type in new[] { LocalAssetType.Ammo, LocalAssetType.HealthKit, LocalAssetType.Bribe, LocalAssetType.SocialEngineer, LocalAssetType.Cleaner })
+		{
+			LocalAssetButton asset = Child<LocalAssetButton>(view.gameObject, type + "Button", typeof(UISprite), typeof(UIButton));
+			asset.localAssetType = type;
+			asset.AmountLeftLabel = Child<UILabel>(asset.gameObject, "Left");
+			asset.GetComponent<UIButton>().onClick.Add(new EventDelegate(asset.SelectLocalAsset));
+		}
 		GameObject tools = Child<VPNTunneling>(hacker, "HackingTools", typeof(DDOS)).gameObject;
 		tools.tag = "HackingTools";
 		Child<EmailClientReferences>(tools, "EmailClient").gameObject.SetActive(false);
+		// The network's administrator, who walks the map while the hacker is on it (his debug
+		// colouring of his targets off), and the reboot screen after he catches the hacker.
+		AdminMovementManager admin = Root(scene, "AdminAI", typeof(ParticleSystem), typeof(AdminAICoordinator), typeof(AdminMovementManager)).GetComponent<AdminMovementManager>();
+		admin.DDOSParticleSystem = admin.GetComponent<ParticleSystem>();
+		admin.debugAdminTarget = false;
+		admin.GetComponent<AdminAICoordinator>().PulsatingBackground = Child<UISprite>(admin.gameObject, "Pulse");
+		Hud(scene, "RebootingNetViewHUD", typeof(RebootingNetViewHUD));
+		// His text chat, its lines posted on his console.
+		Hud(scene, "HackerTextChat", typeof(HackerTextChatManager));
+		// His tag and bribe tools for the guards on the tactical map.
+		Root(scene, "HackerTools", typeof(PhotonView), typeof(HackerTagTool), typeof(HackerBribeTool));
+		// The tool windows, each made from its prefab when first opened.
+		GameObject firewall = Prefab("NetworkView/FirewallTool", "", typeof(FirewallTool));
+		firewall.SetActive(true);
+		Root(scene, "FirewallHandler", typeof(FirewallHandler)).GetComponent<FirewallHandler>().firewallToolPrefab = firewall;
+		GameObject transfer = Prefab("NetworkView/FileTransfer", "", typeof(FileTransferTool));
+		transfer.GetComponent<FileTransferTool>().statusLabel = Child<UILabel>(transfer, "Status");
+		transfer.SetActive(true);
+		Root(scene, "FileTransferManager", typeof(FileTransferManager)).GetComponent<FileTransferManager>().fileTransferPrefab = transfer;
 		FuckUpMessagesController messages = hacker.GetComponent<FuckUpMessagesController>();
 		messages.fuckUpMessagesView = hacker.AddComponent<FuckUpMessagesViewHacker>();
 		typeof(HackerController).GetField("fuckUpMessages", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(hacker.GetComponent<HackerController>(), messages);

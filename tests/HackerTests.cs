@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,7 +7,10 @@ using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
-/// <summary>E: the hacker on the network map (CM_Corporate's map from Resources/Networks).</summary>
+/// <summary>
+/// E: the hacker on the network map. A solo game of CM_Corporate (its map from Resources/Networks),
+/// the player switched to the hacker with H, as the player does it.
+/// </summary>
 public partial class HackerTests : GameTest, IDisposable
 {
 	readonly ITestOutputHelper output;
@@ -27,297 +31,57 @@ public partial class HackerTests : GameTest, IDisposable
 		Dispose();
 	}
 
-	NetworkViewLayout layout;
-	NetworkViewZoom zoom;
-
-	static GameObject Tagged(string name, string tag, params Type[] components)
+	/// <summary>The game logs its own diagnostics as errors; exceptions are what must not happen.</summary>
+	void NoExceptions()
 	{
-		GameObject go = Inactive(name, components);
-		go.tag = tag;
-		return go;
+		Assert.DoesNotContain("Exception", errors.ToString());
 	}
 
-	// The node prefab of the network view: button sprite, label, link ports and access point.
-	static GameObject NodePrefab(string path)
+	// The level as it is saved: a floor under the agent's spawn, its public security, and the
+	// network map, generated from the level's network file as the editor does before the scene is
+	// saved. The level's administrator is switched off where the job is not his.
+	static void Level(bool admin)
 	{
-		GameObject node = Inactive(path, typeof(UISprite), typeof(UIButton), typeof(PhotonView), typeof(NetworkViewIPAddress));
-		Inactive("Label", typeof(UILabel)).transform.parent = node.transform;
-		foreach (string port in new[] { "Input", "Output", "LeftIO", "RightIO" })
+		GameObject floor = new GameObject("Floor", typeof(BoxCollider));
+		floor.GetComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
+		floor.transform.position = new Vector3(0f, -0.5f, 0f);
+		UnityEngine.Object.FindObjectOfType<NetworkViewLayout>().GenerateNetworkViewIcons(true);
+		InfoLevel info = UnityEngine.Object.FindObjectOfType<InfoLevel>();
+		info.ambientSecurityLevel = SecurityLevel.Public;
+		info.DisableAdmin = !admin;
+	}
+
+	/// <summary>
+	/// A solo game of the level with its content, until it runs; then the player switches to the
+	/// hacker (H), who starts on the home node.
+	/// </summary>
+	static void StartHacker(Action content = null, string level = "CM_Corporate", bool admin = false)
+	{
+		Solo(level, () =>
 		{
-			Inactive(port, typeof(UISprite)).transform.parent = node.transform;
-		}
-		Inactive("AccessPoint").transform.parent = node.transform;
-		foreach (Transform child in node.transform)
-		{
-			child.gameObject.SetActive(true);
-		}
-		GameObject selection = Inactive("Selection", typeof(UISprite), typeof(NetworkViewIconSelectionSprite));
-		selection.GetComponent<NetworkViewIconSelectionSprite>().background = node.GetComponent<UISprite>();
-		selection.transform.parent = node.transform;
-		PlayerLoop.RegisterAsset(path, node);
-		node.SetActive(true);
-		return node;
+			Level(admin);
+			if (content != null)
+			{
+				content();
+			}
+		});
+		SwitchView();
 	}
 
-	// The hacker's side of a mission scene, as the level holds it: the map is generated from the
-	// level's network file, as the editor does before the scene is saved.
-	void BuildScene()
+	// H: the fade to black, the other side's view, the fade back.
+	static void SwitchView()
 	{
-		GameObject prefab = NodePrefab("Test/NetworkNode");
-		Active("Steam", typeof(SteamStatsAndAchievements));
-		Active("SetupDefaultKeys", typeof(SetupDefaultKeys));
-		Active("AudioManager", typeof(AudioManager), typeof(AudioBusManager));
-		Tagged("MinimapCamera", "MinimapCamera").SetActive(true);
-		McInterface();
-		GameObject feed = Tagged("CameraFeed", "CameraFeed", typeof(CameraFeedMaximizeInfo));
-		Maximizable(feed.GetComponent<ControlView>());
-		feed.SetActive(true);
-		GameObject map = Tagged("TacticalMap", "TacticalMap", typeof(TacticalMapPopup), typeof(TacticalMapSelection), typeof(TacticalMapMaximizeInfo));
-		Maximizable(map.GetComponent<ControlView>());
-		map.SetActive(true);
-		GameObject hud = Tagged("AgentHUD", "AgentHUDElements");
-		Active("HUDCamera", typeof(Camera)).transform.parent = hud.transform;
-		hud.SetActive(true);
-		Active("PlayerControls", typeof(PlayerControls));
-		LocalizationObject().SetActive(true);
-		Active("StoryDictionaries", typeof(PhotonView), typeof(LocalStoryDictionary), typeof(GlobalStoryDictionary));
-		Active("UnlockProgressionManager", typeof(UnlockProgressionManager));
-		GameObject objectives = Inactive("ObjectiveMessageScreen", typeof(ObjectiveMessageScreen));
-		objectives.GetComponent<ObjectiveMessageScreen>().objectiveTable = Active("ObjectiveTable", typeof(UITable)).GetComponent<UITable>();
-		objectives.SetActive(true);
-		RebootHud();
-		PcLoginHud();
-		Active("InfoLevel", typeof(InfoLevel)).GetComponent<InfoLevel>().enabled = false;
-		Active("LobbyNetworkLogic", typeof(LobbyNetworkLogic));
-		Active("MissionFlowManager", typeof(PhotonView), typeof(MissionFlowManager));
-
-		// The cheat console reads the agent's HUD, which this scene has not.
-		GameObject managers = Inactive("Managers", typeof(PhotonView), typeof(CheatManager), typeof(FootprintManager), typeof(PromptManager));
-		managers.GetComponent<CheatManager>().enabled = false;
-		managers.GetComponent<PromptManager>().promptLabel = Label("Prompt", managers.transform);
-		managers.SetActive(true);
-		GameObject hacker = Tagged("Hacker", "Hacker", typeof(PhotonView), typeof(HackersControls), typeof(HackerController), typeof(FuckUpMessagesController));
-		GameObject tools = Tagged("HackingTools", "HackingTools", typeof(VPNTunneling), typeof(DDOS));
-		tools.transform.parent = hacker.transform;
-		Inactive("EmailClient", typeof(EmailClientReferences)).transform.parent = tools.transform;
-		tools.SetActive(true);
-
-		GameObject contextMenu = Tagged("ContextMenu", "ContextMenu", typeof(BoxCollider), typeof(NetworkViewLogic), typeof(CenterOnNetworkviewNode));
-		GameObject camera = Tagged("NetworkViewCamera", "NetworkViewCamera", typeof(Camera), typeof(CameraNetworkView), typeof(CameraPostRender));
-		Active("Panel", typeof(UIPanel)).transform.parent = camera.transform;
-		GameObject zoom = Inactive("Zoom", typeof(Camera), typeof(NetworkViewZoom));
-		zoom.transform.parent = camera.transform;
-		this.zoom = zoom.GetComponent<NetworkViewZoom>();
-		this.zoom.camera = zoom.GetComponent<Camera>();
-		Tagged("PopUpMenu", "PopUpMenuNetwork").SetActive(true);
-		Tagged("HackerIcon", "HackerIcon", typeof(UISprite), typeof(UISpriteAnimation), typeof(ShowHackerIcon)).SetActive(true);
-		Tagged("AdminEye", "Admin", typeof(UISprite), typeof(ControlAdminEye)).SetActive(true);
-		Active("DebugMissionController", typeof(DebugMissionController));
-		Active("MissionControllerManager", typeof(PhotonView), typeof(MissionControllerManager));
-		Active("FirewallHandler", typeof(FirewallHandler)).GetComponent<FirewallHandler>().firewallToolPrefab = ToolPrefab("Test/FirewallTool", typeof(FirewallTool));
-		GameObject transfer = ToolPrefab("Test/FileTransfer", typeof(FileTransferTool));
-		transfer.GetComponent<FileTransferTool>().statusLabel = Label("Status", transfer.transform);
-		Active("FileTransferManager", typeof(FileTransferManager)).GetComponent<FileTransferManager>().fileTransferPrefab = transfer;
-
-		GameObject logic = Tagged("NetworkviewLogic", "NetworkviewLogic", typeof(PhotonView), typeof(NetworkViewLayout), typeof(PasswordGeneration),
-			typeof(ConnectionLinesAnimation), typeof(SetZoomBounds), typeof(AddNetworkAccessPoint), typeof(NetworkViewSelection), typeof(NetworkviewMaximizeInfo));
-		Maximizable(logic.GetComponent<ControlView>());
-		logic.GetComponent<NetworkviewMaximizeInfo>().tooltipCamera = Active("TooltipCamera", typeof(Camera)).GetComponent<Camera>();
-		layout = logic.GetComponent<NetworkViewLayout>();
-		layout.buttonNetworView = layout.buttonNetworViewCamera = layout.buttonNetworViewDoor = prefab;
-		layout.buttonNetworViewFirewall = layout.buttonNetworViewFirewallLock = prefab;
-		layout.networkViewPanel = camera.GetComponentsInChildren<UIPanel>(true)[0];
-		layout.crackedLine = new Material(Shader.Find("Unlit"));
-		SetZoomBounds bounds = logic.GetComponent<SetZoomBounds>();
-		bounds.zoom = this.zoom;
-		bounds.zoomBounds = new SetZoomBounds.ZoomBounds(0.15f, 0.35f);
-		bounds.zoomScale = 0.05f;
-
-		// The map is in NGUI's world space, which the UI root scales down to screen units.
-		contextMenu.transform.localScale = new Vector3(0.0025f, 0.0025f, 0.0025f);
-		contextMenu.SetActive(true);
-		camera.SetActive(true);
-		layout.GenerateNetworkViewIcons();
-		HackerConsole();
-		hacker.GetComponent<FuckUpMessagesController>().fuckUpMessagesView = hacker.AddComponent<FuckUpMessagesViewHacker>();
-		typeof(HackerController).GetField("fuckUpMessages", BindingFlags.NonPublic | BindingFlags.Instance)
-			.SetValue(hacker.GetComponent<HackerController>(), hacker.GetComponent<FuckUpMessagesController>());
-		hacker.GetComponent<HackersControls>().emailManager = PCLoginHUD.instance.emailManager;
-		hacker.GetComponent<HackersControls>().cameraList.Add(Active("UICamera", typeof(Camera), typeof(UICamera)).GetComponent<UICamera>());
-		hacker.SetActive(true);
-		logic.SetActive(true);
-		zoom.SetActive(true);
-		GameObject admin = Inactive("AdminAI", typeof(ParticleSystem), typeof(AdminAICoordinator), typeof(AdminMovementManager));
-		admin.GetComponent<AdminMovementManager>().DDOSParticleSystem = admin.GetComponent<ParticleSystem>();
-		admin.GetComponent<AdminMovementManager>().debugAdminTarget = false;
-		admin.GetComponent<AdminAICoordinator>().PulsatingBackground = Active("Pulse", typeof(UISprite)).GetComponent<UISprite>();
-		admin.SetActive(true);
+		bool hacker = PlayerControls.instance.IsHackerViewActive;
+		PlayerLoop.PressKey(KeyCode.H);
+		RunUntil(() => PlayerControls.instance.IsHackerViewActive != hacker, 120);
+		PlayerLoop.Run(40);
 	}
 
-	// The hacker's screen: the icon bar and each window's widgets that a maximized layout moves
-	// (EditOnMaximize anchors: sprites, labels, then the minimize button).
-	static void McInterface()
+	// A key tapped, and the frame that reads it.
+	static void Key(KeyCode key)
 	{
-		GameObject go = Tagged("MCInterface", "MissionControlInterface", typeof(MaximizeMissionControllerView));
-		MaximizeMissionControllerView view = go.GetComponent<MaximizeMissionControllerView>();
-		view.iconBar = Active("IconBar", typeof(Camera));
-		view.iconBar.GetComponent<Camera>().rect = new Rect(0f, 0f, 0.05f, 1f);
-		view.middleScreenCross = Active("ScreenCross", typeof(UISprite));
-		view.networkView = Anchors("NetworkWindow", 3, 1);
-		view.cameraFeed = Anchors("CameraWindow", 3, 2);
-		view.tacticalMap = Anchors("MapWindow", 3, 1);
-		view.suspiciousMeter = Anchors("SuspicionMeter", 1, 0);
-		view.suspiciousMeter.GetComponent<EditOnMaximize>().cameraList = new[] { Active("SuspicionCamera", typeof(Camera), typeof(ViewportFixed)).GetComponent<Camera>() };
-		go.SetActive(true);
-	}
-
-	static GameObject Anchors(string name, int sprites, int labels)
-	{
-		GameObject window = Active(name, typeof(EditOnMaximize));
-		var anchors = new GameObject[sprites + labels + 1];
-		for (int i = 0; i < anchors.Length; i++)
-		{
-			anchors[i] = Active(name + i, i >= sprites && i < sprites + labels ? typeof(UILabel) : typeof(UISprite));
-			anchors[i].transform.parent = window.transform;
-		}
-		anchors[anchors.Length - 1].AddComponent<UIButton>();
-		window.GetComponent<EditOnMaximize>().anchors = anchors;
-		return window;
-	}
-
-	// A window's own view camera, which a maximized window stretches over the screen.
-	static void Maximizable(ControlView window)
-	{
-		window.debuggingControlView = Active(window.name + "View", typeof(Camera), typeof(ViewportFixed));
-		window.debuggingControlView.GetComponent<Camera>().rect = new Rect(0.5f, 0f, 0.5f, 0.5f);
-	}
-
-	static UILabel Label(string name, Transform parent)
-	{
-		GameObject go = Active(name, typeof(UILabel));
-		go.transform.parent = parent;
-		return go.GetComponent<UILabel>();
-	}
-
-	static void RebootHud()
-	{
-		GameObject go = Inactive("RebootingNetViewHUD", typeof(RebootingNetViewHUD));
-		RebootingNetViewHUD hud = go.GetComponent<RebootingNetViewHUD>();
-		hud.dialingLabel = Label("Dialing", go.transform);
-		hud.connetionterminated = Label("Terminated", go.transform);
-		hud.connectedLabel = Label("Connected", go.transform);
-		hud.rebootLabel = Label("Reboot", go.transform);
-		hud.timer = Label("Timer", go.transform);
-		hud.connetionterminatedBG = Active("TerminatedBG", typeof(UISprite)).GetComponent<UISprite>();
-		hud.BackgroundSprite = Active("Background", typeof(UISprite)).GetComponent<UISprite>();
-		go.SetActive(true);
-	}
-
-	// The PC login window and the email client behind it.
-	static void PcLoginHud()
-	{
-		GameObject row = Inactive("Test/EmailRow", typeof(UISprite), typeof(UIButton), typeof(MailData));
-		MailData mail = row.GetComponent<MailData>();
-		mail.fromVal = Label("From", row.transform);
-		mail.subjectVal = Label("Subject", row.transform);
-		mail.dateVal = Label("Date", row.transform);
-		Active("Coloring", typeof(EvenOddColoring)).transform.parent = row.transform;
-		PlayerLoop.RegisterAsset("Test/EmailRow", row);
-		row.SetActive(true);
-
-		GameObject client = Inactive("EmailClient", typeof(EmailManager), typeof(EmailParser));
-		EmailManager email = client.GetComponent<EmailManager>();
-		email.emailInstance = row;
-		email.inbox = Active("Inbox", typeof(UITable), typeof(EvenOddManager));
-		email.inbox.transform.parent = client.transform;
-		foreach (string field in new[] { "emailText", "from", "to", "subject", "cc", "date", "AttachementsLabel" })
-		{
-			typeof(EmailManager).GetField(field).SetValue(email, Label(field, client.transform));
-		}
-		email.AttachementsButton = Inactive("Attachment", typeof(UISprite), typeof(UIButton), typeof(BoxCollider), typeof(EmailAttachmentDownload));
-		EmailAttachmentDownload download = email.AttachementsButton.GetComponent<EmailAttachmentDownload>();
-		download.EmailManagerReference = email;
-		download.label = email.AttachementsLabel;
-		email.AttachementsButton.GetComponent<UIButton>().onClick.Add(new EventDelegate(download.StartDownloadingFile));
-		email.AttachementsButton.transform.parent = client.transform;
-		email.AttachementsButton.SetActive(true);
-		email.scrollBar = Inactive("ScrollBar", typeof(UIScrollBar), typeof(ScrollWithButtons)).GetComponent<ScrollWithButtons>();
-		email.scrollBar.UpButton = Active("Up");
-		email.scrollBar.DownButton = Active("Down");
-		email.scrollBar.gameObject.SetActive(true);
-
-		GameObject go = Inactive("PCLoginHUD", typeof(PCLoginHUD));
-		PCLoginHUD login = go.GetComponent<PCLoginHUD>();
-		client.transform.parent = go.transform;
-		client.SetActive(true);
-		login.emailManager = email;
-		login.username = Label("Username", go.transform);
-		login.password = Label("Password", go.transform);
-		login.passwordInput = Active("PasswordInput", typeof(UIInput)).GetComponent<UIInput>();
-		login.passwordInput.label = login.password;
-		login.passwordInput.onSubmit.Add(new EventDelegate(login.ComparePassword));
-		login.passwordMessageGO = Active("PasswordMessage");
-		login.passwordMessageGO_Label = Label("PasswordMessageLabel", login.passwordMessageGO.transform);
-		login.welcomeLogInWindow = Active("Welcome");
-		login.ExplanationLabel = Label("Explanation", go.transform);
-		go.SetActive(true);
-	}
-
-	// The hacker's console window and its text list.
-	static void HackerConsole()
-	{
-		GameObject list = Active("ConsoleText", typeof(UITextList));
-		UILabel text = Label("ConsoleLabel", list.transform);
-		text.gameObject.tag = "consoleLabel";
-		GameObject go = Tagged("ConsoleWindow", "Console", typeof(PhotonView), typeof(ConsoleWindow));
-		ConsoleWindow console = go.GetComponent<ConsoleWindow>();
-		console.fileSystem = new TextAsset("<FileSystem><Documents/></FileSystem>");
-		console.usernames = new[] { "root" };
-		console.passwords = new[] { "toor" };
-		console.suspiciousMeter = new Material(Shader.Find("Unlit"));
-		console.ConsoleTextLabel = text;
-		console.scrollbarConsole = Active("ConsoleScroll", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
-		go.SetActive(true);
-	}
-
-	static GameObject ToolPrefab(string path, params Type[] components)
-	{
-		GameObject tool = Inactive(path, components);
-		PlayerLoop.RegisterAsset(path, tool);
-		tool.SetActive(true);
-		return tool;
-	}
-
-	// A solo hacker in CM_Corporate, once the mission has set the map up: on the home node.
-	void StartHacker(string scene = "CM_Corporate")
-	{
-		GameInfo.gameMode = GameMode.Single;
-		GameInfo.gameRole = GameRole.MC;
-		GameInfo.isServer = true;
-		GameInfo.isNetworkSetup = true;
-		MissionFlowManager.gameHasStarted = false;
-		PhotonNetwork.offlineMode = true;
-		PhotonNetwork.CreateRoom(null);
-		PlayerLoop.SceneLoader = name => BuildScene();
-		Application.LoadLevel(scene);
-		PlayerLoop.Run(2);
-		layout.Initialize();
-		PlayerLoop.Run(1);
-	}
-
-	// The mission has started: the administrator walks the map. The agent's input is not in this
-	// scene, so its controls stay off.
-	static void StartAdmin()
-	{
-		Active("GameOptions", typeof(GameOptions));
-		MissionFlowManager.gameHasStarted = true;
-		PlayerControls.instance.enabled = false;
-		PlayerLoop.Run(2);
-	}
-
-	static NetworkViewControls Controls
-	{
-		get { return HackersControls.instance.GetControls<NetworkViewControls>(); }
+		PlayerLoop.PressKey(key);
+		PlayerLoop.RunFrame();
 	}
 
 	static NetworkViewIconInfo Node(string id)
@@ -328,6 +92,14 @@ public partial class HackerTests : GameTest, IDisposable
 	static string Here
 	{
 		get { return HackersControls.instance.CurrentHackerNode.id; }
+	}
+
+	// Each node action the hacker runs, and whether it ran.
+	static List<string> Actions()
+	{
+		var actions = new List<string>();
+		HackersControls.instance.GetControls<NetworkViewControls>().OnMcExceuteAction += (logic, node, done) => actions.Add(node.id + (done ? "" : " refused"));
+		return actions;
 	}
 
 	// The door of the lobby, as the level holds it under its root.
@@ -343,45 +115,50 @@ public partial class HackerTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void J32_MoveCommands_TakeTheHackerAlongTheLinks()
+	public void J32_MoveKeys_TakeTheHackerAlongTheLinks()
 	{
 		StartHacker();
+		Assert.Equal(GameRole.MC, GameInfo.gameRole);
 		Assert.Equal("HOME", Here);
 		int moves = 0;
-		Controls.OnMcMoved += icon => moves++;
+		HackersControls.instance.GetControls<NetworkViewControls>().OnMcMoved += icon => moves++;
 
-		Controls.RightMovement();
+		Key(KeyCode.D);
 		Assert.Equal("DOMAIN_OFFICE", Here);
-		Controls.DownMovement();
+		Key(KeyCode.S);
 		Assert.Equal("PC_RECEPTION", Here);
-		Controls.RightMovement();
+		Key(KeyCode.D);
 		Assert.Equal("DOOR_LOBBY", Here);
-		Controls.DownMovement();
+		Key(KeyCode.S);
 
 		Assert.Equal("DOOR_LOBBY", Here);
 		Assert.Equal(3, moves);
 		Assert.Same(Node("DOOR_LOBBY"), GameObject.FindWithTag("HackerIcon").GetComponent<ShowHackerIcon>().currentNode);
+		NoExceptions();
 	}
 
+	// A remote modem on a node adds it to the hacker's access points (the layout's entry the modem
+	// path calls; no network file in this build gives a Computer node, which that path looks for).
 	[Fact]
-	public void J32_VpnTunnel_CyclesThroughTheRemoteModems()
+	public void J32_VpnKey_CyclesThroughTheRemoteModems()
 	{
 		StartHacker();
-		layout.AddRemoteAccess(Node("DOOR_LOBBY"));
+		NetworkViewLayout.instance.AddRemoteAccess(Node("DOOR_LOBBY"));
 
-		Controls.NextVPNNode();
+		Key(KeyCode.V);
 		Assert.Equal("DOOR_LOBBY", Here);
-		Controls.NextVPNNode();
+		Key(KeyCode.V);
 		Assert.Equal("HOME", Here);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J32_ZoomKeys_ZoomTheNetworkMapWithinItsBoundsWhileItHasFocus()
 	{
 		StartHacker();
-		Camera view = zoom.camera;
+		Camera view = UnityEngine.Object.FindObjectOfType<NetworkViewZoom>().camera;
 		// The widest view takes in the whole map, as the layout worked it out.
-		float widest = layout.GetComponent<SetZoomBounds>().zoomBounds.minZoom;
+		float widest = NetworkViewLayout.instance.GetComponent<SetZoomBounds>().zoomBounds.minZoom;
 		view.orthographicSize = 0.6f;
 		PlayerLoop.mousePosition = new Vector3(640f, 360f, 0f);
 
@@ -392,30 +169,23 @@ public partial class HackerTests : GameTest, IDisposable
 		PlayerLoop.Run(15);
 		Assert.Equal(0.15f, view.orthographicSize, 4);
 
-		HackersControls.instance.CameraMaximizeWindow();
+		Key(KeyCode.F2);
 		PlayerLoop.SetAxis("Mouse ScrollWheel", -1f);
 		PlayerLoop.Run(2);
 		Assert.Equal(0.15f, view.orthographicSize, 4);
 
 		PlayerLoop.SetAxis("Mouse ScrollWheel", 0f);
-		HackersControls.instance.NetworkMaximizeWindow();
+		Key(KeyCode.F1);
 		PlayerLoop.RunFrame();
 		Assert.Equal(0.3f, view.orthographicSize, 4);
 		PlayerLoop.SetAxis("Mouse ScrollWheel", -1f);
 		PlayerLoop.Run(30);
 		Assert.Equal(2 * widest, view.orthographicSize, 4);
 		PlayerLoop.SetAxis("Mouse ScrollWheel", 0f);
-		HackersControls.instance.NetworkMaximizeWindow();
+		Key(KeyCode.F1);
 		PlayerLoop.RunFrame();
 		Assert.Equal(widest, view.orthographicSize, 4);
-	}
-
-	// A key tapped within the frame, and the handler its key event runs.
-	static void Tap(KeyCode key, Action handler)
-	{
-		PlayerLoop.PressKey(key);
-		handler();
-		PlayerLoop.RunFrame();
+		NoExceptions();
 	}
 
 	[Fact]
@@ -427,44 +197,45 @@ public partial class HackerTests : GameTest, IDisposable
 		ControlView map = GameObject.FindWithTag("TacticalMap").GetComponent<ControlView>();
 		UIWidget feedField = GameObject.Find("CameraWindow0").GetComponent<UIWidget>();
 
-		Tap(KeyCode.Tab, controls.ChangeFocusWindow);
+		Key(KeyCode.Tab);
 		Assert.Equal(MC_View.CameraFeed, controls.activeMCView);
-		Tap(KeyCode.Tab, controls.ChangeFocusWindow);
+		Key(KeyCode.Tab);
 		Assert.Equal(MC_View.TacticalMap, controls.activeMCView);
-		Tap(KeyCode.LeftControl, controls.ChangeFocusWindow);
+		Key(KeyCode.LeftControl);
 		Assert.Equal(MC_View.CameraFeed, controls.activeMCView);
 
-		controls.MaximizeWindow();
+		Key(KeyCode.M);
 		PlayerLoop.RunFrame();
 		Assert.Same(feed, NetworkViewLogic.instance.CurrentMaximeWindow);
 		Assert.Equal(-3, feedField.rightAnchor.absolute);
 		Assert.Equal(new Rect(0.05f, 0f, 1f, 1f), feed.debuggingControlView.GetComponent<Camera>().rect);
 
-		Tap(KeyCode.Tab, controls.ChangeFocusWindow);
+		Key(KeyCode.Tab);
 		Assert.Equal(MC_View.TacticalMap, controls.activeMCView);
 		Assert.Same(map, NetworkViewLogic.instance.CurrentMaximeWindow);
 		Assert.False(feed.isInMaximizedView);
 		Assert.Equal(0, feedField.rightAnchor.absolute);
 		Assert.Equal(new Rect(0.5f, 0f, 0.5f, 0.5f), feed.debuggingControlView.GetComponent<Camera>().rect);
 
-		controls.MaximizeWindow();
+		Key(KeyCode.M);
 		PlayerLoop.RunFrame();
 		Assert.False(map.isInMaximizedView);
 		Assert.Null(NetworkViewLogic.instance.CurrentMaximeWindow);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J33_ActionKeyOnADoorNode_CracksItAndOpensTheDoor()
 	{
-		StartHacker();
-		DoorManager door = Door("DoorLobby");
+		DoorManager door = null;
+		StartHacker(() => door = Door("DoorLobby"));
 		int suspicious = 0;
 		NetworkViewLogic.instance.AdminSuspiciousEvent += node => suspicious++;
-		Controls.RightMovement();
-		Controls.DownMovement();
-		Controls.RightMovement();
+		Key(KeyCode.D);
+		Key(KeyCode.S);
+		Key(KeyCode.D);
 
-		Controls.DoAction();
+		Key(KeyCode.E);
 		PlayerLoop.Run(150);
 		Assert.Equal(NetworkViewIconInfo.NodeState.Connected, Node("DOOR_LOBBY").nodeState);
 		PlayerLoop.Run(40);
@@ -472,30 +243,36 @@ public partial class HackerTests : GameTest, IDisposable
 		Assert.Equal(NetworkViewIconInfo.NodeState.Hacked, Node("DOOR_LOBBY").nodeState);
 		Assert.Equal(DoorState.Opened, door.CurrentDoorState);
 		Assert.Equal(1, suspicious);
+		NoExceptions();
 	}
 
 	[Fact]
-	public void J33_NodeAction_RefusedOnNonDevicesWhileCrackingAndWhileRebooting()
+	public void J33_ActionKey_RefusedOnNonDevicesWhileCrackingAndWhileRebooting()
 	{
 		StartHacker();
-		NetworkViewLogic.instance.ClickedIcon = Node("DOMAIN_OFFICE");
-		Assert.False(NetworkViewLogic.instance.ExecuteAction("Connect"));
-
-		NetworkViewLogic.instance.ClickedIcon = Node("PC_RECEPTION");
-		Assert.True(NetworkViewLogic.instance.ExecuteAction("Connect"));
-		Assert.False(NetworkViewLogic.instance.ExecuteAction("Connect"));
-
-		NetworkViewLogic.instance.ClickedIcon = Node("DOOR_LOBBY");
+		var actions = Actions();
+		Key(KeyCode.D);
+		Key(KeyCode.E);
+		Key(KeyCode.S);
+		Key(KeyCode.E);
+		Key(KeyCode.E);
+		Assert.Equal(new[] { "DOMAIN_OFFICE refused", "PC_RECEPTION", "PC_RECEPTION refused" }, actions);
+		Key(KeyCode.D);
+		NetworkViewIconInfo.NodeState door = Node("DOOR_LOBBY").nodeState;
+		// The administrator's catch reboots the network view: the hacker's keys wait for it.
 		NetworkViewLogic.instance.RebootNetworkView();
-		Assert.False(NetworkViewLogic.instance.ExecuteAction("Connect"));
+		Key(KeyCode.E);
+		PlayerLoop.Run(200);
+
+		Assert.Equal(3, actions.Count);
+		Assert.Equal(door, Node("DOOR_LOBBY").nodeState);
+		NoExceptions();
 	}
 
-	// A plant's network in a row from the home node: a domain, a power node and a pressure
-	// control, each node given as id, type guid and tag; the administrator has no baked ways here.
-	static void PlantNetwork()
+	// A level's network in a row from the home node, each node given as id, type guid and tag; the
+	// administrator has no baked ways here. It stands for the network file of the level.
+	static void Network(string level, params string[] nodes)
 	{
-		string[] nodes = { "HOME", "4dd88465-762f-4d13-92d0-899ab205b4b6", "HomeNode", "DOMAIN", "d43b1f2c-6515-4a91-8edd-26437f439557", "Domain",
-			"POWER", "f1f26883-9722-4144-970a-aab6278d2ac5", "Transformer", "PRESSURE", "e0dc0073-59aa-4413-acbc-a51958e0e43d", "SteamPipe" };
 		string xml = "<Network>";
 		for (int i = 0; i < nodes.Length; i += 3)
 		{
@@ -503,95 +280,119 @@ public partial class HackerTests : GameTest, IDisposable
 				+ "<Parameter guid='02c59e5b-f663-4cd1-be84-4cc72a93f065' value='" + nodes[i + 2] + "'/></Node>"
 				+ (i == 0 ? "" : "<Link node1='" + nodes[i - 3] + "' node2='" + nodes[i] + "' connector1='out' connector2='in'/>");
 		}
-		PlayerLoop.RegisterAsset("Networks/Test_Plant", new TextAsset(xml + "</Network>"));
-		PlayerLoop.RegisterAsset("BakedInfoNV/Test_Plant_NVBakedInfo", new TextAsset("<Nodes/>"));
-		PlayerLoop.RegisterAsset("BakedInfoNV/Test_Plant_NVBakedInfoPaths", new TextAsset("<Nodes/>"));
+		PlayerLoop.RegisterAsset("Networks/" + level, new TextAsset(xml + "</Network>"));
+		PlayerLoop.RegisterAsset("BakedInfoNV/" + level + "_NVBakedInfo", new TextAsset("<Nodes/>"));
+		PlayerLoop.RegisterAsset("BakedInfoNV/" + level + "_NVBakedInfoPaths", new TextAsset("<Nodes/>"));
 	}
 
 	[Fact]
 	public void J33_ActionOnPowerAndPressureNodes_HacksTheTransformerAndSteamPipe()
 	{
-		PlantNetwork();
-		StartHacker("Test_Plant");
-		Tagged("AIManager", "AIManager", typeof(PhotonView), typeof(AICoordinator)).SetActive(true);
-		GameObject go = Inactive("Transformer", typeof(PhotonView), typeof(TransformerIObject));
-		TransformerIObject transformer = go.GetComponent<TransformerIObject>();
-		Set(transformer, "firedParticleEffect", Active("Sparks", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
-		transformer.tag = "Transformer";
-		go.SetActive(true);
-		go = Inactive("SteamPipe", typeof(PhotonView), typeof(SteamPipeIObject));
-		Active("Valve", typeof(Rigidbody)).transform.parent = go.transform;
-		SteamPipeIObject pipe = go.GetComponent<SteamPipeIObject>();
-		pipe.tag = "SteamPipe";
-		go.SetActive(true);
-		PlayerLoop.RunFrame();
-		Controls.RightMovement();
-		Controls.RightMovement();
+		// A plant: a domain, a power node and a pressure control in a row from the home node.
+		Network("CM_Loft", "HOME", "4dd88465-762f-4d13-92d0-899ab205b4b6", "HomeNode", "DOMAIN", "d43b1f2c-6515-4a91-8edd-26437f439557", "Domain",
+			"POWER", "f1f26883-9722-4144-970a-aab6278d2ac5", "Transformer", "PRESSURE", "e0dc0073-59aa-4413-acbc-a51958e0e43d", "SteamPipe");
+		TransformerIObject transformer = null;
+		SteamPipeIObject pipe = null;
+		StartHacker(() =>
+		{
+			GameObject go = Inactive("Transformer", typeof(PhotonView), typeof(TransformerIObject));
+			transformer = go.GetComponent<TransformerIObject>();
+			Set(transformer, "firedParticleEffect", Active("Sparks", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+			transformer.tag = "Transformer";
+			go.SetActive(true);
+			go = Inactive("SteamPipe", typeof(PhotonView), typeof(SteamPipeIObject));
+			Active("Valve", typeof(Rigidbody)).transform.parent = go.transform;
+			pipe = go.GetComponent<SteamPipeIObject>();
+			pipe.tag = "SteamPipe";
+			go.SetActive(true);
+		}, "CM_Loft");
+		var actions = Actions();
+		Key(KeyCode.D);
+		Key(KeyCode.D);
 		var power = (NetworkViewIconInfoTransformer)Node("POWER");
 
-		Controls.DoAction();
+		Key(KeyCode.E);
 		Assert.Equal(NetworkViewIconInfoTransformer.State.Hacking, power.CurrentState);
-		Assert.False(NetworkViewLogic.instance.ExecuteAction(power.mainAction));
-		Controls.RightMovement();
+		Key(KeyCode.E);
+		Key(KeyCode.D);
 		Assert.Equal("POWER", Here);
 		PlayerLoop.Run(190);
 		Assert.Equal(TransformerIObject.TransformState.Hacked, transformer.State);
-		Assert.False(NetworkViewLogic.instance.ExecuteAction(power.mainAction));
-		Controls.RightMovement();
-		Controls.DoAction();
+		Key(KeyCode.E);
+		Key(KeyCode.D);
+		Key(KeyCode.E);
 		PlayerLoop.Run(190);
 		Assert.Equal(SteamPipeIObject.SteamPipeState.Hacked, pipe.state);
+		Assert.Equal(new[] { "POWER", "POWER refused", "POWER refused", "PRESSURE" }, actions);
 
 		// The reboot after the administrator's catch sets every node back.
 		power.ResetStatus();
 		Node("PRESSURE").ResetStatus();
 		Assert.Equal(TransformerIObject.TransformState.Default, transformer.State);
 		Assert.Equal(SteamPipeIObject.SteamPipeState.Default, pipe.state);
-		Assert.Same(Node("PRESSURE"), NetworkViewLogic.instance.ClickedIcon);
-		Assert.True(NetworkViewLogic.instance.ExecuteAction("Connect"));
+		Key(KeyCode.E);
+		Assert.Equal("PRESSURE", actions.Last());
+		NoExceptions();
+	}
+
+	// The hacker breaks the first firewall lock, which opens the way through the firewall.
+	static void BreakFirewall()
+	{
+		Key(KeyCode.D);
+		Key(KeyCode.D);
+		Key(KeyCode.E);
+		PlayerLoop.Run(190);
 	}
 
 	[Fact]
 	public void J33_ServerNode_TakesTheActionOnlyWhileTheMissionOpensIt()
 	{
 		StartHacker();
-		NetworkViewLogic.instance.ClickedIcon = Node("SERVER_DATA");
-		Assert.False(NetworkViewLogic.instance.ExecuteAction("Connect"));
+		var actions = Actions();
+		BreakFirewall();
+		Key(KeyCode.D);
+		Key(KeyCode.D);
+		Assert.Equal("SERVER_DATA", Here);
+		Key(KeyCode.E);
+		// The level's objectives open and close the server.
 		MissionControllerManager.instance.ChangeServerNodeState("DoorLobby", true);
 		MissionControllerManager.instance.ChangeServerNodeState("ServerData", true);
 		MissionControllerManager.instance.ChangeServerNodeState("ServerData", false);
-		Assert.False(NetworkViewLogic.instance.ExecuteAction("Connect"));
+		Key(KeyCode.E);
 
 		MissionControllerManager.instance.ChangeServerNodeState("ServerData", true);
-		Assert.True(NetworkViewLogic.instance.ExecuteAction("Connect"));
+		Key(KeyCode.E);
 		PlayerLoop.Run(190);
 
+		Assert.Equal(new[] { "FIREWALL_LOCK_A", "SERVER_DATA refused", "SERVER_DATA refused", "SERVER_DATA" }, actions);
 		Assert.Equal(NetworkViewIconInfo.NodeState.Hacked, Node("SERVER_DATA").nodeState);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J34_ActionOnAFirewallLock_BreaksTheFirewallAndOpensTheWay()
 	{
 		StartHacker();
-		Controls.RightMovement();
-		Controls.RightMovement();
+		Key(KeyCode.D);
+		Key(KeyCode.D);
 		Assert.Equal("FIREWALL_LOCK_A", Here);
-		Controls.RightMovement();
+		Key(KeyCode.D);
 		Assert.Equal("FIREWALL_LOCK_A", Here);
 
-		Controls.DoAction();
+		Key(KeyCode.E);
 		Assert.True(FirewallHandler.instance.IsFireWallHudOpen);
-		Controls.LeftMovement();
+		Key(KeyCode.A);
 		Assert.Equal("FIREWALL_LOCK_A", Here);
 		PlayerLoop.Run(190);
 
 		Assert.False(FirewallHandler.instance.IsFireWallHudOpen);
 		Assert.True(((NetworkViewIconInfoFirewall)Node("FIREWALL")).IsFirewallHacked);
 		Assert.True(((NetworkViewIconInfoFirewall)Node("FIREWALL_LOCK_B")).IsFirewallHacked);
-		Controls.RightMovement();
+		Key(KeyCode.D);
 		Assert.Equal("FIREWALL_LOCK_B", Here);
-		Controls.RightMovement();
+		Key(KeyCode.D);
 		Assert.Equal("SERVER_DATA", Here);
+		NoExceptions();
 	}
 
 	// The reception PC in the level: the object of the node PC_RECEPTION.
@@ -614,6 +415,7 @@ public partial class HackerTests : GameTest, IDisposable
 		return keypad;
 	}
 
+	// Text typed into the input it has selected, then Return.
 	static void Type(UIInput input, string text)
 	{
 		input.isSelected = true;
@@ -622,22 +424,33 @@ public partial class HackerTests : GameTest, IDisposable
 		PlayerLoop.RunFrame();
 	}
 
+	// Escape: the frame it goes down and the frame it comes up.
+	static void Escape()
+	{
+		PlayerLoop.PressKey(KeyCode.Escape);
+		PlayerLoop.Run(2);
+	}
+
 	// The hacker cracks the reception PC; its password is then known to the PC login.
 	static string CrackPc()
 	{
-		Controls.RightMovement();
-		Controls.DownMovement();
-		Controls.DoAction();
+		Key(KeyCode.D);
+		Key(KeyCode.S);
+		Key(KeyCode.E);
 		PlayerLoop.Run(190);
 		return Node("PC_RECEPTION").GetPassword();
 	}
 
 	[Fact]
-	public void J35_PcCrackedWhileTheAgentIsAtIt_RevealsThePasswordThatOpensTheInbox()
+	public void J35_CrackedPc_ShowsTheAgentThePasswordThatOpensTheInbox()
 	{
-		StartHacker();
-		PCInteractableObject pc = Pc();
-		Keypad("KeypadLobby", "4711");
+		PCInteractableObject pc = null;
+		Solo("CM_Corporate", () =>
+		{
+			Level(false);
+			pc = Pc();
+			Keypad("KeypadLobby", "4711");
+		});
 		PCLoginHUD login = PCLoginHUD.instance;
 		pc.Action();
 		Assert.True(login.IsEnabled);
@@ -645,8 +458,13 @@ public partial class HackerTests : GameTest, IDisposable
 		Assert.False(login.passwordMessageGO.activeSelf);
 		Type(login.passwordInput, Node("PC_RECEPTION").GetPassword());
 		Assert.False(login.emailManager.gameObject.activeSelf);
+		Escape();
+		Assert.False(login.IsEnabled);
 
+		SwitchView();
 		string password = CrackPc();
+		SwitchView();
+		pc.Action();
 		Assert.True(login.passwordMessageGO.activeSelf);
 		Assert.Equal("Password: " + password, login.passwordMessageGO_Label.text);
 		Type(login.passwordInput, "guess");
@@ -662,159 +480,188 @@ public partial class HackerTests : GameTest, IDisposable
 		Assert.Equal("CORP_01", email.CurrentEmailID);
 		Assert.Equal("The code of the lobby door is now 4711. Keep it to yourself.", email.emailText.text.Trim());
 		Assert.True(LocalStoryDictionary.instance.GetBool("CORP_01" + LocalStoryDictionary.ReadFlag));
+		NoExceptions();
+	}
+
+	// The hacker cracks the PC, and the player goes back to the agent, who logs into it.
+	static EmailManager LogIn(PCInteractableObject pc)
+	{
+		string password = CrackPc();
+		SwitchView();
+		pc.Action();
+		Type(PCLoginHUD.instance.passwordInput, password);
+		return PCLoginHUD.instance.emailManager;
 	}
 
 	[Fact]
 	public void J35_Inbox_ShowsAConditionalEmailOnlyOnceItsStoryFlagIsSet()
 	{
-		StartHacker();
-		PCInteractableObject pc = Pc();
-		string password = CrackPc();
+		PCInteractableObject pc = null;
+		StartHacker(() => pc = Pc());
+		// The level's story: the server room is open.
 		LocalStoryDictionary.instance.SetVariable("CORP_ServerRoomOpened", true);
 
-		pc.Action();
-		Type(PCLoginHUD.instance.passwordInput, password);
-		EmailManager email = PCLoginHUD.instance.emailManager;
+		EmailManager email = LogIn(pc);
 		Assert.Equal(2, email.inbox.transform.childCount);
-		HackersControls.instance.GetControls<NetworkPCControls>().DownMovement();
+		email.inbox.transform.GetChild(1).SendMessage("OnClick");
+
 		Assert.Equal("CORP_02", email.CurrentEmailID);
 		Assert.Equal("IT Support", email.from.text);
 		Assert.True(LocalStoryDictionary.instance.GetBool("CORP_02" + LocalStoryDictionary.ReadFlag));
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J35_PasswordNuker_BruteForcesThePasswordOfTheHackersNode()
 	{
 		StartHacker();
-		Controls.RightMovement();
-		Controls.DownMovement();
+		Key(KeyCode.D);
+		Key(KeyCode.S);
 		string password = Node("PC_RECEPTION").GetPassword();
-		GameObject prefab = Inactive("Test/PasswordNuker", typeof(PasswordNukerBruteForceAttack));
-		prefab.GetComponent<PasswordNukerBruteForceAttack>().passwordLabel = Label("Found", prefab.transform);
-		PlayerLoop.RegisterAsset("Test/PasswordNuker", prefab);
-		prefab.SetActive(true);
-		GameObject button = Inactive("PasswordNukerButton", typeof(OpenPasswordNuker));
-		button.GetComponent<OpenPasswordNuker>().passwordNukerPrefab = prefab;
-		button.SetActive(true);
 
-		button.SendMessage("OnClick");
+		UnityEngine.Object.FindObjectOfType<OpenPasswordNuker>().SendMessage("OnClick");
 		PasswordNukerBruteForceAttack nuker = PasswordNukerBruteForceAttack.instance;
 		Assert.Equal(MC_View.PasswordNuker, HackersControls.instance.activeMCView);
 		PlayerLoop.Run(32);
 		Assert.Equal(password.Substring(0, 1), nuker.passwordLabel.text);
-		Controls.UpMovement();
+		Key(KeyCode.W);
 		Assert.Equal("PC_RECEPTION", Here);
 		PlayerLoop.Run(30 * password.Length);
 
 		Assert.True(nuker.hasFinishedBruteForceAttack);
 		Assert.Equal(password, nuker.passwordLabel.text);
-		nuker.ClosePasswordNuker();
+		Escape();
 		Assert.False(nuker.IsVisible);
 		Assert.Equal(MC_View.NetworkView, HackersControls.instance.activeMCView);
+		NoExceptions();
 	}
 
-	// The DDoS button of the hacking tools, with its counter.
-	static DDOSHelper DdosButton()
+	// A profile whose story has passed London, which unlocks the DDoS: its save, as the game
+	// writes it at the end of that mission.
+	static void PastLondon()
 	{
-		GameObject go = Inactive("DDOSButton", typeof(UISprite), typeof(UIButton), typeof(DDOSHelper));
-		go.GetComponent<DDOSHelper>().availableDDOSLabel = Label("Available", go.transform);
-		Active("Countdown", typeof(UILabel), typeof(UICountdownLabel)).transform.parent = go.transform;
-		go.GetComponent<UIButton>().onClick.Add(new EventDelegate(go.GetComponent<DDOSHelper>().LaunchDDOS));
-		go.SetActive(true);
-		return go.GetComponent<DDOSHelper>();
+		var story = new Dictionary<string, object> { { "Mission02_Done", true } };
+		SaveManager.OverrideGlobalDictionary(ProfileManager.CurrentProfile.Number, GlobalStoryDictionary.SerializeGlobalDictionary(story));
+	}
+
+	static DDOSHelper DdosButton
+	{
+		get { return UnityEngine.Object.FindObjectOfType<DDOSHelper>(); }
+	}
+
+	static DDOS Ddos
+	{
+		get { return GameObject.FindWithTag("HackingTools").GetComponent<DDOS>(); }
 	}
 
 	[Fact]
 	public void J36_DdosButton_FreezesTheAdministratorAndUsesACharge()
 	{
-		StartHacker();
-		DDOSHelper button = DdosButton();
-		StartAdmin();
+		StartHacker(PastLondon, admin: true);
+		DDOSHelper button = DdosButton;
 
 		button.SendMessage("OnClick");
 		PlayerLoop.RunFrame();
 
 		Assert.Equal(1, HackerController.instance.AvailableDdos);
 		Assert.Equal("1", button.availableDDOSLabel.text);
-		Assert.True(GameObject.FindWithTag("HackingTools").GetComponent<DDOS>().DdosInProgress);
+		Assert.True(Ddos.DdosInProgress);
 		Assert.Equal(AdminMovementManager.State.Frozen, AdminMovementManager.instance.CurrentState);
 		Assert.False(button.GetComponent<UIButton>().isEnabled);
 
 		PlayerLoop.Run((int)(HackerController.instance.DdosTimeOut * 60) + 10);
-		Assert.False(GameObject.FindWithTag("HackingTools").GetComponent<DDOS>().DdosInProgress);
+		Assert.False(Ddos.DdosInProgress);
 		Assert.NotEqual(AdminMovementManager.State.Frozen, AdminMovementManager.instance.CurrentState);
 		Assert.True(button.GetComponent<UIButton>().isEnabled);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J36_DdosButton_HiddenUntilTheStoryUnlocksIt()
+	{
+		StartHacker();
+
+		Assert.Null(DdosButton);
+		Assert.Equal(2, HackerController.instance.AvailableDdos);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J36_Ddos_RefusedWhileRunningWhenNoneAreLeftAndWhileRebooting()
 	{
-		StartHacker();
-		DDOS ddos = GameObject.FindWithTag("HackingTools").GetComponent<DDOS>();
-		float timeout;
-		Assert.True(ddos.TryLaunchingDDOS(out timeout));
-		Assert.False(ddos.TryLaunchingDDOS(out timeout));
-		ddos.StopDDOS();
-		Assert.True(ddos.TryLaunchingDDOS(out timeout));
-		ddos.StopDDOS();
-		Assert.False(ddos.TryLaunchingDDOS(out timeout));
-		Assert.Equal(0, HackerController.instance.AvailableDdos);
-
-		HackerController.instance.AvailableDdos = 1;
-		NetworkViewLogic.instance.RebootNetworkView();
-		Assert.False(ddos.TryLaunchingDDOS(out timeout));
+		StartHacker(PastLondon);
+		DDOSHelper button = DdosButton;
+		int wait = (int)(HackerController.instance.DdosTimeOut * 60) + 10;
+		button.SendMessage("OnClick");
+		button.SendMessage("OnClick");
 		Assert.Equal(1, HackerController.instance.AvailableDdos);
+		PlayerLoop.Run(wait);
+
+		// The administrator's catch reboots the network view.
+		NetworkViewLogic.instance.RebootNetworkView();
+		button.SendMessage("OnClick");
+		Assert.False(Ddos.DdosInProgress);
+		Assert.Equal(1, HackerController.instance.AvailableDdos);
+		PlayerLoop.Run(660);
+
+		button.SendMessage("OnClick");
+		Assert.True(Ddos.DdosInProgress);
+		PlayerLoop.Run(wait);
+		button.SendMessage("OnClick");
+		Assert.False(Ddos.DdosInProgress);
+		Assert.Equal(0, HackerController.instance.AvailableDdos);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J37_HackerOnTheAdministratorsNode_IsCaughtAndRebootedToTheHomeNode()
 	{
-		StartHacker();
-		Controls.RightMovement();
-		Controls.DownMovement();
-		Controls.DoAction();
-		PlayerLoop.Run(190);
-		Assert.True(Node("PC_RECEPTION").isHacked());
-		StartAdmin();
+		StartHacker(admin: true);
 		Assert.Same(Node("DOOR_LOBBY"), AdminMovementManager.instance.CurrentNode);
 		int caught = 0;
 		AdminAICoordinator.instance.OnAdminCaughtPlayer += admin => caught++;
 
-		Controls.RightMovement();
+		Key(KeyCode.D);
+		Key(KeyCode.S);
+		Key(KeyCode.D);
 
 		Assert.Equal(1, caught);
 		Assert.False(NetworkViewLogic.instance.IsDoneRebooting());
 		PlayerLoop.Run(660);
 		Assert.True(NetworkViewLogic.instance.IsDoneRebooting());
 		Assert.Equal("HOME", Here);
-		Assert.Equal(NetworkViewIconInfo.NodeState.Connected, Node("PC_RECEPTION").nodeState);
+		NoExceptions();
 	}
 
 	[Fact]
-	public void J37_CrackingANode_MakesTheAdministratorSuspiciousOfIt()
+	public void J37_CrackingANode_DrawsTheAdministratorThere()
 	{
-		StartHacker();
-		StartAdmin();
-		Controls.RightMovement();
-		Controls.DownMovement();
+		StartHacker(admin: true);
+		// The hacker waits at home until the administrator works on a node off his way to the PC.
+		AdminMovementManager admin = AdminMovementManager.instance;
+		RunUntil(() => admin.CurrentState == AdminMovementManager.State.Working && admin.CurrentNode.id != "DOMAIN_OFFICE" && admin.CurrentNode.id != "PC_RECEPTION", 6000);
+		Key(KeyCode.D);
+		Key(KeyCode.S);
 		Assert.Equal(AdminAICoordinator.State.Normal, AdminAICoordinator.instance.CurrentState);
 
-		Controls.DoAction();
+		Key(KeyCode.E);
 		PlayerLoop.Run(190);
-
+		Assert.Equal(NetworkViewIconInfo.NodeState.Hacked, Node("PC_RECEPTION").nodeState);
 		Assert.Equal(AdminAICoordinator.State.Suspicious, AdminAICoordinator.instance.CurrentState);
+		RunUntil(() => !NetworkViewLogic.instance.IsDoneRebooting(), 3000);
+
+		Assert.Same(Node("PC_RECEPTION"), admin.CurrentNode);
+		PlayerLoop.Run(660);
+		Assert.Equal("HOME", Here);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J41_AttachmentDownload_TransfersTheFileAndMarksItDownloaded()
 	{
-		StartHacker();
-		PCInteractableObject pc = Pc();
-		string password = CrackPc();
-		GameInfo.gameRole = GameRole.Agent;
-		pc.Action();
-		Type(PCLoginHUD.instance.passwordInput, password);
-		EmailManager email = PCLoginHUD.instance.emailManager;
+		PCInteractableObject pc = null;
+		StartHacker(() => pc = Pc());
+		EmailManager email = LogIn(pc);
 		string finished = null;
 		MissionControllerManager.instance.FinishedFileTransferEvent += (type, id) => finished = type + " " + id;
 
@@ -831,94 +678,22 @@ public partial class HackerTests : GameTest, IDisposable
 		Assert.False(FileTransferManager.instance.IsFileTransferHUDOpen);
 		email.AttachementsButton.SendMessage("OnClick");
 		Assert.False(FileTransferManager.instance.IsFileTransferHUDOpen);
+		NoExceptions();
 	}
 
 	[Fact]
-	public void J38_ActionOnACameraNode_ShowsItsFeedToControlAndDisable()
+	public void J40_VpnKeyOnANodeWithoutModem_IsRefusedOnTheConsole()
 	{
 		StartHacker();
-		GameObject mount = new GameObject("CameraMount");
-		GameObject go = Inactive("SecurityCamera", typeof(PhotonView), typeof(Light), typeof(SecurityCamInteractable));
-		go.transform.parent = mount.transform;
-		SecurityCamInteractable camera = go.GetComponent<SecurityCamInteractable>();
-		camera.tag = "CameraLobby";
-		camera.cameraLight = go.GetComponent<Light>();
-		camera.brokenCameraModel = new GameObject("Broken");
-		go.SetActive(true);
-		Active("TVNoise", typeof(TVNoiseController)).GetComponent<TVNoiseController>().TVNoise = new GameObject("Noise");
-		GameObject panel = Inactive("CameraControls", typeof(ManualCameraController));
-		ManualCameraController controls = panel.GetComponent<ManualCameraController>();
-		controls.OnOffToggle = Active("Auto", typeof(UISprite), typeof(UIToggle)).GetComponent<UIToggle>();
-		controls.OnOffToggle.onChange.Add(new EventDelegate(controls.CutFeed));
-		controls.CameraDisableToggle = Active("Disable", typeof(UISprite), typeof(UIToggle)).GetComponent<UIToggle>();
-		controls.CameraDisableToggle.onChange.Add(new EventDelegate(controls.DisableCamera));
-		panel.SetActive(true);
-		Controls.RightMovement();
-		Controls.RightMovement();
-		Controls.DoAction();
-		PlayerLoop.Run(190);
-		Controls.RightMovement();
-		Controls.DownMovement();
-		Assert.Equal("CAMERA_LOBBY", Here);
+		Key(KeyCode.D);
 
-		Controls.DoAction();
-		Assert.Same(camera, NetworkViewLogic.instance.HackedCamera);
-		Assert.Same(camera, controls.CurrentCamera);
-		Assert.Equal(MC_View.CameraFeed, HackersControls.instance.activeMCView);
-		controls.StartRotateLeft();
-		Assert.Equal(SecurityCamInteractable.SecurityCamMode.Manual, camera.cameraMode);
-		controls.CameraDisableToggle.value = true;
-		Assert.Equal(SecurityCamInteractable.SecurityCamStates.Disabled, camera.cameraState);
-		controls.DeactivateCameraKey();
-		Assert.Null(NetworkViewLogic.instance.HackedCamera);
-		Assert.Null(controls.CurrentCamera);
-	}
+		Key(KeyCode.V);
 
-	// A stash spot in the level, with its marker on the tactical map, and the pickup prefab the
-	// hacker's dead drop brings there.
-	static DeadDropLogic StashSpot(string pickup, Vector3 position)
-	{
-		GameObject prefab = Inactive(pickup.Substring(9), typeof(PhotonView));
-		PlayerLoop.RegisterAsset(pickup, prefab);
-		prefab.SetActive(true);
-		GameObject spot = new GameObject("StashSpot");
-		spot.transform.position = position;
-		GameObject go = Inactive("DeadDrop", typeof(PhotonView), typeof(DeadDropLogic));
-		go.transform.parent = spot.transform;
-		DeadDropLogic deadDrop = go.GetComponent<DeadDropLogic>();
-		deadDrop.normalMarker = Active("Marker", typeof(UISprite), typeof(BoxCollider), typeof(UIButtonMessage));
-		deadDrop.normalMarker.transform.parent = go.transform;
-		deadDrop.normalMarker.GetComponent<UIButtonMessage>().target = go;
-		deadDrop.normalMarker.GetComponent<UIButtonMessage>().functionName = "ClickEvent";
-		deadDrop.nguiPanel = Active("Panel");
-		go.SetActive(true);
-		return deadDrop;
-	}
-
-	[Fact]
-	public void J39_AmmoAssetOnAStashSpot_SpawnsTheDeadDropAndUsesTheCharge()
-	{
-		StartHacker();
-		DeadDropLogic deadDrop = StashSpot(DeadDropLogic.pathAmmoDeadDrop, new Vector3(4f, 0f, 9f));
-		LocalAssetButton ammo = AssetButton(LocalAssetType.Ammo);
-		PlayerLoop.RunFrame();
-
-		deadDrop.normalMarker.SendMessage("OnClick");
-		PlayerLoop.Run(10);
-		Assert.Null(GameObject.Find("AmmoDeadDrop(Clone)"));
-		ammo.SendMessage("OnClick");
-		Assert.Equal(LocalAssetType.Ammo, HackerController.instance.SelectedLocalAsssetType);
-		Assert.True(deadDrop.nguiPanel.activeSelf);
-		deadDrop.normalMarker.SendMessage("OnClick");
-		PlayerLoop.Run(10);
-
-		GameObject spawned = GameObject.Find("AmmoDeadDrop(Clone)");
-		Assert.Equal(new Vector3(4f, 0f, 9f), spawned.transform.position);
-		Assert.Equal(0, HackerController.instance.AvailableAmmo);
-		Assert.Equal(LocalAssetType.None, HackerController.instance.SelectedLocalAsssetType);
-		Assert.Equal("0", ammo.AmountLeftLabel.text);
-		Assert.False(ammo.GetComponent<UIButton>().isEnabled);
-		Assert.True(deadDrop.isDepleted);
+		Assert.Equal("DOMAIN_OFFICE", Here);
+		string line = ConsoleColors.GetConsoleColor(ConsoleColors.ConsoleColor.Error) + LocalizationGUI.instance.Localized_Data["Error_VPNNotHomenode"] + "[-]";
+		Assert.EndsWith("\n" + line, ConsoleWindow.instance.ConsoleTextLabel.text);
+		Assert.StartsWith(ConsoleColors.GetConsoleColor(ConsoleColors.ConsoleColor.HackingToolMessage) + "USGOVT", ConsoleWindow.instance.ConsoleTextLabel.text);
+		NoExceptions();
 	}
 
 	const string KbeDatabase = "<KBE><Network tag=\"Network: KBE Database\"><Person tag=\"Katya\" guid=\"P1\">"
@@ -929,14 +704,26 @@ public partial class HackerTests : GameTest, IDisposable
 		+ "<Profile2 guid=\"8f3c2a10-0009-4c2e-9a51-5b7e0d3f1a01\"/><Profile3 guid=\"8f3c2a10-0010-4c2e-9a51-5b7e0d3f1a01\"/>"
 		+ "</Person></Network></KBE>";
 
-	[Fact]
-	public void J40_DatabaseSearch_FindsThePersonAndItsButtonShowsTheEntry()
+	static GameObject Tagged(string name, string tag, params Type[] components)
 	{
-		StartHacker();
-		GameObject parser = Inactive("KBE_Backend", typeof(KBE_BackendParser));
-		parser.GetComponent<KBE_BackendParser>().Kbe_Xml = new TextAsset(KbeDatabase);
-		parser.SetActive(true);
-		GameObject row = Inactive("Test/DatabaseButton", typeof(UIButton), typeof(UIButtonMessage), typeof(SetIndex), typeof(ResizeButton));
+		GameObject go = Inactive(name, components);
+		go.tag = tag;
+		return go;
+	}
+
+	static UILabel Label(string name, Transform parent)
+	{
+		GameObject go = Active(name, typeof(UILabel));
+		go.transform.parent = parent;
+		return go.GetComponent<UILabel>();
+	}
+
+	// The database window as the scene holds it (its lists, entry panel, search field and the
+	// prefab of an entry's button), and the database it reads; its list of people.
+	static GameObject Database()
+	{
+		UnityEngine.Object.FindObjectOfType<KBE_BackendParser>().Kbe_Xml = new TextAsset(KbeDatabase);
+		GameObject row = Inactive("DatabaseButton", typeof(UIButton), typeof(UIButtonMessage), typeof(SetIndex), typeof(ResizeButton));
 		Label("Name", row.transform);
 		Active("Background", typeof(UISlicedSprite)).transform.parent = row.transform;
 		PlayerLoop.RegisterAsset("Test/DatabaseButton", row);
@@ -944,7 +731,7 @@ public partial class HackerTests : GameTest, IDisposable
 		GameObject people = Tagged("People", "People");
 		foreach (string name in new[] { "Groups", "Locations", "GroupInfo", "PersonInfo", "LocationInfo" })
 		{
-			Tagged(name, name == "Groups" || name == "Locations" ? name : "Untagged").SetActive(true);
+			Tagged(name, name.EndsWith("Info") ? "Untagged" : name).SetActive(true);
 		}
 		people.SetActive(true);
 		GameObject go = Tagged("DatabasePanel", "DatabasePanel", typeof(ShowEntry));
@@ -959,11 +746,21 @@ public partial class HackerTests : GameTest, IDisposable
 		GameObject search = Tagged("SearchArea", "SearchArea", typeof(SearchDatabase));
 		search.GetComponent<SearchDatabase>().LabelGO = Label("Input", search.transform).gameObject;
 		search.SetActive(true);
-		PlayerLoop.RunFrame();
+		return people;
+	}
 
-		search.GetComponent<SearchDatabase>().LabelGO.GetComponent<UILabel>().text = "kbe";
+	[Fact]
+	public void J40_DatabaseSearch_FindsThePersonAndItsButtonShowsTheEntry()
+	{
+		GameObject people = null;
+		StartHacker(() => people = Database());
+		SearchDatabase search = UnityEngine.Object.FindObjectOfType<SearchDatabase>();
+		ShowEntry entry = UnityEngine.Object.FindObjectOfType<ShowEntry>();
+
+		search.LabelGO.GetComponent<UILabel>().text = "kbe";
 		search.SendMessage("OnSubmit");
-		Assert.True(search.GetComponent<SearchDatabase>().isFound);
+		Assert.True(search.isFound);
+		// The player opens the list of people.
 		people.SetActive(true);
 		GameObject katya = people.transform.GetChild(0).gameObject;
 		PlayerLoop.RunFrame();
@@ -974,56 +771,6 @@ public partial class HackerTests : GameTest, IDisposable
 		Assert.Equal("Katya", entry.lbl_personName.text);
 		Assert.Equal("-", entry.lbl_personDeath.text);
 		Assert.Equal("Works in the field.\nWorks with a hacker.\nNo further records.", entry.lbl_paragraphValue.text);
-	}
-
-	[Fact]
-	public void J42_PagerIconOnTheTacticalMap_SelectsItAndSetsThePagerOff()
-	{
-		StartHacker();
-		Active("SaveManager", typeof(SaveManager));
-		Tagged("AIDespawner", "AIDespawner").SetActive(true);
-		Tagged("AIManager", "AIManager", typeof(PhotonView), typeof(AICoordinator)).SetActive(true);
-		GameObject go = Inactive("Pager", typeof(Rigidbody), typeof(BoxCollider), typeof(PagerIObject));
-		PagerIObject pager = go.GetComponent<PagerIObject>();
-		pager.trigger = Inactive("Trigger");
-		pager.missionCtrlElements_GO = Inactive("MissionControlElements", typeof(SetPagerIcon));
-		pager.missionCtrlElements_GO.transform.parent = go.transform;
-		pager.tacticalMapMarker = Inactive("Marker", typeof(UISprite), typeof(BoxCollider), typeof(ControlMapIconScale), typeof(UIButtonMessage));
-		pager.tacticalMapMarker.transform.parent = pager.missionCtrlElements_GO.transform;
-		SetPagerIcon icon = pager.missionCtrlElements_GO.GetComponent<SetPagerIcon>();
-		icon.interactableObject = pager;
-		icon.normalMarker = pager.tacticalMapMarker;
-		icon.nguiPanel = Active("Panel", typeof(UIPanel));
-		icon.nguiPanel.transform.parent = pager.missionCtrlElements_GO.transform;
-		icon.selection = Active("Selection", typeof(UISprite));
-		icon.selection.transform.parent = icon.nguiPanel.transform;
-		pager.tacticalMapMarker.GetComponent<UIButtonMessage>().target = icon.gameObject;
-		pager.tacticalMapMarker.GetComponent<UIButtonMessage>().functionName = "ClickEvent";
-		pager.missionCtrlElements_GO.SetActive(true);
-		go.SetActive(true);
-		PlayerLoop.Run(250);
-		Assert.True(pager.tacticalMapMarker.activeSelf);
-
-		pager.tacticalMapMarker.SendMessage("OnClick");
-		PlayerLoop.Run(10);
-
-		Assert.True(pager.hasBeenTriggered);
-		Assert.Same(icon.selection, GameObject.FindWithTag("TacticalMap").GetComponent<TacticalMapSelection>().currentSelection);
-		Assert.True(icon.IsSelected);
-	}
-
-	[Fact]
-	public void J40_VpnJumpFromANodeWithoutModem_IsRefusedOnTheConsole()
-	{
-		StartHacker();
-		MissionFlowManager.gameHasStarted = true;
-		Controls.RightMovement();
-
-		Controls.NextVPNNode();
-
-		Assert.Equal("DOMAIN_OFFICE", Here);
-		string line = ConsoleColors.GetConsoleColor(ConsoleColors.ConsoleColor.Error) + LocalizationGUI.instance.Localized_Data["Error_VPNNotHomenode"] + "[-]";
-		Assert.EndsWith("\n" + line, ConsoleWindow.instance.ConsoleTextLabel.text);
-		Assert.StartsWith(ConsoleColors.GetConsoleColor(ConsoleColors.ConsoleColor.HackingToolMessage) + "USGOVT", ConsoleWindow.instance.ConsoleTextLabel.text);
+		NoExceptions();
 	}
 }

@@ -6,13 +6,9 @@ using Xunit;
 /// <summary>E: the hacker's tools on the tactical map: the AI's markers, local assets, floors and markers.</summary>
 public partial class HackerTests
 {
-	// The hacker's tag and bribe tools.
-	static void AiTools()
+	static void Set(object target, string field, object value)
 	{
-		Tagged("AIDespawner", "AIDespawner").SetActive(true);
-		Tagged("AIManager", "AIManager", typeof(PhotonView), typeof(AICoordinator)).SetActive(true);
-		Active("ConversationHandler", typeof(ConversationHandler));
-		Active("HackerTools", typeof(PhotonView), typeof(HackerTagTool), typeof(HackerBribeTool));
+		target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
 	}
 
 	// A guard as his spawner brings him in (owned by the master), with his markers on the tactical
@@ -23,10 +19,15 @@ public partial class HackerTests
 	{
 		GameObject go = Inactive(name, typeof(PhotonView), typeof(NavMeshAgent), typeof(Animator), typeof(AIHealth), typeof(AIKnowledge), typeof(AIAnimationController), typeof(AISensorsCivilian), typeof(MissionCtrlElements));
 		go.tag = "AI";
+		go.transform.position = new Vector3(20f, 0f, 20f);
 		go.GetComponent<PhotonView>().ownerId = PhotonNetwork.player.ID;
 		go.GetComponent<AIKnowledge>().aiType = AIType.Enemy;
 		go.GetComponent<AIAnimationController>().animator = go.GetComponent<Animator>();
 		go.GetComponent<AIAnimationController>().enabled = go.GetComponent<AIKnowledge>().enabled = go.GetComponent<AISensors>().enabled = false;
+		GameObject detection = Inactive("MissionCtrlElements");
+		detection.transform.parent = go.transform;
+		Inactive("CamDetectionRenderer", typeof(MeshRenderer)).transform.parent = detection.transform;
+		detection.SetActive(true);
 		MissionCtrlElements elements = go.GetComponent<MissionCtrlElements>();
 		elements.missionCtrlTagMarker = Inactive("TagMarker");
 		elements.missionCtrlTagMarker.transform.parent = go.transform;
@@ -65,13 +66,17 @@ public partial class HackerTests
 		return ai.GetComponent<MissionCtrlElements>().missionCtrlTagMarker.activeSelf;
 	}
 
+	// The local asset's button in the hacker's sidebar.
+	static LocalAssetButton Asset(LocalAssetType type)
+	{
+		return UnityEngine.Object.FindObjectsOfType<LocalAssetButton>().First(b => b.localAssetType == type);
+	}
+
 	[Fact]
 	public void J38_ClicksOnSeenGuards_TagTheThreeLatestButNotTheUnconscious()
 	{
-		StartHacker();
-		AiTools();
-		AIKnowledge[] guards = { Guard("A"), Guard("B"), Guard("C"), Guard("D"), Guard("E") };
-		PlayerLoop.RunFrame();
+		AIKnowledge[] guards = null;
+		StartHacker(() => guards = new[] { Guard("A"), Guard("B"), Guard("C"), Guard("D"), Guard("E") });
 
 		for (int i = 0; i < 4; i++)
 		{
@@ -84,11 +89,15 @@ public partial class HackerTests
 		Assert.Equal(new[] { guards[1], guards[3] }, HackerTagTool.instance.TaggedAis);
 		Assert.False(TagShown(guards[2]));
 
+		// The agent knocks one out; a bribe from a dossier is selected.
 		guards[4].GetComponent<AIHealth>().SetConsciousness(false);
+		PlayerLoop.Run(10);
 		ClickMarker(guards[4]);
-		HackerController.instance.SelectLocalAsset(LocalAssetType.Bribe);
+		HackerController.instance.AddLocalAsset(LocalAssetType.Bribe);
+		Asset(LocalAssetType.Bribe).SendMessage("OnClick");
 		ClickMarker(guards[0]);
 		Assert.Equal(new[] { guards[1], guards[3] }, HackerTagTool.instance.TaggedAis);
+		NoExceptions();
 	}
 
 	// The console's last line, as a local message of that colour posts it.
@@ -105,15 +114,18 @@ public partial class HackerTests
 	[Fact]
 	public void J38_BribeOnASeenGuard_BribesHimOnceAndUsesTheCharge()
 	{
-		StartHacker();
-		AiTools();
-		AIKnowledge guard = Guard("Guard"), civilian = Guard("Civilian");
-		civilian.aiType = AIType.Civilian;
-		StartAdmin();
+		AIKnowledge guard = null, civilian = null;
+		StartHacker(() =>
+		{
+			guard = Guard("Guard");
+			civilian = Guard("Civilian");
+			civilian.aiType = AIType.Civilian;
+		});
 		HackerController hacker = HackerController.instance;
-		hacker.AvailableBribes = 2;
+		// Two bribes from the agent's dossiers.
+		hacker.AddLocalAsset(LocalAssetType.Bribe, 2);
 
-		hacker.SelectLocalAsset(LocalAssetType.Bribe);
+		Asset(LocalAssetType.Bribe).SendMessage("OnClick");
 		ClickMarker(civilian);
 		Assert.False(civilian.bribed);
 		ClickMarker(guard);
@@ -125,22 +137,27 @@ public partial class HackerTests
 		PlayerLoop.Run(190);
 		AssertConsoleEndsWith(ConsoleColors.ConsoleColor.Conversation, "<Bag Man>" + Gui("BribeFinished0"));
 
-		hacker.SelectLocalAsset(LocalAssetType.Bribe);
+		Asset(LocalAssetType.Bribe).SendMessage("OnClick");
 		ClickMarker(guard);
 		Assert.Equal(1, hacker.AvailableBribes);
 		AssertConsoleEndsWith(ConsoleColors.ConsoleColor.Error, Gui("BribeAlreadyBribed"));
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J39_CleanerOnAKnockedOutGuard_RemovesHimAndUsesACharge()
 	{
-		StartHacker();
-		AiTools();
-		AIKnowledge awake = Guard("Awake"), down = Guard("Down");
+		AIKnowledge awake = null, down = null;
+		StartHacker(() =>
+		{
+			awake = Guard("Awake");
+			down = Guard("Down");
+		});
+		// The agent knocks one out.
 		down.GetComponent<AIHealth>().SetConsciousness(false);
-		StartAdmin();
+		PlayerLoop.Run(10);
 		HackerController hacker = HackerController.instance;
-		hacker.SelectLocalAsset(LocalAssetType.Cleaner);
+		Asset(LocalAssetType.Cleaner).SendMessage("OnClick");
 
 		ClickMarker(awake);
 		Assert.Equal(3, hacker.AvailableCleaner);
@@ -151,42 +168,31 @@ public partial class HackerTests
 		Assert.True(down == null);
 		Assert.Equal(2, hacker.AvailableCleaner);
 		Assert.Equal(LocalAssetType.Cleaner, hacker.SelectedLocalAsssetType);
-	}
-
-	// A local asset's button in the hacker's sidebar, with its count.
-	static LocalAssetButton AssetButton(LocalAssetType type)
-	{
-		GameObject go = Inactive(type + "Button", typeof(UISprite), typeof(UIButton), typeof(LocalAssetButton));
-		LocalAssetButton button = go.GetComponent<LocalAssetButton>();
-		button.localAssetType = type;
-		button.AmountLeftLabel = Label("Left", go.transform);
-		go.GetComponent<UIButton>().onClick.Add(new EventDelegate(button.SelectLocalAsset));
-		go.SetActive(true);
-		return button;
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J39_SocialEngineer_CallsOffEveryFlashingAlarmForOneCharge()
 	{
-		StartHacker();
-		AiTools();
-		Active("AlarmsManager", typeof(AlarmsManager));
 		var alarms = new AlarmInteractable[3];
-		for (int i = 0; i < alarms.Length; i++)
+		StartHacker(() =>
 		{
-			GameObject go = Inactive("Alarm" + i, typeof(PhotonView), typeof(Light), typeof(AlarmInteractable));
-			go.GetComponent<AlarmInteractable>().alarmligth = go.GetComponent<Light>();
-			go.SetActive(true);
-			alarms[i] = go.GetComponent<AlarmInteractable>();
-		}
-		LocalAssetButton button = AssetButton(LocalAssetType.SocialEngineer);
-		StartAdmin();
+			for (int i = 0; i < alarms.Length; i++)
+			{
+				GameObject go = Inactive("Alarm" + i, typeof(PhotonView), typeof(Light), typeof(AlarmInteractable));
+				go.GetComponent<AlarmInteractable>().alarmligth = go.GetComponent<Light>();
+				go.SetActive(true);
+				alarms[i] = go.GetComponent<AlarmInteractable>();
+			}
+		});
+		LocalAssetButton button = Asset(LocalAssetType.SocialEngineer);
 
 		button.SendMessage("OnClick");
 		Assert.Equal(3, HackerController.instance.AvailableSocialEngineer);
 		AssertConsoleEndsWith(ConsoleColors.ConsoleColor.Error, Gui("Error_NoAlarmsFlashing"));
 		// The refused asset stays selected: a second click lets go of it.
 		button.SendMessage("OnClick");
+		// The guards raise two of the alarms.
 		alarms[0].ForceAlarmState(AlarmInteractable.AlarmStates.Flashing);
 		alarms[1].ForceAlarmState(AlarmInteractable.AlarmStates.Flashing);
 
@@ -196,15 +202,37 @@ public partial class HackerTests
 		Assert.Equal(AlarmInteractable.AlarmStates.Off, alarms[2].alarmstate);
 		Assert.Equal(2, HackerController.instance.AvailableSocialEngineer);
 		Assert.Equal("2", button.AmountLeftLabel.text);
+		NoExceptions();
+	}
+
+	// A stash spot in the level, with its marker on the tactical map, and the pickup prefab the
+	// hacker's dead drop brings there.
+	static DeadDropLogic StashSpot(string pickup, Vector3 position)
+	{
+		GameObject prefab = Inactive(pickup.Substring(9), typeof(PhotonView));
+		PlayerLoop.RegisterAsset(pickup, prefab);
+		prefab.SetActive(true);
+		GameObject spot = new GameObject("StashSpot");
+		spot.transform.position = position;
+		GameObject go = Inactive("DeadDrop", typeof(PhotonView), typeof(DeadDropLogic));
+		go.transform.parent = spot.transform;
+		DeadDropLogic deadDrop = go.GetComponent<DeadDropLogic>();
+		deadDrop.normalMarker = Active("Marker", typeof(UISprite), typeof(BoxCollider), typeof(UIButtonMessage));
+		deadDrop.normalMarker.transform.parent = go.transform;
+		deadDrop.normalMarker.GetComponent<UIButtonMessage>().target = go;
+		deadDrop.normalMarker.GetComponent<UIButtonMessage>().functionName = "ClickEvent";
+		deadDrop.nguiPanel = Active("Panel");
+		deadDrop.nguiPanel.transform.parent = go.transform;
+		go.SetActive(true);
+		return deadDrop;
 	}
 
 	[Fact]
 	public void J39_HealthAssetFromADossier_SpawnsTheMedkitOnceOnAStashSpot()
 	{
-		StartHacker();
-		DeadDropLogic deadDrop = StashSpot(DeadDropLogic.pathHealthDeadDrop, new Vector3(-2f, 0f, 5f));
-		LocalAssetButton health = AssetButton(LocalAssetType.HealthKit);
-		PlayerLoop.RunFrame();
+		DeadDropLogic deadDrop = null;
+		StartHacker(() => deadDrop = StashSpot(DeadDropLogic.pathHealthDeadDrop, new Vector3(-2f, 0f, 5f)));
+		LocalAssetButton health = Asset(LocalAssetType.HealthKit);
 
 		HackerController.instance.AddLocalAsset(LocalAssetType.HealthKit);
 		AssertConsoleEndsWith(ConsoleColors.ConsoleColor.AssetAcquired, PromptManager.instance.GetPlayerMessage(GamePrompts.DossierHealth));
@@ -218,11 +246,71 @@ public partial class HackerTests
 		Assert.Equal(LocalAssetType.HealthKit, HackerController.instance.SelectedLocalAsssetType);
 		Assert.True(deadDrop.isDepleted);
 		Assert.False(deadDrop.normalMarker.GetComponent<Collider>().enabled);
+		NoExceptions();
 	}
 
-	static void Set(object target, string field, object value)
+	[Fact]
+	public void J39_AmmoAssetOnAStashSpot_SpawnsTheDeadDropAndUsesTheCharge()
 	{
-		target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+		DeadDropLogic deadDrop = null;
+		StartHacker(() => deadDrop = StashSpot(DeadDropLogic.pathAmmoDeadDrop, new Vector3(4f, 0f, 9f)));
+		LocalAssetButton ammo = Asset(LocalAssetType.Ammo);
+
+		deadDrop.normalMarker.SendMessage("OnClick");
+		PlayerLoop.Run(10);
+		Assert.Null(GameObject.Find("AmmoDeadDrop(Clone)"));
+		ammo.SendMessage("OnClick");
+		Assert.Equal(LocalAssetType.Ammo, HackerController.instance.SelectedLocalAsssetType);
+		Assert.True(deadDrop.nguiPanel.activeSelf);
+		deadDrop.normalMarker.SendMessage("OnClick");
+		PlayerLoop.Run(10);
+
+		GameObject spawned = GameObject.Find("AmmoDeadDrop(Clone)");
+		Assert.Equal(new Vector3(4f, 0f, 9f), spawned.transform.position);
+		Assert.Equal(0, HackerController.instance.AvailableAmmo);
+		Assert.Equal(LocalAssetType.None, HackerController.instance.SelectedLocalAsssetType);
+		Assert.Equal("0", ammo.AmountLeftLabel.text);
+		Assert.False(ammo.GetComponent<UIButton>().isEnabled);
+		Assert.True(deadDrop.isDepleted);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J38_ActionOnACameraNode_ShowsItsFeedToControlAndDisable()
+	{
+		SecurityCamInteractable camera = null;
+		StartHacker(() =>
+		{
+			GameObject mount = new GameObject("CameraMount");
+			GameObject go = Inactive("SecurityCamera", typeof(PhotonView), typeof(Light), typeof(SecurityCamInteractable));
+			go.transform.parent = mount.transform;
+			camera = go.GetComponent<SecurityCamInteractable>();
+			camera.tag = "CameraLobby";
+			camera.cameraLight = go.GetComponent<Light>();
+			camera.brokenCameraModel = new GameObject("Broken");
+			new GameObject("HackerCameraPosition").transform.parent = go.transform;
+			go.SetActive(true);
+		});
+		BreakFirewall();
+		Key(KeyCode.D);
+		Key(KeyCode.S);
+		Assert.Equal("CAMERA_LOBBY", Here);
+
+		Key(KeyCode.E);
+		ManualCameraController controls = ManualCameraController.instance;
+		Assert.Same(camera, NetworkViewLogic.instance.HackedCamera);
+		Assert.Same(camera, controls.CurrentCamera);
+		Assert.Equal(MC_View.CameraFeed, HackersControls.instance.activeMCView);
+		Key(KeyCode.C);
+		Assert.Equal(SecurityCamInteractable.SecurityCamMode.Manual, camera.cameraMode);
+		// The feed's disable toggle (its panel hides itself at the start and nothing in this build
+		// shows it again, so the toggle is set as its click would set it).
+		controls.CameraDisableToggle.value = true;
+		Assert.Equal(SecurityCamInteractable.SecurityCamStates.Disabled, camera.cameraState);
+		Key(KeyCode.Q);
+		Assert.Null(NetworkViewLogic.instance.HackedCamera);
+		Assert.Null(controls.CurrentCamera);
+		NoExceptions();
 	}
 
 	// What stands on a floor of the level, with its marker on the tactical map.
@@ -238,31 +326,25 @@ public partial class HackerTests
 	[Fact]
 	public void J42_FloorButtons_ShowTheChosenFloorsMarkersAndTheAgentsFloor()
 	{
-		StartHacker();
-		GameObject ground = Active("GroundMarker"), roof = Active("RoofMarker"), agent = Active("AgentMarker");
-		GameObject go = Inactive("FloorManager", typeof(FloorManager));
-		Set(go.GetComponent<FloorManager>(), "_floorNames", new[] { "Ground", "Roof" });
-		Set(go.GetComponent<FloorManager>(), "_staticFloorMembers", new[] { Floor(0, ground), Floor(1, roof) });
-		go.SetActive(true);
-		go = Inactive("RoofZone", typeof(BoxCollider), typeof(FloorZone));
-		go.transform.position = new Vector3(0f, 10f, 0f);
-		Set(go.GetComponent<FloorZone>(), "_floor", 1);
-		go.SetActive(true);
-		go = Tagged("Agent", "Player", typeof(GetTacticalMapReferences), typeof(FloorZoneActor));
-		go.transform.position = new Vector3(0f, 10f, 0f);
-		go.GetComponent<GetTacticalMapReferences>().marker = agent;
-		agent.transform.parent = go.transform;
-		go.SetActive(true);
-		go = Inactive("Test/FloorButton", typeof(UISprite), typeof(ShowFloor));
-		go.GetComponent<ShowFloor>().LabelFloor = Label("Name", go.transform);
-		PlayerLoop.RegisterAsset("Test/FloorButton", go);
-		go.SetActive(true);
-		Active("FloorButtons", typeof(UIGrid), typeof(FloorSelectorButtonsManager)).GetComponent<FloorSelectorButtonsManager>().buttonPrefab = go;
+		GameObject ground = null, roof = null;
+		StartHacker(() =>
+		{
+			ground = Active("GroundMarker");
+			roof = Active("RoofMarker");
+			// The level's two floors; the agent starts on the roof.
+			GameObject go = Inactive("FloorManager", typeof(FloorManager));
+			Set(go.GetComponent<FloorManager>(), "_floorNames", new[] { "Ground", "Roof" });
+			Set(go.GetComponent<FloorManager>(), "_staticFloorMembers", new[] { Floor(0, ground), Floor(1, roof) });
+			go.SetActive(true);
+			go = Inactive("RoofZone", typeof(BoxCollider), typeof(FloorZone));
+			go.GetComponent<BoxCollider>().isTrigger = true;
+			go.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 10f);
+			Set(go.GetComponent<FloorZone>(), "_floor", 1);
+			go.SetActive(true);
+		});
+		GameObject agent = GameInfoHelper.GetMyAgent().GetComponent<GetTacticalMapReferences>().marker;
 		int active = LayerMask.NameToLayer("MinimapActive"), inactive = LayerMask.NameToLayer("MinimapInactive");
 
-		FloorSelector.Instance.Init();
-		FloorSelectorButtonsManager.instance.InitilializeTacticalMapFloorButtons();
-		PlayerLoop.RunFrame();
 		ShowFloor[] buttons = FloorSelectorButtonsManager.instance.GetComponentsInChildren<ShowFloor>();
 		Assert.Equal(new[] { "ROOF", "GROUND" }, buttons.Select(b => b.LabelFloor.text));
 		Assert.Equal(1, FloorSelector.Instance.CurrentFloor);
@@ -273,36 +355,120 @@ public partial class HackerTests
 		Assert.Equal(new[] { active, inactive, inactive }, new[] { ground.layer, roof.layer, agent.layer });
 		Assert.Equal("FloorSelectorUpAgent", buttons[0].GetComponent<UISprite>().spriteName);
 		Assert.Equal("FloorSelectorCurrent", buttons[1].GetComponent<UISprite>().spriteName);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J42_MarkerOfANodesObject_SelectsItOnTheMapAndTheNetworkView()
 	{
-		StartHacker();
-		PCInteractableObject pc = Pc();
-		GameObject go = Inactive("PCIcon", typeof(SetPCIcon));
-		SetPCIcon icon = go.GetComponent<SetPCIcon>();
-		icon.interactableObject = pc;
-		icon.normalMarker = Active("Marker", typeof(UISprite), typeof(BoxCollider), typeof(UIButtonMessage));
-		icon.alternateMarker = Active("HackedMarker", typeof(UISprite), typeof(BoxCollider));
-		icon.nguiPanel = Active("Panel", typeof(UIPanel));
-		icon.selection = Active("Selection", typeof(UISprite));
-		foreach (GameObject child in new[] { icon.normalMarker, icon.alternateMarker, icon.nguiPanel })
+		SetPCIcon icon = null;
+		StartHacker(() =>
 		{
-			child.transform.parent = go.transform;
-		}
-		icon.normalMarker.GetComponent<UIButtonMessage>().target = go;
-		icon.normalMarker.GetComponent<UIButtonMessage>().functionName = "ClickEvent";
-		go.SetActive(true);
-		StartAdmin();
+			PCInteractableObject pc = Pc();
+			GameObject go = Inactive("PCIcon", typeof(SetPCIcon));
+			icon = go.GetComponent<SetPCIcon>();
+			icon.interactableObject = pc;
+			icon.normalMarker = Active("Marker", typeof(UISprite), typeof(BoxCollider), typeof(UIButtonMessage));
+			icon.alternateMarker = Active("HackedMarker", typeof(UISprite), typeof(BoxCollider));
+			icon.nguiPanel = Active("Panel", typeof(UIPanel));
+			icon.selection = Active("Selection", typeof(UISprite));
+			foreach (GameObject child in new[] { icon.normalMarker, icon.alternateMarker, icon.nguiPanel })
+			{
+				child.transform.parent = go.transform;
+			}
+			icon.normalMarker.GetComponent<UIButtonMessage>().target = go;
+			icon.normalMarker.GetComponent<UIButtonMessage>().functionName = "ClickEvent";
+			go.SetActive(true);
+		});
 
 		icon.normalMarker.SendMessage("OnClick");
 		PlayerLoop.Run(10);
 
 		GameObject nodeSelection = Node("PC_RECEPTION").transform.Find("Selection").gameObject;
 		Assert.True(nodeSelection.activeSelf);
-		Assert.Same(nodeSelection, layout.GetComponent<NetworkViewSelection>().currentSelection);
+		Assert.Same(nodeSelection, NetworkViewLayout.instance.GetComponent<NetworkViewSelection>().currentSelection);
 		Assert.Same(icon.selection, GameObject.FindWithTag("TacticalMap").GetComponent<TacticalMapSelection>().currentSelection);
 		Assert.True(icon.IsSelected);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J42_PagerIconOnTheTacticalMap_SelectsItAndSetsThePagerOff()
+	{
+		PagerIObject pager = null;
+		SetPagerIcon icon = null;
+		StartHacker(() =>
+		{
+			GameObject go = Inactive("Pager", typeof(Rigidbody), typeof(BoxCollider), typeof(PagerIObject));
+			go.transform.position = new Vector3(20f, 0f, 20f);
+			pager = go.GetComponent<PagerIObject>();
+			pager.trigger = Inactive("Trigger");
+			pager.missionCtrlElements_GO = Inactive("MissionControlElements", typeof(SetPagerIcon));
+			pager.missionCtrlElements_GO.transform.parent = go.transform;
+			pager.tacticalMapMarker = Inactive("Marker", typeof(UISprite), typeof(BoxCollider), typeof(ControlMapIconScale), typeof(UIButtonMessage));
+			pager.tacticalMapMarker.transform.parent = pager.missionCtrlElements_GO.transform;
+			icon = pager.missionCtrlElements_GO.GetComponent<SetPagerIcon>();
+			icon.interactableObject = pager;
+			icon.normalMarker = pager.tacticalMapMarker;
+			icon.nguiPanel = Active("Panel", typeof(UIPanel));
+			icon.nguiPanel.transform.parent = pager.missionCtrlElements_GO.transform;
+			icon.selection = Active("Selection", typeof(UISprite));
+			icon.selection.transform.parent = icon.nguiPanel.transform;
+			pager.tacticalMapMarker.GetComponent<UIButtonMessage>().target = icon.gameObject;
+			pager.tacticalMapMarker.GetComponent<UIButtonMessage>().functionName = "ClickEvent";
+			pager.missionCtrlElements_GO.SetActive(true);
+			go.SetActive(true);
+		});
+		PlayerLoop.Run(250);
+		Assert.True(pager.tacticalMapMarker.activeSelf);
+
+		pager.tacticalMapMarker.SendMessage("OnClick");
+		PlayerLoop.Run(10);
+
+		Assert.True(pager.hasBeenTriggered);
+		Assert.Same(icon.selection, GameObject.FindWithTag("TacticalMap").GetComponent<TacticalMapSelection>().currentSelection);
+		Assert.True(icon.IsSelected);
+		NoExceptions();
+	}
+
+	// The level's floor zones, over which the tactical map's camera moves.
+	static void FloorZones()
+	{
+		GameObject floors = Inactive("FloorManager", typeof(FloorManager));
+		GameObject zone = Inactive("GroundZone", typeof(BoxCollider), typeof(FloorZone));
+		zone.GetComponent<BoxCollider>().isTrigger = true;
+		zone.GetComponent<BoxCollider>().size = new Vector3(200f, 10f, 200f);
+		zone.transform.parent = floors.transform;
+		zone.SetActive(true);
+		floors.SetActive(true);
+	}
+
+	[Fact]
+	public void J42_DragOnTheTacticalMap_PansItsCameraAgainstTheMouse()
+	{
+		StartHacker(FloorZones);
+		Camera map = GameObject.FindWithTag("MinimapCamera").GetComponent<Camera>();
+		Vector3 start = map.transform.position;
+		float metresPerPixel = map.orthographicSize * 2f / map.pixelHeight;
+
+		PlayerLoop.mousePosition = new Vector3(640f, 360f, 0f);
+		PlayerLoop.HoldKey(KeyCode.Mouse0, true);
+		PlayerLoop.RunFrame();
+		PlayerLoop.mousePosition = new Vector3(740f, 410f, 0f);
+		PlayerLoop.RunFrame();
+		PlayerLoop.mousePosition = new Vector3(840f, 410f, 0f);
+		PlayerLoop.RunFrame();
+		PlayerLoop.HoldKey(KeyCode.Mouse0, false);
+		PlayerLoop.RunFrame();
+
+		Vector3 panned = map.transform.position;
+		Assert.Equal(start.x - 200f * metresPerPixel, panned.x, 3);
+		Assert.Equal(start.z - 50f * metresPerPixel, panned.z, 3);
+		Assert.Equal(start.y, panned.y, 3);
+		// Released, the mouse moves the map no more, and the map no longer follows the agent.
+		PlayerLoop.mousePosition = new Vector3(100f, 100f, 0f);
+		PlayerLoop.Run(5);
+		Assert.Equal(panned, map.transform.position);
+		NoExceptions();
 	}
 }
