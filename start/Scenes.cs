@@ -58,6 +58,10 @@ public static partial class Program
 		}
 		Tagged(scene, "MissionControllerCamera", typeof(Camera));
 		Tagged(scene, "MinimapCamera", typeof(Camera), typeof(CameraFollow));
+		// The AI's heat map over a small area round the level's origin.
+		HeatMapGenerator heatMap = Get<HeatMapGenerator>(scene);
+		heatMap.size = new Vector2(24f, 24f);
+		heatMap.cellSize = 4f;
 		GameObject decals = Prefab("Decals", "", typeof(Edelweiss.DecalSystem.DS_Decals));
 		decals.SetActive(true);
 		Tagged(scene, "DecalManager", typeof(BloodSplatterDecalManager)).GetComponent<BloodSplatterDecalManager>().bloodSplatterDecalsPrefab = decals;
