@@ -161,17 +161,16 @@ public class AlarmInteractable : SecurityKeyPad, ISpyTaggable
     {
         if (alarmstate == AlarmStates.Flashing)
         {
-            // Canceling uses up one social engineer. With none left, the alarm keeps flashing and
-            // goes On once the grace period ends.
+            // Canceling uses up one social engineer: selecting it has the alarms manager spend it
+            // and count the cancel. With none left, the alarm keeps flashing and goes On once the
+            // grace period ends.
             if (HackerController.instance.AvailableSocialEngineer > 0)
             {
                 HackerController.instance.SelectLocalAsset(LocalAssetType.SocialEngineer);
-                HackerController.instance.UseSelectedLocalAsset();
                 photonView.RPC("SwitchAlarmState", PhotonTargets.All, new object[]
                 {
                     (int) AlarmStates.Canceled
                 });
-                Analytics.ClandestineAnalytics.IncrementParameter(Analytics.AnalyticsParameter.AlarmCancelledCount);
             }
             else
             {

@@ -468,9 +468,16 @@ public class ConversationHandler : Photon.MonoBehaviour
             }
         }
 
+        // The barks come with the level's dialogue folder; before it is loaded there is none to play.
+        CNodeStructure barks = CLocalData.Instance.GetNodeStructure("AlnevanBarks");
+        if (barks == null)
+        {
+            return false;
+        }
+
         Conversation barkConversation = new Conversation();
 
-        barkConversation.NodeStructure = CLocalData.Instance.GetNodeStructure("AlnevanBarks");
+        barkConversation.NodeStructure = barks;
         barkConversation.Priority = 0;
 
         playbackContext = AddNewContext();

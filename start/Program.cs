@@ -67,8 +67,12 @@ public static partial class Program
 		new[] { "MissionIntro", "", "PhotonView", "MissionIntro" },
 		new[] { "DebugMissionController", "", "DebugMissionController" },
 		new[] { "SecurityZoneManager", "", "SecurityZoneManager" },
+		new[] { "AlarmsManager", "", "AlarmsManager" },
 		new[] { "NetworkViewSaveData", "", "NetworkViewSaveData" },
 		new[] { "AgentSpawner", "", "PhotonView", "AgentSpawner" },
+		new[] { "HackerTagTool", "", "PhotonView", "HackerTagTool" },
+		new[] { "SpawnManager", "", "PhotonView", "SpawnManager" },
+		new[] { "CoverManager", "CoverManager", "CoverManager" },
 	};
 
 	public static int Main(string[] args)
@@ -89,6 +93,7 @@ public static partial class Program
 		Prefab("NetworkCommunication/LevelTransition", "", "PhotonView", "LevelTransition");
 		LoadingScreen();
 		Agents();
+		AIs();
 		PopupWindow(Prefab("PopupWindow", "PopupWindow", typeof(PopupController))).gameObject.SetActive(true);
 	}
 

@@ -52,10 +52,11 @@ public static partial class Program
 
 	static void MissionContent(List<GameObject> scene)
 	{
-		foreach (string tag in new[] { "AIDespawner", "PopUpMenuNetwork" })
+		foreach (string tag in new[] { "PopUpMenuNetwork" })
 		{
 			Root(scene, tag).tag = tag;
 		}
+		Tagged(scene, "AIDespawner", typeof(AIDespawner));
 		Tagged(scene, "MissionControllerCamera", typeof(Camera));
 		Tagged(scene, "MinimapCamera", typeof(Camera), typeof(CameraFollow));
 		GameObject decals = Prefab("Decals", "", typeof(Edelweiss.DecalSystem.DS_Decals));
@@ -73,6 +74,8 @@ public static partial class Program
 		GameObject hud = Hud(scene, "AgentHUD", typeof(HotbarManager), typeof(AgentHUDManager));
 		hud.tag = "AgentHUDElements";
 		Child<Camera>(hud, "HUDCamera");
+		FuckUpMessagesController fuckUps = hud.GetComponent<AgentHUDManager>().FuckUpMessages;
+		fuckUps.fuckUpMessagesView = fuckUps.gameObject.AddComponent<FuckUpMessagesViewSpy>();
 		foreach (Type type in new[] { typeof(PromptManager), typeof(LockPickingHUD), typeof(KeyPadNumHUDHandler),
 			typeof(LevelTransitionAgentPopup), typeof(ReadableIObjectPopUp), typeof(AgentTextChatManager) })
 		{
@@ -103,6 +106,9 @@ public static partial class Program
 		GameObject evaluation = Root(scene, "EvaluationHUD", typeof(PhotonView), typeof(MissionEvaluationManager));
 		Get<MissionObjectiveManager>(scene).missionEvaluationHUD = evaluation;
 		Get<MissionInit>(scene).agentCameraPrefab = Resources.Load<GameObject>("Prefabs/AgentCamera");
+		// The level's area, as authored: public (no level leaves it at NoSecurity, which gives the
+		// agent no clearance to take).
+		Get<InfoLevel>(scene).ambientSecurityLevel = SecurityLevel.Public;
 	}
 
 	// The hacker's side: the network map with its camera, zoom and icons, the windows he maximizes,
@@ -241,6 +247,8 @@ public static partial class Program
 	{
 		GameObject dust = Prefab("Effects/LandingDust", "", typeof(ParticleSystem));
 		dust.SetActive(true);
+		GameObject blood = Prefab("Effects/Blood", "", typeof(ParticleSystem));
+		blood.SetActive(true);
 		foreach (string outfit in new[] { "CovertOps_Warm", "Headquarters", "LowProfile_Warm", "Party", "CovertOps_Warm_Buzzcut", "LowProfile_Warm_Buzzcut", "Headquarters_Buzzcut", "WenZhi" })
 		{
 			GameObject agent = Prefab("Characters/Player/Variations/Katya_" + outfit, "Player", typeof(PhotonView), typeof(CharacterController), typeof(Animator), typeof(Joints),
@@ -248,6 +256,7 @@ public static partial class Program
 				typeof(AgentLocomotionController), typeof(AgentCoverController), typeof(AgentWeaponController), typeof(Inventory), typeof(ClimbController),
 				typeof(TakedownController), typeof(GadgetController), typeof(FallingController), typeof(GetTacticalMapReferences), typeof(PlayerSaveLoadData), typeof(NavMeshAgent), typeof(NavMeshObstacle));
 			agent.layer = LayerMask.NameToLayer("Player");
+			agent.AddComponent<CharacterDataController>();
 			agent.GetComponent<NavMeshAgent>().enabled = false;
 			CharacterController capsule = agent.GetComponent<CharacterController>();
 			capsule.center = new Vector3(0f, 0.9f, 0f);
@@ -255,6 +264,7 @@ public static partial class Program
 			capsule.radius = 0.4f;
 			agent.GetComponent<GetTacticalMapReferences>().marker = Child<Transform>(agent, "MapMarker").gameObject;
 			agent.GetComponent<FallingController>().particleEffect = dust;
+			agent.GetComponent<PlayerHealth>().bloodParticle = agent.GetComponent<PlayerHealth>().bloodParticleNonlethal = blood;
 			Transform hip = Child<Transform>(agent, "skin_jt_m_spine01");
 			hip.localPosition = Vector3.up;
 			hip.localRotation = Quaternion.Euler(90f, 0f, 0f);
@@ -276,6 +286,12 @@ public static partial class Program
 			weapon.weaponControllers[i] = parts.gameObject;
 		}
 		weapon.gameObject.SetActive(true);
+		// The knife she takes a guard down with, its blade hidden until drawn.
+		Knife knife = Prefab("Items/Weapons/KnifeKatya", "", typeof(PhotonView), typeof(Animation), typeof(Knife)).GetComponent<Knife>();
+		Wire(knife, knife.transform, 0);
+		Child<Transform>(knife.gameObject, "jt_Lhand");
+		Child<SkinnedMeshRenderer>(knife.gameObject, "Blade");
+		knife.gameObject.SetActive(true);
 		Prefab("UI/SimpleMessage", "", typeof(UILabel)).SetActive(true);
 		ObjectivePrefabInit row = Prefab("UI/ObjectiveRow", "", typeof(UISprite), typeof(ObjectivePrefabInit)).GetComponent<ObjectivePrefabInit>();
 		Wire(row, row.transform, 0);
@@ -287,6 +303,67 @@ public static partial class Program
 		CrossHair crossHair = camera.GetComponent<CrossHair>();
 		crossHair.unarmedCrosshair = crossHair.crosshairTop = crossHair.crosshairBottom = crossHair.crosshairLeft = crossHair.crosshairRight = new Texture2D(4, 4);
 		camera.SetActive(true);
+	}
+
+	// The guards' and civilians' networked templates (AIData.Spawn) and the guard model SpawnManager
+	// puts in them.
+	static void AIs()
+	{
+		AITemplate("AI/AITemplateEnemy", typeof(AIWeaponController), typeof(AICoverController), typeof(AISensorsEnemy));
+		AITemplate("AI/AITemplateCivilian", typeof(AISensorsCivilian));
+		GameObject model = Prefab("AI/Models/Tantalus", "", typeof(Animator));
+		AIRig(model);
+		Child<Transform>(model, "Night_vision_scope");
+		Child<Transform>(model, "tape");
+		model.SetActive(true);
+	}
+
+	static void AITemplate(string path, params Type[] parts)
+	{
+		GameObject template = Prefab(path, "AI", typeof(PhotonView), typeof(CharacterController), typeof(NavMeshAgent), typeof(Joints), typeof(AIHealth), typeof(AIKnowledge),
+			typeof(AIAnimationController), typeof(AILocomotionController), typeof(BehaviourController), typeof(WaypointController), typeof(PersonalHeatMapController), typeof(BarkController),
+			typeof(AIConversationInfo), typeof(AudioZoneActor), typeof(CharacterDataController), typeof(HeadLookController), typeof(MissionCtrlElements));
+		foreach (Type part in parts)
+		{
+			template.AddComponent(part);
+		}
+		template.layer = LayerMask.NameToLayer("AI");
+		AIHealth health = template.GetComponent<AIHealth>();
+		health.bloodParticle = health.bloodParticleNonlethal = Resources.Load<GameObject>("Effects/Blood");
+		CharacterController body = template.GetComponent<CharacterController>();
+		body.center = new Vector3(0f, 0.9f, 0f);
+		body.height = 1.8f;
+		body.radius = 0.3f;
+		MissionCtrlElements hackerView = template.GetComponent<MissionCtrlElements>();
+		hackerView.missionCtrlTagMarker = Child<Transform>(template, "TagMarker").gameObject;
+		hackerView.nguiAnimationPanel = Child<Transform>(template, "Panel").gameObject;
+		// What the hacker's cameras see of him.
+		Child<MeshRenderer>(Child<Transform>(template, "MissionCtrlElements").gameObject, "CamDetectionRenderer");
+		template.SetActive(true);
+	}
+
+	/// <summary>
+	/// A character model's rig: the hip a metre up, its up axis forward; the chest upright above it,
+	/// the head (its -up axis forward) above that, the arms on the chest, the legs and the holster on
+	/// the hip.
+	/// </summary>
+	public static void AIRig(GameObject model)
+	{
+		Transform hip = Child<Transform>(model, "skin_jt_m_spine01");
+		hip.localPosition = Vector3.up;
+		hip.localRotation = Quaternion.Euler(90f, 0f, 0f);
+		Transform chest = Child<Transform>(hip.gameObject, "skin_jt_m_spine03");
+		chest.localPosition = new Vector3(0f, 0f, -0.3f);
+		chest.localRotation = Quaternion.Euler(-90f, 0f, 0f);
+		Transform head = Child<Transform>(chest.gameObject, "skin_jt_m_spine06");
+		head.localPosition = Vector3.up * 0.3f;
+		head.localRotation = Quaternion.Euler(-90f, 0f, 0f);
+		foreach (string side in new[] { "l", "r" })
+		{
+			Child<Transform>(Child<Transform>(chest.gameObject, "skin_jt_" + side + "_shoulder01").gameObject, "skin_jt_" + side + "_elbow01");
+			Child<Transform>(Child<Transform>(hip.gameObject, "skin_jt_" + side + "_thigh01").gameObject, "skin_jt_" + side + "_knee_a01");
+		}
+		Child<Transform>(hip.gameObject, "skin_jt_r_secWpn01");
 	}
 
 	// ---- prefabs ----

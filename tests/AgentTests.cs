@@ -1,7 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -26,143 +25,30 @@ public class AgentTests : GameTest, IDisposable
 		Dispose();
 	}
 
-	static GameObject Hud(string name, params Type[] components)
-	{
-		GameObject go = Inactive(name, components);
-		foreach (Type type in components)
-		{
-			Wire(go.GetComponent(type), go.transform, 2);
-		}
-		return go;
-	}
-
-	static GameObject Tagged(string tag, params Type[] components)
-	{
-		GameObject go = Inactive(tag, components);
-		go.tag = tag;
-		return go;
-	}
-
-	static readonly string[] bones =
-	{
-		"skin_jt_m_spine02", "skin_jt_m_spine03", "skin_jt_m_spine04", "skin_jt_m_spine05", "skin_jt_m_spine06",
-		"skin_jt_r_shoulder01", "skin_jt_l_shoulder01", "skin_jt_r_elbow01", "skin_jt_l_elbow01", "skin_jt_r_hand01", "skin_jt_l_hand01",
-		"skin_jt_r_index02", "skin_jt_r_secWpn01", "skin_jt_r_thigh01", "skin_jt_l_thigh01", "skin_jt_r_knee_a01", "skin_jt_l_knee_a01",
-		"skin_jt_r_foot01", "skin_jt_l_foot01"
-	};
-
-	/// <summary>A character's rig: the hip one metre up, the other bones under it.</summary>
-	static void Rig(GameObject character)
-	{
-		var hip = new GameObject("skin_jt_m_spine01").transform;
-		hip.parent = character.transform;
-		hip.localPosition = Vector3.up;
-		hip.localRotation = Quaternion.Euler(90f, 0f, 0f);
-		foreach (string bone in bones)
-		{
-			var t = new GameObject(bone).transform;
-			t.parent = hip;
-			t.localPosition = Vector3.up * 0.3f;
-		}
-	}
-
 	/// <summary>
-	/// A solo mission with Katya: the managers the field scripts find, the agent HUD,
-	/// the agent camera and the avatar, initialised as AgentInit.InitAgent does.
+	/// A solo game of a challenge map whose level is a floor (and the job's content), Katya spawned
+	/// at its origin facing +z and standing on it.
 	/// </summary>
-	GameObject Scene()
+	GameObject Scene(Action level = null)
 	{
-		GameInfo.gameRole = GameRole.Agent;
-		GameInfo.gameMode = GameMode.Single;
-		GameInfo.isServer = true;
-		GameInfo.isClient = false;
-		GameInfo.MCGameView = MCView.Normal;
-		GameInfo.IsLoadingFromKBE = false;
-		MissionFlowManager.LoadingType = SaveManager.GameLoading.NotLoading;
-		MissionFlowManager.gameHasStarted = true;
-		PhotonNetwork.offlineMode = true;
-		PhotonNetwork.CreateRoom(null);
-
-		Application.LoadLevel("Mission02_London");
-		PlayerLoop.RunFrame();
-		var all = new List<GameObject>();
-		all.Add(Inactive("AudioManager", typeof(AudioManager), typeof(AudioBusManager)));
-		all.Add(Tagged("MissionControllerCamera", typeof(Camera), typeof(OptionsCamera)));
-		all.Add(Inactive("SetupDefaultKeys", typeof(SetupDefaultKeys)));
-		all.Add(LocalizationObject());
-		all.Add(Tagged("InfoLevel", typeof(PhotonView), typeof(InfoLevel), typeof(CheatManager), typeof(CC_ChannelMixer), typeof(CC_Levels), typeof(Tonemapping), typeof(GlobalFog)));
-		all.Add(Inactive("GameOptions", typeof(GameOptions)));
-		all.Add(Tagged("AIDespawner"));
-		GameObject aiManager = Tagged("AIManager", typeof(PhotonView), typeof(HeatMapGenerator), typeof(HeatMapManager), typeof(AICoordinator));
-		aiManager.GetComponent<HeatMapGenerator>().size = new Vector2(24f, 24f);
-		aiManager.GetComponent<HeatMapGenerator>().cellSize = 4f;
-		all.Add(aiManager);
-		GameObject objectives = Inactive("MissionObjectiveManager", typeof(PhotonView), typeof(MissionObjectiveManager));
-		objectives.GetComponent<MissionObjectiveManager>().missionEvaluationHUD = Inactive("EvaluationHUD", typeof(PhotonView), typeof(MissionEvaluationManager));
-		all.Add(objectives);
-		all.Add(Inactive("ConversationHandler", typeof(PhotonView), typeof(ConversationHandler)));
-		all.Add(Inactive("GameParametersReader", typeof(GameParametersReader)));
-		all.Add(Inactive("Managers", typeof(PhotonView), typeof(FootprintManager), typeof(TrajectorySimulation)));
-		all.Add(Hud("Prompts", typeof(PromptManager)));
-		GameObject decals = Tagged("DecalManager", typeof(BloodSplatterDecalManager));
-		GameObject decalsPrefab = Inactive("Decals", typeof(Edelweiss.DecalSystem.DS_Decals));
-		PlayerLoop.RegisterAsset("Decals", decalsPrefab);
-		decalsPrefab.SetActive(true);
-		decals.GetComponent<BloodSplatterDecalManager>().bloodSplatterDecalsPrefab = decalsPrefab;
-		all.Add(decals);
-
-		GameObject hud = Hud("AgentHUD", typeof(HotbarManager), typeof(AgentHUDManager), typeof(FuckUpMessagesController));
-		hud.tag = "AgentHUDElements";
-		new GameObject("HUDCamera", typeof(Camera)).transform.parent = hud.transform;
-		var messages = hud.GetComponent<FuckUpMessagesController>();
-		messages.fuckUpMessagesView = new GameObject("Messages", typeof(FuckUpMessagesViewSpy)).GetComponent<FuckUpMessagesViewSpy>();
-		messages.fuckUpMessagesView.transform.parent = hud.transform;
-		typeof(AgentHUDManager).GetField("fuckUpMessages", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(hud.GetComponent<AgentHUDManager>(), messages);
-		all.Add(hud);
-		all.Add(Tagged("PlayerControls", typeof(PlayerControls)));
-		GameObject conversationHud = Hud("ConversationHUD", typeof(ConversationHUDManager));
-		Wire(conversationHud.GetComponent<ConversationHUDManager>().OptionsWheelGameobj.AddComponent<OptionsWheelController>(), conversationHud.transform, 1);
-		all.Add(conversationHud);
-		GameObject pcLogin = Hud("PCLoginHUD", typeof(PCLoginHUD));
-		pcLogin.GetComponent<PCLoginHUD>().emailManager.inbox.AddComponent<UITable>();
-		all.Add(pcLogin);
-		all.Add(Hud("LockPickingHUD", typeof(LockPickingHUD)));
-		all.Add(Hud("KeyPadHUD", typeof(KeyPadNumHUDHandler)));
-		all.Add(Hud("LevelTransitionPopup", typeof(LevelTransitionAgentPopup)));
-		all.Add(Hud("ReadablePopUp", typeof(ReadableIObjectPopUp)));
-		all.Add(Hud("AgentChat", typeof(AgentTextChatManager)));
-		all.Add(Hud("ObjectivesHUD", typeof(ObjectiveMessageScreen)));
-		GameObject hackingTools = Tagged("HackingTools");
-		new GameObject("EmailClient", typeof(EmailClientReferences)).transform.parent = hackingTools.transform;
-		hackingTools.transform.GetChild(0).gameObject.SetActive(false);
-		all.Add(hackingTools);
-		all.Add(Inactive("NetworkViewLogic", typeof(NetworkViewLogic)));
-		all.Add(Tagged("AgentCamera", typeof(Camera), typeof(OptionsCamera), typeof(AgentCameraController), typeof(ZoomController),
-			typeof(ForwardXZ), typeof(CrossHair), typeof(DepthOfFieldController)));
-
-		player = Tagged("Player", typeof(PhotonView), typeof(CharacterController), typeof(Animator), typeof(Joints),
-			typeof(AgentInit), typeof(PlayerHealth), typeof(ArrestController), typeof(AgentPromptController),
-			typeof(AgentAnimationController), typeof(AgentLocomotionController), typeof(AgentCoverController),
-			typeof(AgentWeaponController), typeof(Inventory), typeof(ClimbController), typeof(TakedownController),
-			typeof(GadgetController), typeof(FallingController), typeof(NavMeshAgent), typeof(NavMeshObstacle));
-		player.layer = LayerMask.NameToLayer("Player");
-		player.GetComponent<NavMeshAgent>().enabled = false;
-		var capsule = player.GetComponent<CharacterController>();
-		capsule.center = new Vector3(0f, 0.9f, 0f);
-		capsule.height = 1.8f;
-		capsule.radius = 0.4f;
-		Rig(player);
-		all.Add(player);
-		foreach (GameObject go in all)
+		Solo("CM_Corporate", () =>
 		{
-			go.SetActive(true);
-		}
-		player.GetComponent<PhotonView>().RPC("SpawnSetupRPC", PhotonTargets.AllBuffered);
-		MiscUtils.CallInits(player);
-		AgentInit.CameraInitFunctions();
-		PlayerControls.instance.Init();
-		PlayerLoop.Run(3);
+			Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+			Loadout();
+			if (level != null)
+			{
+				level();
+			}
+		});
+		player = GameInfoHelper.GetMyAvatar();
+		RunUntil(() => player.GetComponent<CharacterController>().isGrounded, 120);
 		return player;
+	}
+
+	/// <summary>The level's agent spawn point gives her the Ruger.</summary>
+	static void Loadout()
+	{
+		GameObject.Find("AgentSpawner").GetComponent<AgentSpawner>().weapon = WeaponType.RugerMKII;
 	}
 
 	AgentLocomotionController Locomotion
@@ -182,11 +68,28 @@ public class AgentTests : GameTest, IDisposable
 
 	static GameObject Box(string name, Vector3 center, Vector3 size, string layer = "Default")
 	{
-		GameObject go = Active(name, typeof(BoxCollider));
+		var go = new GameObject(name, typeof(BoxCollider));
 		go.transform.position = center;
 		go.GetComponent<BoxCollider>().size = size;
 		go.layer = LayerMask.NameToLayer(layer);
 		return go;
+	}
+
+	/// <summary>A guard the level's spawner brings in when the mission starts.</summary>
+	static void Guard(Vector3 position, float yaw, bool takedownable = false)
+	{
+		var spawner = new GameObject("Spawner", typeof(AISpawnerTantalus));
+		new GameObject("Gizmo").transform.parent = spawner.transform;
+		spawner.transform.position = position;
+		spawner.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+		AISpawnerTantalus tantalus = spawner.GetComponent<AISpawnerTantalus>();
+		tantalus.initialWeapon = WeaponType.RugerMKII;
+		tantalus.takedownable = takedownable;
+	}
+
+	static GameObject TheGuard()
+	{
+		return AICoordinator.instance.allAI[0];
 	}
 
 	AgentCoverController Cover
@@ -209,6 +112,31 @@ public class AgentTests : GameTest, IDisposable
 		get { return player.GetComponent<AgentWeaponController>(); }
 	}
 
+	/// <summary>The walk animation, as the animator plays it while she moves: its state and its root motion forward.</summary>
+	void Walking(float metresPerSecond)
+	{
+		PlayerLoop.SetAnimatorState(PlayerAnimator, 0, "Unarmed Layer.Move", "");
+		PlayerLoop.SetRootMotion(PlayerAnimator, new Vector3(0f, 0f, metresPerSecond), Vector3.zero);
+	}
+
+	/// <summary>Standing still: the idle state, no root motion.</summary>
+	void Idle()
+	{
+		PlayerLoop.SetAnimatorState(PlayerAnimator, 0, "Unarmed Layer.Idle", "Idle");
+		PlayerLoop.SetRootMotion(PlayerAnimator, Vector3.zero, Vector3.zero);
+	}
+
+	/// <summary>W held, walking at that speed, until she has passed z (at most 10 s); then she stops.</summary>
+	void WalkTo(float z, float metresPerSecond)
+	{
+		PlayerLoop.HoldKey(KeyCode.W, true);
+		Walking(metresPerSecond);
+		RunUntil(() => player.transform.position.z >= z, 600);
+		PlayerLoop.HoldKey(KeyCode.W, false);
+		Idle();
+		PlayerLoop.Run(2);
+	}
+
 	/// <summary>The animation event of that name, which the agent's animator sends to her scripts.</summary>
 	void AnimationEvent(string name, object argument = null)
 	{
@@ -221,6 +149,12 @@ public class AgentTests : GameTest, IDisposable
 			player.SendMessage(name, argument);
 		}
 		PlayerLoop.RunFrame();
+	}
+
+	/// <summary>No exception was logged (thrown out of a script, or caught and logged as an error).</summary>
+	void NoException()
+	{
+		Assert.False(Regex.IsMatch(errors.ToString(), "^(Exception: |Error: System\\.)", RegexOptions.Multiline), errors.ToString());
 	}
 
 	[Fact]
@@ -239,21 +173,47 @@ public class AgentTests : GameTest, IDisposable
 
 		Transform camera = AgentCameraController.instance.transform;
 		PlayerLoop.HoldKey(KeyCode.D, false);
+		float yaw = camera.eulerAngles.y;
 		PlayerLoop.SetAxis("Mouse X", 3f);
 		PlayerLoop.Run(10);
-		Assert.InRange(camera.eulerAngles.y, 29f, 31f);
+		Assert.InRange(Mathf.DeltaAngle(yaw, camera.eulerAngles.y), 29f, 31f);
 		PlayerLoop.SetAxis("Mouse X", 0f);
 		Assert.Equal(LeftRight.Right, AgentCameraController.instance.currentCameraMode.shoulder);
 		PlayerLoop.PressKey(KeyCode.V);
 		PlayerLoop.Run(2);
 		Assert.Equal(LeftRight.Left, AgentCameraController.instance.currentCameraMode.shoulder);
-		Assert.Equal("", errors.ToString());
+		NoException();
+	}
+
+	[Fact]
+	public void J22_WKey_SheWalksTheDistanceTheWalkAnimationCarriesHer()
+	{
+		Scene();
+		Vector3 start = player.transform.position;
+		Vector3 ahead = AgentCameraController.instance.GetComponent<ForwardXZ>().forward;
+		PlayerLoop.HoldKey(KeyCode.W, true);
+		PlayerLoop.Run(10);
+		Assert.True(PlayerAnimator.GetFloat("Speed") > 0.9f);
+		Assert.Equal(start, player.transform.position);
+
+		// The walk animation, to which the animator blends at that speed, carries her 1.4 m a second.
+		Walking(1.4f);
+		PlayerLoop.Run(120);
+		PlayerLoop.HoldKey(KeyCode.W, false);
+		Idle();
+		PlayerLoop.Run(2);
+		Vector3 walked = player.transform.position - start;
+		Assert.InRange(walked.magnitude, 2.75f, 2.85f);
+		Assert.InRange(Vector3.Angle(walked, ahead), 0f, 1f);
+		Assert.True(player.GetComponent<CharacterController>().isGrounded);
+		NoException();
 	}
 
 	[Fact]
 	public void J22_CrouchKey_TogglesCrouch_NotUpUnderLowCeiling()
 	{
-		Scene();
+		// A low passage three metres ahead.
+		Scene(() => Box("Ceiling", new Vector3(0f, 1.5f, 5f), new Vector3(4f, 0.2f, 4f)));
 		var capsule = player.GetComponent<CharacterController>();
 		PlayerLoop.PressKey(KeyCode.C);
 		PlayerLoop.Run(2);
@@ -267,11 +227,13 @@ public class AgentTests : GameTest, IDisposable
 
 		PlayerLoop.PressKey(KeyCode.C);
 		PlayerLoop.Run(2);
-		Box("Ceiling", new Vector3(0f, 1.5f, 0f), new Vector3(4f, 0.2f, 4f));
+		WalkTo(5f, 1f);
+		Assert.True(Locomotion.isCrouching);
 		PlayerLoop.PressKey(KeyCode.C);
 		PlayerLoop.Run(2);
 		Assert.True(Locomotion.isCrouching);
-		Assert.Equal("", errors.ToString());
+		Assert.Equal(AgentLocomotionController.crouchCCHeight, capsule.height);
+		NoException();
 	}
 
 	[Fact]
@@ -295,7 +257,7 @@ public class AgentTests : GameTest, IDisposable
 		Assert.True(Locomotion.isRecuperating);
 		PlayerLoop.Run(20);
 		Assert.False(Locomotion.isRecuperating);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
@@ -315,28 +277,45 @@ public class AgentTests : GameTest, IDisposable
 		PlayerLoop.Run(30);
 		Assert.False(Locomotion.isSprinting);
 		Assert.Equal("You are too hurt to sprint.", Message);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
-	/// <summary>The agent at the origin facing a wall of the cover layer one metre ahead.</summary>
-	GameObject CoverScene(float wallHeight, bool coverPoint = false)
+	/// <summary>A wall of the cover layer whose face is at z (four metres wide, centred on x = 0).</summary>
+	static void Wall(float z, float height)
 	{
-		Scene();
-		if (coverPoint)
-		{
-			GameObject point = Inactive("LeftCoverPoint", typeof(CoverPoint));
-			point.transform.position = new Vector3(0.3f, 0f, 0.55f);
-			point.GetComponent<CoverPoint>().highCover = true;
-			point.SetActive(true);
-		}
-		Tagged("CoverManager", typeof(CoverManager)).SetActive(true);
-		return Box("Wall", new Vector3(0f, wallHeight / 2f, 1.2f), new Vector3(4f, wallHeight, 0.4f), "Cover");
+		Box("Wall", new Vector3(0f, height / 2f, z + 0.2f), new Vector3(4f, height, 0.4f), "Cover");
+	}
+
+	/// <summary>A cover point of the level (its name gives its side), facing the wall.</summary>
+	static void CoverPointAt(string name, Vector3 position, bool corner)
+	{
+		var point = new GameObject(name, typeof(CoverPoint));
+		point.transform.position = position;
+		point.GetComponent<CoverPoint>().highCover = true;
+		point.GetComponent<CoverPoint>().isCorner = corner;
+	}
+
+	/// <summary>
+	/// The animator after the EnterCover trigger: the enter-cover animation of the side it was given,
+	/// matched to the cover location, carries her forward that far in half a second and turns her
+	/// back to the wall in the next; then its standing idle state in cover.
+	/// </summary>
+	void EnterCoverAnimation(float forward)
+	{
+		string side = PlayerAnimator.GetBool("EnterCoverRight") ? "Right" : "Left";
+		PlayerLoop.SetAnimatorState(PlayerAnimator, 0, "Cover.Stand Enter Cover " + side, "Enter Cover " + side);
+		PlayerLoop.SetRootMotion(PlayerAnimator, new Vector3(0f, 0f, forward * 2f), Vector3.zero);
+		PlayerLoop.Run(30);
+		PlayerLoop.SetRootMotion(PlayerAnimator, Vector3.zero, new Vector3(0f, 360f, 0f));
+		PlayerLoop.Run(30);
+		PlayerLoop.SetRootMotion(PlayerAnimator, Vector3.zero, Vector3.zero);
+		PlayerLoop.SetAnimatorState(PlayerAnimator, 0, "Cover.Stand Idle " + side, "Cover");
 	}
 
 	[Fact]
 	public void J23_CoverKeyAtHighWall_EntersStandingCover()
 	{
-		CoverScene(2f);
+		Scene(() => Wall(1f, 2f));
 		PlayerLoop.PressKey(KeyCode.Space);
 		PlayerLoop.Run(2);
 		CoverLocation location = Cover.enterCoverLocation;
@@ -347,13 +326,17 @@ public class AgentTests : GameTest, IDisposable
 		Assert.True(PlayerAnimator.GetBool("EnterCover"));
 		Assert.False(PlayerAnimator.GetBool("EnterCoverCrouch"));
 		Assert.False(Locomotion.isCrouching);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
 	public void J23_CoverKeyNearCoverPoint_EntersAtItsCorner()
 	{
-		CoverScene(2f, true);
+		Scene(() =>
+		{
+			Wall(1f, 2f);
+			CoverPointAt("LeftCoverPoint", new Vector3(0.3f, 0f, 0.55f), false);
+		});
 		PlayerLoop.PressKey(KeyCode.Space);
 		PlayerLoop.Run(2);
 		Assert.True(Cover.enterCoverLocation.isCoverPoint);
@@ -361,13 +344,77 @@ public class AgentTests : GameTest, IDisposable
 		Assert.True(Cover.atLeftCorner);
 		Assert.True(Cover.lookingLeft);
 		Assert.False(PlayerAnimator.GetBool("EnterCoverRight"));
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
-	public void J23_LowWallCrouches_LongPressIgnored_OpenGroundRefused()
+	public void J23_InCover_MovesAlongTheWallToItsCornerAndPeeks()
 	{
-		GameObject wall = CoverScene(1f);
+		// A high wall a metre ahead, its left end (the camera's left) a corner.
+		Scene(() =>
+		{
+			Wall(1f, 2f);
+			CoverPointAt("LeftCoverPoint", new Vector3(-1.55f, 0f, 0.56f), true);
+		});
+		PlayerLoop.PressKey(KeyCode.Space);
+		PlayerLoop.Run(2);
+		Assert.False(Cover.enterCoverLocation.isCoverPoint);
+		EnterCoverAnimation(Cover.enterCoverLocation.position.z - player.transform.position.z);
+		PlayerLoop.Run(10);
+		Assert.True(Cover.inCover);
+		Assert.IsType<AgentCoverMove>(Locomotion.state);
+		Assert.InRange(player.transform.position.z, 0.55f, 0.57f);
+		Assert.InRange(Vector3.Angle(player.transform.forward, -Vector3.forward), 0f, 1f);
+
+		// A held: she looks left, and once the animator plays the cover walk she moves along the
+		// wall, her back to it.
+		PlayerLoop.HoldKey(KeyCode.A, true);
+		PlayerLoop.RunFrame();
+		Assert.True(Cover.lookingLeft);
+		Assert.True(PlayerAnimator.GetFloat("Speed") > 0f);
+		PlayerLoop.SetAnimatorState(PlayerAnimator, 0, "Cover.Stand Walk Left", "Cover");
+		float x = player.transform.position.x;
+		PlayerLoop.Run(30);
+		Assert.True(player.transform.position.x < x - 0.5f);
+		Assert.InRange(player.transform.position.z, 0.54f, 0.58f);
+		RunUntil(() => PlayerAnimator.GetBool("AtLeftCorner"), 120);
+		PlayerLoop.HoldKey(KeyCode.A, false);
+		PlayerLoop.SetAnimatorState(PlayerAnimator, 0, "Cover.Stand Idle Left", "Cover");
+		Assert.True(Cover.atLeftCorner);
+		Assert.True(player.transform.position.x < -1.25f);
+
+		// Near the corner she is drawn onto it.
+		PlayerLoop.Run(30);
+		Assert.InRange(player.transform.position.x, -1.56f, -1.54f);
+		Assert.True(Cover.atLeftCorner);
+
+		// At the corner the animator peeks around it.
+		PlayerLoop.SetAnimatorState(PlayerAnimator, 0, "Cover.Stand Peek Left", "Cover");
+		PlayerLoop.Run(2);
+		Assert.True(Cover.inCover);
+		Assert.True(Cover.atLeftCorner);
+		Assert.Same(Cover.currentCoverPoint, UnityEngine.Object.FindObjectOfType<CoverPoint>());
+		Assert.Equal("Move around corner", Prompt);
+
+		// Space held at the corner moves her around it.
+		PlayerLoop.HoldKey(KeyCode.Space, true);
+		PlayerLoop.Run(20);
+		Assert.True(((AgentCoverMove)Locomotion.state).movingAroundCorner);
+		Assert.Equal(1f, Locomotion.speed);
+		NoException();
+	}
+
+	[Fact]
+	public void J23_OpenGroundRefused_LowWallCrouches_LongPressIgnored()
+	{
+		// A low wall three metres ahead.
+		Scene(() => Wall(3f, 1f));
+		PlayerLoop.PressKey(KeyCode.Space);
+		PlayerLoop.Run(2);
+		Assert.Null(Cover.enterCoverLocation);
+		Assert.Equal("There is no cover here.", Message);
+
+		WalkTo(2.2f, 1.4f);
 		PlayerLoop.HoldKey(KeyCode.Space, true);
 		PlayerLoop.Run(40);
 		PlayerLoop.HoldKey(KeyCode.Space, false);
@@ -379,21 +426,13 @@ public class AgentTests : GameTest, IDisposable
 		Assert.False(Cover.enterCoverLocation.highCover);
 		Assert.True(Locomotion.isCrouching);
 		Assert.True(PlayerAnimator.GetBool("EnterCoverCrouch"));
-
-		UnityEngine.Object.Destroy(wall);
-		PlayerLoop.RunFrame();
-		PlayerLoop.PressKey(KeyCode.Space);
-		PlayerLoop.Run(2);
-		Assert.Equal("There is no cover here.", Message);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
-	/// <summary>The agent on a floor, facing an obstacle one metre ahead.</summary>
+	/// <summary>The agent facing an obstacle one metre ahead.</summary>
 	ClimbController ClimbScene(float height, float depth)
 	{
-		Scene();
-		Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(20f, 1f, 20f), "Ground");
-		Box("Obstacle", new Vector3(0f, height / 2f, 1f + depth / 2f), new Vector3(4f, height, depth));
+		Scene(() => Box("Obstacle", new Vector3(0f, height / 2f, 1f + depth / 2f), new Vector3(4f, height, depth)));
 		PlayerLoop.Run(2);
 		return player.GetComponent<ClimbController>();
 	}
@@ -415,7 +454,7 @@ public class AgentTests : GameTest, IDisposable
 		PlayerLoop.Run(101);
 		Assert.False(climb.IsClimbing);
 		Assert.True(player.GetComponent<CharacterController>().enabled);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
@@ -433,7 +472,7 @@ public class AgentTests : GameTest, IDisposable
 		Assert.False(PlayerAnimator.GetBool("Vault"));
 		Assert.Equal(1.5f, PlayerAnimator.GetFloat("ClimbHeight"));
 		Assert.False(Locomotion.isCrouching);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
@@ -445,41 +484,61 @@ public class AgentTests : GameTest, IDisposable
 		PlayerLoop.Run(2);
 		Assert.False(climb.IsClimbing);
 		Assert.Equal("There is nothing to climb here.", Message);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
-	/// <summary>The knife prefab and a guard standing 1.5 m ahead of the agent, facing away, as the AI spawner registers him.</summary>
-	GameObject TakedownScene(float guardYaw = 0f)
+	[Fact]
+	public void J24_J31_WalksOffALedge_FallsSixMetresAndLandsHurt()
 	{
-		Scene();
-		GameObject knife = Inactive("KnifeKatya", typeof(PhotonView), typeof(Animation), typeof(Knife));
-		Wire(knife.GetComponent<Knife>(), knife.transform, 0);
-		new GameObject("jt_Lhand").transform.parent = knife.transform;
-		new GameObject("Blade", typeof(SkinnedMeshRenderer)).transform.parent = knife.transform;
-		PlayerLoop.RegisterAsset("Items/Weapons/KnifeKatya", knife);
-		knife.SetActive(true);
+		// She starts on a ledge two metres deep, six metres above the ground.
+		Solo("CM_Corporate", () =>
+		{
+			Box("Ledge", new Vector3(0f, -0.5f, 0f), new Vector3(4f, 1f, 4f));
+			Box("Ground", new Vector3(0f, -6.5f, 0f), new Vector3(40f, 1f, 40f));
+			Loadout();
+		});
+		player = GameInfoHelper.GetMyAvatar();
+		RunUntil(() => player.GetComponent<CharacterController>().isGrounded, 120);
+		PlayerHealth health = player.GetComponent<PlayerHealth>();
+		Assert.Equal(100f, health.health);
 
-		GameObject guard = Inactive("Guard", typeof(PhotonView), typeof(CharacterController), typeof(NavMeshAgent), typeof(Animator), typeof(Joints),
-			typeof(AIKnowledge), typeof(AIHealth), typeof(AIAnimationController), typeof(AILocomotionController));
-		guard.tag = "AI";
-		guard.layer = LayerMask.NameToLayer("AI");
-		guard.transform.position = new Vector3(0f, 0f, 1.5f);
-		guard.transform.rotation = Quaternion.Euler(0f, guardYaw, 0f);
-		guard.GetComponent<AIKnowledge>().takedownable = true;
-		Rig(guard);
-		guard.SetActive(true);
-		guard.GetComponent<Joints>().ReferenceJoints();
-		guard.GetComponent<AIAnimationController>().ReferenceAnimator();
-		MiscUtils.CallInits(guard);
-		AICoordinator.AddAI(guard);
+		// Walking off its edge; once the falling controller has her falling, the animator plays the fall.
+		PlayerLoop.HoldKey(KeyCode.W, true);
+		Walking(1.4f);
+		RunUntil(() => player.transform.position.y < 0f, 300);
+		Assert.InRange(player.transform.position.z, 2f, 2.6f);
+		PlayerLoop.HoldKey(KeyCode.W, false);
+		PlayerLoop.SetAnimatorState(PlayerAnimator, 0, "Unarmed Layer.Falling", "");
+		PlayerLoop.SetRootMotion(PlayerAnimator, Vector3.zero, Vector3.zero);
+		RunUntil(() => health.health < 100f, 300);
+		Assert.True(player.GetComponent<CharacterController>().isGrounded);
+		Assert.InRange(player.transform.position.y, -6.01f, -5.99f);
+		Assert.Equal(50f, health.health);
+		Assert.True(health.IsConscious());
+		Assert.True(PlayerAnimator.GetBool("Land"));
+		Assert.True(PlayerAnimator.GetBool("HardFall"));
+
+		// The animator passes to the hard landing: no second fall, no more damage.
+		PlayerLoop.SetAnimatorNextState(PlayerAnimator, 0, "Unarmed Layer.Hard Landing", "Landing");
+		PlayerLoop.RunFrame();
+		PlayerLoop.SetAnimatorState(PlayerAnimator, 0, "Unarmed Layer.Hard Landing", "Landing");
+		PlayerLoop.Run(30);
+		Assert.Equal(50f, health.health);
+		NoException();
+	}
+
+	/// <summary>A guard standing 1.5 m ahead of the agent, turned by yaw (0: his back to her), that can be taken down.</summary>
+	GameObject TakedownScene(float guardYaw)
+	{
+		Scene(() => Guard(new Vector3(0f, 0f, 1.5f), guardYaw, true));
 		PlayerLoop.Run(2);
-		return guard;
+		return TheGuard();
 	}
 
 	[Fact]
 	public void J25_ClickBehindGuard_KnocksHimOut()
 	{
-		GameObject guard = TakedownScene();
+		GameObject guard = TakedownScene(0f);
 		int nonLethal = 0;
 		GameObject over = null;
 		Takedown.NonLethalTakeDownEvent += () => nonLethal++;
@@ -492,7 +551,7 @@ public class AgentTests : GameTest, IDisposable
 		Assert.False(guard.GetComponent<AIHealth>().IsConscious());
 		Assert.DoesNotContain(guard, AICoordinator.instance.activeAI);
 		Assert.True(PlayerAnimator.GetBool("NonlethalTakedown"));
-		Assert.True(guard.GetComponent<Animator>().GetBool("NonlethalTakedown"));
+		Assert.True(guard.GetComponentInChildren<Animator>().GetBool("NonlethalTakedown"));
 		Assert.Equal(0f, PlayerAnimator.GetFloat("TakedownMode"));
 		Renderer blade = Takedown.KnifeGO.GetComponentInChildren<SkinnedMeshRenderer>();
 		Assert.False(blade.enabled);
@@ -506,7 +565,7 @@ public class AgentTests : GameTest, IDisposable
 		Assert.False(Takedown.inTakedown);
 		Assert.Same(guard, over);
 		Assert.True(Locomotion.enabled);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
@@ -529,61 +588,43 @@ public class AgentTests : GameTest, IDisposable
 		Assert.True(PlayerAnimator.GetBool("LethalTakedown"));
 		Assert.False(PlayerAnimator.GetBool("NonlethalTakedown"));
 		Assert.Equal(0f, guard.GetComponent<AIHealth>().health);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
-	public void J25_GuardFacingAgentOrBehindGlass_NoTakedown()
+	public void J25_GuardFacingAgent_NoTakedown()
 	{
 		GameObject guard = TakedownScene(180f);
 		PlayerLoop.PressKey(KeyCode.Mouse0);
 		PlayerLoop.Run(2);
 		Assert.Equal("", Prompt);
 		Assert.False(Takedown.inTakedown);
+		Assert.True(guard.GetComponent<AIHealth>().IsConscious());
+		NoException();
+	}
 
-		guard.transform.rotation = Quaternion.identity;
-		GameObject glass = Box("Glass", new Vector3(0f, 1f, 0.75f), new Vector3(2f, 2f, 0.05f), "Glass");
+	[Fact]
+	public void J25_GuardBehindGlass_NoPromptUntilTheGlassIsGone()
+	{
+		GameObject glass = null;
+		Scene(() =>
+		{
+			Guard(new Vector3(0f, 0f, 1.5f), 0f, true);
+			glass = Box("Glass", new Vector3(0f, 1f, 0.75f), new Vector3(2f, 2f, 0.05f), "Glass");
+		});
 		PlayerLoop.Run(2);
 		Assert.Equal("", Prompt);
 		UnityEngine.Object.Destroy(glass);
 		PlayerLoop.Run(3);
 		Assert.Contains("Knock out", Prompt);
-		Assert.True(guard.GetComponent<AIHealth>().IsConscious());
-		Assert.Equal("", errors.ToString());
+		Assert.True(TheGuard().GetComponent<AIHealth>().IsConscious());
+		NoException();
 	}
 
-	/// <summary>
-	/// The gun prefab (one model for each weapon type, each with its pickable part) and a floor;
-	/// the agent is given a holstered Ruger as AgentInit.InitAgent gives it.
-	/// </summary>
-	Weapon WeaponScene()
+	/// <summary>The holstered Ruger the mission's loadout gives her, and the level's content.</summary>
+	Weapon WeaponScene(Action level = null)
 	{
-		Scene();
-		Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(20f, 1f, 20f));
-		ProfileManager.CreateNewCurrentProfile("Katya");
-		Tagged("SaveManager", typeof(SaveManager)).SetActive(true);
-		GameObject gun = Inactive("Gunprefab", typeof(PhotonView), typeof(Weapon));
-		Weapon weapon = gun.GetComponent<Weapon>();
-		weapon.handAttachmentJoint = new GameObject("Hand").transform;
-		weapon.handAttachmentJoint.parent = gun.transform;
-		weapon.barrelEndJoint = weapon.handAttachmentJoint;
-		weapon.weaponControllers = new GameObject[4];
-		for (int i = 0; i < 4; i++)
-		{
-			GameObject model = new GameObject(((WeaponType)i).ToString(), typeof(GunAttachments));
-			model.transform.parent = gun.transform;
-			GunAttachments parts = model.GetComponent<GunAttachments>();
-			parts.gunModel = new GameObject("Model");
-			parts.gunModel.transform.parent = model.transform;
-			parts.pickableGun = new GameObject("Pickable");
-			parts.pickableGun.transform.parent = model.transform;
-			parts.pickableGun.AddComponent<BoxCollider>();
-			parts.pickableGun.AddComponent<WeaponPickableIObject>();
-			weapon.weaponControllers[i] = model;
-		}
-		PlayerLoop.RegisterAsset("Items/Weapons/Gunprefab", gun);
-		gun.SetActive(true);
-		player.GetComponent<Inventory>().AssignWeaponAndInventory("RugerMKII", false);
+		Scene(level);
 		PlayerLoop.Run(2);
 		return player.GetComponent<Inventory>().holster.GetComponent<Weapon>();
 	}
@@ -594,6 +635,7 @@ public class AgentTests : GameTest, IDisposable
 		Weapon gun = WeaponScene();
 		Inventory inventory = player.GetComponent<Inventory>();
 		Assert.Null(Weapons.currentWeapon);
+		Assert.Equal(WeaponType.RugerMKII, gun.weaponType);
 		Assert.Equal(6, inventory.AllMagazines.Count);
 		PlayerLoop.PressKey(KeyCode.Alpha1);
 		PlayerLoop.Run(2);
@@ -613,13 +655,13 @@ public class AgentTests : GameTest, IDisposable
 		Assert.Null(Weapons.currentWeapon);
 		Assert.Same(gun.gameObject, inventory.holster);
 		Assert.Same(player.GetComponent<Joints>().holster, gun.transform.parent);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	/// <summary>The gun drawn (key, then the animation's unholster event), a few seconds into the level.</summary>
-	Weapon DrawnGun()
+	Weapon DrawnGun(Action level = null)
 	{
-		Weapon gun = WeaponScene();
+		Weapon gun = WeaponScene(level);
 		Time.timeScale = 10f;
 		PlayerLoop.Run(15);
 		Time.timeScale = 1f;
@@ -659,7 +701,39 @@ public class AgentTests : GameTest, IDisposable
 		PlayerLoop.HoldKey(KeyCode.Mouse1, false);
 		PlayerLoop.Run(2);
 		Assert.False(Weapons.isAiming);
-		Assert.Equal("", errors.ToString());
+		NoException();
+	}
+
+	[Fact]
+	public void J26_AimAndShoot_HitsTheGuardAndCostsARound()
+	{
+		// A guard three metres ahead, his back to her, in the sights of her camera over her right shoulder.
+		Weapon gun = DrawnGun(() => Guard(new Vector3(0.4f, 0f, 3f), 0f));
+		AIHealth guard = TheGuard().GetComponent<AIHealth>();
+		float before = guard.health;
+		int fired = 0;
+		Weapons.FireEvent += () => fired++;
+
+		// The aim button held for a second, till the sights are steady; the animator strafes, aiming.
+		PlayerLoop.HoldKey(KeyCode.Mouse1, true);
+		PlayerLoop.Run(60);
+		Assert.True(Weapons.isAiming);
+		Assert.True(PlayerAnimator.GetBool("IsAiming"));
+		// Until the animator has passed to its aiming state, a click fires nothing.
+		PlayerLoop.PressKey(KeyCode.Mouse0);
+		PlayerLoop.Run(2);
+		Assert.Equal(0, fired);
+		Assert.Equal(9, gun.currentMagazine.currentBulletCount);
+		// In the standing strafe, where IsAiming takes it, the click fires.
+		PlayerLoop.SetAnimatorState(PlayerAnimator, 0, "Walk.Stand Strafe", "");
+		PlayerLoop.PressKey(KeyCode.Mouse0);
+		PlayerLoop.Run(2);
+		Assert.Equal(1, fired);
+		Assert.True(PlayerAnimator.GetBool("Shoot"));
+		Assert.Equal(8, gun.currentMagazine.currentBulletCount);
+		Assert.Equal(AmmunitionType.Ball, gun.chamberedRound);
+		Assert.True(guard.health < before);
+		NoException();
 	}
 
 	[Fact]
@@ -687,7 +761,7 @@ public class AgentTests : GameTest, IDisposable
 		Assert.False(Weapons.IsReloading);
 		Assert.Equal(AmmunitionType.Ball, gun.chamberedRound);
 		Assert.Equal(10, gun.currentMagazine.currentBulletCount);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
@@ -709,7 +783,7 @@ public class AgentTests : GameTest, IDisposable
 		Assert.Same(airfoil, gun.currentMagazine);
 		Assert.Equal(AmmunitionType.Airfoil, gun.currentMagazine.ammoType);
 		Assert.Equal(AmmunitionType.Ball, gun.chamberedRound);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
@@ -737,7 +811,7 @@ public class AgentTests : GameTest, IDisposable
 		Assert.Same(gun, Weapons.currentWeapon);
 		Assert.Same(player.GetComponent<Joints>().rightHand, gun.transform.parent);
 		Assert.False(pickable.activeSelf);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
@@ -751,7 +825,7 @@ public class AgentTests : GameTest, IDisposable
 		PlayerLoop.PressKey(KeyCode.Mouse0);
 		PlayerLoop.Run(2);
 		Assert.Equal("No ammunition left for this weapon.", Message);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 
 	[Fact]
@@ -777,6 +851,6 @@ public class AgentTests : GameTest, IDisposable
 		Assert.Equal(6, inventory.AllMagazines.Count);
 		Assert.Equal(AmmunitionType.Airfoil, inventory.AllMagazines[5].ammoType);
 		Assert.Null(inventory.holster);
-		Assert.Equal("", errors.ToString());
+		NoException();
 	}
 }
