@@ -73,6 +73,8 @@ public static partial class Program
 		new[] { "AlarmsManager", "", "AlarmsManager" },
 		new[] { "NetworkViewSaveData", "", "NetworkViewSaveData" },
 		new[] { "AgentSpawner", "", "PhotonView", "AgentSpawner" },
+		new[] { "SpawnManager", "", "PhotonView", "SpawnManager" },
+		new[] { "CoverManager", "CoverManager", "CoverManager" },
 	};
 
 	public static int Main(string[] args)
@@ -93,6 +95,7 @@ public static partial class Program
 		Prefab("NetworkCommunication/LevelTransition", "", "PhotonView", "LevelTransition");
 		LoadingScreen();
 		Agents();
+		AIs();
 		PopupWindow(Prefab("PopupWindow", "PopupWindow", typeof(PopupController))).gameObject.SetActive(true);
 	}
 
