@@ -16,10 +16,10 @@ public static partial class Program
 	static readonly string[][] Managers =
 	{
 		new[] { "GameConnectionManager", "GameConnectionManager", "PhotonView", "LobbyNetworkLogic", "MissionFlowManager" },
-		new[] { "SaveManager", "SaveManager", "SaveManager" },
+		new[] { "SaveManager", "SaveManager", "PhotonView", "SaveManager" },
 		new[] { "LocalizationManager", "", "LocalizationManager", "LocalizationNetworkViewIcons", "LocalizationConversation", "LocalizationKBE_Backend", "LocalizationPrompts", "LocalizationGUI", "LocalizationTutorial" },
 		new[] { "GameOptions", "", "GameOptions", "SetupDefaultKeys" },
-		new[] { "AudioManager", "", "AudioManager" },
+		new[] { "AudioManager", "", "AudioManager", "Audio.AudioGameFlowController", "GameModeAudioController", "MasterReverbZone" },
 		new[] { "AnalyticsMB", "", "AnalyticsMB" },
 		new[] { "SteamStatsAndAchievements", "", "PhotonView", "SteamManager", "SteamStatsAndAchievements", "GameAchievements" },
 	};
@@ -40,6 +40,8 @@ public static partial class Program
 		new[] { "VersionLabel", "", "UILabel", "ClandestineVersion" },
 		new[] { "MultiplayerLobby", "", "LobbyCoopMenu" },
 		new[] { "SpawnObjectsOnLoad", "GameSpawnerManager", "SpawnOnLoad" },
+		new[] { "OptionsMenuManager", "", "OptionsMenuController" },
+		new[] { "MusicController", "", "PhotonView", "Audio.Music.MusicController" },
 	};
 
 	// The managers of a mission or HQ scene.
@@ -88,6 +90,7 @@ public static partial class Program
 		Prefab("NetworkCommunication/SpawnObjectsOnLoad", "GameSpawnerManager", "SpawnOnLoad");
 		Prefab("NetworkCommunication/LevelTransition", "", "PhotonView", "LevelTransition");
 		LoadingScreen();
+		OptionsMenu();
 		Agents();
 		PopupWindow(Prefab("PopupWindow", "PopupWindow", typeof(PopupController))).gameObject.SetActive(true);
 	}

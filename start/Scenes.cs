@@ -37,6 +37,27 @@ public static partial class Program
 		coop.MainMenuHUD = hud;
 		coop.GameTypeDropdown = Dropdown(coop.gameObject, "GameType", "PUBLIC", "PRIVATE");
 		coop.MissionTypeDropdown = Dropdown(coop.gameObject, "MissionType", "STORYLINE", "CHALLENGE", "HEADQUARTERS");
+		// The options menu the menu's Options button shows in its place.
+		OptionsMenuController options = Get<OptionsMenuController>(scene);
+		options.optionsHUD = Child<Transform>(options.gameObject, "OptionsHUD").gameObject;
+		// The menu's music: its controller shows the menu's track controller as it starts, which
+		// plays the menu track.
+		Audio.Music.MusicController music = Get<Audio.Music.MusicController>(scene);
+		Audio.Music.MusicTrack track = Child<Audio.Music.MusicTrack>(music.gameObject, "MainMenu");
+		var cue = ScriptableObject.CreateInstance<SECTR_AudioCue>();
+		cue.AudioClips.Add(new SECTR_AudioCue.ClipData(Resources.Load<AudioClip>("Audio/Music/MainMenu")));
+		Set(track, "_audioCue", cue);
+		Set(track, "_musicController", music);
+		Set(music, "_musicTracks", new[] { track });
+		Set(music, "_musicTrackControllers", new Audio.Music.MusicTrackController[] { menu.GetComponent<Audio.Music.MainMenuMTC>() });
+		Set(music, "_currentMTC", menu.GetComponent<Audio.Music.MainMenuMTC>());
+		Set(music, "_resolveOnStart", true);
+	}
+
+	// An inspector value the component keeps private.
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	static DropdownList Dropdown(GameObject parent, string name, params string[] items)
@@ -73,6 +94,10 @@ public static partial class Program
 		GameObject hud = Hud(scene, "AgentHUD", typeof(HotbarManager), typeof(AgentHUDManager));
 		hud.tag = "AgentHUDElements";
 		Child<Camera>(hud, "HUDCamera");
+		// The agent's messages of what goes wrong for her, on a label of her HUD.
+		FuckUpMessagesController agentMessages = Child<FuckUpMessagesController>(hud, "FuckUpMessages");
+		agentMessages.fuckUpMessagesView = Child<FuckUpMessagesViewSpy>(agentMessages.gameObject, "Label", typeof(UILabel));
+		typeof(AgentHUDManager).GetField("fuckUpMessages", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(hud.GetComponent<AgentHUDManager>(), agentMessages);
 		foreach (Type type in new[] { typeof(PromptManager), typeof(LockPickingHUD), typeof(KeyPadNumHUDHandler),
 			typeof(LevelTransitionAgentPopup), typeof(ReadableIObjectPopUp), typeof(AgentTextChatManager) })
 		{
@@ -80,6 +105,7 @@ public static partial class Program
 		}
 		Hud(scene, "Radar", typeof(AgentRadarManager)).GetComponent<AgentRadarManager>().RadarCamera.gameObject.AddComponent<CameraPlayerFollow>();
 		CompassManager compass = Hud(scene, "Compass", typeof(CompassManager)).GetComponent<CompassManager>();
+		compass.gameObject.AddComponent<UIPanel>();
 		for (int i = 0; i < 4; i++)
 		{
 			compass.SeparatorSprites.Add(Child<UISprite>(compass.gameObject, "Separator" + i));
@@ -87,6 +113,19 @@ public static partial class Program
 		GameObject conversation = Hud(scene, "ConversationHUD", typeof(ConversationHUDManager));
 		GameObject wheel = conversation.GetComponent<ConversationHUDManager>().OptionsWheelGameobj;
 		Wire(wheel.AddComponent<OptionsWheelController>(), wheel.transform, 1);
+		// The reply buttons of its two-, three- and four-reply groups.
+		ConversationHUDManager talk = conversation.GetComponent<ConversationHUDManager>();
+		ConversationOptionsHUD[] groups = { talk.Choice2Options, talk.Choice3Options, talk.Choice4Options };
+		for (int g = 0; g < groups.Length; g++)
+		{
+			groups[g].options = new List<GameObject>();
+			for (int i = 0; i < g + 2; i++)
+			{
+				ConversationOptionButton reply = Child<ConversationOptionButton>(groups[g].gameObject, "Reply" + i, typeof(BoxCollider));
+				Wire(reply, reply.transform, 0);
+				groups[g].options.Add(reply.gameObject);
+			}
+		}
 		Hud(scene, "PCLoginHUD", typeof(PCLoginHUD)).GetComponent<PCLoginHUD>().emailManager.inbox.AddComponent<UITable>();
 		// The objective list: a row for each objective, from its row prefab.
 		ObjectiveMessageScreen objectiveScreen = Root(scene, "ObjectivesHUD", typeof(ObjectiveMessageScreen)).GetComponent<ObjectiveMessageScreen>();
@@ -103,6 +142,13 @@ public static partial class Program
 		GameObject evaluation = Root(scene, "EvaluationHUD", typeof(PhotonView), typeof(MissionEvaluationManager));
 		Get<MissionObjectiveManager>(scene).missionEvaluationHUD = evaluation;
 		Get<MissionInit>(scene).agentCameraPrefab = Resources.Load<GameObject>("Prefabs/AgentCamera");
+		// The pause menu, hidden, with its buttons and the panel the options menu replaces.
+		PlayerControls controls = Get<PlayerControls>(scene);
+		PauseMenuManager pause = Child<PauseMenuManager>(controls.gameObject, "PauseMenu");
+		pause.gameObject.SetActive(false);
+		Wire(pause, pause.transform, 0);
+		Child<Transform>(Child<Transform>(pause.gameObject, "Camera").gameObject, "PausemenuHUD");
+		controls.playerPauseMenu = pause.gameObject;
 	}
 
 	// The hacker's side: the network map with its camera, zoom and icons, the windows he maximizes,
@@ -131,7 +177,9 @@ public static partial class Program
 		hacker.GetComponent<HackersControls>().cameraList.Add(Child<UICamera>(hacker, "UICamera", typeof(Camera)));
 		MaximizeMissionControllerView view = Tagged(scene, "MissionControlInterface", typeof(MaximizeMissionControllerView)).GetComponent<MaximizeMissionControllerView>();
 		view.iconBar = Child<Camera>(view.gameObject, "IconBar").gameObject;
+		view.iconBar.GetComponent<Camera>().rect = new Rect(0f, 0f, 0.05f, 1f);
 		view.middleScreenCross = Child<UISprite>(view.gameObject, "ScreenCross").gameObject;
+		Child<UISpriteAnimation>(view.gameObject, "HealthMeter", typeof(UISprite)).tag = "HealthMeterTexture";
 		view.networkView = Anchors(view.gameObject, "NetworkWindow", 3, 1);
 		view.cameraFeed = Anchors(view.gameObject, "CameraWindow", 3, 2);
 		view.tacticalMap = Anchors(view.gameObject, "MapWindow", 3, 1);
@@ -246,7 +294,8 @@ public static partial class Program
 			GameObject agent = Prefab("Characters/Player/Variations/Katya_" + outfit, "Player", typeof(PhotonView), typeof(CharacterController), typeof(Animator), typeof(Joints),
 				typeof(AgentInit), typeof(PlayerHealth), typeof(ArrestController), typeof(AgentPromptController), typeof(AgentAnimationController),
 				typeof(AgentLocomotionController), typeof(AgentCoverController), typeof(AgentWeaponController), typeof(Inventory), typeof(ClimbController),
-				typeof(TakedownController), typeof(GadgetController), typeof(FallingController), typeof(GetTacticalMapReferences), typeof(PlayerSaveLoadData), typeof(NavMeshAgent), typeof(NavMeshObstacle));
+				typeof(TakedownController), typeof(GadgetController), typeof(FallingController), typeof(GetTacticalMapReferences), typeof(PlayerSaveLoadData), typeof(NavMeshAgent), typeof(NavMeshObstacle),
+				typeof(HeadLookController), typeof(ConversationHeadtracking));
 			agent.layer = LayerMask.NameToLayer("Player");
 			agent.GetComponent<NavMeshAgent>().enabled = false;
 			CharacterController capsule = agent.GetComponent<CharacterController>();
@@ -280,6 +329,11 @@ public static partial class Program
 		ObjectivePrefabInit row = Prefab("UI/ObjectiveRow", "", typeof(UISprite), typeof(ObjectivePrefabInit)).GetComponent<ObjectivePrefabInit>();
 		Wire(row, row.transform, 0);
 		row.gameObject.SetActive(true);
+		// A level goal's marker over its object, and its mark on the compass.
+		MarkerHandler marker = Prefab("ObjectiveMarker", "", typeof(PhotonView), typeof(MeshRenderer), typeof(MarkerHandler)).GetComponent<MarkerHandler>();
+		Wire(marker, marker.transform, 0);
+		marker.gameObject.SetActive(true);
+		Prefab("CompassMarker", "", typeof(UISprite)).SetActive(true);
 		Prefab("Prefabs/MissionInfoCarrier", "MissionInfoCarrier", typeof(MissionInfoCarrier)).SetActive(true);
 		// The agent's camera, its crosshair's textures blank.
 		GameObject camera = Prefab("Prefabs/AgentCamera", "AgentCamera", typeof(Camera), typeof(OptionsCamera), typeof(AgentCameraController), typeof(ZoomController),
@@ -315,6 +369,14 @@ public static partial class Program
 		Child<UILabel>(button.gameObject, "Label");
 		button.onClick.Add(new EventDelegate(onClick));
 		return button.gameObject;
+	}
+
+	// The options menu the pause menu makes, its panel hidden until shown.
+	static void OptionsMenu()
+	{
+		GameObject go = Prefab("UI/OptionsMenuManager", "", typeof(OptionsMenuController));
+		go.GetComponent<OptionsMenuController>().optionsHUD = Child<Transform>(go, "OptionsHUD").gameObject;
+		go.SetActive(true);
 	}
 
 	// The loading screen: its bar starts empty and shows the completed image once full.

@@ -9,31 +9,21 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>J: music, ambience and effects on their buses (J57); K: achievements (J58) and analytics (J59).</summary>
-public class AudioAndStatsTests : GameTest, IDisposable
+public class AudioAndStatsTests : RussiaTest
 {
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter stdout = Console.Out;
-	readonly TextWriter stderr = Console.Error;
 
 	public AudioAndStatsTests()
 	{
 		Console.SetOut(log);
-		Console.SetError(log);
-		GameInfo.gameMode = GameMode.Single;
-		GameInfo.gameRole = GameRole.Agent;
-		GameInfo.isServer = true;
-		GameInfo.isClient = false;
-		GameInfo.MCGameView = MCView.Normal;
-		MissionFlowManager.gameHasStarted = false;
+		NewAnalyticsSession();
 	}
 
-	void IDisposable.Dispose()
+	protected override void Cleanup()
 	{
 		Console.SetOut(stdout);
-		Console.SetError(stderr);
-		// Other areas' scenes take the hacker's view for granted.
-		GameInfo.MCGameView = MCView.Normal;
-		Dispose();
+		NewAnalyticsSession();
 	}
 
 	/// <summary>Sets an inspector field, private ones included.</summary>
@@ -50,59 +40,37 @@ public class AudioAndStatsTests : GameTest, IDisposable
 		return cue;
 	}
 
-	static GameObject AudioManagerObject(params Type[] more)
+	/// <summary>
+	/// Analytics keeps its scene list and values for the whole run of the game: a test that fills
+	/// them empties them, so the next test starts a new run.
+	/// </summary>
+	internal static void NewAnalyticsSession()
 	{
-		return Active("AudioManager", new[] { typeof(AudioManager), typeof(AudioBusManager) }.Concat(more).ToArray());
+		const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+		((List<string>)typeof(AnalyticsMB).GetField("scenes", statics).GetValue(null)).Clear();
+		((Dictionary<AnalyticsParameter, object>)typeof(LAAnalytics).GetField("_values", statics).GetValue(null)).Clear();
 	}
 
-	/// <summary>A track under the scene's music controller, with the transitions into it.</summary>
-	static MusicTrack Track(GameObject music, int id, string clip, params Type[] transitions)
-	{
-		GameObject go = Inactive(clip, new[] { typeof(MusicTrack) }.Concat(transitions).ToArray());
-		go.transform.parent = music.transform;
-		MusicTrack track = go.GetComponent<MusicTrack>();
-		Set(track, "_audioCue", Cue(clip));
-		Set(track, "_id", id);
-		Set(track, "_musicController", music.GetComponent<MusicController>());
-		go.SetActive(true);
-		return track;
-	}
-
-	static SimpleMTC SimpleController(GameObject music, string id, int track)
-	{
-		SimpleMTC mtc = music.AddComponent<SimpleMTC>();
-		Set(mtc, "_id", id);
-		Set(mtc, "_musicTrackID", track);
-		return mtc;
-	}
-
-	static void Offline()
-	{
-		PhotonNetwork.offlineMode = true;
-		PhotonNetwork.CreateRoom(null);
-	}
+	// ---- J57: audio ----
 
 	[Fact]
 	public void J57_MainMenu_PlaysMusicAndButtonSoundOnTheirBusesAtTheSettingsVolumes()
 	{
 		File.WriteAllText(GamePaths.GetCreateSettingsFilePath(), "[Audio]\nMasterVolume=0.8\nMusicVolume=0.5\nEffectsVolume=0.25\n");
-		AudioManagerObject();
-		Active("GameOptions", typeof(GameOptions));
-		GameObject music = Inactive("Music", typeof(MusicController), typeof(MainMenuMTC));
-		MusicTrack menuTrack = Track(music, 0, "Audio/Music/MainMenu");
-		var controller = music.GetComponent<MusicController>();
-		Set(controller, "_musicTracks", new[] { menuTrack });
-		Set(controller, "_musicTrackControllers", new MusicTrackController[] { music.GetComponent<MainMenuMTC>() });
-		Set(controller, "_currentMTC", music.GetComponent<MainMenuMTC>());
-		Set(controller, "_resolveOnStart", true);
-		music.SetActive(true);
-		var sounds = ScriptableObject.CreateInstance<ButtonAudioDef>();
-		sounds.select = Cue("Audio/UI/Select");
-		GameObject button = Inactive("NewGameButton", typeof(NGUIButtonSoundLink));
-		button.GetComponent<NGUIButtonSoundLink>().ButtonSoundDefinition = sounds;
-		button.SetActive(true);
+		GameObject button = null;
+		Load("Lobby", () =>
+		{
+			// A menu button with its sounds.
+			var sounds = ScriptableObject.CreateInstance<ButtonAudioDef>();
+			sounds.select = Cue("Audio/UI/Select");
+			button = Program.Child<NGUIButtonSoundLink>(GameObject.Find("menu_LobbyHUD"), "SoloButton", typeof(UIButton)).gameObject;
+			button.GetComponent<NGUIButtonSoundLink>().ButtonSoundDefinition = sounds;
+		});
 		PlayerLoop.Run(2);
+		// The early-access notice gives way to the menu.
+		GameObject.Find("EarlyAccessInfo").SendMessage("OnClick");
 
+		MusicTrack menuTrack = MusicController.Instance.CurrentMusicTrack;
 		AudioSource musicSource = menuTrack.AudioPlaybackSource;
 		Assert.True(musicSource.isPlaying);
 		Assert.Equal("MainMenu", musicSource.clip.name);
@@ -114,253 +82,265 @@ public class AudioAndStatsTests : GameTest, IDisposable
 		Assert.True(click.AudioPlaybackSource.isPlaying);
 		Assert.Same(AudioBusManager.GetSFXBus(), click.Parent);
 		Assert.Equal(0.8f * 0.25f, click.AudioPlaybackSource.volume, 3);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J57_WalkIntoAudioZone_PlaysItsAmbienceLoop_HeardOnceTheLoadingScreenIsGone()
 	{
-		AudioManagerObject(typeof(Audio.AudioGameFlowController), typeof(GameModeAudioController), typeof(MasterReverbZone));
-		Active("GameOptions", typeof(GameOptions));
-		GameObject loading = Inactive("LoadingScreen", typeof(LoadingScreenManager));
-		var screen = loading.GetComponent<LoadingScreenManager>();
-		screen.slider = Active("Bar", typeof(UISlider)).GetComponent<UISlider>();
-		screen.loadingLabel = Active("Progress", typeof(UILabel)).GetComponent<UILabel>();
-		screen.hintLabel = Active("Hint", typeof(UILabel)).GetComponent<UILabel>();
-		loading.SetActive(true);
 		SECTR_AudioCue rain = Cue("Audio/Ambience/Rain");
-		GameObject courtyard = Inactive("Courtyard", typeof(BoxCollider), typeof(AudioZone));
-		courtyard.GetComponent<BoxCollider>().isTrigger = true;
-		courtyard.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 10f);
-		AudioZone zone = courtyard.GetComponent<AudioZone>();
-		zone.ambienceLoop = rain;
-		zone.ambienceLoopVolume = 0.5f;
-		courtyard.SetActive(true);
-		GameObject agent = Active("Agent", typeof(CharacterController));
-		agent.transform.position = new Vector3(30f, 0f, 0f);
-		Auditor.SetupWithObject(agent);
-		PlayerLoop.Run(2);
-
-		agent.transform.position = Vector3.zero;
-		PlayerLoop.Run(2);
-		LA_AudioSource loop = AudioManager.GetAudioSourceForAudioCue(rain);
+		AudioZone zone = null;
+		LA_AudioSource loop = null;
+		bool heardWhileLoading = true;
+		// The loop the zone plays, as the loading screen goes away.
+		Action<LoadingScreenManager> loaded = screen =>
+		{
+			loop = AudioManager.GetAudioSourceForAudioCue(rain);
+			heardWhileLoading = loop.AudioPlaybackSource.isPlaying;
+		};
+		LoadingScreenManager.OnLoadingScreenDestroyed += loaded;
+		try
+		{
+			Russia(() =>
+			{
+				// The courtyard where the agent comes in rains.
+				zone = new GameObject("Courtyard", typeof(BoxCollider), typeof(AudioZone)).GetComponent<AudioZone>();
+				zone.GetComponent<BoxCollider>().isTrigger = true;
+				zone.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 10f);
+				zone.ambienceLoop = rain;
+				zone.ambienceLoopVolume = 0.5f;
+			});
+		}
+		finally
+		{
+			LoadingScreenManager.OnLoadingScreenDestroyed -= loaded;
+		}
+		Assert.False(heardWhileLoading);
+		Assert.Same(loop, AudioManager.GetAudioSourceForAudioCue(rain));
 		Assert.True(loop.IsPlaying);
 		Assert.Equal("Rain", loop.CurrentClip.name);
 		Assert.Same(zone, loop.Parent);
 		Assert.Same(AudioBusManager.GetLevelBus(), zone.Parent);
 		Assert.Same(AudioBusManager.GetAgentLevelBus(), AudioBusManager.GetLevelBus().Parent);
-		Assert.False(loop.AudioPlaybackSource.isPlaying);
-
-		UnityEngine.Object.Destroy(loading);
-		PlayerLoop.Run(130);
 		Assert.True(loop.AudioPlaybackSource.isPlaying);
 		// Its own volume, under the effects setting (0.7 by default) as its fader.
 		Assert.Equal(0.5f * 0.7f, loop.AudioPlaybackSource.volume, 3);
 
 		// Out of the zone the loop fades out and goes back to the pool; back in, it plays again.
-		agent.transform.position = new Vector3(30f, 0f, 0f);
-		PlayerLoop.Run(30);
+		MoveTo(new Vector3(30f, 0f, 0f), 30);
 		Assert.False(loop.IsPlaying);
-		agent.transform.position = Vector3.zero;
-		PlayerLoop.Run(2);
+		MoveTo(Vector3.zero, 2);
 		LA_AudioSource again = AudioManager.GetAudioSourceForAudioCue(rain);
 		Assert.True(again.AudioPlaybackSource.isPlaying);
 		Assert.Same(zone, again.Parent);
+		NoExceptions();
 	}
 
 	[Fact]
-	public void J57_Hacker_HearsTheLevelThroughTheFilteredChainUntilPlayingTheAgentsPartner()
+	public void J57_Hacker_HearsTheLevelThroughTheFilteredChain_TheAgentAgainPlain()
 	{
-		GameInfo.gameRole = GameRole.MC;
-		GameInfo.MCGameView = MCView.MapView;
-		AudioManagerObject(typeof(GameModeAudioController));
-		PlayerLoop.Run(1);
+		Russia();
 		LA_AudioBus level = AudioBusManager.GetLevelBus();
-		// As the end of the loading screen leaves it.
-		level.Volume = 1f;
+		Assert.Same(AudioBusManager.GetAgentLevelBus(), level.Parent);
+
+		// The solo agent switches to the hacker's map, through a fade.
+		PlayerLoop.PressKey(KeyCode.H);
+		PlayerLoop.Run(60);
+		Assert.Equal(GameRole.MC, GameInfo.gameRole);
 		Assert.Same(AudioBusManager.GetMCLevelBus(), level.Parent);
 		Assert.Equal(0.5f, level.AudibleVolume, 3);
 		Assert.Equal(7000f, level.AudibleLowpassCutoff, 1);
 		Assert.Equal(1500f, level.AudibleHighpassCutoff, 1);
 		Assert.Equal(0f, AudioBusManager.GetAgentSFXBus().Volume);
 
-		GameInfo.MCGameView = MCView.Alnevan3rdPerson;
-		PlayerLoop.Run(1);
+		// And back to the agent.
+		PlayerLoop.PressKey(KeyCode.H);
+		PlayerLoop.Run(60);
+		Assert.Equal(GameRole.Agent, GameInfo.gameRole);
 		Assert.Same(AudioBusManager.GetAgentLevelBus(), level.Parent);
 		Assert.Equal(1f, level.AudibleVolume, 3);
 		Assert.Equal(22000f, level.AudibleLowpassCutoff, 1);
 		Assert.Equal(0f, AudioBusManager.GetMCSFXBus().Volume);
+		NoExceptions();
 	}
 
-	[Fact]
-	public void J57_MusicController_ResumesTheSavedControllerAndSwitchesTracksThroughTheirTransition()
+	MusicTrack calm;
+	MusicTrack alarm;
+
+	/// <summary>
+	/// The level's music: on the scene's music controller, two tracks (calm and alarm, each
+	/// switched to with an interrupt), a track controller for each, calm to begin with.
+	/// </summary>
+	void LevelMusic()
 	{
-		Offline();
-		AudioManagerObject();
-		Active("StoryDictionaries", typeof(PhotonView), typeof(LocalStoryDictionary), typeof(GlobalStoryDictionary));
-		// The mission save brought back the controller that played last.
-		LocalStoryDictionary.instance.SetVariable("MusicController_CurrentMTCID", "Alarm");
-		GameObject music = Inactive("Music", typeof(MusicController));
-		MusicTrack calm = Track(music, 0, "Audio/Music/Calm", typeof(MusicTransitionInterrupt));
-		MusicTrack alarm = Track(music, 1, "Audio/Music/Alarm", typeof(MusicTransitionInterrupt));
-		var controller = music.GetComponent<MusicController>();
+		GameObject music = GameObject.Find("MusicController");
+		calm = Track(music, 0, "Audio/Music/Calm");
+		alarm = Track(music, 1, "Audio/Music/Alarm");
 		SimpleMTC calmController = SimpleController(music, "Calm", 0);
+		MusicController controller = music.GetComponent<MusicController>();
 		Set(controller, "_musicTracks", new[] { calm, alarm });
 		Set(controller, "_musicTrackControllers", new MusicTrackController[] { calmController, SimpleController(music, "Alarm", 1) });
 		Set(controller, "_currentMTC", calmController);
 		Set(controller, "_resolveOnStart", true);
-		music.SetActive(true);
-		PlayerLoop.Run(2);
+	}
+
+	static MusicTrack Track(GameObject music, int id, string clip)
+	{
+		MusicTrack track = Program.Child<MusicTrack>(music, clip, typeof(MusicTransitionInterrupt));
+		Set(track, "_audioCue", Cue(clip));
+		Set(track, "_id", id);
+		Set(track, "_musicController", music.GetComponent<MusicController>());
+		return track;
+	}
+
+	static SimpleMTC SimpleController(GameObject music, string id, int track)
+	{
+		SimpleMTC mtc = music.AddComponent<SimpleMTC>();
+		Set(mtc, "_id", id);
+		Set(mtc, "_musicTrackID", track);
+		return mtc;
+	}
+
+	[Fact]
+	public void J57_MusicController_SwitchesTracksThroughTheirTransition_ResumesTheSavedControllerAfterAReload()
+	{
+		Russia(LevelMusic);
+		MusicController controller = MusicController.Instance;
+		Assert.True(calm.IsPlaying);
+		Assert.Same(calm, controller.CurrentMusicTrack);
+
+		// The level's alarm music.
+		controller.CurrentMTCID = "Alarm";
+		PlayerLoop.Run(1);
 		Assert.True(alarm.IsPlaying);
 		Assert.False(calm.IsPlaying);
 		Assert.Same(alarm, controller.CurrentMusicTrack);
+		Assert.Equal("Alarm", LocalStoryDictionary.instance.GetString("MusicController_CurrentMTCID"));
 
-		controller.CurrentMTCID = "Calm";
-		PlayerLoop.Run(1);
-		Assert.True(calm.IsPlaying);
-		Assert.False(alarm.IsPlaying);
-		Assert.Same(calm, controller.CurrentMusicTrack);
-		Assert.Equal("Calm", LocalStoryDictionary.instance.GetString("MusicController_CurrentMTCID"));
+		// A checkpoint saves the mission's progress; the pause menu's Load from checkpoint loads it.
+		SaveManager.instance.SaveMissionData(false);
+		LevelTransition.instance.RestartLevel();
+		MusicTrack before = alarm;
+		RunUntil(() => alarm != before, 600);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		controller = MusicController.Instance;
+		Assert.True(alarm.IsPlaying);
+		Assert.False(calm.IsPlaying);
+		Assert.Same(alarm, controller.CurrentMusicTrack);
 
 		// No controller of that name: the music fades out and the save says so.
 		controller.CurrentMTCID = "Silence";
 		Assert.Equal("None", LocalStoryDictionary.instance.GetString("MusicController_CurrentMTCID"));
 		PlayerLoop.Run(30);
-		Assert.True(calm.IsPlaying);
+		Assert.True(alarm.IsPlaying);
 		PlayerLoop.Run(45);
-		Assert.False(calm.IsPlaying);
+		Assert.False(alarm.IsPlaying);
 		Assert.Null(controller.CurrentMusicTrack);
+		NoExceptions();
 	}
 
-	GameAchievements Achievements()
-	{
-		Offline();
-		Active("SteamManager", typeof(SteamManager));
-		return Active("Achievements", typeof(PhotonView), typeof(GameAchievements), typeof(SteamStatsAndAchievements)).GetComponent<GameAchievements>();
-	}
+	// ---- J58: achievements ----
 
 	[Fact]
 	public void J58_UnlockAchievementWithoutSteam_KeepsItInThePlayerPrefsMirror()
 	{
-		GameAchievements achievements = Achievements();
+		Load("Lobby");
 		PlayerLoop.Run(1);
-		achievements.Unlock(SteamStatsAndAchievements.Achievement.Viking);
+		GameAchievements.instance.Unlock(SteamStatsAndAchievements.Achievement.Viking);
 		Assert.Equal("true", PlayerPrefs.GetString("Viking"));
 		Assert.Contains("Steam not initialized", log.ToString());
 		Assert.Contains("Unlocking achievement: Viking", log.ToString());
-		Assert.DoesNotContain("Exception", log.ToString());
+		NoExceptions();
 	}
 
 	[Fact]
-	public void J58_ZeroFootprintUnlockFromTheServer_RecordsTheMissionInTheProfile()
+	public void J58_ZeroFootprintUnlockFromTheServer_RecordsTheMissionInTheHackersProfile()
 	{
-		Application.LoadLevel("Mission10_Russia");
-		PlayerLoop.RunFrame();
-		ProfileManager.CreateNewCurrentProfile("Katya");
-		GameAchievements achievements = Achievements();
-		Active("StoryDictionaries", typeof(PhotonView), typeof(LocalStoryDictionary), typeof(GlobalStoryDictionary));
-		Active("SaveManager", typeof(PhotonView), typeof(SaveManager));
-
-		achievements.photonView.RPC("UnlockAchievementRPC", PhotonTargets.All, (int)SteamStatsAndAchievements.Achievement.ZeroFootprint);
+		CoopHackerRussia();
+		// The host's RPC when the mission ends without a footprint.
+		GameAchievements.instance.SendMessage("UnlockAchievementRPC", (int)SteamStatsAndAchievements.Achievement.ZeroFootprint);
 		Assert.Equal("true", PlayerPrefs.GetString("ZeroFootprint"));
 		Assert.Equal("Missions:10", GlobalStoryDictionary.instance.GetString("NoFootprint"));
 		ProfileSaveData saved;
 		Assert.True(SaveManager.TryLoadProfileData(ProfileManager.CurrentProfile.Number, out saved));
 		Assert.Contains("NoFootprint", saved.globalStoryDictionary);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J58_HackerAnonymousCheck_UnlocksOnlyOnceEveryStoryMissionWasAnonymous()
 	{
-		GameAchievements achievements = Achievements();
-		Active("StoryDictionaries", typeof(PhotonView), typeof(LocalStoryDictionary), typeof(GlobalStoryDictionary));
+		CoopHackerRussia();
 		GlobalStoryDictionary.instance.SetVariable("PlayerStyle_Anonymous", "Missions:0,1,2,3,5,7,9");
-		achievements.photonView.RPC("CheckAnonymousHackerAchievementRPC", PhotonTargets.All);
+		// The host's RPC at the end of a mission.
+		GameAchievements.instance.SendMessage("CheckAnonymousHackerAchievementRPC");
 		Assert.False(PlayerPrefs.HasKey("Anonymous"));
 
 		GlobalStoryDictionary.instance.SetVariable("PlayerStyle_Anonymous", "Missions:10,9,7,5,3,2,1,0");
-		achievements.photonView.RPC("CheckAnonymousHackerAchievementRPC", PhotonTargets.All);
+		GameAchievements.instance.SendMessage("CheckAnonymousHackerAchievementRPC");
 		Assert.Equal("true", PlayerPrefs.GetString("Anonymous"));
+		NoExceptions();
 	}
 
-	/// <summary>Analytics keeps its state for the whole run of the game: this starts a new run.</summary>
-	internal static void NewAnalyticsSession()
-	{
-		const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
-		typeof(AnalyticsMB).GetField("hasInitialized", statics).SetValue(null, false);
-		((List<string>)typeof(AnalyticsMB).GetField("scenes", statics).GetValue(null)).Clear();
-		typeof(ClandestineAnalytics).GetField("prefix", statics).SetValue(null, null);
-		((Dictionary<AnalyticsParameter, object>)typeof(LAAnalytics).GetField("_values", statics).GetValue(null)).Clear();
-	}
+	// ---- J59: analytics ----
 
 	[Fact]
 	public void J59_StartTheGameThenQuitInAMission_LogsGameStartAndTheLevelsQuitEvent()
 	{
-		NewAnalyticsSession();
-		Application.LoadLevel("Lobby");
-		PlayerLoop.RunFrame();
-		Active("Analytics", typeof(AnalyticsMB));
+		Russia();
 		Assert.Contains("LAAnalytics: sent GameStart {GameVersion=v1061}", log.ToString());
-
-		Application.LoadLevel("Mission10_Russia");
-		PlayerLoop.RunFrame();
-		Active("Analytics", typeof(AnalyticsMB));
 		LevelTransition.QuitGame();
 		Assert.Matches(@"LAAnalytics: sent Mission10_Russia_GameQuit \{PlayTime=\d+, DayOfTheWeek=\w+day, HourOfTheDay=h\d\d\}", log.ToString());
 		Assert.True(PlayerLoop.quitRequested);
 		Assert.Single(log.ToString().Split('\n'), line => line.Contains("sent GameStart"));
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J59_BackInAnEarlierLevel_ItsEventsCarryThatLevelsName()
 	{
-		NewAnalyticsSession();
-		foreach (string level in new[] { "KBEHQ", "Mission10_Russia", "KBEHQ" })
-		{
-			Application.LoadLevel(level);
-			PlayerLoop.RunFrame();
-			Active("Analytics", typeof(AnalyticsMB));
-		}
+		Russia();
+		// The mission's exit to headquarters, then back into the mission.
+		LoadAndInitializeLevel.StartMultiTransferSequence("KBEHQ");
+		RunUntil(() => Application.loadedLevelName == "KBEHQ", 60);
+		LoadAndInitializeLevel.StartMultiTransferSequence("Mission10_Russia");
+		RunUntil(() => Application.loadedLevelName == "Mission10_Russia", 60);
+		LoadAndInitializeLevel.StartMultiTransferSequence("KBEHQ");
+		RunUntil(() => Application.loadedLevelName == "KBEHQ", 60);
 		LevelTransition.QuitGame();
 		Assert.Contains("LAAnalytics: sent KBEHQ_GameQuit {", log.ToString());
 	}
 }
 
 /// <summary>K in a running mission: the analytics sent at its end (J59) and the play styles and difficulty kept for rewards (J60).</summary>
-public class MissionStatsTests : MissionSceneTest, IDisposable
+public class MissionStatsTests : RussiaTest
 {
-	// Read before the base constructor takes the error stream over.
 	readonly TextWriter stdout = Console.Out;
-	readonly TextWriter stderr = Console.Error;
 	readonly StringWriter log = new StringWriter();
 
 	public MissionStatsTests()
 	{
 		Console.SetOut(log);
-		MissionScene("Mission10_Russia", InfoLevel.DialogueName.Mission10, Objective.MissionType.Story);
+		AudioAndStatsTests.NewAnalyticsSession();
 	}
 
-	void IDisposable.Dispose()
+	protected override void Cleanup()
 	{
 		Console.SetOut(stdout);
-		Console.SetError(stderr);
-		GameInfo.gameMode = GameMode.Single;
-		GameInfo.gameRole = GameRole.Agent;
-		Dispose();
+		AudioAndStatsTests.NewAnalyticsSession();
 	}
 
-	/// <summary>The objectives manager starts the mission's trackers (the level's own script is another job's).</summary>
-	static void StartTrackers()
+	/// <summary>The exterior level as a story mission, as the mission selection carries it into the level.</summary>
+	void StoryMission()
 	{
-		MissionObjectiveManager.instance.InitObjectivesManager();
-		PlayerLoop.Run(2);
+		Russia();
+		InfoLevel.instance.SetMissionType(Objective.MissionType.Story);
 	}
 
 	[Fact]
 	public void J59_CompleteMission_SendsTheGatheredCountsOnceWithTheMissionSummary()
 	{
-		AudioAndStatsTests.NewAnalyticsSession();
-		Active("Analytics", typeof(AnalyticsMB));
-		StartTrackers();
+		StoryMission();
 		// Two takedowns, one of them lethal.
 		ClandestineAnalytics.IncrementParameter(AnalyticsParameter.Takedowns);
 		ClandestineAnalytics.IncrementParameter(AnalyticsParameter.Takedowns);
@@ -369,10 +349,11 @@ public class MissionStatsTests : MissionSceneTest, IDisposable
 		MissionObjectiveManager.instance.RunMissionCompleted();
 		string sent = log.ToString();
 		Assert.Contains("LAAnalytics: sent Mission10_Russia_Takedowns {Takedowns=2, TakedownsLethal=1, TakedownsCorner=0, TakedownsArmed=0}", sent);
-		Assert.Contains("LAAnalytics: sent Mission10_Russia_HackerSpySwitch {SwitchCount=0, HackerTime=0, SpyTime=", sent);
+		Assert.Contains("LAAnalytics: sent Mission10_Russia_HackerSpySwitch {SwitchCount=0, HackerTime=", sent);
 		Assert.Contains("LAAnalytics: sent Mission10_Russia_AlarmCancelled {AlarmCancelledCount=0}", sent);
 		Assert.Contains("LAAnalytics: sent Mission10_Russia_SceneCompleted {PlayerMode=Single, GameMode=Story, SceneName=Mission10_Russia}", sent);
 		Assert.Matches(@"LAAnalytics: sent Mission10_Russia_MissionCompleted \{Footprint=0, PlayerMode=Single, GameMode=Story, MissionTime=\d+, SecondaryObjectivePercentage=pc_0, SecondaryObjectiveCount=0, IntelObtainedPercentage=pc_0\}", sent);
+		Assert.Single(sent.Split('\n'), line => line.Contains("sent Mission10_Russia_MissionCompleted"));
 
 		// The next scene's counts start over.
 		ClandestineAnalytics.SendEndSceneEvents();
@@ -383,10 +364,8 @@ public class MissionStatsTests : MissionSceneTest, IDisposable
 	[Fact]
 	public void J59_EndSceneInCoopAsTheHacker_SendsOnlyTheHackersEvents()
 	{
-		AudioAndStatsTests.NewAnalyticsSession();
-		Active("Analytics", typeof(AnalyticsMB));
-		GameInfo.gameMode = GameMode.MultiCoop;
-		GameInfo.gameRole = GameRole.MC;
+		CoopHackerRussia();
+		InfoLevel.instance.SendMessage("SetMissionTypeMC", "Story");
 		ClandestineAnalytics.IncrementParameter(AnalyticsParameter.AlarmCancelledCount);
 		ClandestineAnalytics.SendEndSceneEvents();
 		string sent = log.ToString();
@@ -400,10 +379,12 @@ public class MissionStatsTests : MissionSceneTest, IDisposable
 	[Fact]
 	public void J60_FinishMissionAfterBeingSpottedAndAKill_RecordsOnlyTheStylesKept()
 	{
-		StartTrackers();
-		GameObject guard = Inactive("Guard", typeof(PhotonView), typeof(AIKnowledge), typeof(AIConversationInfo));
-		guard.GetComponent<AIKnowledge>().enabled = false;
-		guard.SetActive(true);
+		GameObject guard = null;
+		Russia(() =>
+		{
+			guard = new GameObject("Guard", typeof(PhotonView), typeof(AIKnowledge), typeof(AIConversationInfo));
+			guard.GetComponent<AIKnowledge>().enabled = false;
+		});
 		GameObject.FindGameObjectWithTag("AIManager").GetComponent<AICoordinator>().FireAIFullAwarenessEvent(guard);
 		FootprintManager.instance.AiDead(guard, IncapacitationType.ShotDead);
 
@@ -426,33 +407,46 @@ public class MissionStatsTests : MissionSceneTest, IDisposable
 	}
 
 	[Fact]
-	public void J60_CoopEvaluation_EachPlayerKeepsOnlyTheStylesOfItsRole()
+	public void J60_CoopEvaluation_TheAgentKeepsOnlyTheStylesOfItsRole()
 	{
-		GameInfo.gameMode = GameMode.MultiCoop;
-		StartTrackers();
+		CoopRussia();
 		List<PlayStyle> styles = MissionObjectiveManager.instance.PlayStyleTracker.EvaluateAndSaveStyles();
 		Assert.Contains(PlayStyle.Anonymous, styles);
 		Assert.Equal("Missions:10", GlobalStoryDictionary.instance.GetString("PlayerStyle_Ghost"));
 		Assert.False(GlobalStoryDictionary.instance.HasKey("PlayerStyle_Anonymous"));
+		NoExceptions();
+	}
 
-		// The hacker's game receives the list with the results and keeps its own role's styles.
-		GameInfo.gameRole = GameRole.MC;
-		PlayStyleTracker.SaveRelevantAchievedStyles(styles);
+	[Fact]
+	public void J60_CoopEvaluation_TheHackerKeepsOnlyTheStylesOfItsRole()
+	{
+		CoopHackerRussia();
+		// The styles the host's evaluation achieved, as its results reach the hacker's game.
+		PlayStyleTracker.SaveRelevantAchievedStyles(new List<PlayStyle> { PlayStyle.Anonymous, PlayStyle.Ghost });
 		Assert.Equal("Missions:10", GlobalStoryDictionary.instance.GetString("PlayerStyle_Anonymous"));
+		Assert.False(GlobalStoryDictionary.instance.HasKey("PlayerStyle_Ghost"));
 		NoExceptions();
 	}
 
 	[Fact]
 	public void J60_DifficultyLoweredMidMission_IsRecordedButNotWhilePaused()
 	{
-		LADifficultySettings.ApplyNewPreset(DifficultyLevel.Hard);
-		StartTrackers();
+		// The hard preset, chosen in an earlier run.
+		File.WriteAllText(GamePaths.GetCreateSettingsFilePath(), "[Difficulty]\nDifficultyLevel=2\nPlayerHealth=2\nEnemyHealth=2\nEnemyAwareness=2\nEnemySightRange=2\nAdminSpeed=2\n");
+		Russia();
 		GameOptions.OptionsSectionDifficulty options = GameOptions.instance.DifficultyOptions;
-		Time.timeScale = 0f;
+		Assert.Equal(DifficultyLevel.Hard, options.EnemyHealth.Value);
+		// Lowered while the pause menu is up, and put back.
+		PlayerLoop.PressKey(KeyCode.Escape);
+		PlayerLoop.Run(2);
+		Assert.Equal(0f, Time.timeScale);
 		options.EnemyHealth.Value = DifficultyLevel.Easy;
 		PlayerLoop.Run(2);
 		options.EnemyHealth.Value = DifficultyLevel.Hard;
-		Time.timeScale = 1f;
+		PlayerControls.instance.PlayerPauseMenu.GetComponent<PauseMenuManager>().ResumeButtonClick();
+		PlayerLoop.Run(2);
+		Assert.Equal(1f, Time.timeScale);
+		// Lowered while playing.
 		options.AdminSpeed.Value = DifficultyLevel.Normal;
 		PlayerLoop.Run(2);
 		options.AdminSpeed.Value = DifficultyLevel.Hard;

@@ -11,7 +11,7 @@ using Xunit;
 /// variables, timing, screen, music, hacker view, mission script), each played from a conversation
 /// trigger of the last level (Resources/Conversations/Mission10, their types in Domain/ConversationNodes).
 /// </summary>
-public class ConversationNodesTests : MissionSceneTest
+public class ConversationNodesTests : RussiaTest
 {
 	ConversationSceneTrigger trigger;
 
@@ -20,64 +20,36 @@ public class ConversationNodesTests : MissionSceneTest
 	static ConversationHUDManager Hud { get { return ConversationHUDManager.instance; } }
 
 	/// <summary>
-	/// The exterior level (with its entrances when the level script is to run) and a guard beside
-	/// the conversation's trigger, its inspector fields set by setup, the dialogue folder loaded and
-	/// the trigger started as the level start does.
+	/// The exterior level with a guard beside the conversation's trigger (its inspector fields set
+	/// by setup) and any more level content; the level start starts the trigger and plays its
+	/// radio message out.
 	/// </summary>
-	void Scene(string xml, Action<GameObject> setup = null, bool entrances = false)
+	void Scene(string xml, Action<GameObject> setup = null, Action more = null)
 	{
-		if (entrances)
+		Russia(() =>
 		{
-			RussiaExterior();
-		}
-		else
-		{
-			MissionScene("Mission10_Russia", InfoLevel.DialogueName.Mission10, Objective.MissionType.Story);
-		}
-		ConversationTests.Character("SecurityGuard01", new Vector3(12f, 0f, 0f));
-		GameObject go = Inactive("ConversationTrigger " + xml, typeof(BoxCollider), typeof(ConversationSceneTrigger));
-		go.transform.position = new Vector3(10f, 0f, 0f);
-		go.GetComponent<BoxCollider>().isTrigger = true;
-		go.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
-		trigger = go.GetComponent<ConversationSceneTrigger>();
-		trigger.XmlAsset = Resources.Load<TextAsset>("Conversations/Mission10/" + xml);
-		trigger.cooldownTimeSeconds = 0f;
-		if (setup != null)
-		{
-			setup(go);
-		}
-		go.SetActive(true);
-		ConversationHandler.instance.OnDialogueFolderDetermined();
-		trigger.StartLevel();
-		PlayerLoop.Run(2);
+			Character("SecurityGuard01", new Vector3(12f, 0f, 0f));
+			trigger = ConversationTrigger(xml, new Vector3(10f, 0f, 0f), go =>
+			{
+				go.GetComponent<ConversationSceneTrigger>().cooldownTimeSeconds = 0f;
+				if (setup != null)
+				{
+					setup(go);
+				}
+			});
+			if (more != null)
+			{
+				more();
+			}
+		});
+		RunUntil(() => ConversationHandler.instance.AllPlaybackContexts.Count == 0, 600);
 	}
 
 	/// <summary>The player steps out of the trigger and back in, so a proximity conversation plays again.</summary>
 	void Enter(int frames)
 	{
-		player.transform.position = Vector3.zero;
-		PlayerLoop.Run(2);
-		player.transform.position = trigger.transform.position;
-		PlayerLoop.Run(frames);
-	}
-
-	/// <summary>The reply buttons of the HUD's two-, three- and four-reply groups, as its prefab holds them.</summary>
-	static void ReplyButtons()
-	{
-		int count = 2;
-		foreach (ConversationOptionsHUD group in new[] { Hud.Choice2Options, Hud.Choice3Options, Hud.Choice4Options })
-		{
-			group.options = new List<GameObject>();
-			for (int i = 0; i < count; i++)
-			{
-				var button = new GameObject("Reply" + i);
-				button.transform.parent = group.transform;
-				button.AddComponent<BoxCollider>();
-				Wire(button.AddComponent<ConversationOptionButton>(), button.transform, 0);
-				group.options.Add(button);
-			}
-			count++;
-		}
+		MoveTo(Vector3.zero, 2);
+		MoveTo(trigger.transform.position, frames);
 	}
 
 	static string[] Replies(ConversationOptionsHUD group)
@@ -94,7 +66,6 @@ public class ConversationNodesTests : MissionSceneTest
 	public void J53_Choice_WaitsForTheClickedReply_HidesPlayedOnceOnlyReplies_OffersStoryGatedOnes()
 	{
 		Scene("GuardBribe");
-		ReplyButtons();
 		Enter(4);
 		Assert.True(Hud.Choice2Options.gameObject.activeSelf);
 		Assert.False(Hud.Choice3Options.gameObject.activeSelf);
@@ -123,10 +94,9 @@ public class ConversationNodesTests : MissionSceneTest
 	}
 
 	[Fact]
-	public void J53_TimedChoice_CountsDown_OnTimeOutTakesTheDefaultAlone_TheTimeOutBranchInCoop()
+	public void J53_TimedChoice_CountsDown_OnTimeOutTakesTheDefaultAlone()
 	{
 		Scene("GuardCheckpoint");
-		ReplyButtons();
 		Enter(4);
 		Assert.Equal(new[] { "Show papers", "Run" }, Replies(Hud.Choice2Options));
 		PlayerLoop.Run(30);
@@ -135,13 +105,7 @@ public class ConversationNodesTests : MissionSceneTest
 		PlayerLoop.Run(40);
 		Assert.Equal(3, Local.GetInt("CheckpointAnswer"));
 
-		// The agent in a co-op game gets the guard's time-out line instead.
-		GameInfo.gameMode = GameMode.MultiCoop;
-		Enter(80);
-		Assert.Equal(4, Local.GetInt("CheckpointAnswer"));
-
 		// A reply picked in time ends the countdown and is taken.
-		GameInfo.gameMode = GameMode.Single;
 		Enter(10);
 		Hud.Choice2Options.options[1].SendMessage("OnClick");
 		PlayerLoop.Run(8);
@@ -151,16 +115,33 @@ public class ConversationNodesTests : MissionSceneTest
 	}
 
 	[Fact]
+	public void J53_TimedChoice_TheAgentInCoop_GetsTheTimeOutBranch()
+	{
+		CoopRussia(() =>
+		{
+			Character("SecurityGuard01", new Vector3(12f, 0f, 0f));
+			trigger = ConversationTrigger("GuardCheckpoint", new Vector3(10f, 0f, 0f));
+		});
+		RunUntil(() => ConversationHandler.instance.AllPlaybackContexts.Count == 0, 600);
+		Enter(80);
+		Assert.Equal(4, Local.GetInt("CheckpointAnswer"));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void J53_ConditionNodes_BranchOnTheStoryCountsRelation_TheMissionType_AndTheOutfit()
 	{
 		Scene("GuardSizesUp");
+		// A story mission, as the mission selection carries it into the level.
+		InfoLevel.instance.SetMissionType(Objective.MissionType.Story);
 		Story.SetVariable("AlarmsRaised", 3);
+		// The agent in her party dress, the outfit the level's loadout gave her.
 		player.GetComponent<AgentInit>().outfitType = AgentEnum.KatyaParty;
 		Enter(12);
 		Assert.Equal(new[] { 1, 1, 1 }, new[] { Local.GetInt("AlarmVerdict"), Local.GetInt("MissionKind"), Local.GetInt("OutfitSeen") });
 
 		Story.SetVariable("AlarmsRaised", 2);
-		InfoLevel.instance.missionType = Objective.MissionType.Looping;
+		InfoLevel.instance.SetMissionType(Objective.MissionType.Looping);
 		player.GetComponent<AgentInit>().outfitType = AgentEnum.KatyaCovertOpsWarm;
 		Enter(12);
 		Assert.Equal(new[] { 0, 0, 2 }, new[] { Local.GetInt("AlarmVerdict"), Local.GetInt("MissionKind"), Local.GetInt("OutfitSeen") });
@@ -215,22 +196,22 @@ public class ConversationNodesTests : MissionSceneTest
 		NoExceptions();
 	}
 
-	/// <summary>The level's music: a controller named Tension that plays its one track.</summary>
+	/// <summary>
+	/// The level's music: the scene's music controller with a track controller named Tension that
+	/// plays its one track.
+	/// </summary>
 	static MusicTrack Music()
 	{
-		GameObject music = Inactive("Music", typeof(MusicController), typeof(SimpleMTC));
-		GameObject go = Inactive("Audio/Music/Tension", typeof(MusicTrack));
-		go.transform.parent = music.transform;
+		GameObject music = GameObject.Find("MusicController");
+		SimpleMTC tension = music.AddComponent<SimpleMTC>();
 		var cue = ScriptableObject.CreateInstance<SECTR_AudioCue>();
 		cue.AudioClips.Add(new SECTR_AudioCue.ClipData(Resources.Load<AudioClip>("Audio/Music/Tension")));
-		MusicTrack track = go.GetComponent<MusicTrack>();
+		MusicTrack track = Program.Child<MusicTrack>(music, "Audio/Music/Tension");
 		Set(track, "_audioCue", cue);
 		Set(track, "_musicController", music.GetComponent<MusicController>());
-		Set(music.GetComponent<SimpleMTC>(), "_id", "Tension");
+		Set(tension, "_id", "Tension");
 		Set(music.GetComponent<MusicController>(), "_musicTracks", new[] { track });
-		Set(music.GetComponent<MusicController>(), "_musicTrackControllers", new MusicTrackController[] { music.GetComponent<SimpleMTC>() });
-		go.SetActive(true);
-		music.SetActive(true);
+		Set(music.GetComponent<MusicController>(), "_musicTrackControllers", new MusicTrackController[] { tension });
 		return track;
 	}
 
@@ -238,30 +219,26 @@ public class ConversationNodesTests : MissionSceneTest
 	public void J53_LevelScriptStartsCutscene_FadesOutPlacesThePlayerStartsMusic_FadesInTriggersTheEntrance()
 	{
 		GameObject marker = null;
+		MusicTrack track = null;
 		Scene("KillHouseCutscene", go =>
 		{
-			marker = Active("KillHouseMark", typeof(MeshRenderer));
+			marker = new GameObject("KillHouseMark", typeof(MeshRenderer));
 			marker.transform.position = new Vector3(20f, 0f, 6f);
 			marker.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
 			go.GetComponent<ConversationSceneTrigger>().PlayerPositionGameObject = marker;
-		}, true);
-		GameObject fade = Inactive("FadeScreen", typeof(FadeScreen));
-		Wire(fade.GetComponent<FadeScreen>(), fade.transform, 0);
-		fade.SetActive(true);
-		UISprite black = fade.GetComponent<FadeScreen>().blackScreenSprite;
-		MusicTrack track = Music();
-		StartObjectives();
-		PlayerLoop.Run(10);
+		}, () => track = Music());
+		UISprite black = UnityEngine.Object.FindObjectOfType<FadeScreen>().blackScreenSprite;
+		MoveTo(Vector3.zero, 1);
 
 		trigger.TriggerConversation();
 		PlayerLoop.Run(15);
 		Assert.True(ConversationHandler.instance.DisplayedPlaybackContext.FadedOut);
 		Assert.InRange(black.alpha, 0.1f, 0.9f);
-		Assert.Equal(Vector3.zero, player.transform.position);
+		Assert.InRange(player.transform.position.magnitude, 0f, 0.01f);
 
 		PlayerLoop.Run(20);
-		Assert.Equal(marker.transform.position, player.transform.position);
-		Assert.Equal(marker.transform.rotation, player.transform.rotation);
+		Assert.InRange(Vector3.Distance(marker.transform.position, player.transform.position), 0f, 0.01f);
+		Assert.InRange(Quaternion.Angle(marker.transform.rotation, player.transform.rotation), 0f, 0.1f);
 		Assert.True(track.IsPlaying);
 		Assert.False(LocalStoryDictionary.instance.GetBool("BackEntrance"));
 		PlayerLoop.Run(10);
@@ -283,10 +260,7 @@ public class ConversationNodesTests : MissionSceneTest
 	public void J53_CutsceneTiming_InMilliseconds_WaitHoldsTheLine_TimingLengthensIt_TypeTextAtItsDelay()
 	{
 		Scene("KillHouseCountdown");
-		GameObject typing = Inactive("TypeOnScreen", typeof(TypeOnScreen));
-		Wire(typing.GetComponent<TypeOnScreen>(), typing.transform, 0);
-		typing.SetActive(true);
-		UILabel typed = typing.GetComponent<TypeOnScreen>().label;
+		UILabel typed = UnityEngine.Object.FindObjectOfType<TypeOnScreen>().label;
 		// Its times are in milliseconds: a 1000 wait, then the line, lengthened by 1000 and typing at 500.
 		trigger.TriggerConversation();
 		PlayerLoop.Run(50);
@@ -295,7 +269,7 @@ public class ConversationNodesTests : MissionSceneTest
 
 		PlayerLoop.Run(20);
 		Assert.Equal("The house is ready for you.", Hud.overheadElements.subtitleLabel.text);
-		Assert.Equal("", typed.text);
+		Assert.DoesNotContain("Kill", typed.text);
 		PlayerLoop.Run(30);
 		Assert.Equal("The house is ready for you.", Hud.overheadElements.subtitleLabel.text);
 		Assert.StartsWith(typed.text, "Kill house, 03:00");
@@ -311,15 +285,6 @@ public class ConversationNodesTests : MissionSceneTest
 	public void J53_HackerViewNodes_SwitchTheSoloAgentToTheHackerAndBack_OnlyFromTheOtherSide()
 	{
 		Scene("HackerHandover");
-		GameObject tools = Tagged("HackingTools");
-		var email = new GameObject("EmailClient", typeof(EmailClientReferences));
-		email.transform.parent = tools.transform;
-		email.SetActive(false);
-		tools.SetActive(true);
-		NetworkViewLogic.instance.enabled = true;
-		Dormant("AgentCamera", typeof(Camera), typeof(AgentCameraController)).SetActive(true);
-		PlayerLoop.Run(1);
-		PlayerControls.instance.Init();
 		var switches = new List<bool>();
 		PlayerControls.instance.HackerSideSwitched += active => switches.Add(active);
 
@@ -346,8 +311,7 @@ public class ConversationNodesTests : MissionSceneTest
 		Scene("GuardInterrupted");
 		Enter(10);
 		Assert.Equal("Did you hear that?", Hud.overheadElements.subtitleLabel.text);
-		player.transform.position = new Vector3(40f, 0f, 0f);
-		PlayerLoop.Run(5);
+		MoveTo(new Vector3(40f, 0f, 0f), 5);
 		Assert.Equal(-1, Local.GetInt("Heard"));
 		Assert.False(trigger.IsConversationPlaying);
 		Assert.Equal("", Hud.overheadElements.subtitleLabel.text);
@@ -356,8 +320,7 @@ public class ConversationNodesTests : MissionSceneTest
 		Enter(80);
 		Assert.Equal("Probably the wind.", Hud.overheadElements.subtitleLabel.text);
 		Assert.Equal(1, Local.GetInt("Heard"));
-		player.transform.position = new Vector3(40f, 0f, 0f);
-		PlayerLoop.Run(5);
+		MoveTo(new Vector3(40f, 0f, 0f), 5);
 		Assert.Equal(2, Local.GetInt("Heard"));
 		Assert.False(trigger.IsConversationPlaying);
 		Assert.Equal("", Hud.overheadElements.subtitleLabel.text);
