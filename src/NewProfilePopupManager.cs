@@ -88,7 +88,7 @@ public class NewProfilePopupManager : MonoBehaviour
 	public void Activate(bool showCancel)
 	{
 		gameObject.SetActive(true);
-		popupControlller.Initalize(showCancel? PopupButton.Two : PopupButton.One, true, PopupBlock.Tinted, false, true, true);
+		popupControlller.Initalize(showCancel? PopupButton.Two : PopupButton.One, showCancel, PopupBlock.Tinted, false, true, true);
 		// The button set differs with and without cancel, so the OK button is looked up on the set
 		// that is shown.
 		associatedPopupButtons = (showCancel

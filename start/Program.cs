@@ -71,6 +71,7 @@ public static partial class Program
 		new[] { "SecurityZoneManager", "", "SecurityZoneManager" },
 		new[] { "NetworkViewSaveData", "", "NetworkViewSaveData" },
 		new[] { "AgentSpawner", "", "PhotonView", "AgentSpawner" },
+		new[] { "QADebugTool", "", "QADebugTool" },
 	};
 
 	public static int Main(string[] args)
@@ -137,6 +138,11 @@ public static partial class Program
 			{
 				MissionContent(created);
 			}
+		}
+		if (scene == "StartLogo")
+		{
+			// The developer console, kept from the first scene on.
+			created.Add(Create(new[] { "DeveloperConsole", "", "DeveloperConsole" }));
 		}
 		Wire(created);
 		// Activated together, as a scene's objects are: every Awake runs before any Start.

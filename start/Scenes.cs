@@ -103,6 +103,9 @@ public static partial class Program
 		{
 			Hud(scene, type.Name, type);
 		}
+		// The chat's entry line is its input field's label.
+		AgentTextChatManager chat = Get<AgentTextChatManager>(scene);
+		chat.EntryLabel = chat.InputControl.label;
 		Hud(scene, "Radar", typeof(AgentRadarManager)).GetComponent<AgentRadarManager>().RadarCamera.gameObject.AddComponent<CameraPlayerFollow>();
 		CompassManager compass = Hud(scene, "Compass", typeof(CompassManager)).GetComponent<CompassManager>();
 		compass.gameObject.AddComponent<UIPanel>();

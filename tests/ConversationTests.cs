@@ -91,7 +91,8 @@ public abstract class RussiaTest : GameTest, IDisposable
 	/// <summary>
 	/// The hacker's client in a co-op game of the exterior: from the main menu it joins the public
 	/// story room of a host (another client, in the level already), its host gives it the hacker's
-	/// slot and sends it to its level, where it runs until the level is in place.
+	/// slot and sends it to its level, where it runs until the level is in place (its start waits
+	/// for the host's agent).
 	/// </summary>
 	protected void CoopHackerRussia(Action content = null)
 	{

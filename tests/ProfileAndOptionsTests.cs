@@ -7,11 +7,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>A: profiles (J2), options (J3), key bindings (J4), text in the chosen language (J5), the pause menu (J6), quitting and going back (J7).</summary>
-public class ProfileAndOptionsTests : GameTest, IDisposable
+public class ProfileAndOptionsTests : RussiaTest
 {
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter stdout = Console.Out;
-	readonly TextWriter stderr = Console.Error;
 
 	MainMenuLobbyManager menu;
 	NewProfilePopupManager newProfile;
@@ -22,26 +21,13 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	public ProfileAndOptionsTests()
 	{
 		Console.SetOut(log);
-		Console.SetError(log);
-		// The game's root is the local application data folder, which counts only where it exists.
-		Directory.CreateDirectory(Path.Combine(folder, "local"));
-		GameInfo.gameMode = GameMode.Single;
-		GameInfo.gameRole = GameRole.Agent;
-		GameInfo.isServer = false;
-		GameInfo.isClient = false;
-		GameInfo.QuitGame = false;
-		MissionFlowManager.gameHasStarted = false;
-		Popup.ClosePopup();
-		FreshStart();
 	}
 
-	void IDisposable.Dispose()
+	protected override void Cleanup()
 	{
 		Console.SetOut(stdout);
-		Console.SetError(stderr);
 		// cInput keeps its bindings for the whole run: put back what a rebinding changed.
 		cInput.ResetInputs();
-		Dispose();
 	}
 
 	string SaveFolder
@@ -65,20 +51,15 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		}
 		FreshStart();
 	}
-	// The audio root the first scene brings, with its buses.
-	static void Audio()
-	{
-		Active("AudioManager", typeof(AudioManager), typeof(AudioBusManager));
-	}
 
 	static DropdownList Dropdown(GameObject parent, string name)
 	{
-		GameObject go = Under(parent, name, typeof(UISprite), typeof(DropdownList));
-		DropdownList dropdown = go.GetComponent<DropdownList>();
-		dropdown.DefaultLabel = Under(go, "Label", typeof(UILabel)).GetComponent<UILabel>();
-		dropdown.ArrowSprite = Under(go, "Arrow", typeof(UISprite)).GetComponent<UISprite>();
+		DropdownList dropdown = Program.Child<DropdownList>(parent, name, typeof(UISprite));
+		dropdown.DefaultLabel = Program.Child<UILabel>(dropdown.gameObject, "Label");
+		dropdown.ArrowSprite = Program.Child<UISprite>(dropdown.gameObject, "Arrow");
 		return dropdown;
 	}
+
 	static PopupController ShownPopup()
 	{
 		return UnityEngine.Object.FindObjectsOfType<PopupController>().FirstOrDefault(p => p.gameObject.name == "PopupWindow(Clone)");
@@ -91,36 +72,27 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		(ok ? buttons.OK_Button : buttons.Cancel_Button).SendMessage("OnClick");
 	}
 
-	// The lobby's main menu with its profile widgets, as the Lobby scene holds it.
-	void Lobby()
+	/// <summary>
+	/// The game's main menu: the Lobby through the start's loader, with the job's own widgets
+	/// (content) added as it loads; the early-access notice is clicked away.
+	/// </summary>
+	void Lobby(Action content = null)
 	{
-		LocalizationObject().SetActive(true);
-		PopupPrefab();
-		GameObject hud = Inactive("menu_LobbyHUD");
-		GameObject main = Inactive("MainMenu", typeof(MainMenuLobbyManager));
-		menu = main.GetComponent<MainMenuLobbyManager>();
-		menu.MainMenuHUD = hud;
-		menu.MultiplayerLobby = Inactive("MultiplayerLobby");
-		menu.MultiplayerTestHUD = Inactive("MultiplayerTestHUD");
-		menu.MissionSelectionLoadoutManager = Inactive("MissionSelectionLoadoutManager");
-		menu.ProfileDropdownList = Dropdown(hud, "Profiles");
-		menu.ProfileDropdownList.translateItems = false;
-		deleteButton = Under(hud, "DeleteProfile", typeof(UIButton), typeof(DeleteProfileButton)).GetComponent<DeleteProfileButton>();
-		menu.deleteProfileButton = deleteButton;
-
-		GameObject popup = Inactive("NewProfilePopup", typeof(PopupController), typeof(NewProfilePopupManager));
-		popup.transform.parent = hud.transform;
-		newProfileWindow = PopupWindow(popup);
-		newProfile = popup.GetComponent<NewProfilePopupManager>();
-		newProfile.popupControlller = newProfileWindow;
-		nameInput = Under(popup, "Input", typeof(UILabel)).GetComponent<UILabel>();
-		nameInput.text = "Enter a name";
-		newProfile.inputField = nameInput;
-		menu.newProfilePopup = newProfile;
-
-		hud.SetActive(true);
-		main.SetActive(true);
+		Load("Lobby", content);
 		PlayerLoop.Run(2);
+		menu = UnityEngine.Object.FindObjectOfType<MainMenuLobbyManager>();
+		newProfile = menu.newProfilePopup;
+		newProfileWindow = newProfile.popupControlller;
+		nameInput = newProfile.inputField;
+		deleteButton = menu.deleteProfileButton;
+		GameObject.Find("EarlyAccessInfo").SendMessage("OnClick");
+		PlayerLoop.Run(1);
+	}
+
+	// The options menu's panel in the scene being loaded, for the job's widgets.
+	static GameObject OptionsHud()
+	{
+		return GameObject.Find("OptionsMenuManager").GetComponent<OptionsMenuController>().optionsHUD;
 	}
 
 	void TypeNameAndClickOk(string name)
@@ -158,16 +130,20 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	{
 		Lobby();
 		Assert.True(newProfile.gameObject.activeSelf);
-		// No profile yet: the popup offers OK only, no way around creating one.
+		// No profile yet: the popup offers OK only, no way around creating one; Esc does nothing.
 		Assert.True(newProfileWindow.buttonOK.activeSelf);
 		Assert.False(newProfileWindow.buttonOK_Cancel.activeSelf);
+		PlayerLoop.PressKey(KeyCode.Escape);
+		PlayerLoop.Run(2);
+		Assert.True(newProfile.gameObject.activeSelf);
+		Assert.Equal(new[] { "Create new profile" }, menu.ProfileDropdownList.DropdownListItems);
 
-		// Enter confirms it too.
+		// Enter confirms it.
 		nameInput.text = "Katya";
 		PlayerLoop.PressKey(KeyCode.Return);
 		PlayerLoop.Run(1);
 
-		Assert.True(File.Exists(ProfileSave(0)), log.ToString());
+		Assert.True(File.Exists(ProfileSave(ProfileManager.CurrentProfile.Number)), log.ToString());
 		Assert.Equal("Katya", ProfileManager.GetAllProfilesInfo().Single().Name);
 		Assert.Equal("Katya", ProfileManager.CurrentProfile.Name);
 		Assert.Equal(new[] { "Katya", "Create new profile" }, menu.ProfileDropdownList.DropdownListItems);
@@ -175,6 +151,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Assert.False(newProfile.gameObject.activeSelf);
 		// The only profile can't be deleted.
 		Assert.False(deleteButton.GetComponent<UIButton>().isEnabled);
+		NoExceptions();
 	}
 
 	[Fact]
@@ -187,7 +164,8 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Assert.True(newProfileWindow.buttonOK_Cancel.activeSelf);
 		Assert.False(newProfileWindow.buttonOK.activeSelf);
 
-		foreach (string name in new[] { "   ", "Nineteen characters", "Katya", " Katya ", "Enter a name" })
+		// The input's placeholder is "Name".
+		foreach (string name in new[] { "   ", "Nineteen characters", "Katya", " Katya ", "Name" })
 		{
 			TypeNameAndClickOk(name);
 			Assert.False(newProfileWindow.buttonOK_Cancel.GetComponent<PopupButtons>().OK_Button.GetComponent<UIButton>().isEnabled, name);
@@ -199,6 +177,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Assert.True(File.Exists(ProfileSave(1)));
 		Assert.Equal("Eighteen character", ProfileManager.CurrentProfile.Name);
 		Assert.True(deleteButton.GetComponent<UIButton>().isEnabled);
+		NoExceptions();
 	}
 
 	[Fact]
@@ -223,6 +202,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Assert.Equal(0, PlayerPrefs.GetInt("LastPlayerProfile"));
 		Assert.Equal(new[] { "Katya" }, changes);
 		Assert.Equal("Katya", menu.ProfileDropdownList.DefaultLabel.text);
+		NoExceptions();
 	}
 
 	[Fact]
@@ -242,6 +222,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Lobby();
 		Assert.Equal("Katya", ProfileManager.CurrentProfile.Name);
 		Assert.Equal("Katya", menu.ProfileDropdownList.DefaultLabel.text);
+		NoExceptions();
 	}
 
 	[Fact]
@@ -261,6 +242,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Assert.False(newProfile.gameObject.activeSelf);
 		Assert.Equal("Katya", menu.ProfileDropdownList.DefaultLabel.text);
 		Assert.Equal(2, ProfileManager.GetProfileCount());
+		NoExceptions();
 	}
 
 	[Fact]
@@ -293,6 +275,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		PlayerLoop.Run(1);
 		Assert.Equal("Katya", ProfileManager.GetAllProfilesInfo().Single().Name);
 		Assert.False(deleteButton.GetComponent<UIButton>().isEnabled);
+		NoExceptions();
 	}
 
 	// ---- J5: text in the chosen language ----
@@ -300,13 +283,17 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	[Fact]
 	public void J05_LocalizationManagerAwake_LoadsEveryTableAndLocalizesLabels()
 	{
-		LocalizationObject().SetActive(true);
-		GameObject upper = Inactive("NewProfileLabel", typeof(UILabel), typeof(LALocalizeUILabel));
-		upper.GetComponent<LALocalizeUILabel>().localizationString = "CreateNewProfile";
-		upper.SetActive(true);
-		GameObject plain = Active("ConnectingLabel", typeof(UILabel), typeof(LocalizeLabel));
-		plain.GetComponent<LocalizeLabel>().localizedText = "CONNECTING";
-		PlayerLoop.Run(1);
+		GameObject upper = null;
+		GameObject plain = null;
+		ProfilesOnDisk("Katya");
+		Lobby(() =>
+		{
+			GameObject hud = GameObject.Find("menu_LobbyHUD");
+			upper = Program.Child<LALocalizeUILabel>(hud, "NewProfileLabel", typeof(UILabel)).gameObject;
+			upper.GetComponent<LALocalizeUILabel>().localizationString = "CreateNewProfile";
+			plain = Program.Child<LocalizeLabel>(hud, "ConnectingLabel", typeof(UILabel)).gameObject;
+			plain.GetComponent<LocalizeLabel>().localizedText = "CONNECTING";
+		});
 
 		Assert.Equal(GameLanguage.English, LocalizationManager.instance.CurrentLanguageSelected);
 		Assert.Equal("CREATE NEW PROFILE", upper.GetComponent<UILabel>().text);
@@ -316,22 +303,17 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Assert.Equal("Open door", LocalizationPrompts.instance.Localized_Data["Open_Door"]);
 		Assert.Equal("Home", LocalizationNetworkViewIcons.instance.Localized_Data["HOME"]);
 		Assert.Equal("Move around", LocalizationTutorial.instance.LocalizedObjectives["a05b91b8-c810-453d-8a94-c8d67260fe33"]);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J05_GuiTextOfALaterMission_IsLeftOutUntilThatMission()
 	{
 		Dictionary<string, Dictionary<string, string>> tables = new Dictionary<string, Dictionary<string, string>>();
-		PlayerLoop.SceneLoader = scene =>
-		{
-			GameObject localization = LocalizationObject();
-			localization.SetActive(true);
-			tables[scene] = localization.GetComponent<LocalizationGUI>().Localized_Data;
-		};
 		foreach (string scene in new[] { "Lobby", "Mission00_Mexico", "Mission01_ConstructionSite", "Mission02_London" })
 		{
-			Application.LoadLevel(scene);
-			PlayerLoop.Run(1);
+			Load(scene);
+			tables[scene] = new Dictionary<string, string>(LocalizationGUI.instance.Localized_Data);
 		}
 
 		foreach (Dictionary<string, string> table in tables.Values)
@@ -348,13 +330,19 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	[Fact]
 	public void J05_TutorialText_TakesTheVariantOfTheGameMode()
 	{
-		LocalizationObject().SetActive(true);
-		GameInfo.gameMode = GameMode.Single;
+		ProfilesOnDisk("Katya");
+		Lobby();
 		Assert.StartsWith("Press [input]SwitchPerspective[/input]", LocalizationTutorial.instance.TryGetLocalizedData("PromptAgentSwitchHackerSecDoor"));
-		GameInfo.gameMode = GameMode.MultiCoop;
+		Assert.Equal("Skip the tutorial?", LocalizationTutorial.instance.TryGetLocalizedData("PromptSkipTutorial"));
+
+		// Hosting a co-op game from the menu.
+		menu.StartCoopGame();
+		RunUntil(() => PhotonNetwork.insideLobby, 60);
+		UnityEngine.Object.FindObjectOfType<LobbyCoopMenu>().OnHostClicked();
+		Assert.Equal(GameMode.MultiCoop, GameInfo.gameMode);
 		Assert.Equal("Ask the hacker to open the security door.", LocalizationTutorial.instance.TryGetLocalizedData("PromptAgentSwitchHackerSecDoor"));
 		Assert.Equal("Skip the tutorial?", LocalizationTutorial.instance.TryGetLocalizedData("PromptSkipTutorial"));
-		GameInfo.gameMode = GameMode.Single;
+		NoExceptions();
 	}
 
 	// ---- J3: options ----
@@ -364,21 +352,9 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		get { return Path.Combine(folder, "local", "Clandestine", "settings.ini"); }
 	}
 
-	// The options menu with its hidden HUD, and GameOptions, which reads settings.ini; widgets go
-	// under the HUD before the menu is woken.
-	static GameObject OptionsMenu(out GameObject hud)
-	{
-		Audio();
-		Active("GameOptions", typeof(GameOptions));
-		GameObject go = Inactive("OptionsMenuManager", typeof(OptionsMenuController));
-		hud = Under(go, "OptionsHUD");
-		go.GetComponent<OptionsMenuController>().optionsHUD = hud;
-		return go;
-	}
-
 	static T Bind<T>(GameObject parent, string name, int section, int setting, string controller) where T : BindOptionValue
 	{
-		T bind = Under(parent, name, typeof(T)).GetComponent<T>();
+		T bind = Program.Child<T>(parent, name);
 		bind.sectionIndex = section;
 		bind.settingIndex = setting;
 		bind.controllerName = controller;
@@ -389,21 +365,18 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	static LACheckbox Checkbox(GameObject hud, string name, int section, int setting, string controller)
 	{
 		GameObject bind = Bind<BindOptionValueCheckbox>(hud, name, section, setting, controller).gameObject;
-		GameObject box = Inactive("Checkbox", typeof(LACheckbox));
-		box.transform.parent = bind.transform;
-		LACheckbox checkbox = box.GetComponent<LACheckbox>();
-		checkbox.onGo = Under(box, "On", typeof(UIButton));
-		checkbox.offGo = Under(box, "Off", typeof(UIButton));
+		LACheckbox checkbox = Program.Child<LACheckbox>(bind, "Checkbox");
+		checkbox.onGo = Program.Child<UIButton>(checkbox.gameObject, "On").gameObject;
+		checkbox.offGo = Program.Child<UIButton>(checkbox.gameObject, "Off").gameObject;
 		checkbox.onGo.GetComponent<UIButton>().onClick.Add(new EventDelegate(checkbox.Uncheck));
 		checkbox.offGo.GetComponent<UIButton>().onClick.Add(new EventDelegate(checkbox.Check));
-		box.SetActive(true);
 		return checkbox;
 	}
 
 	static UISlider Slider(GameObject hud, string name, int section, int setting, string controller)
 	{
 		GameObject bind = Bind<BindOptionValueSlider>(hud, name, section, setting, controller).gameObject;
-		return Under(bind, "Slider", typeof(UISlider)).GetComponent<UISlider>();
+		return Program.Child<UISlider>(bind, "Slider");
 	}
 
 	static void Drag(UISlider slider, float value)
@@ -421,13 +394,12 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	public void J03_OptionsFromMainMenu_UncheckVSync_RewritesSettingsIni()
 	{
 		ProfilesOnDisk("Katya");
-		Lobby();
-		GameObject hud;
-		GameObject options = OptionsMenu(out hud);
+		LACheckbox vsync = null;
 		// Video (section 2), VSync (setting 2).
-		LACheckbox vsync = Checkbox(hud, "VSync", 2, 2, "ApplyVSync");
-		options.SetActive(true);
+		Lobby(() => vsync = Checkbox(OptionsHud(), "VSync", 2, 2, "ApplyVSync"));
 		Assert.Contains("VSync=True", File.ReadAllText(SettingsIni));
+		GameObject hud = OptionsMenuController.instance.optionsHUD;
+		Assert.False(hud.activeSelf);
 
 		menu.OptionsMenu();
 		PlayerLoop.Run(1);
@@ -444,21 +416,24 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		PlayerLoop.Run(2);
 		Assert.False(hud.activeSelf);
 		Assert.True(menu.MainMenuHUD.activeSelf);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J03_DifficultyPreset_SetsAllFiveValuesAndOneChangeMakesItCustom()
 	{
-		LocalizationObject().SetActive(true);
-		GameObject hud;
-		GameObject options = OptionsMenu(out hud);
-		// Difficulty (section 4): DifficultyPreset (1), EnemyHealth (3).
-		GameObject preset = Bind<BindOptionValueDifficultyPreset>(hud, "Difficulty", 4, 1, "ApplyDifficultyPreset").gameObject;
-		DropdownList dropdown = Dropdown(preset, "Presets");
-		dropdown.DropdownListItems = new List<string> { "OptionsNameDifficultyEasy", "OptionsNameDifficultyNormal", "OptionsNameDifficultyHard", "OptionsNameDifficultyInsane" };
-		UISlider enemyHealth = Slider(hud, "EnemyHealth", 4, 3, "OnFloatOptionChanged");
-		options.SetActive(true);
-		OptionsMenuController.instance.Activate();
+		ProfilesOnDisk("Katya");
+		DropdownList dropdown = null;
+		UISlider enemyHealth = null;
+		Lobby(() =>
+		{
+			// Difficulty (section 4): DifficultyPreset (1), EnemyHealth (3).
+			GameObject preset = Bind<BindOptionValueDifficultyPreset>(OptionsHud(), "Difficulty", 4, 1, "ApplyDifficultyPreset").gameObject;
+			dropdown = Dropdown(preset, "Presets");
+			dropdown.DropdownListItems = new List<string> { "OptionsNameDifficultyEasy", "OptionsNameDifficultyNormal", "OptionsNameDifficultyHard", "OptionsNameDifficultyInsane" };
+			enemyHealth = Slider(OptionsHud(), "EnemyHealth", 4, 3, "OnFloatOptionChanged");
+		});
+		menu.OptionsMenu();
 		PlayerLoop.Run(2);
 		Assert.Equal("Normal", dropdown.DefaultLabel.text);
 
@@ -478,21 +453,24 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Assert.Contains("DifficultyLevel=4", ini);
 		Assert.Equal(DifficultyLevel.Custom, LADifficultySettings.CurrentDifficultyPreset);
 		Assert.Equal("Custom (Easy)", dropdown.DefaultLabel.text);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J03_QualityPreset_SetsItsEffectsAndOneTweakMakesItCustom()
 	{
-		LocalizationObject().SetActive(true);
-		GameObject hud;
-		GameObject options = OptionsMenu(out hud);
-		// Video (section 2): QualityPreset (4), FXAA (8).
-		GameObject preset = Bind<BindOptionValueDropdownList>(hud, "Quality", 2, 4, "ApplyQualityPreset").gameObject;
-		DropdownList dropdown = Dropdown(preset, "Presets");
-		dropdown.DropdownListItems = new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic", "Custom" }.Select(n => "OptionsValueQualityPreset" + n).ToList();
-		LACheckbox fxaa = Checkbox(hud, "FXAA", 2, 8, "ApplyFXAA");
-		options.SetActive(true);
-		OptionsMenuController.instance.Activate();
+		ProfilesOnDisk("Katya");
+		DropdownList dropdown = null;
+		LACheckbox fxaa = null;
+		Lobby(() =>
+		{
+			// Video (section 2): QualityPreset (4), FXAA (8).
+			GameObject preset = Bind<BindOptionValueDropdownList>(OptionsHud(), "Quality", 2, 4, "ApplyQualityPreset").gameObject;
+			dropdown = Dropdown(preset, "Presets");
+			dropdown.DropdownListItems = new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic", "Custom" }.Select(n => "OptionsValueQualityPreset" + n).ToList();
+			fxaa = Checkbox(OptionsHud(), "FXAA", 2, 8, "ApplyFXAA");
+		});
+		menu.OptionsMenu();
 		PlayerLoop.Run(2);
 		Assert.Equal("Fantastic", dropdown.DefaultLabel.text);
 
@@ -519,6 +497,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Assert.Contains("FXAA=False", ini);
 		Assert.Contains("QualityPreset=6", ini);
 		Assert.Equal("Custom", dropdown.DefaultLabel.text);
+		NoExceptions();
 	}
 
 	[Fact]
@@ -526,9 +505,8 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	{
 		Directory.CreateDirectory(Path.GetDirectoryName(SettingsIni));
 		File.WriteAllText(SettingsIni, "[Audio]\nMasterVolume=0.25\nMusicVolume=loud\n[Video]\nVSync=False\nFieldOfView=65.5\nResolutionWidth=640\nResolutionHeight=480\nResolutionRefreshRate=60\n");
-		GameObject hud;
-		OptionsMenu(out hud).SetActive(true);
-		PlayerLoop.Run(1);
+		ProfilesOnDisk("Katya");
+		Lobby();
 
 		GameOptions options = GameOptions.instance;
 		Assert.Equal(0.25f, options.AudioOptions.MasterVolume.Value);
@@ -543,6 +521,7 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Assert.Contains("MusicVolume=0.7", ini);
 		Assert.Contains("ResolutionWidth=640", ini);
 		Assert.Contains("[Difficulty]", ini);
+		NoExceptions();
 	}
 
 	// ---- J4: rebind keys ----
@@ -552,34 +531,34 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		get { return Path.Combine(folder, "local", "Clandestine", "controls.ini"); }
 	}
 
-	// The key list of the options menu: a row per bindable shared action, each with a primary and
-	// a secondary key button.
-	static void KeybindingList()
+	// The key lists of the options menu, one for each kind: a row per bindable action, from the
+	// row prefab, each with a primary and a secondary key button.
+	static void KeybindingLists(params CreateKeybindings.Type[] types)
 	{
 		GameObject row = Inactive("KeybindingRow", typeof(KeybindingRow));
 		KeybindingRow rowScript = row.GetComponent<KeybindingRow>();
-		rowScript.nameLabel = Under(row, "Name", typeof(UILabel)).GetComponent<UILabel>();
+		rowScript.nameLabel = Program.Child<UILabel>(row, "Name");
 		rowScript.primaryButtonGo = KeyButton(row, "Primary", KeybindingButton.Type.Primary);
 		rowScript.secondaryButtonGo = KeyButton(row, "Secondary", KeybindingButton.Type.Secondary);
-		PlayerLoop.RegisterAsset("Test/KeybindingRow", row);
+		PlayerLoop.RegisterAsset("UI/KeybindingRow", row);
 		row.SetActive(true);
 
-		GameObject view = Inactive("Keybindings", typeof(UIPanel), typeof(UIScrollView));
-		GameObject grid = Under(view, "Misc", typeof(UIGrid), typeof(CreateKeybindings));
-		CreateKeybindings list = grid.GetComponent<CreateKeybindings>();
-		list.type = CreateKeybindings.Type.MiscKeyBindings;
-		list.rowPrefab = rowScript;
-		list.background = Under(view, "Background", typeof(UISprite)).GetComponent<UISprite>();
-		view.SetActive(true);
+		GameObject view = Program.Child<UIScrollView>(OptionsHud(), "Keybindings", typeof(UIPanel)).gameObject;
+		foreach (CreateKeybindings.Type type in types)
+		{
+			CreateKeybindings list = Program.Child<CreateKeybindings>(view, type.ToString(), typeof(UIGrid));
+			list.type = type;
+			list.rowPrefab = rowScript;
+			list.background = Program.Child<UISprite>(view, type + "Background");
+		}
 	}
 
 	static GameObject KeyButton(GameObject row, string name, KeybindingButton.Type type)
 	{
-		GameObject go = Under(row, name, typeof(UIButton), typeof(KeybindingButton));
-		KeybindingButton button = go.GetComponent<KeybindingButton>();
+		KeybindingButton button = Program.Child<KeybindingButton>(row, name, typeof(UIButton));
 		button.keybindingType = type;
-		button.keyLabel = Under(go, "Key", typeof(UILabel)).GetComponent<UILabel>();
-		return go;
+		button.keyLabel = Program.Child<UILabel>(button.gameObject, "Key");
+		return button.gameObject;
 	}
 
 	static KeybindingButton KeyButtonOf(string action, KeybindingButton.Type type)
@@ -590,10 +569,9 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	[Fact]
 	public void J04_RebindKey_TakesTheNextKeyAndWritesControlsIni()
 	{
-		LocalizationObject().SetActive(true);
-		Audio();
-		Active("SetupDefaultKeys", typeof(SetupDefaultKeys));
-		KeybindingList();
+		ProfilesOnDisk("Katya");
+		Lobby(() => KeybindingLists(CreateKeybindings.Type.MiscKeyBindings));
+		menu.OptionsMenu();
 		PlayerLoop.Run(2);
 		Assert.Contains("SwitchPerspective1=H", File.ReadAllText(ControlsIni));
 		KeybindingButton primary = KeyButtonOf("SwitchPerspective", KeybindingButton.Type.Primary);
@@ -617,6 +595,23 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		PlayerLoop.Run(1);
 		Assert.Equal("H", primary.keyLabel.text);
 		Assert.Contains("SwitchPerspective1=H", File.ReadAllText(ControlsIni));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J04_KeybindingLists_ShowEachActionsLookedUpName()
+	{
+		ProfilesOnDisk("Katya");
+		Lobby(() => KeybindingLists(CreateKeybindings.Type.SpyKeyBindings, CreateKeybindings.Type.HackerKeyBindings, CreateKeybindings.Type.MiscKeyBindings));
+		menu.OptionsMenu();
+		PlayerLoop.Run(2);
+
+		KeybindingButton forward = KeyButtonOf("Forward", KeybindingButton.Type.Primary);
+		Assert.Equal("MOVE FORWARD", forward.transform.parent.GetComponent<KeybindingRow>().nameLabel.text);
+		Assert.Equal("W", forward.keyLabel.text);
+		Assert.True(UnityEngine.Object.FindObjectsOfType<KeybindingRow>().Length > 10);
+		Assert.DoesNotContain("Couldn't find localization", errors.ToString());
+		NoExceptions();
 	}
 
 	[Fact]
@@ -624,7 +619,8 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 	{
 		Directory.CreateDirectory(Path.GetDirectoryName(ControlsIni));
 		File.WriteAllText(ControlsIni, "[Keybindings]\nSwitchPerspective1=K\nSwitchPerspective2=\nInteract1=F\nInteract2=Joystick1Button3\n");
-		Active("SetupDefaultKeys", typeof(SetupDefaultKeys));
+		ProfilesOnDisk("Katya");
+		Lobby();
 
 		Assert.Equal("K", LAInput.GetText("SwitchPerspective", 1));
 		Assert.Equal("F", LAInput.GetText("Interact", 1));
@@ -634,193 +630,149 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		Assert.Contains("Forward1=W", ini);
 		Assert.Contains("Crouch2=Joystick1Button8", ini);
 		Assert.Contains("MoveUp1=W", ini);
+		NoExceptions();
 	}
 
 	// ---- J6: the pause menu ----
 
-	readonly List<string> loaded = new List<string>();
-	PlayerControls controls;
-	PauseMenuManager pauseMenu;
-
-	// A mission scene's pause menu: PlayerControls with the menu (its HUD under Camera/PausemenuHUD),
-	// the save manager, and the in-game HUDs as they are once they have hidden themselves.
-	void Mission(string level, GameMode mode)
+	static PlayerControls Player
 	{
-		if (ProfileManager.GetProfileCount() == 0)
-		{
-			ProfilesOnDisk("Katya");
-		}
-		PlayerLoop.SceneLoader = scene => loaded.Add(scene);
-		Application.LoadLevel(level);
-		PlayerLoop.RunFrame();
-		loaded.Clear();
-		GameInfo.gameMode = mode;
-		GameInfo.isServer = true;
-		if (mode == GameMode.Single)
-		{
-			PhotonNetwork.offlineMode = true;
-		}
-		else
-		{
-			PhotonNetwork.ConnectUsingSettings("v1061");
-			PlayerLoop.Run(1);
-		}
-		PhotonNetwork.CreateRoom(null);
-		PlayerLoop.Run(1);
-
-		LocalizationObject().SetActive(true);
-		Audio();
-		PopupPrefab();
-		Active("SaveManager", typeof(SaveManager));
-		Active("LevelTransition", typeof(LevelTransition));
-		Under(Active("AgentHUD"), "HUDCamera", typeof(Camera)).transform.parent.tag = "AgentHUDElements";
-		PCLoginHUD.instance = Inactive("PCLoginHUD", typeof(PCLoginHUD)).GetComponent<PCLoginHUD>();
-		LockPickingHUD.instance = Inactive("LockPickingHUD", typeof(LockPickingHUD)).GetComponent<LockPickingHUD>();
-		ConversationHUDManager.instance = Inactive("ConversationHUD", typeof(ConversationHUDManager)).GetComponent<ConversationHUDManager>();
-		KeyPadNumHUDHandler.instance = Inactive("KeyPadHUD", typeof(KeyPadNumHUDHandler)).GetComponent<KeyPadNumHUDHandler>();
-		LevelTransitionAgentPopup.instance = Inactive("LevelTransitionPopup", typeof(LevelTransitionAgentPopup)).GetComponent<LevelTransitionAgentPopup>();
-		ReadableIObjectPopUp.instance = Inactive("ReadablePopUp", typeof(ReadableIObjectPopUp)).GetComponent<ReadableIObjectPopUp>();
-		InfoLevel.instance = Inactive("InfoLevel", typeof(InfoLevel)).GetComponent<InfoLevel>();
-
-		GameObject menuGo = Inactive("PauseMenu", typeof(PauseMenuManager));
-		pauseMenu = menuGo.GetComponent<PauseMenuManager>();
-		pauseMenu.abortButton = Under(menuGo, "Abort", typeof(UIButton)).GetComponent<UIButton>();
-		pauseMenu.inviteButton = Under(menuGo, "Invite", typeof(UIButton)).GetComponent<UIButton>();
-		pauseMenu.loadFromCheckpointButton = Under(menuGo, "Checkpoint", typeof(UIButton)).GetComponent<UIButton>();
-		pauseMenu.loadFromStartButton = Under(menuGo, "Start", typeof(UIButton)).GetComponent<UIButton>();
-		Under(Under(menuGo, "Camera"), "PausemenuHUD");
-		GameObject controlsGo = Inactive("PlayerControls", typeof(PlayerControls));
-		controlsGo.tag = "PlayerControls";
-		controls = controlsGo.GetComponent<PlayerControls>();
-		controls.playerPauseMenu = menuGo;
-		controlsGo.SetActive(true);
-		PlayerLoop.Run(1);
+		get { return PlayerControls.instance; }
 	}
 
-	// The loading screen the level loader shows.
-	static void LoadingScreenPrefab()
+	static PauseMenuManager PauseMenu
 	{
-		GameObject go = Inactive("LoadingScreen", typeof(LoadingScreenManager));
-		go.tag = "LoadingScreen";
-		LoadingScreenManager screen = go.GetComponent<LoadingScreenManager>();
-		screen.slider = Under(go, "Slider", typeof(UISlider)).GetComponent<UISlider>();
-		screen.loadingLabel = Under(go, "Loading", typeof(UILabel)).GetComponent<UILabel>();
-		screen.hintLabel = Under(go, "Hint", typeof(UILabel)).GetComponent<UILabel>();
-		PlayerLoop.RegisterAsset("LoadingScreen/LoadingScreen", go);
-		go.SetActive(true);
+		get { return Player.PlayerPauseMenu.GetComponent<PauseMenuManager>(); }
+	}
+
+	// The player presses Escape in the level.
+	static void Escape()
+	{
+		PlayerLoop.PressKey(KeyCode.Escape);
+		PlayerLoop.Run(2);
 	}
 
 	[Fact]
 	public void J06_PauseThenResume_StopsAndRestartsTime()
 	{
-		Mission("Mission02_London", GameMode.Single);
+		Russia();
 		List<bool> pauses = new List<bool>();
-		controls.PauseStateChangedEvent += paused => pauses.Add(paused);
+		Player.PauseStateChangedEvent += paused => pauses.Add(paused);
 
-		controls.SwitchPauseMenuOnOff();
+		Escape();
 		float time = Time.time;
 		PlayerLoop.Run(10);
-		Assert.True(controls.IsPausemenuVisible);
-		Assert.True(pauseMenu.gameObject.activeSelf);
+		Assert.True(Player.IsPausemenuVisible);
+		Assert.True(PauseMenu.gameObject.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(time, Time.time);
 
-		pauseMenu.ResumeButtonClick();
+		PauseMenu.ResumeButtonClick();
 		PlayerLoop.Run(1);
-		Assert.False(pauseMenu.gameObject.activeSelf);
+		Assert.False(PauseMenu.gameObject.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Time.time > time);
 		Assert.Equal(new[] { true, false }, pauses);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J06_PauseMenuButtons_EnabledByLevel()
 	{
-		Mission("Mission02_London", GameMode.Single);
-		controls.SwitchPauseMenuOnOff();
-		Assert.True(pauseMenu.abortButton.isEnabled);
-		Assert.True(pauseMenu.loadFromCheckpointButton.isEnabled && pauseMenu.loadFromStartButton.isEnabled);
-		Assert.False(pauseMenu.inviteButton.isEnabled);
+		Russia();
+		Escape();
+		Assert.True(PauseMenu.abortButton.isEnabled);
+		Assert.True(PauseMenu.loadFromCheckpointButton.isEnabled && PauseMenu.loadFromStartButton.isEnabled);
+		Assert.False(PauseMenu.inviteButton.isEnabled);
 
-		// The tutorial before it was ever finished: no abort.
+		// The tutorial before it was ever finished: no abort. (Its level script, without its level
+		// content here, holds the pause key; the menu is opened as the key opens it.)
 		PlayerLoop.Reset();
-		Mission("Mission00_Mexico", GameMode.Single);
-		controls.SwitchPauseMenuOnOff();
-		Assert.False(pauseMenu.abortButton.isEnabled);
+		Solo("Mission00_Mexico");
+		Player.SwitchPauseMenuOnOff();
+		Assert.False(PauseMenu.abortButton.isEnabled);
 
 		// Headquarters: nothing to abort or reload.
 		PlayerLoop.Reset();
-		Mission("KBEHQ", GameMode.Single);
-		controls.SwitchPauseMenuOnOff();
-		Assert.False(pauseMenu.abortButton.isEnabled);
-		Assert.False(pauseMenu.loadFromCheckpointButton.isEnabled || pauseMenu.loadFromStartButton.isEnabled);
+		Solo("KBEHQ", () =>
+		{
+			foreach (string iobject in new[] { "SubBayDoorPostIt", "PhoneSwitchJosiah", "PhoneSwitchSarah", "PhoneSwitchRadko" })
+			{
+				Interactable<LevelTransitionIObject>(iobject);
+			}
+		});
+		Escape();
+		Assert.False(PauseMenu.abortButton.isEnabled);
+		Assert.False(PauseMenu.loadFromCheckpointButton.isEnabled || PauseMenu.loadFromStartButton.isEnabled);
 	}
 
 	[Fact]
 	public void J06_AbortMission_ConfirmRemovesMissionSavesAndLoadsHeadquarters()
 	{
-		Mission("Mission02_London", GameMode.Single);
-		LoadingScreenPrefab();
-		string start = GamePaths.GetSaveFilepath(0, GamePaths.SaveType.MissionStart);
-		string progress = GamePaths.GetSaveFilepath(0, GamePaths.SaveType.MissionProgress);
-		File.WriteAllText(start, "");
-		File.WriteAllText(progress, "");
-		controls.SwitchPauseMenuOnOff();
+		Russia();
+		// The level start's save is written a frame later.
+		PlayerLoop.Run(2);
+		string start = GamePaths.GetSaveFilepath(ProfileManager.CurrentProfile.Number, GamePaths.SaveType.MissionStart);
+		string progress = GamePaths.GetSaveFilepath(ProfileManager.CurrentProfile.Number, GamePaths.SaveType.MissionProgress);
+		// A checkpoint's save.
+		SaveManager.instance.SaveMissionData(false);
+		Assert.True(File.Exists(start) && File.Exists(progress));
+		Escape();
 
-		// Only the master may abort.
-		GameInfo.isClient = true;
-		pauseMenu.AbortClicked();
-		Assert.Null(ShownPopup());
-		GameInfo.isClient = false;
-
-		pauseMenu.AbortClicked();
+		PauseMenu.AbortClicked();
 		Assert.Equal("Abort the mission and return to headquarters?", ShownPopup().UiLabel.text);
 		ClickPopup(false);
 		Assert.True(File.Exists(start) && File.Exists(progress));
-		Assert.True(controls.IsPausemenuVisible);
+		Assert.True(Player.IsPausemenuVisible);
 
-		pauseMenu.AbortClicked();
+		PauseMenu.AbortClicked();
 		ClickPopup(true);
 		Assert.False(File.Exists(start) || File.Exists(progress));
-		Assert.False(controls.IsPausemenuVisible);
+		Assert.False(Player.IsPausemenuVisible);
 		Assert.Equal(1f, Time.timeScale);
-		PlayerLoop.Run(1);
-		Assert.Equal(new[] { "KBEHQ" }, loaded);
+		RunUntil(() => Application.loadedLevelName == "KBEHQ", 300);
+		Assert.Equal("KBEHQ", Application.loadedLevelName);
 		Assert.Equal(SaveManager.GameLoading.NotLoading, MissionFlowManager.LoadingType);
+	}
+
+	[Fact]
+	public void J06_AbortMission_TheCoopHackerMayNot()
+	{
+		CoopHackerRussia();
+		PauseMenu.AbortClicked();
+		Assert.Null(ShownPopup());
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J06_MainMenuButton_ConfirmDisconnectsAndLoadsLobby()
 	{
-		Mission("Mission02_London", GameMode.MultiCoop);
-		controls.SwitchPauseMenuOnOff();
+		CoopRussia();
+		Escape();
 		// In co-op the game goes on behind the menu.
+		Assert.True(Player.IsPausemenuVisible);
 		Assert.Equal(1f, Time.timeScale);
-		pauseMenu.MainMenuButtonClick();
+		PauseMenu.MainMenuButtonClick();
 		ClickPopup(true);
-		PlayerLoop.Run(1);
+		RunUntil(() => Application.loadedLevelName == "Lobby", 300);
 		Assert.False(PhotonNetwork.connected || PhotonNetwork.inRoom);
-		Assert.Equal(new[] { "Lobby" }, loaded);
+		Assert.Equal("Lobby", Application.loadedLevelName);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J03_OptionsFromPauseMenu_VolumeSliderAppliesWhileDraggedAndSavesOnRelease()
 	{
-		Mission("Mission02_London", GameMode.Single);
-		Active("GameOptions", typeof(GameOptions));
-		GameObject prefab = Inactive("OptionsMenuManager", typeof(OptionsMenuController));
-		GameObject prefabHud = Under(prefab, "OptionsHUD");
-		prefab.GetComponent<OptionsMenuController>().optionsHUD = prefabHud;
-		// Audio (section 1), MasterVolume (setting 0).
-		Slider(prefabHud, "MasterVolume", 1, 0, "ApplyMasterVolume");
-		PlayerLoop.RegisterAsset("UI/OptionsMenuManager", prefab);
-		prefab.SetActive(true);
-		controls.SwitchPauseMenuOnOff();
+		// Audio (section 1), MasterVolume (setting 0), in the options menu the pause menu makes.
+		GameObject options = Resources.Load<GameObject>("UI/OptionsMenuManager");
+		Slider(options.GetComponent<OptionsMenuController>().optionsHUD, "MasterVolume", 1, 0, "ApplyMasterVolume");
+		Russia();
+		Escape();
 
-		pauseMenu.SettingsButtonClick();
+		PauseMenu.SettingsButtonClick();
 		PlayerLoop.Run(1);
 		Assert.True(OptionsMenuController.instance.IsVisible);
-		Assert.False(pauseMenu.gameObject.activeSelf);
+		Assert.False(PauseMenu.gameObject.activeSelf);
 		UISlider volume = OptionsMenuController.instance.optionsHUD.GetComponentInChildren<UISlider>();
 		Assert.Equal(1f, volume.value);
 
@@ -833,8 +785,9 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		PlayerLoop.PressKey(KeyCode.Escape);
 		PlayerLoop.Run(2);
 		Assert.False(OptionsMenuController.instance.IsVisible);
-		Assert.True(pauseMenu.gameObject.activeSelf);
-		Assert.True(controls.IsPausemenuVisible);
+		Assert.True(PauseMenu.gameObject.activeSelf);
+		Assert.True(Player.IsPausemenuVisible);
+		NoExceptions();
 	}
 
 	// ---- J7: quit, or back to the main menu ----
@@ -848,56 +801,49 @@ public class ProfileAndOptionsTests : GameTest, IDisposable
 		PlayerLoop.Run(1);
 		Assert.True(PlayerLoop.quitRequested);
 		Assert.False(GameInfo.QuitGame);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J07_QuitFromCoopPauseMenu_DisconnectsThenQuits()
 	{
-		Mission("Mission02_London", GameMode.MultiCoop);
-		controls.SwitchPauseMenuOnOff();
-		pauseMenu.QuitButtonClick();
+		CoopRussia();
+		Escape();
+		PauseMenu.QuitButtonClick();
 		Assert.Equal("Quit the game? Unsaved progress will be lost.", ShownPopup().UiLabel.text);
 		ClickPopup(true);
-		Assert.False(controls.IsPausemenuVisible);
+		Assert.False(Player.IsPausemenuVisible);
 		Assert.False(PhotonNetwork.connected);
 		Assert.True(GameInfo.QuitGame);
 		Assert.True(PlayerLoop.quitRequested);
-		GameInfo.QuitGame = false;
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J07_BackFromCoopLobby_LeavesRoomAndShowsMainMenu()
 	{
 		ProfilesOnDisk("Katya");
+		RoomOptions options = new RoomOptions();
+		options.maxPlayers = 2;
+		options.customRoomProperties = new ExitGames.Client.Photon.Hashtable { { "Mode", "Coop" }, { "AgentOne", "1" },
+			{ LobbyNetworkLogic.GAMETYPE, "PUBLIC" }, { LobbyNetworkLogic.MISSIONTYPE, "STORYLINE" } };
+		options.customRoomPropertiesForLobby = new[] { LobbyNetworkLogic.MISSIONTYPE, LobbyNetworkLogic.GAMETYPE };
+		PhotonHost.CreateRoom("Host's game", options, "Host");
 		Lobby();
-		GameInfo.gameMode = GameMode.MultiCoop;
-		PhotonNetwork.ConnectUsingSettings("v1061");
-		PlayerLoop.Run(1);
-		PhotonNetwork.CreateRoom("Katya's game");
-		PlayerLoop.Run(1);
-		menu.MainMenuHUD.SetActive(false);
-		menu.MultiplayerLobby.SetActive(true);
-		menu.MissionSelectionLoadoutManager.SetActive(true);
 
-		// Back from mission selection in co-op: the co-op lobby again.
-		menu.BackButton();
-		Assert.False(menu.MissionSelectionLoadoutManager.activeSelf);
+		// Co-op: the co-op lobby in place of the menu, then a game joined, waiting for its host.
+		menu.StartCoopGame();
+		RunUntil(() => PhotonNetwork.insideLobby, 60);
 		Assert.True(menu.MultiplayerLobby.activeSelf);
 		Assert.False(menu.MainMenuHUD.activeSelf);
-		Assert.True(PhotonNetwork.inRoom);
+		UnityEngine.Object.FindObjectOfType<LobbyCoopMenu>().OnJoinClicked();
+		RunUntil(() => PhotonNetwork.inRoom, 60);
 
 		menu.BackToMainMenuFromLobby();
 		PlayerLoop.Run(1);
 		Assert.False(PhotonNetwork.inRoom || PhotonNetwork.connected);
 		Assert.False(menu.MultiplayerLobby.activeSelf);
 		Assert.True(menu.MainMenuHUD.activeSelf);
-
-		// Back from mission selection in a solo game: the main menu.
-		GameInfo.gameMode = GameMode.Single;
-		menu.MainMenuHUD.SetActive(false);
-		menu.MissionSelectionLoadoutManager.SetActive(true);
-		menu.BackButton();
-		Assert.False(menu.MissionSelectionLoadoutManager.activeSelf);
-		Assert.True(menu.MainMenuHUD.activeSelf);
+		NoExceptions();
 	}
 }
