@@ -16,10 +16,10 @@ public static partial class Program
 	static readonly string[][] Managers =
 	{
 		new[] { "GameConnectionManager", "GameConnectionManager", "PhotonView", "LobbyNetworkLogic", "MissionFlowManager" },
-		new[] { "SaveManager", "SaveManager", "SaveManager" },
+		new[] { "SaveManager", "SaveManager", "PhotonView", "SaveManager" },
 		new[] { "LocalizationManager", "", "LocalizationManager", "LocalizationNetworkViewIcons", "LocalizationConversation", "LocalizationKBE_Backend", "LocalizationPrompts", "LocalizationGUI", "LocalizationTutorial" },
 		new[] { "GameOptions", "", "GameOptions", "SetupDefaultKeys" },
-		new[] { "AudioManager", "", "AudioManager" },
+		new[] { "AudioManager", "", "AudioManager", "Audio.AudioGameFlowController", "GameModeAudioController", "MasterReverbZone" },
 		new[] { "AnalyticsMB", "", "AnalyticsMB" },
 		new[] { "SteamStatsAndAchievements", "", "PhotonView", "SteamManager", "SteamStatsAndAchievements", "GameAchievements" },
 	};
@@ -40,6 +40,8 @@ public static partial class Program
 		new[] { "VersionLabel", "", "UILabel", "ClandestineVersion" },
 		new[] { "MultiplayerLobby", "", "LobbyCoopMenu" },
 		new[] { "SpawnObjectsOnLoad", "GameSpawnerManager", "SpawnOnLoad" },
+		new[] { "OptionsMenuManager", "", "OptionsMenuController" },
+		new[] { "MusicController", "", "PhotonView", "Audio.Music.MusicController" },
 	};
 
 	// The managers of a mission or HQ scene.
@@ -69,12 +71,12 @@ public static partial class Program
 		new[] { "MissionIntro", "", "PhotonView", "MissionIntro" },
 		new[] { "DebugMissionController", "", "DebugMissionController" },
 		new[] { "SecurityZoneManager", "", "SecurityZoneManager" },
-		new[] { "MasterReverbZone", "", "MasterReverbZone" },
 		new[] { "AlarmsManager", "", "AlarmsManager" },
 		new[] { "NetworkViewSaveData", "", "NetworkViewSaveData" },
 		new[] { "AgentSpawner", "", "PhotonView", "AgentSpawner" },
 		new[] { "SpawnManager", "", "PhotonView", "SpawnManager" },
 		new[] { "CoverManager", "CoverManager", "CoverManager" },
+		new[] { "QADebugTool", "", "QADebugTool" },
 	};
 
 	public static int Main(string[] args)
@@ -94,6 +96,7 @@ public static partial class Program
 		Prefab("NetworkCommunication/SpawnObjectsOnLoad", "GameSpawnerManager", "SpawnOnLoad");
 		Prefab("NetworkCommunication/LevelTransition", "", "PhotonView", "LevelTransition");
 		LoadingScreen();
+		OptionsMenu();
 		Agents();
 		AIs();
 		PopupWindow(Prefab("PopupWindow", "PopupWindow", typeof(PopupController))).gameObject.SetActive(true);
@@ -141,6 +144,11 @@ public static partial class Program
 			{
 				MissionContent(created);
 			}
+		}
+		if (scene == "StartLogo")
+		{
+			// The developer console, kept from the first scene on.
+			created.Add(Create(new[] { "DeveloperConsole", "", "DeveloperConsole" }));
 		}
 		Wire(created);
 		// Activated together, as a scene's objects are: every Awake runs before any Start.

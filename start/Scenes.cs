@@ -37,6 +37,27 @@ public static partial class Program
 		coop.MainMenuHUD = hud;
 		coop.GameTypeDropdown = Dropdown(coop.gameObject, "GameType", "PUBLIC", "PRIVATE");
 		coop.MissionTypeDropdown = Dropdown(coop.gameObject, "MissionType", "STORYLINE", "CHALLENGE", "HEADQUARTERS");
+		// The options menu the menu's Options button shows in its place.
+		OptionsMenuController options = Get<OptionsMenuController>(scene);
+		options.optionsHUD = Child<Transform>(options.gameObject, "OptionsHUD").gameObject;
+		// The menu's music: its controller shows the menu's track controller as it starts, which
+		// plays the menu track.
+		Audio.Music.MusicController music = Get<Audio.Music.MusicController>(scene);
+		Audio.Music.MusicTrack track = Child<Audio.Music.MusicTrack>(music.gameObject, "MainMenu");
+		var cue = ScriptableObject.CreateInstance<SECTR_AudioCue>();
+		cue.AudioClips.Add(new SECTR_AudioCue.ClipData(Resources.Load<AudioClip>("Audio/Music/MainMenu")));
+		Set(track, "_audioCue", cue);
+		Set(track, "_musicController", music);
+		Set(music, "_musicTracks", new[] { track });
+		Set(music, "_musicTrackControllers", new Audio.Music.MusicTrackController[] { menu.GetComponent<Audio.Music.MainMenuMTC>() });
+		Set(music, "_currentMTC", menu.GetComponent<Audio.Music.MainMenuMTC>());
+		Set(music, "_resolveOnStart", true);
+	}
+
+	// An inspector value the component keeps private.
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	static DropdownList Dropdown(GameObject parent, string name, params string[] items)
@@ -107,6 +128,19 @@ public static partial class Program
 		GameObject conversation = Hud(scene, "ConversationHUD", typeof(ConversationHUDManager));
 		GameObject wheel = conversation.GetComponent<ConversationHUDManager>().OptionsWheelGameobj;
 		Wire(wheel.AddComponent<OptionsWheelController>(), wheel.transform, 1);
+		// The reply buttons of its two-, three- and four-reply groups.
+		ConversationHUDManager talk = conversation.GetComponent<ConversationHUDManager>();
+		ConversationOptionsHUD[] groups = { talk.Choice2Options, talk.Choice3Options, talk.Choice4Options };
+		for (int g = 0; g < groups.Length; g++)
+		{
+			groups[g].options = new List<GameObject>();
+			for (int i = 0; i < g + 2; i++)
+			{
+				ConversationOptionButton reply = Child<ConversationOptionButton>(groups[g].gameObject, "Reply" + i, typeof(BoxCollider));
+				Wire(reply, reply.transform, 0);
+				groups[g].options.Add(reply.gameObject);
+			}
+		}
 		Hud(scene, "PCLoginHUD", typeof(PCLoginHUD)).GetComponent<PCLoginHUD>().emailManager.inbox.AddComponent<UITable>();
 		// The PC's login takes the typed password on Return; behind it the email client lists a row
 		// for each mail, from its row prefab, and downloads a mail's attachment on a click.
@@ -145,6 +179,13 @@ public static partial class Program
 		// The level's area, as authored: public (no level leaves it at NoSecurity, which gives the
 		// agent no clearance to take).
 		Get<InfoLevel>(scene).ambientSecurityLevel = SecurityLevel.Public;
+		// The pause menu, hidden, with its buttons and the panel the options menu replaces.
+		PlayerControls controls = Get<PlayerControls>(scene);
+		PauseMenuManager pause = Child<PauseMenuManager>(controls.gameObject, "PauseMenu");
+		pause.gameObject.SetActive(false);
+		Wire(pause, pause.transform, 0);
+		Child<Transform>(Child<Transform>(pause.gameObject, "Camera").gameObject, "PausemenuHUD");
+		controls.playerPauseMenu = pause.gameObject;
 	}
 
 	// The hacker's side: the network map with its camera, zoom and icons, the windows he maximizes,
@@ -354,7 +395,8 @@ public static partial class Program
 			GameObject agent = Prefab("Characters/Player/Variations/Katya_" + outfit, "Player", typeof(PhotonView), typeof(CharacterController), typeof(Animator), typeof(Joints),
 				typeof(AgentInit), typeof(PlayerHealth), typeof(ArrestController), typeof(AgentPromptController), typeof(AgentAnimationController),
 				typeof(AgentLocomotionController), typeof(AgentCoverController), typeof(AgentWeaponController), typeof(Inventory), typeof(ClimbController),
-				typeof(TakedownController), typeof(GadgetController), typeof(FallingController), typeof(GetTacticalMapReferences), typeof(PlayerSaveLoadData), typeof(NavMeshAgent), typeof(NavMeshObstacle));
+				typeof(TakedownController), typeof(GadgetController), typeof(FallingController), typeof(GetTacticalMapReferences), typeof(PlayerSaveLoadData), typeof(NavMeshAgent), typeof(NavMeshObstacle),
+				typeof(HeadLookController), typeof(ConversationHeadtracking));
 			agent.layer = LayerMask.NameToLayer("Player");
 			agent.AddComponent<CharacterDataController>();
 			agent.GetComponent<NavMeshAgent>().enabled = false;
@@ -396,6 +438,11 @@ public static partial class Program
 		ObjectivePrefabInit row = Prefab("UI/ObjectiveRow", "", typeof(UISprite), typeof(ObjectivePrefabInit)).GetComponent<ObjectivePrefabInit>();
 		Wire(row, row.transform, 0);
 		row.gameObject.SetActive(true);
+		// A level goal's marker over its object, and its mark on the compass.
+		MarkerHandler marker = Prefab("ObjectiveMarker", "", typeof(PhotonView), typeof(MeshRenderer), typeof(MarkerHandler)).GetComponent<MarkerHandler>();
+		Wire(marker, marker.transform, 0);
+		marker.gameObject.SetActive(true);
+		Prefab("CompassMarker", "", typeof(UISprite)).SetActive(true);
 		Prefab("Prefabs/MissionInfoCarrier", "MissionInfoCarrier", typeof(MissionInfoCarrier)).SetActive(true);
 		// The agent's camera, its crosshair's textures blank.
 		GameObject camera = Prefab("Prefabs/AgentCamera", "AgentCamera", typeof(Camera), typeof(OptionsCamera), typeof(AgentCameraController), typeof(ZoomController),
@@ -492,6 +539,14 @@ public static partial class Program
 		Child<UILabel>(button.gameObject, "Label");
 		button.onClick.Add(new EventDelegate(onClick));
 		return button.gameObject;
+	}
+
+	// The options menu the pause menu makes, its panel hidden until shown.
+	static void OptionsMenu()
+	{
+		GameObject go = Prefab("UI/OptionsMenuManager", "", typeof(OptionsMenuController));
+		go.GetComponent<OptionsMenuController>().optionsHUD = Child<Transform>(go, "OptionsHUD").gameObject;
+		go.SetActive(true);
 	}
 
 	// The loading screen: its bar starts empty and shows the completed image once full.
