@@ -73,13 +73,28 @@ public static partial class Program
 		GameObject hud = Hud(scene, "AgentHUD", typeof(HotbarManager), typeof(AgentHUDManager));
 		hud.tag = "AgentHUDElements";
 		Child<Camera>(hud, "HUDCamera");
+		FuckUpMessagesController fuckUps = hud.GetComponent<AgentHUDManager>().FuckUpMessages;
+		fuckUps.fuckUpMessagesView = fuckUps.gameObject.AddComponent<FuckUpMessagesViewSpy>();
 		foreach (Type type in new[] { typeof(PromptManager), typeof(LockPickingHUD), typeof(KeyPadNumHUDHandler),
 			typeof(LevelTransitionAgentPopup), typeof(ReadableIObjectPopUp), typeof(AgentTextChatManager) })
 		{
 			Hud(scene, type.Name, type);
 		}
+		// The keypad's keys, and the sheets a readable object shows.
+		foreach (string key in new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "C", "CE" })
+		{
+			KeyPadButton button = Child<KeyPadButton>(Get<KeyPadNumHUDHandler>(scene).gameObject, "Key" + key, typeof(UISprite));
+			button.number = key;
+			Child<UILabel>(button.gameObject, "Label");
+		}
+		ReadableIObjectPopUp readable = Get<ReadableIObjectPopUp>(scene);
+		foreach (GameObject sheet in new[] { readable.PostitGO, readable.DotMatrixGO, readable.LetterGO, readable.NotepadGO, readable.PrintoutGO, readable.BookGO, readable.FolderGO, readable.NewspaperGO })
+		{
+			Wire(sheet.AddComponent<ReadableIObjectHUDText>(), sheet.transform, 0);
+		}
 		Hud(scene, "Radar", typeof(AgentRadarManager)).GetComponent<AgentRadarManager>().RadarCamera.gameObject.AddComponent<CameraPlayerFollow>();
 		CompassManager compass = Hud(scene, "Compass", typeof(CompassManager)).GetComponent<CompassManager>();
+		compass.gameObject.AddComponent<UIPanel>();
 		for (int i = 0; i < 4; i++)
 		{
 			compass.SeparatorSprites.Add(Child<UISprite>(compass.gameObject, "Separator" + i));
@@ -88,6 +103,9 @@ public static partial class Program
 		GameObject wheel = conversation.GetComponent<ConversationHUDManager>().OptionsWheelGameobj;
 		Wire(wheel.AddComponent<OptionsWheelController>(), wheel.transform, 1);
 		Hud(scene, "PCLoginHUD", typeof(PCLoginHUD)).GetComponent<PCLoginHUD>().emailManager.inbox.AddComponent<UITable>();
+		ScrollWithButtons emailScroll = Get<PCLoginHUD>(scene).emailManager.scrollBar;
+		emailScroll.gameObject.AddComponent<UIScrollBar>();
+		Wire(emailScroll, emailScroll.transform, 0);
 		// The objective list: a row for each objective, from its row prefab.
 		ObjectiveMessageScreen objectiveScreen = Root(scene, "ObjectivesHUD", typeof(ObjectiveMessageScreen)).GetComponent<ObjectiveMessageScreen>();
 		objectiveScreen.objectiveTable = Child<UITable>(objectiveScreen.gameObject, "Table");
@@ -103,6 +121,8 @@ public static partial class Program
 		GameObject evaluation = Root(scene, "EvaluationHUD", typeof(PhotonView), typeof(MissionEvaluationManager));
 		Get<MissionObjectiveManager>(scene).missionEvaluationHUD = evaluation;
 		Get<MissionInit>(scene).agentCameraPrefab = Resources.Load<GameObject>("Prefabs/AgentCamera");
+		// The level's security where no zone says otherwise (the agent's clearance is read from it).
+		Get<InfoLevel>(scene).ambientSecurityLevel = SecurityLevel.Public;
 	}
 
 	// The hacker's side: the network map with its camera, zoom and icons, the windows he maximizes,
@@ -117,6 +137,7 @@ public static partial class Program
 		zoom.camera = zoom.GetComponent<Camera>();
 		NetworkViewLayout layout = Get<NetworkViewLayout>(scene);
 		layout.networkViewPanel = Child<UIPanel>(camera, "Panel");
+		layout.GetComponent<AddNetworkAccessPoint>().noConnectionLabel = Child<UILabel>(layout.gameObject, "NoConnection").gameObject;
 		SetZoomBounds bounds = layout.GetComponent<SetZoomBounds>();
 		bounds.zoom = zoom;
 		bounds.zoomBounds = new SetZoomBounds.ZoomBounds(0.15f, 0.35f);
@@ -241,6 +262,10 @@ public static partial class Program
 	{
 		GameObject dust = Prefab("Effects/LandingDust", "", typeof(ParticleSystem));
 		dust.SetActive(true);
+		GameObject blood = Prefab("Effects/Blood", "", typeof(ParticleSystem));
+		blood.SetActive(true);
+		GameObject bloodNonlethal = Prefab("Effects/BloodNonlethal", "", typeof(ParticleSystem));
+		bloodNonlethal.SetActive(true);
 		foreach (string outfit in new[] { "CovertOps_Warm", "Headquarters", "LowProfile_Warm", "Party", "CovertOps_Warm_Buzzcut", "LowProfile_Warm_Buzzcut", "Headquarters_Buzzcut", "WenZhi" })
 		{
 			GameObject agent = Prefab("Characters/Player/Variations/Katya_" + outfit, "Player", typeof(PhotonView), typeof(CharacterController), typeof(Animator), typeof(Joints),
@@ -248,6 +273,9 @@ public static partial class Program
 				typeof(AgentLocomotionController), typeof(AgentCoverController), typeof(AgentWeaponController), typeof(Inventory), typeof(ClimbController),
 				typeof(TakedownController), typeof(GadgetController), typeof(FallingController), typeof(GetTacticalMapReferences), typeof(PlayerSaveLoadData), typeof(NavMeshAgent), typeof(NavMeshObstacle));
 			agent.layer = LayerMask.NameToLayer("Player");
+			agent.AddComponent<CharacterDataController>();
+			agent.AddComponent<HeadLookController>();
+			agent.AddComponent<ConversationHeadtracking>();
 			agent.GetComponent<NavMeshAgent>().enabled = false;
 			CharacterController capsule = agent.GetComponent<CharacterController>();
 			capsule.center = new Vector3(0f, 0.9f, 0f);
@@ -255,6 +283,8 @@ public static partial class Program
 			capsule.radius = 0.4f;
 			agent.GetComponent<GetTacticalMapReferences>().marker = Child<Transform>(agent, "MapMarker").gameObject;
 			agent.GetComponent<FallingController>().particleEffect = dust;
+			agent.GetComponent<PlayerHealth>().bloodParticle = blood;
+			agent.GetComponent<PlayerHealth>().bloodParticleNonlethal = bloodNonlethal;
 			Transform hip = Child<Transform>(agent, "skin_jt_m_spine01");
 			hip.localPosition = Vector3.up;
 			hip.localRotation = Quaternion.Euler(90f, 0f, 0f);
@@ -273,6 +303,11 @@ public static partial class Program
 			GunAttachments parts = Child<GunAttachments>(weapon.gameObject, ((WeaponType)i).ToString());
 			parts.gunModel = Child<Transform>(parts.gameObject, "Model").gameObject;
 			parts.pickableGun = Child<WeaponPickableIObject>(parts.gameObject, "Pickable", typeof(BoxCollider)).gameObject;
+			// Lying in the level, the gun is picked up in its zone.
+			parts.pickableGun.tag = "InteractableObject";
+			SphereCollider zone = Child<SphereCollider>(parts.pickableGun, "Zone", typeof(InteractableObjectTrigger));
+			zone.isTrigger = true;
+			zone.radius = 3f;
 			weapon.weaponControllers[i] = parts.gameObject;
 		}
 		weapon.gameObject.SetActive(true);
@@ -281,11 +316,23 @@ public static partial class Program
 		Wire(row, row.transform, 0);
 		row.gameObject.SetActive(true);
 		Prefab("Prefabs/MissionInfoCarrier", "MissionInfoCarrier", typeof(MissionInfoCarrier)).SetActive(true);
+		// An objective's marker on the map, and its mark on the compass.
+		MarkerHandler marker = Prefab("ObjectiveMarker", "", typeof(PhotonView), typeof(MarkerHandler)).GetComponent<MarkerHandler>();
+		Wire(marker, marker.transform, 0);
+		marker.gameObject.SetActive(true);
+		Prefab("CompassMarker", "", typeof(UISprite)).SetActive(true);
 		// The agent's camera, its crosshair's textures blank.
 		GameObject camera = Prefab("Prefabs/AgentCamera", "AgentCamera", typeof(Camera), typeof(OptionsCamera), typeof(AgentCameraController), typeof(ZoomController),
 			typeof(ForwardXZ), typeof(CrossHair), typeof(DepthOfFieldController), typeof(SpyTagCaster));
 		CrossHair crossHair = camera.GetComponent<CrossHair>();
 		crossHair.unarmedCrosshair = crossHair.crosshairTop = crossHair.crosshairBottom = crossHair.crosshairLeft = crossHair.crosshairRight = new Texture2D(4, 4);
+		// The flashbang's blinding, off until a grenade goes off near her, and the effects it drives.
+		GrenadeCameraEffect blinding = camera.AddComponent<GrenadeCameraEffect>();
+		blinding.thresholdCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(2f, 1f));
+		blinding.enabled = false;
+		camera.AddComponent<CC_HueSaturationValue>().enabled = false;
+		camera.AddComponent<CC_DoubleVision>().enabled = false;
+		camera.AddComponent<CC_RGBSplit>().enabled = false;
 		camera.SetActive(true);
 	}
 

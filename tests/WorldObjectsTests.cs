@@ -1,8 +1,9 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>D: the other gadgets, world objects, pickups and the compass (the scene is WorldTests.Field).</summary>
+/// <summary>D: the other gadgets, world objects, pickups and the compass (the level is WorldTests.Field).</summary>
 public partial class WorldTests
 {
 	/// <summary>A solid block of the level (no ObjectProperties: it stops blasts and sight).</summary>
@@ -31,10 +32,9 @@ public partial class WorldTests
 	public void J27_FragGrenade_KillsGuardsInItsRadius_NotThoseBehindAWallOrFarAway()
 	{
 		GrenadePrefab(GadgetType.GrenadeFragmentation);
-		Field(GadgetType.GrenadeFragmentation);
+		Field(() => Wall(new Vector3(-2.5f, 1.5f, 0f), new Vector3(0.5f, 5f, 20f)), GadgetType.GrenadeFragmentation);
 		GameObject near = Guard(new Vector3(0f, 0f, 4f));
 		GameObject shielded = Guard(new Vector3(-4f, 0f, 1f));
-		Wall(new Vector3(-2.5f, 1.5f, 0f), new Vector3(0.5f, 5f, 20f));
 		GameObject far = Guard(new Vector3(9f, 0f, 1f));
 		PlayerLoop.Run(3);
 
@@ -42,19 +42,7 @@ public partial class WorldTests
 		Assert.False(near.GetComponent<AIHealth>().IsConscious());
 		Assert.Equal(100f, shielded.GetComponent<AIHealth>().health);
 		Assert.Equal(100f, far.GetComponent<AIHealth>().health);
-	}
-
-	/// <summary>A guard the level's spawner has brought in: one of the AI the coordinator keeps.</summary>
-	GameObject Spawned(Vector3 position)
-	{
-		GameObject guard = Guard(position);
-		guard.AddComponent<AudioZoneActor>();
-		guard.AddComponent<CharacterDataController>();
-		guard.AddComponent<AIConversationInfo>();
-		guard.AddComponent<BarkController>();
-		guard.AddComponent<AISensorsEnemy>().Init();
-		AICoordinator.AddAI(guard);
-		return guard;
+		NoExceptions();
 	}
 
 	[Fact]
@@ -62,13 +50,12 @@ public partial class WorldTests
 	{
 		GrenadePrefab(GadgetType.GrenadeFlashbang);
 		GrenadePrefab(GadgetType.GrenadeKnockoutGas);
-		Field(GadgetType.GrenadeKnockoutGas);
-		GameObject inCloud = Spawned(new Vector3(2f, 0f, 3f));
-		GameObject below = Spawned(new Vector3(-1f, -3f, 2f));
-		GameObject friend = Spawned(new Vector3(-2f, 0f, 2f));
-		friend.GetComponent<AIKnowledge>().aiType = AIType.Civilian;
-		friend.GetComponent<AIKnowledge>().civType = AICivilianType.Friendly;
-		GameObject outside = Spawned(new Vector3(0f, 0f, 9f));
+		// The storey below, a guard's floor under hers.
+		Field(() => Wall(new Vector3(-1f, -3.5f, 2f), new Vector3(2f, 1f, 2f)), GadgetType.GrenadeKnockoutGas);
+		GameObject inCloud = Guard(new Vector3(2f, 0f, 3f));
+		GameObject below = Guard(new Vector3(-1f, -3f, 2f));
+		GameObject friend = Friend(new Vector3(-2f, 0f, 2f));
+		GameObject outside = Guard(new Vector3(0f, 0f, 9f));
 		PlayerLoop.Run(3);
 
 		Throw(new Vector3(0f, 0.1f, 2f), 70);
@@ -79,14 +66,15 @@ public partial class WorldTests
 		// The gas holds him down past his stun (until his fall ends in a knockout, an animation event).
 		PlayerLoop.Run(10);
 		Assert.True(inCloud.GetComponent<AIHealth>().isStunned);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J27_Banshee_StunsTheGuardsAroundKatyaForFiveSeconds_ThreeChargesThenAMessage()
 	{
 		Field(GadgetType.GadgetBanshee);
-		GameObject near = Spawned(new Vector3(6f, 0f, -5f));
-		GameObject far = Spawned(new Vector3(0f, 0f, 12f));
+		GameObject near = Guard(new Vector3(6f, 0f, -5f));
+		GameObject far = Guard(new Vector3(0f, 0f, 12f));
 		PlayerLoop.Run(3);
 		Assert.Equal(Inventory.BansheeCharges, Inventory.instance.GetAmountGadget(GadgetType.GadgetBanshee));
 
@@ -105,6 +93,7 @@ public partial class WorldTests
 		}
 		Assert.Equal(0, Inventory.instance.GetAmountGadget(GadgetType.GadgetBanshee));
 		Assert.Equal("The Banshee has no charges left.", HudMessage());
+		NoExceptions();
 	}
 
 	/// <summary>The pager's network prefab: the body, its pickup zone (off while it flies) and its icon on the hacker's map.</summary>
@@ -134,7 +123,7 @@ public partial class WorldTests
 	{
 		PagerPrefab();
 		Field(GadgetType.GadgetPager);
-		GameObject guard = Spawned(new Vector3(10f, 0f, 12f));
+		GameObject guard = Guard(new Vector3(10f, 0f, 12f));
 		PlayerLoop.Run(3);
 		GameObject pager = Throw(new Vector3(0.4f, 1.2f, 8f), 60);
 		PagerIObject io = pager.GetComponent<PagerIObject>();
@@ -149,6 +138,7 @@ public partial class WorldTests
 		PlayerLoop.Run(2);
 		Assert.True(io.hasBeenTriggered);
 		Assert.NotNull(guard.GetComponent<AIKnowledge>().suspiciousInvestigation);
+		NoExceptions();
 	}
 
 	static void HoldInteract()
@@ -162,15 +152,15 @@ public partial class WorldTests
 	[Fact]
 	public void J28_PC_TapOpensTheLogin_HoldPlacesAModemOnlyWithOne_HoldAgainTakesItBack()
 	{
-		Field();
-		GameObject logic = Tagged("NetworkviewLogic", "NetworkviewLogic", typeof(AddNetworkAccessPoint));
-		logic.GetComponent<AddNetworkAccessPoint>().noConnectionLabel = new GameObject("NoConnection");
-		logic.SetActive(true);
-		PCInteractableObject pc = Zoned<PCInteractableObject>(new Vector3(0f, 1f, 1.5f), 4f);
-		pc.tag = "PCReception";
-		pc.gameObject.SetActive(true);
-		MissionObjectiveManager.instance.InitObjectivesManager();
-		StartObjects();
+		PCInteractableObject pc = null;
+		Field(() =>
+		{
+			pc = Zoned<PCInteractableObject>(new Vector3(0f, 1f, 1.5f), 4f);
+			pc.tag = "PCReception";
+			pc.gameObject.SetActive(true);
+		});
+		// The level's network map (the hacker's side, generated from its network file) is not built
+		// here, so the login HUD misses the PC's node on it; the log is not checked.
 		PlayerLoop.Run(3);
 
 		PlayerLoop.PressKey(KeyCode.E);
@@ -182,7 +172,8 @@ public partial class WorldTests
 		HoldInteract();
 		Assert.Equal(PCInteractableObject.PCStates.Normal, pc.pcState);
 
-		// The mission hands her a modem; it is no throwable: the gadget key leaves it be.
+		// The mission hands her a modem (as the tutorial's script does); it is no throwable: the
+		// gadget key leaves it be.
 		Inventory.instance.AddOrSwapGadget(GadgetType.GadgetRemoteModem);
 		HotbarManager.instance.UpdateHotbar(true);
 		PlayerLoop.Run(2);
@@ -224,16 +215,19 @@ public partial class WorldTests
 	[Fact]
 	public void J28_LightSwitch_TogglesTheLightsOfItsGroup_AShotOutLampStaysBroken()
 	{
-		Field();
-		LightIObjectManager first = Lamp("HallLights", new Vector3(0f, 3f, 5f));
-		LightIObjectManager shot = Lamp("HallLights", new Vector3(0f, 3f, 10f));
-		LightIObjectManager other = Lamp("OfficeLights", new Vector3(5f, 3f, 5f));
-		LightSwitchIObjectManager lightSwitch = Zoned<LightSwitchIObjectManager>(new Vector3(1f, 1f, 1f), 4f);
-		lightSwitch.eventTag = "HallLights";
-		lightSwitch.OnSwitch = new GameObject("OnSwitch", typeof(MeshRenderer));
-		lightSwitch.OffSwitch = new GameObject("OffSwitch", typeof(MeshRenderer));
-		lightSwitch.gameObject.SetActive(true);
-		StartObjects();
+		LightIObjectManager first = null, shot = null, other = null;
+		LightSwitchIObjectManager lightSwitch = null;
+		Field(() =>
+		{
+			first = Lamp("HallLights", new Vector3(0f, 3f, 5f));
+			shot = Lamp("HallLights", new Vector3(0f, 3f, 10f));
+			other = Lamp("OfficeLights", new Vector3(5f, 3f, 5f));
+			lightSwitch = Zoned<LightSwitchIObjectManager>(new Vector3(1f, 1f, 1f), 4f);
+			lightSwitch.eventTag = "HallLights";
+			lightSwitch.OnSwitch = new GameObject("OnSwitch", typeof(MeshRenderer));
+			lightSwitch.OffSwitch = new GameObject("OffSwitch", typeof(MeshRenderer));
+			lightSwitch.gameObject.SetActive(true);
+		});
 		PlayerLoop.Run(3);
 		shot.HasBeenShot();
 
@@ -249,23 +243,27 @@ public partial class WorldTests
 		PlayerLoop.Run(3);
 		Assert.Equal(LightIObjectManager.LighManagerStates.On, first.CurrentState);
 		Assert.True(first.Onlight.GetComponent<Light>().enabled);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J28_SecretLamp_TurnsOnceAndSlidesTheWardrobeOfItsEventAside()
 	{
-		Field();
-		MovableWardrobe wardrobe = Zoned<MovableWardrobe>(new Vector3(3f, 0f, 3f), 4f);
-		wardrobe.tag = "SecretPassage";
-		wardrobe.movedPosition = new Vector3(1.5f, 0f, 0f);
-		wardrobe.gameObject.SetActive(true);
-		SecretLampSwitchIObject lamp = Zoned<SecretLampSwitchIObject>(new Vector3(0f, 1f, 1f), 4f);
-		lamp.eventTag = "SecretPassage";
-		lamp.lamp = new GameObject("LampModel");
-		lamp.lamp.transform.parent = lamp.transform;
-		lamp.turnedPosition = new Vector3(0f, 90f, 0f);
-		lamp.gameObject.SetActive(true);
-		StartObjects();
+		MovableWardrobe wardrobe = null;
+		SecretLampSwitchIObject lamp = null;
+		Field(() =>
+		{
+			wardrobe = Zoned<MovableWardrobe>(new Vector3(3f, 0f, 3f), 4f);
+			wardrobe.tag = "SecretPassage";
+			wardrobe.movedPosition = new Vector3(1.5f, 0f, 0f);
+			wardrobe.gameObject.SetActive(true);
+			lamp = Zoned<SecretLampSwitchIObject>(new Vector3(0f, 1f, 1f), 4f);
+			lamp.eventTag = "SecretPassage";
+			lamp.lamp = new GameObject("LampModel");
+			lamp.lamp.transform.parent = lamp.transform;
+			lamp.turnedPosition = new Vector3(0f, 90f, 0f);
+			lamp.gameObject.SetActive(true);
+		});
 		PlayerLoop.Run(3);
 
 		PlayerLoop.PressKey(KeyCode.E);
@@ -279,21 +277,23 @@ public partial class WorldTests
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(80);
 		Assert.Equal(90f, lamp.lamp.transform.eulerAngles.y, 1);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J28_ReadANote_ShowsItWithTheKeypadCodeItNames_EscapeClosesIt()
 	{
-		Field();
-		SecurityKeyPad keypad = Zoned<SecurityKeyPad>(new Vector3(8f, 1f, 8f), 3f);
-		keypad.tag = "Vault";
-		keypad.keypadCode = "4711";
-		keypad.gameObject.SetActive(true);
-		ReadableIObjectManager note = Zoned<ReadableIObjectManager>(new Vector3(0f, 1f, 1f), 4f);
-		note.readableObjectType = ReadableIObjectManager.ReadableObjectType.Notepad;
-		note.textFile = new TextAsset("Memo\nThe vault code is [Vault].\nBurn it.");
-		note.gameObject.SetActive(true);
-		StartObjects();
+		Field(() =>
+		{
+			SecurityKeyPad keypad = Zoned<SecurityKeyPad>(new Vector3(8f, 1f, 8f), 3f);
+			keypad.tag = "Vault";
+			keypad.keypadCode = "4711";
+			keypad.gameObject.SetActive(true);
+			ReadableIObjectManager note = Zoned<ReadableIObjectManager>(new Vector3(0f, 1f, 1f), 4f);
+			note.readableObjectType = ReadableIObjectManager.ReadableObjectType.Notepad;
+			note.textFile = new TextAsset("Memo\nThe vault code is [Vault].\nBurn it.");
+			note.gameObject.SetActive(true);
+		});
 		PlayerLoop.Run(3);
 
 		PlayerLoop.PressKey(KeyCode.E);
@@ -308,26 +308,29 @@ public partial class WorldTests
 		PlayerLoop.Run(3);
 		Assert.False(ReadableIObjectPopUp.instance.IsVisible);
 		Assert.False(paper.gameObject.activeSelf);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J28_SteamPipe_TagRefusedUntilHacked_ThenItBurstsAfterThreeSecondsAndKillsTheGuardInItsJet()
 	{
-		Field();
-		// The level start loads the conversations, Alnevan's barks among them.
-		ConversationHandler.instance.OnDialogueFolderDetermined();
-		GameObject go = Tagged("SteamPipe", "InteractableObject", typeof(PhotonView), typeof(BoxCollider), typeof(SteamPipeIObject));
-		go.transform.position = new Vector3(0.4f, 1.4f, 6f);
-		go.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-		var valve = new GameObject("Valve", typeof(Rigidbody));
-		valve.transform.SetParent(go.transform, false);
-		valve.GetComponent<Rigidbody>().isKinematic = true;
-		SteamPipeIObject pipe = go.GetComponent<SteamPipeIObject>();
-		pipe.particleEffect = valve.AddComponent<ParticleSystem>();
-		go.SetActive(true);
-		GameObject inJet = Spawned(new Vector3(4f, 0f, 6f));
-		GameObject behind = Spawned(new Vector3(-1.2f, 0f, 6f));
-		// Unarmed guards: how they react to the bang is the AI's part, not the pipe's.
+		SteamPipeIObject pipe = null;
+		GameObject valve = null;
+		Field(() =>
+		{
+			GameObject go = Tagged("SteamPipe", "InteractableObject", typeof(PhotonView), typeof(BoxCollider), typeof(SteamPipeIObject));
+			go.transform.position = new Vector3(0.4f, 1.4f, 6f);
+			go.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+			valve = new GameObject("Valve", typeof(Rigidbody));
+			valve.transform.SetParent(go.transform, false);
+			valve.GetComponent<Rigidbody>().isKinematic = true;
+			pipe = go.GetComponent<SteamPipeIObject>();
+			pipe.particleEffect = valve.AddComponent<ParticleSystem>();
+			go.SetActive(true);
+		});
+		GameObject inJet = Guard(new Vector3(4f, 0f, 6f));
+		GameObject behind = Guard(new Vector3(-1.2f, 0f, 6f));
+		// Deaf guards: how they react to the bang is the AI's part, not the pipe's.
 		inJet.GetComponent<AISensors>().isDeaf = behind.GetComponent<AISensors>().isDeaf = true;
 		PlayerLoop.Run(3);
 
@@ -358,20 +361,25 @@ public partial class WorldTests
 		PlayerLoop.PressKey(KeyCode.F);
 		PlayerLoop.Run(2);
 		Assert.Equal("The steam pipe has already burst.", HudMessage());
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J28_OverloadedTransformer_ShocksTheFirstConsciousGuardToComeNear_OnlyOnce()
 	{
-		Field();
-		GameObject go = Tagged("Transformer", "InteractableObject", typeof(PhotonView), typeof(Assets.Scripts.Lightning.LightningController), typeof(TransformerIObject));
-		go.transform.position = new Vector3(5f, 1f, 5f);
-		TransformerIObject transformer = go.GetComponent<TransformerIObject>();
-		SetField(transformer, "firedParticleEffect", new GameObject("Sparks", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
-		SetField(transformer, "normalTransformer", new GameObject("Normal"));
-		var broken = new GameObject("Broken");
-		SetField(transformer, "brokenTransformer", broken);
-		go.SetActive(true);
+		TransformerIObject transformer = null;
+		GameObject broken = null;
+		Field(() =>
+		{
+			GameObject go = Tagged("Transformer", "InteractableObject", typeof(PhotonView), typeof(Assets.Scripts.Lightning.LightningController), typeof(TransformerIObject));
+			go.transform.position = new Vector3(5f, 1f, 5f);
+			transformer = go.GetComponent<TransformerIObject>();
+			SetField(transformer, "firedParticleEffect", new GameObject("Sparks", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+			SetField(transformer, "normalTransformer", new GameObject("Normal"));
+			broken = new GameObject("Broken");
+			SetField(transformer, "brokenTransformer", broken);
+			go.SetActive(true);
+		});
 		GameObject lying = Guard(new Vector3(5f, 0f, 6f));
 		lying.GetComponent<AIHealth>().SetConsciousness(false);
 		GameObject first = Guard(new Vector3(20f, 0f, 20f));
@@ -394,6 +402,7 @@ public partial class WorldTests
 		PlayerLoop.Run(3);
 		Assert.True(second.GetComponent<AIHealth>().IsConscious());
 		Assert.True(broken.activeSelf);
+		NoExceptions();
 	}
 
 	static BreakableGlassIObject Pane(Vector3 position, bool destroyable)
@@ -410,9 +419,12 @@ public partial class WorldTests
 	[Fact]
 	public void J28_ShotGlass_CracksThenShatters_ArmouredGlassOnlyCracks()
 	{
-		Field();
-		BreakableGlassIObject window = Pane(new Vector3(0f, 1f, 5f), true);
-		BreakableGlassIObject armoured = Pane(new Vector3(3f, 1f, 5f), false);
+		BreakableGlassIObject window = null, armoured = null;
+		Field(() =>
+		{
+			window = Pane(new Vector3(0f, 1f, 5f), true);
+			armoured = Pane(new Vector3(3f, 1f, 5f), false);
+		});
 		PlayerLoop.Run(3);
 
 		// What a bullet's hit sends (Weapon.Fire).
@@ -430,6 +442,7 @@ public partial class WorldTests
 		armoured.SendMessage("HasBeenShot");
 		Assert.Equal(BreakableGlassIObject.BreakableGlassIObjectState.Broken, armoured.currentGlassState);
 		Assert.True(armoured.GetComponent<BoxCollider>().enabled);
+		NoExceptions();
 	}
 
 	/// <summary>An alarm on the wall, set off by whatever names its tag as event.</summary>
@@ -444,19 +457,57 @@ public partial class WorldTests
 		return alarm;
 	}
 
+	/// <summary>
+	/// The loadout picked at the HQ's mission selection without a gun: the carrier it leaves for the
+	/// mission (MissionSelectionLoadoutHandler.CreateInfoCarrier).
+	/// </summary>
+	static void UnarmedLoadout()
+	{
+		var carrier = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/MissionInfoCarrier"));
+		carrier.GetComponent<MissionInfoCarrier>().SetGear(new List<ItemEntry>(), new List<ItemEntry>(), new List<ItemEntry>(), AgentEnum.KatyaCovertOpsWarm, Objective.MissionType.ALL);
+	}
+
+	/// <summary>A gun lying in the level, as its spawner places it at the level's start.</summary>
+	static void GunLying(Vector3 position)
+	{
+		GameObject go = Tagged("GunSpawner", "AgentOwnedSpawner", typeof(GunSpawner));
+		go.transform.position = position;
+		go.GetComponent<GunSpawner>().weaponType = WeaponType.RugerMKII;
+		go.SetActive(true);
+	}
+
+	/// <summary>
+	/// Katya picks up the gun lying there: she steps up to it, presses the interaction key, and her
+	/// pick-up animation reaches its event.
+	/// </summary>
+	void PickUpGun(Vector3 position)
+	{
+		katya.transform.position = position - new Vector3(0f, 0f, 0.5f);
+		PlayerLoop.Run(3);
+		PlayerLoop.PressKey(KeyCode.E);
+		PlayerLoop.Run(3);
+		katya.SendMessage("Pickup");
+		PlayerLoop.Run(3);
+	}
+
 	[Fact]
 	public void J28_MetalDetector_SetsOffItsAlarmOnlyWhenKatyaCarriesAGun()
 	{
-		Field();
-		AlarmInteractable alarm = Alarm("CheckpointAlarm");
-		GameObject gate = Tagged("MetalDetector", "InteractableObject", typeof(PhotonView), typeof(BoxCollider), typeof(MetalDetectorTriggerIObject));
-		gate.transform.position = new Vector3(0f, 1f, 5f);
-		gate.GetComponent<BoxCollider>().isTrigger = true;
-		gate.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
-		gate.GetComponent<MetalDetectorTriggerIObject>().eventTag = "CheckpointAlarm";
-		gate.SetActive(true);
-		StartObjects();
+		UnarmedLoadout();
+		AlarmInteractable alarm = null;
+		Field(() =>
+		{
+			alarm = Alarm("CheckpointAlarm");
+			GameObject gate = Tagged("MetalDetector", "InteractableObject", typeof(PhotonView), typeof(BoxCollider), typeof(MetalDetectorTriggerIObject));
+			gate.transform.position = new Vector3(0f, 1f, 5f);
+			gate.GetComponent<BoxCollider>().isTrigger = true;
+			gate.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+			gate.GetComponent<MetalDetectorTriggerIObject>().eventTag = "CheckpointAlarm";
+			gate.SetActive(true);
+			GunLying(new Vector3(-5f, 0f, 8f));
+		});
 		PlayerLoop.Run(3);
+		Assert.Null(Inventory.instance.holster);
 
 		katya.transform.position = new Vector3(0f, 0f, 5f);
 		PlayerLoop.Run(3);
@@ -464,39 +515,41 @@ public partial class WorldTests
 		PlayerLoop.Run(3);
 		Assert.Equal(AlarmInteractable.AlarmStates.Off, alarm.alarmstate);
 
-		// A gun in her holster (what the loadout gives her).
-		Inventory.instance.holster = new GameObject("Holstered gun");
+		PickUpGun(new Vector3(-5f, 0f, 8f));
+		Assert.NotNull(AgentWeaponController.instance.currentWeapon);
+		katya.transform.position = new Vector3(0f, 0f, 8f);
+		PlayerLoop.Run(3);
 		katya.transform.position = new Vector3(0f, 0f, 5f);
 		PlayerLoop.Run(3);
 		Assert.Equal(AlarmInteractable.AlarmStates.Flashing, alarm.alarmstate);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J28_Laser_CrossingTheBeamSetsOffTheAlarm_NotWhileTheHackerHasItOff()
 	{
-		Field();
-		AlarmInteractable alarm = Alarm("VaultAlarm");
-		// Her hit boxes, which the beams see.
-		var hitBox = new GameObject("HitBox", typeof(BoxCollider));
-		hitBox.layer = LayerMask.NameToLayer("HitBox");
-		hitBox.transform.SetParent(katya.transform, false);
-		hitBox.transform.localPosition = new Vector3(0f, 1f, 0f);
-		hitBox.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1.8f, 0.3f);
-		GameObject go = Tagged("Laser", "InteractableObject", typeof(PhotonView), typeof(LaserIObject));
-		go.transform.position = new Vector3(-3f, 0f, 5f);
-		LaserIObject laser = go.GetComponent<LaserIObject>();
-		laser.eventTag = "VaultAlarm";
-		laser.hackedDuration = 2;
-		var emitter = new GameObject("Emitter", typeof(LineRenderer));
-		emitter.transform.SetParent(go.transform, false);
-		emitter.transform.localPosition = new Vector3(0f, 1f, 0f);
-		emitter.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-		var zone = new GameObject("Zone", typeof(BoxCollider), typeof(LaserTrigger));
-		zone.transform.SetParent(go.transform, false);
-		zone.transform.localPosition = new Vector3(3f, 1f, 0f);
-		zone.GetComponent<BoxCollider>().isTrigger = true;
-		zone.GetComponent<BoxCollider>().size = new Vector3(6f, 2f, 4f);
-		go.SetActive(true);
+		AlarmInteractable alarm = null;
+		LaserIObject laser = null;
+		GameObject emitter = null;
+		Field(() =>
+		{
+			alarm = Alarm("VaultAlarm");
+			GameObject go = Tagged("Laser", "InteractableObject", typeof(PhotonView), typeof(LaserIObject));
+			go.transform.position = new Vector3(-3f, 0f, 5f);
+			laser = go.GetComponent<LaserIObject>();
+			laser.eventTag = "VaultAlarm";
+			laser.hackedDuration = 2;
+			emitter = new GameObject("Emitter", typeof(LineRenderer));
+			emitter.transform.SetParent(go.transform, false);
+			emitter.transform.localPosition = new Vector3(0f, 1f, 0f);
+			emitter.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+			var zone = new GameObject("Zone", typeof(BoxCollider), typeof(LaserTrigger));
+			zone.transform.SetParent(go.transform, false);
+			zone.transform.localPosition = new Vector3(3f, 1f, 0f);
+			zone.GetComponent<BoxCollider>().isTrigger = true;
+			zone.GetComponent<BoxCollider>().size = new Vector3(6f, 2f, 4f);
+			go.SetActive(true);
+		});
 		PlayerLoop.Run(3);
 
 		laser.DisconnectedByHacker();
@@ -516,6 +569,7 @@ public partial class WorldTests
 		katya.transform.position = new Vector3(0f, 0f, 5f);
 		PlayerLoop.Run(3);
 		Assert.Equal(AlarmInteractable.AlarmStates.Flashing, alarm.alarmstate);
+		NoExceptions();
 	}
 
 	/// <summary>The text of the last message the agent HUD shows for what she did.</summary>
@@ -535,30 +589,29 @@ public partial class WorldTests
 		zone.GetComponent<SphereCollider>().radius = 4f;
 		PlayerLoop.RegisterAsset("InfoDevices/InfoDeviceCD", prefab);
 		prefab.SetActive(true);
-		Field();
-		GameObject manager = Inactive("InfoDevices", typeof(InfoDeviceSpawnerManager));
-		manager.GetComponent<InfoDeviceSpawnerManager>().noRandomPlacedDevices = 2;
-		for (int i = 0; i < 3; i++)
+		GameObject manager = null;
+		Field(() =>
 		{
-			GameObject point = Inactive("Spot" + i, typeof(InfoDeviceSpawner));
-			point.transform.parent = manager.transform;
-			point.transform.position = new Vector3(i * 20f, 0.5f, 20f);
-			point.GetComponent<InfoDeviceSpawner>().selectedIntelObject = IntelObject.InfoDeviceCD;
-			point.GetComponent<InfoDeviceSpawner>().tag = "Intel" + i;
-			point.SetActive(true);
-		}
-		manager.SetActive(true);
-
-		// The level start spawns them (MissionFlowManager.SpawnIntelPickableObjects) and counts them.
-		manager.GetComponent<InfoDeviceSpawnerManager>().RandomlyInstantiateInfoDevices();
-		PlayerLoop.Run(2);
+			// The level's intel spawner: three spots, two of them used.
+			manager = Tagged("InfoDevices", "InfoDeviceSpawner", typeof(InfoDeviceSpawnerManager));
+			manager.GetComponent<InfoDeviceSpawnerManager>().noRandomPlacedDevices = 2;
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject point = Inactive("Spot" + i, typeof(InfoDeviceSpawner));
+				point.transform.parent = manager.transform;
+				point.transform.position = new Vector3(i * 20f, 0.5f, 20f);
+				point.GetComponent<InfoDeviceSpawner>().selectedIntelObject = IntelObject.InfoDeviceCD;
+				point.GetComponent<InfoDeviceSpawner>().tag = "Intel" + i;
+				point.SetActive(true);
+			}
+			manager.SetActive(true);
+		});
 		IntelPickupIObject[] devices = manager.GetComponentsInChildren<IntelPickupIObject>();
 		Assert.Equal(2, devices.Length);
 		Assert.Single(manager.GetComponentsInChildren<InfoDeviceSpawner>());
 		Assert.NotEqual(devices[0].tag, devices[1].tag);
-		InfoLevel.instance.CollectibleIntelInScene = devices.Length;
-		StartObjects();
-		katya.transform.position = devices[0].transform.position - new Vector3(0f, 0.5f, 1f);
+		Assert.Equal(2, InfoLevel.instance.CollectibleIntelInScene);
+		katya.transform.position = devices[0].transform.position - new Vector3(0f, 0f, 1f);
 		PlayerLoop.Run(3);
 
 		PlayerLoop.PressKey(KeyCode.E);
@@ -567,41 +620,37 @@ public partial class WorldTests
 		Assert.True(devices[0] != null);
 		Assert.Equal(1, FootprintManager.instance.IntelObtainedInLevel);
 		Assert.Equal("CD found (1/2)", PlayerMessage());
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J29_PickUpADossier_GivesTheHackerThreeSocialEngineers()
 	{
-		Field();
-		AssetDossierIObject dossier = Pickup<AssetDossierIObject>(new Vector3(0f, 0.2f, 1f));
-		dossier.localAssetType = LocalAssetType.SocialEngineer;
+		AssetDossierIObject dossier = null;
+		Field(() =>
+		{
+			dossier = Pickup<AssetDossierIObject>(new Vector3(0f, 0.2f, 1f));
+			dossier.localAssetType = LocalAssetType.SocialEngineer;
+		});
 		int before = HackerController.instance.AvailableSocialEngineer;
-		StartObjects();
 		PlayerLoop.Run(3);
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.True(dossier == null);
 		Assert.Equal(before + 3, HackerController.instance.AvailableSocialEngineer);
 		Assert.Equal("Social engineers added to the hacker's assets", PlayerMessage());
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J30_ObjectiveMarker_ShowsOnTheCompassAtItsBearing_HiddenWithTheHUD_LeavesWithIt()
 	{
-		GameObject markerPrefab = Inactive("ObjectiveMarker", typeof(PhotonView), typeof(MarkerHandler));
-		Wire(markerPrefab.GetComponent<MarkerHandler>(), markerPrefab.transform);
-		PlayerLoop.RegisterAsset("ObjectiveMarker", markerPrefab);
-		GameObject compassMarker = Inactive("CompassMarker", typeof(UISprite));
-		PlayerLoop.RegisterAsset("CompassMarker", compassMarker);
-		Field();
-		GameObject go = Hud("Compass", "", typeof(UIPanel), typeof(CompassManager));
-		for (int i = 0; i < 4; i++)
+		GameObject goal = null;
+		Field(() =>
 		{
-			go.GetComponent<CompassManager>().SeparatorSprites.Add(new GameObject("Separator", typeof(UISprite)).GetComponent<UISprite>());
-		}
-		go.SetActive(true);
-		var goal = new GameObject("Goal");
-		goal.transform.position = new Vector3(20f, 0f, -3.5f);
+			goal = new GameObject("Goal");
+			goal.transform.position = new Vector3(20f, 0f, -3.5f);
+		});
 
 		GameObject marker = MissionObjectiveManager.instance.AddObjectiveMarker(goal, MarkerHandler.ObjectiveType.Secondary, "Reach it", "Goal");
 		Transform onCompass = CompassManager.instance.CompassMarkerContainer.transform.GetChild(0);
@@ -609,38 +658,48 @@ public partial class WorldTests
 		PlayerLoop.Run(60);
 		Assert.Equal(90f, onCompass.localPosition.x, 0);
 
+		UIPanel compass = CompassManager.instance.GetComponent<UIPanel>();
 		CheatManager.instance.IsHUDDisabled = true;
 		PlayerLoop.Run(2);
-		Assert.False(go.GetComponent<UIPanel>().enabled);
+		Assert.False(compass.enabled);
 		CheatManager.instance.IsHUDDisabled = false;
 		PlayerLoop.Run(2);
-		Assert.True(go.GetComponent<UIPanel>().enabled);
+		Assert.True(compass.enabled);
 
 		MissionObjectiveManager.instance.RemoveObjectiveMarker(marker);
 		PlayerLoop.Run(2);
 		Assert.Equal(0, CompassManager.instance.CompassMarkerContainer.transform.childCount);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J29_Ammo_LeftLyingWhenNothingNeedsIt_ElseRefillsHerMagazines()
 	{
-		Field();
-		AmmoPickableIObject ammo = Pickup<AmmoPickableIObject>(new Vector3(0f, 0.2f, 1f));
-		StartObjects();
+		UnarmedLoadout();
+		AmmoPickableIObject ammo = null;
+		Field(() =>
+		{
+			ammo = Pickup<AmmoPickableIObject>(new Vector3(0f, 0.2f, 1f));
+			GunLying(new Vector3(-5f, 0f, 8f));
+		});
 		PlayerLoop.Run(3);
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.True(ammo != null);
 		Assert.Equal("You have no weapon to refill.", HudMessage());
 
-		var magazine = new Magazine(AmmunitionType.Ball, WeaponType.SG551, AgentHUDManager.instance.sliderMag01.gameObject);
+		// With a gun she has picked up, and fired all but three rounds of.
+		PickUpGun(new Vector3(-5f, 0f, 8f));
+		Magazine magazine = AgentWeaponController.instance.currentWeapon.currentMagazine;
 		magazine.currentBulletCount = 3;
-		Inventory.instance.SpareMagazines.Add(magazine);
+		katya.transform.position = Vector3.zero;
+		PlayerLoop.Run(3);
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.True(ammo == null);
 		Assert.Equal(magazine.maxBulletCount, magazine.currentBulletCount);
 		Assert.Equal("Ammo picked up", PlayerMessage());
+		NoExceptions();
 	}
 
 	/// <summary>A pair of elevator doors (the car's, or a floor's entrance with its arrows).</summary>
@@ -659,17 +718,20 @@ public partial class WorldTests
 		return doors;
 	}
 
+	// The elevator shaft, away from where Katya starts.
+	static readonly Vector3 Shaft = new Vector3(10f, 0f, 0f);
+
 	ElevatorFloorManager Floor(float y)
 	{
 		GameObject go = Inactive("Floor" + y, typeof(ElevatorFloorManager));
 		ElevatorFloorManager floor = go.GetComponent<ElevatorFloorManager>();
-		go.transform.position = new Vector3(0f, y, 0f);
+		go.transform.position = Shaft + new Vector3(0f, y, 0f);
 		floor.destination = new GameObject("Stop", typeof(MeshRenderer)).transform;
 		floor.destination.SetParent(go.transform, false);
-		floor.destination.position = new Vector3(0f, y, 2f);
-		floor.callPanel = Zoned<ElevatorCallPanel>(new Vector3(3f, y, 0f), 4f);
+		floor.destination.position = Shaft + new Vector3(0f, y, 2f);
+		floor.callPanel = Zoned<ElevatorCallPanel>(Shaft + new Vector3(3f, y, 0f), 4f);
 		floor.callPanel.gameObject.SetActive(true);
-		floor.elevatorEntrance = Doors<ElevatorEntrance>("Entrance" + y, new Vector3(0f, y, 1f));
+		floor.elevatorEntrance = Doors<ElevatorEntrance>("Entrance" + y, Shaft + new Vector3(0f, y, 1f));
 		floor.elevatorEntrance.transform.parent = go.transform;
 		go.SetActive(true);
 		return floor;
@@ -678,28 +740,41 @@ public partial class WorldTests
 	[Fact]
 	public void J28_Elevator_ItsPanelTakesKatyaToTheFloorChosen_CallsWhileMovingAreDropped()
 	{
-		Field();
-		ElevatorFloorManager ground = Floor(0f), top = Floor(5f);
-		GameObject go = Inactive("Elevator", typeof(PhotonView), typeof(ElevatorManager));
-		ElevatorManager elevator = go.GetComponent<ElevatorManager>();
-		ElevatorController car = Doors<ElevatorController>("Car", new Vector3(0f, 0f, 2f));
-		car.playerinside = new GameObject("Inside", typeof(BoxCollider), typeof(IsPlayerInTrigger)).GetComponent<IsPlayerInTrigger>();
-		car.playerinside.transform.SetParent(car.transform, false);
-		car.playerinside.GetComponent<BoxCollider>().isTrigger = true;
-		car.playerinside.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
-		elevator.elevator = car.gameObject;
-		elevator.listOfEntrances = new System.Collections.Generic.List<ElevatorFloorManager> { ground, top };
-		elevator.currentDestination = ground.destination;
-		ElevatorButtonPanel panel = Zoned<ElevatorButtonPanel>(new Vector3(0.5f, 1f, 2.5f), 4f);
-		panel.transform.parent.parent = go.transform;
-		panel.elevatorPanelHUD = new GameObject("HUD");
-		panel.elevatorPanelHUD.transform.parent = panel.transform.parent;
-		ElevatorButton button = panel.elevatorPanelHUD.AddComponent<ElevatorButton>();
-		button.elevatorCallPanel = top.callPanel;
-		button.elevatormanager = elevator;
-		panel.gameObject.SetActive(true);
-		go.SetActive(true);
-		katya.transform.position = new Vector3(0f, 0f, 2f);
+		ElevatorFloorManager ground = null, top = null;
+		ElevatorManager elevator = null;
+		ElevatorController car = null;
+		ElevatorButtonPanel panel = null;
+		ElevatorButton button = null;
+		Field(() =>
+		{
+			ground = Floor(0f);
+			top = Floor(5f);
+			GameObject go = Inactive("Elevator", typeof(PhotonView), typeof(ElevatorManager));
+			elevator = go.GetComponent<ElevatorManager>();
+			car = Doors<ElevatorController>("Car", Shaft + new Vector3(0f, 0f, 2f));
+			// The car's floor, which she stands on as it goes.
+			BoxCollider platform = car.gameObject.AddComponent<BoxCollider>();
+			platform.center = new Vector3(0f, -0.05f, 0f);
+			platform.size = new Vector3(2f, 0.1f, 2f);
+			car.playerinside = new GameObject("Inside", typeof(BoxCollider), typeof(IsPlayerInTrigger)).GetComponent<IsPlayerInTrigger>();
+			car.playerinside.transform.SetParent(car.transform, false);
+			car.playerinside.GetComponent<BoxCollider>().isTrigger = true;
+			car.playerinside.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+			elevator.elevator = car.gameObject;
+			elevator.listOfEntrances = new List<ElevatorFloorManager> { ground, top };
+			elevator.currentDestination = ground.destination;
+			panel = Zoned<ElevatorButtonPanel>(Shaft + new Vector3(0.5f, 1f, 2.5f), 4f);
+			panel.transform.parent.parent = go.transform;
+			panel.elevatorPanelHUD = new GameObject("HUD");
+			panel.elevatorPanelHUD.transform.parent = panel.transform.parent;
+			button = panel.elevatorPanelHUD.AddComponent<ElevatorButton>();
+			button.elevatorCallPanel = top.callPanel;
+			button.elevatormanager = elevator;
+			panel.gameObject.SetActive(true);
+			go.SetActive(true);
+		});
+		// She steps into the car.
+		katya.transform.position = Shaft + new Vector3(0f, 0f, 2f);
 		PlayerLoop.Run(3);
 
 		PlayerLoop.PressKey(KeyCode.E);
@@ -712,9 +787,10 @@ public partial class WorldTests
 		ground.callPanel.TriggerAction();
 		PlayerLoop.Run(160);
 		Assert.Equal(ElevatorManager.State.Stop, elevator.ElevatorState);
-		Assert.Equal(new Vector3(0f, 5f, 2f), car.transform.position);
+		Assert.Equal(Shaft + new Vector3(0f, 5f, 2f), car.transform.position);
 		Assert.Equal(5f, katya.transform.position.y);
 		Assert.Null(katya.transform.parent);
 		Assert.Equal(DoorState.Opened, top.elevatorEntrance.DoorsState);
+		NoExceptions();
 	}
 }

@@ -1,14 +1,42 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>D: the agent in the field: gadgets, world objects, pickups, tags, damage and respawn.</summary>
-public partial class WorldTests : GameTest
+/// <summary>
+/// D: the agent in the field: gadgets, world objects, pickups, tags, damage and respawn. Each test
+/// plays a solo challenge map through the start's loader; the level content of its job (a floor,
+/// a door, a pickup, a guard) is the test's.
+/// </summary>
+public partial class WorldTests : GameTest, IDisposable
 {
+	const string Level = "CM_Corporate";
+
+	readonly StringWriter errors = new StringWriter();
+	readonly TextWriter oldError;
 	GameObject katya;
-	// How often the mission scene was loaded.
+	// How often the level was loaded.
 	int loads;
+
+	public WorldTests()
+	{
+		oldError = Console.Error;
+		Console.SetError(errors);
+	}
+
+	void IDisposable.Dispose()
+	{
+		Console.SetError(oldError);
+		Dispose();
+	}
+
+	/// <summary>The game logs its own diagnostics as errors; exceptions are what must not happen.</summary>
+	void NoExceptions()
+	{
+		string log = errors.ToString();
+		Assert.False(log.Contains("Exception"), log);
+	}
 
 	/// <summary>An inspector value the component keeps private ([SerializeField]).</summary>
 	static void SetField(object target, string field, object value)
@@ -17,89 +45,53 @@ public partial class WorldTests : GameTest
 	}
 
 	/// <summary>
-	/// A scene's wiring of a HUD: each empty inspector reference of the component (and of its
-	/// [Serializable] groups) to an object or an engine or NGUI component gets a child object
-	/// holding what it refers to, wired in turn; the game's own components are given by hand.
+	/// The one T of the scene being built: its objects are not awake yet, so the usual searches do
+	/// not find them.
 	/// </summary>
-	static void Wire(object target, Transform parent, int depth = 2)
+	static T InScene<T>() where T : Component
 	{
-		foreach (FieldInfo field in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		return Resources.FindObjectsOfTypeAll<T>()[0];
+	}
+
+	/// <summary>
+	/// A solo game of the challenge map with Katya in it, the level's content built as it loads: its
+	/// conversations' folder, a floor under her spawn point, the gadgets the level starts her with in
+	/// its hotbar slots (Inventory.Init counts them on a fresh start), and the job's own content. Runs
+	/// until she has landed.
+	/// </summary>
+	GameObject Field(Action content, params GadgetType[] loadout)
+	{
+		return Field(Level, InfoLevel.DialogueName.ChallengeMap, content, loadout);
+	}
+
+	/// <summary>The same in the given level, whose conversations are in the given folder.</summary>
+	GameObject Field(string level, InfoLevel.DialogueName dialogues, Action content, params GadgetType[] loadout)
+	{
+		AIPrefabs();
+		Solo(level, () =>
 		{
-			if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false) || field.IsDefined(typeof(HideInInspector), false))
+			loads++;
+			InScene<InfoLevel>().dialogueFolder = dialogues;
+			Wall(new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f)).name = "Floor";
+			HotbarManager hotbar = InScene<HotbarManager>();
+			HotbarSlot[] slots = { hotbar.slot2Hotbar, hotbar.slot3Hotbar, hotbar.slot4Hotbar, hotbar.slot5Hotbar, hotbar.slot6Hotbar, hotbar.slot7Hotbar };
+			for (int i = 0; i < loadout.Length; i++)
 			{
-				continue;
+				slots[i].GadgetType = loadout[i];
 			}
-			Type type = field.FieldType;
-			object value = field.GetValue(target);
-			if (type == typeof(GameObject) && (GameObject)value == null)
+			if (content != null)
 			{
-				var child = new GameObject(field.Name);
-				child.transform.parent = parent;
-				field.SetValue(target, child);
+				content();
 			}
-			else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (type.Assembly != typeof(GameInfo).Assembly || IsHolder(type)) && (Component)value == null)
-			{
-				var child = new GameObject(field.Name);
-				child.transform.parent = parent;
-				Component component = child.AddComponent(type);
-				field.SetValue(target, component);
-				if (depth > 0)
-				{
-					Wire(component, child.transform, depth - 1);
-				}
-			}
-			else if (value != null && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && depth > 0)
-			{
-				Wire(value, parent, depth - 1);
-			}
-		}
+		});
+		katya = GameInfoHelper.GetMyAvatar();
+		RunUntil(() => katya.GetComponent<CharacterController>().isGrounded, 100);
+		return katya;
 	}
 
-	/// <summary>A game component that only holds references (no messages of its own).</summary>
-	static bool IsHolder(Type type)
+	GameObject Field(params GadgetType[] loadout)
 	{
-		foreach (string message in new[] { "Awake", "Start", "OnEnable", "Update" })
-		{
-			if (type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
-			{
-				return false;
-			}
-		}
-		return true;
-	}
-
-	/// <summary>A game component the HUD holds on a child (or on the given object), wired like the HUD.</summary>
-	static T Part<T>(GameObject host) where T : Component
-	{
-		T part = host.AddComponent<T>();
-		Wire(part, host.transform);
-		return part;
-	}
-
-	/// <summary>The bones of a character's model (the names Joints looks for), at their heights.</summary>
-	static void Rig(Transform character)
-	{
-		string[] bones = { "skin_jt_m_spine01", "skin_jt_m_spine02", "skin_jt_m_spine03", "skin_jt_m_spine04", "skin_jt_m_spine05", "skin_jt_m_spine06",
-			"skin_jt_r_hand01", "skin_jt_l_hand01", "skin_jt_r_shoulder01", "skin_jt_l_shoulder01", "skin_jt_r_secWpn01", "skin_jt_r_foot01", "skin_jt_l_foot01", "skin_jt_r_index02" };
-		float[] heights = { 1f, 1.1f, 1.2f, 1.3f, 1.5f, 1.7f, 1.2f, 1.2f, 1.45f, 1.45f, 1f, 0.1f, 0.1f, 1.2f };
-		for (int i = 0; i < bones.Length; i++)
-		{
-			var bone = new GameObject(bones[i]);
-			bone.transform.parent = character;
-			bone.transform.localPosition = new Vector3(0f, heights[i], 0f);
-		}
-		var torso = new GameObject("Torso");
-		torso.tag = "Torso";
-		torso.transform.parent = character;
-		torso.transform.localPosition = new Vector3(0f, 1.3f, 0f);
-	}
-
-	static HotbarSlot Slot(GameObject hud, int number)
-	{
-		HotbarSlot slot = Part<HotbarSlot>(new GameObject("Slot" + number));
-		slot.transform.parent = hud.transform;
-		slot.HotKeyNumber = number + 2;
-		return slot;
+		return Field(null, loadout);
 	}
 
 	static GameObject Tagged(string name, string tag, params Type[] components)
@@ -109,193 +101,114 @@ public partial class WorldTests : GameTest
 		return go;
 	}
 
-	static GameObject Hud(string name, string tag, params Type[] components)
+	/// <summary>
+	/// The bones of a guard's model, which his joints and hit boxes are found by: the spine up from
+	/// the hip a metre above the ground, arms from the chest, legs from the hip.
+	/// </summary>
+	static void Rig(Transform model)
 	{
-		GameObject go = Inactive(name, components);
-		if (tag != "")
+		Transform hip = Bone(model, "skin_jt_m_spine01", new Vector3(0f, 1f, 0f));
+		Transform stomach = Bone(hip, "skin_jt_m_spine02", new Vector3(0f, 0.1f, 0f));
+		Transform plexus = Bone(stomach, "skin_jt_m_spine03", new Vector3(0f, 0.1f, 0f));
+		Transform chest = Bone(plexus, "skin_jt_m_spine04", new Vector3(0f, 0.1f, 0f));
+		Transform neck = Bone(chest, "skin_jt_m_spine05", new Vector3(0f, 0.2f, 0f));
+		Bone(neck, "skin_jt_m_spine06", new Vector3(0f, 0.2f, 0f));
+		foreach (string side in new[] { "l", "r" })
 		{
-			go.tag = tag;
-		}
-		foreach (Type type in components)
-		{
-			Wire(go.GetComponent(type), go.transform);
-		}
-		return go;
-	}
-
-	/// <summary>A solo mission with Katya in it: the managers the field scripts find, the agent HUD and the avatar.</summary>
-	GameObject Field(params GadgetType[] loadout)
-	{
-		LobbyNetworkLogic.SetSinglePlayerInfo();
-		GameInfo.MCGameView = MCView.Normal;
-		GameInfo.IsLoadingFromKBE = false;
-		MissionFlowManager.LoadingType = SaveManager.GameLoading.NotLoading;
-		PhotonNetwork.offlineMode = true;
-		PhotonNetwork.CreateRoom(null);
-		PlayerLoop.SceneLoader = scene =>
-		{
-			loads++;
-			Mission();
-		};
-		Application.LoadLevel("Mission01_ConstructionSite");
-		PlayerLoop.RunFrame();
-		// The gadgets picked in the loadout fill the hotbar slots.
-		for (int i = 0; i < loadout.Length; i++)
-		{
-			HotbarManager.instance.slotsDictionary[i].GadgetType = loadout[i];
-		}
-		katya.GetComponent<Joints>().ReferenceJoints();
-		MiscUtils.CallInits(katya);
-		// The agent's own init (AgentInit.Init, by its buffered RPC) makes her the one the audio is heard by.
-		katya.SendMessage("InitAgentAuditor");
-		AgentInit.InitializeAgentCameraComponents();
-		PlayerControls.instance.Init();
-		MissionFlowManager.gameHasStarted = true;
-		return katya;
-	}
-
-	void Mission()
-	{
-		// In the order the managers' Awake finds one another.
-		var scene = new System.Collections.Generic.List<GameObject>();
-		GameObject hud = Hud("AgentHUD", "AgentHUDElements", typeof(HotbarManager), typeof(AgentHUDManager), typeof(FuckUpMessagesController));
-		new GameObject("HUDCamera", typeof(Camera)).transform.parent = hud.transform;
-		HotbarManager hotbar = hud.GetComponent<HotbarManager>();
-		hotbar.slot2Hotbar = Slot(hud, 0);
-		hotbar.slot3Hotbar = Slot(hud, 1);
-		hotbar.slot4Hotbar = Slot(hud, 2);
-		hotbar.slot5Hotbar = Slot(hud, 3);
-		hotbar.slot6Hotbar = Slot(hud, 4);
-		hotbar.slot7Hotbar = Slot(hud, 5);
-		var agentHud = hud.GetComponent<AgentHUDManager>();
-		SetField(agentHud, "fuckUpMessages", hud.GetComponent<FuckUpMessagesController>());
-		GameObject fuckUps = new GameObject("FuckUpMessages");
-		fuckUps.transform.parent = hud.transform;
-		hud.GetComponent<FuckUpMessagesController>().fuckUpMessagesView = fuckUps.AddComponent<FuckUpMessagesViewSpy>();
-		foreach (UISlider slider in new[] { agentHud.sliderCurrentLoaded, agentHud.sliderMag01, agentHud.sliderMag02, agentHud.sliderMag03, agentHud.sliderMag04, agentHud.sliderMag05 })
-		{
-			slider.foregroundWidget.gameObject.AddComponent<UISprite>();
-			slider.backgroundWidget.gameObject.AddComponent<UISprite>();
-		}
-		scene.Add(Tagged("SaveManager", "SaveManager", typeof(SaveManager)));
-		scene.Add(Tagged("ItemsInfo", "ItemsInfo", typeof(GadgetsInfo)));
-		scene.Add(Tagged("DecalManager", "DecalManager", typeof(BloodSplatterDecalManager)));
-		scene.Add(Inactive("AudioManager", typeof(AudioManager)));
-		scene.Add(Inactive("SteamStatsAndAchievements", typeof(PhotonView), typeof(SteamManager), typeof(SteamStatsAndAchievements), typeof(GameAchievements)));
-		scene.Add(Inactive("GameOptions", typeof(GameOptions), typeof(SetupDefaultKeys)));
-		scene.Add(LocalizationObject());
-		scene.Add(Inactive("StoryDictionaries", typeof(PhotonView), typeof(GlobalStoryDictionary), typeof(LocalStoryDictionary)));
-		GameObject level = Tagged("InfoLevel", "InfoLevel", typeof(PhotonView), typeof(CC_ChannelMixer), typeof(CC_Levels), typeof(Tonemapping), typeof(InfoLevel), typeof(CheatManager));
-		level.GetComponent<InfoLevel>().ambientSecurityLevel = SecurityLevel.Public;
-		scene.Add(level);
-		scene.Add(Tagged("AIManager", "AIManager", typeof(PhotonView), typeof(AICoordinator), typeof(SecurityZoneManager)));
-		scene.Add(Inactive("ConversationHandler", typeof(PhotonView), typeof(ConversationHandler)));
-		scene.Add(Inactive("GameParametersReader", typeof(GameParametersReader)));
-		scene.Add(Tagged("FootprintManager", "FootprintManager", typeof(PhotonView), typeof(FootprintManager)));
-		GameObject managers = Hud("Managers", "", typeof(PhotonView), typeof(PromptManager), typeof(PlayerMessageManager), typeof(MissionControllerManager));
-		GameObject message = Inactive("PlayerMessage", typeof(UILabel));
-		PlayerLoop.RegisterAsset("PlayerMessage", message);
-		message.SetActive(true);
-		managers.GetComponent<PlayerMessageManager>().simpleMessagePrefab = message;
-		scene.Add(managers);
-		scene.Add(Hud("LevelTransitionPopup", "", typeof(LevelTransitionAgentPopup)));
-		scene.Add(Inactive("LevelTransition", typeof(PhotonView), typeof(LevelTransition)));
-		scene.Add(Hud("MissionDoneScreen", "", typeof(TypeOnScreenHelper), typeof(MissionDoneScreenManager)));
-		GameObject tools = Tagged("HackingTools", "HackingTools");
-		GameObject emailClient = new GameObject("EmailClient");
-		emailClient.transform.parent = tools.transform;
-		Part<EmailClientReferences>(emailClient);
-		emailClient.SetActive(false);
-		scene.Add(tools);
-		scene.Add(Hud("ObjectivesHUD", "", typeof(ObjectiveMessageScreen)));
-		scene.Add(Hud("MissionObjectiveManager", "MissionObjectiveManager", typeof(PhotonView), typeof(MissionObjectiveManager)));
-		GameObject conversationHud = Hud("ConversationHUD", "", typeof(ConversationHUDManager));
-		Part<OptionsWheelController>(conversationHud.GetComponent<ConversationHUDManager>().OptionsWheelGameobj);
-		scene.Add(conversationHud);
-		GameObject pcLogin = Hud("PCLoginHUD", "", typeof(PCLoginHUD));
-		EmailManager email = Part<EmailManager>(new GameObject("Email"));
-		email.transform.parent = pcLogin.transform;
-		email.inbox.AddComponent<UITable>();
-		pcLogin.GetComponent<PCLoginHUD>().emailManager = email;
-		scene.Add(pcLogin);
-		scene.Add(Hud("LockPickingHUD", "", typeof(LockPickingHUD)));
-		GameObject keypadHud = Hud("KeyPadHUD", "", typeof(KeyPadNumHUDHandler));
-		foreach (string digit in new[] { "1", "2", "3", "4" })
-		{
-			GameObject button = Inactive("Key" + digit, typeof(UISprite), typeof(KeyPadButton));
-			button.transform.parent = keypadHud.transform;
-			new GameObject("Label", typeof(UILabel)).transform.parent = button.transform;
-			button.GetComponent<KeyPadButton>().number = digit;
-			button.SetActive(true);
-		}
-		scene.Add(keypadHud);
-		scene.Add(Hud("AgentChat", "", typeof(AgentTextChatManager)));
-		GameObject readable = Hud("ReadablePopUp", "", typeof(ReadableIObjectPopUp));
-		ReadableIObjectPopUp papers = readable.GetComponent<ReadableIObjectPopUp>();
-		foreach (GameObject paper in new[] { papers.PostitGO, papers.DotMatrixGO, papers.LetterGO, papers.NotepadGO, papers.PrintoutGO, papers.BookGO, papers.FolderGO, papers.NewspaperGO })
-		{
-			Part<ReadableIObjectHUDText>(paper);
-		}
-		scene.Add(readable);
-		scene.Add(Hud("NetworkViewLogic", "", typeof(NetworkViewLogic)));
-		scene.Add(Tagged("NetworkViewCamera", "NetworkViewCamera", typeof(Camera)));
-		GameObject console = Tagged("ConsoleWindow", "Console", typeof(PhotonView), typeof(ConsoleWindow));
-		ConsoleWindow consoleWindow = console.GetComponent<ConsoleWindow>();
-		consoleWindow.fileSystem = new TextAsset("<FileSystem><Documents/></FileSystem>");
-		consoleWindow.usernames = consoleWindow.passwords = new[] { "root" };
-		consoleWindow.suspiciousMeter = new Material(Shader.Find("Unlit"));
-		consoleWindow.ConsoleTextLabel = Tagged("ConsoleLabel", "consoleLabel", typeof(UILabel)).GetComponent<UILabel>();
-		consoleWindow.ConsoleTextLabel.transform.parent = new GameObject("ConsoleText", typeof(UITextList)).transform;
-		consoleWindow.ConsoleTextLabel.gameObject.SetActive(true);
-		scene.Add(console);
-		scene.Add(Inactive("NetworkViewLayout", typeof(PhotonView), typeof(NetworkViewLayout)));
-		scene.Add(Tagged("AgentCamera", "AgentCamera", typeof(Camera), typeof(CrossHair), typeof(ZoomController), typeof(DepthOfFieldController), typeof(ForwardXZ), typeof(AgentCameraController), typeof(SpyTagCaster), typeof(CameraEnemyDetection)));
-		scene.Add(Tagged("Hacker", "Hacker", typeof(PhotonView), typeof(UnlockProgressionManager), typeof(HackerController), typeof(HackerTagTool)));
-		scene.Add(Tagged("PlayerControls", "PlayerControls", typeof(PlayerControls)));
-		katya = Tagged("Katya", "Player", typeof(PhotonView), typeof(CharacterController), typeof(Animator), typeof(Joints), typeof(AgentInit), typeof(PlayerSaveLoadData),
-			typeof(AgentLocomotionController), typeof(AgentAnimationController), typeof(PlayerHealth), typeof(Inventory), typeof(GadgetController), typeof(TrajectorySimulation),
-			typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(AgentCoverController), typeof(AgentWeaponController), typeof(TakedownController), typeof(ArrestController), typeof(CharacterDataController));
-		katya.layer = LayerMask.NameToLayer("Player");
-		Rig(katya.transform);
-		hud.SetActive(true);
-		foreach (GameObject go in scene)
-		{
-			go.SetActive(true);
-		}
-		katya.SetActive(true);
-	}
-
-	/// <summary>A guard standing in front of the agent camera, as the AI spawner makes one.</summary>
-	GameObject Guard(Vector3 position)
-	{
-		GameObject guard = Tagged("Guard", "AI", typeof(PhotonView), typeof(BoxCollider), typeof(CharacterController), typeof(Animator), typeof(NavMeshAgent), typeof(Joints), typeof(AIKnowledge), typeof(AIHealth),
-			typeof(AIAnimationController), typeof(AILocomotionController), typeof(WaypointController), typeof(BehaviourController), typeof(MissionCtrlElements), typeof(SpyTagEnemy));
-		guard.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
-		guard.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
-		guard.layer = LayerMask.NameToLayer("AI");
-		guard.transform.position = position;
-		guard.GetComponent<AIKnowledge>().aiType = AIType.Enemy;
-		guard.GetComponent<AIHealth>().bloodParticle = new GameObject("Blood");
-		guard.GetComponent<AIHealth>().bloodParticleNonlethal = new GameObject("BloodNonlethal");
-		Wire(guard.GetComponent<MissionCtrlElements>(), guard.transform);
-		Rig(guard.transform);
-		guard.SetActive(true);
-		guard.GetComponent<Joints>().ReferenceJoints();
-		guard.GetComponent<AIAnimationController>().ReferenceAnimator();
-		MiscUtils.CallInits(guard);
-		return guard;
-	}
-
-	/// <summary>What the level start does for the scene's interactable objects (MissionFlowManager.InitializeInteractableObjects).</summary>
-	static void StartObjects()
-	{
-		foreach (GameObject go in GameObject.FindGameObjectsWithTag("InteractableObject"))
-		{
-			foreach (InteractableObject io in go.GetComponents<InteractableObject>())
+			Transform hand = Bone(Bone(Bone(chest, "skin_jt_" + side + "_shoulder01", new Vector3(0f, 0.15f, 0f)), "skin_jt_" + side + "_elbow01", new Vector3(0f, -0.3f, 0f)), "skin_jt_" + side + "_hand01", new Vector3(0f, -0.3f, 0f));
+			Bone(Bone(Bone(hip, "skin_jt_" + side + "_thigh01", Vector3.zero), "skin_jt_" + side + "_knee_a01", new Vector3(0f, -0.5f, 0f)), "skin_jt_" + side + "_foot01", new Vector3(0f, -0.4f, 0f));
+			if (side == "r")
 			{
-				io.FirstStart();
+				Bone(hand, "skin_jt_r_index02", Vector3.zero);
 			}
 		}
+		Bone(hip, "skin_jt_r_secWpn01", Vector3.zero);
+	}
+
+	static Transform Bone(Transform parent, string name, Vector3 localPosition)
+	{
+		Transform bone = new GameObject(name).transform;
+		bone.SetParent(parent, false);
+		bone.localPosition = localPosition;
+		return bone;
+	}
+
+	/// <summary>
+	/// The level's guard and civilian prefabs: the templates the AI are built on, the mercenary model
+	/// a guard's spawner dresses him in and the civilian's model.
+	/// </summary>
+	static void AIPrefabs()
+	{
+		Template("AI/AITemplateEnemy", typeof(SpyTagEnemy), typeof(AIWeaponController), typeof(AICoverController), typeof(AISensorsEnemy));
+		Template("AI/AITemplateCivilian", typeof(AISensorsCivilian));
+		GameObject mercenary = Inactive("MercenaryFrench", typeof(Animator));
+		Rig(mercenary.transform);
+		foreach (string part in new[] { "beard01", "Skin", "SkinBalaclava", "Balaclava", "Eyebrows", "Cap", "Glasses", "Hair01" })
+		{
+			new GameObject(part, typeof(SkinnedMeshRenderer)).transform.SetParent(mercenary.transform, false);
+		}
+		PlayerLoop.RegisterAsset("AI/Models/MercenaryFrench", mercenary);
+		mercenary.SetActive(true);
+		GameObject civilian = Inactive("Civilian", typeof(Animator));
+		Rig(civilian.transform);
+		PlayerLoop.RegisterAsset("AI/Models/Civilian", civilian);
+		civilian.SetActive(true);
+	}
+
+	/// <summary>The networked AI template: what every guard or civilian carries, and the given parts.</summary>
+	static void Template(string path, params Type[] parts)
+	{
+		GameObject template = Tagged(path.Substring(3), "AI", typeof(PhotonView), typeof(CharacterController), typeof(NavMeshAgent), typeof(Joints), typeof(AIHealth), typeof(AIKnowledge),
+			typeof(AIAnimationController), typeof(AILocomotionController), typeof(BehaviourController), typeof(WaypointController), typeof(PersonalHeatMapController), typeof(BarkController),
+			typeof(AIConversationInfo), typeof(AudioZoneActor), typeof(CharacterDataController), typeof(HeadLookController), typeof(MissionCtrlElements));
+		foreach (Type part in parts)
+		{
+			template.AddComponent(part);
+		}
+		template.layer = LayerMask.NameToLayer("AI");
+		CharacterController body = template.GetComponent<CharacterController>();
+		body.center = new Vector3(0f, 0.9f, 0f);
+		body.height = 1.8f;
+		body.radius = 0.3f;
+		template.GetComponent<AIHealth>().bloodParticle = Resources.Load<GameObject>("Effects/Blood");
+		template.GetComponent<AIHealth>().bloodParticleNonlethal = Resources.Load<GameObject>("Effects/BloodNonlethal");
+		Wire(template.GetComponent<MissionCtrlElements>(), template.transform, 1);
+		// What the hacker's cameras look for.
+		var elements = new GameObject("MissionCtrlElements");
+		elements.transform.SetParent(template.transform, false);
+		new GameObject("CamDetectionRenderer", typeof(MeshRenderer)).transform.SetParent(elements.transform, false);
+		PlayerLoop.RegisterAsset(path, template);
+		template.SetActive(true);
+	}
+
+	/// <summary>A friendly civilian of the level, as his spawner brings him in.</summary>
+	static GameObject Friend(Vector3 position)
+	{
+		GameObject go = Inactive("CivilianSpawner", typeof(AISpawnerCivilian));
+		new GameObject("Gizmo").transform.SetParent(go.transform, false);
+		go.transform.position = position;
+		AISpawnerCivilian spawner = go.GetComponent<AISpawnerCivilian>();
+		spawner.prefab = Resources.Load<GameObject>("AI/Models/Civilian");
+		spawner.civType = AICivilianType.Friendly;
+		go.SetActive(true);
+		GameObject friend = spawner.Spawn();
+		spawner.Init();
+		return friend;
+	}
+
+	/// <summary>A guard of the level, a mercenary, as his spawner brings him in.</summary>
+	static GameObject Guard(Vector3 position)
+	{
+		GameObject go = Inactive("GuardSpawner", typeof(AISpawnerMercenaryFrench));
+		new GameObject("Gizmo").transform.SetParent(go.transform, false);
+		go.transform.position = position;
+		AISpawnerMercenaryFrench spawner = go.GetComponent<AISpawnerMercenaryFrench>();
+		spawner.initialWeapon = WeaponType.RugerMKII;
+		spawner.bindName = "Mercenary";
+		go.SetActive(true);
+		GameObject guard = spawner.Spawn();
+		spawner.Init();
+		return guard;
 	}
 
 	/// <summary>An object with its interaction zone around it (the zone is the object's sibling in a frame).</summary>
@@ -354,27 +267,31 @@ public partial class WorldTests : GameTest
 	}
 
 	/// <summary>
-	/// A mission started with a profile: the start save written and the objectives set up (as the
-	/// level start does), a short done screen, and the loading screen prefab a reload shows.
+	/// The level with its objective manager set, as authored, to restart it when Katya dies.
 	/// </summary>
-	void SavedMission()
+	void RespawningField(Action content = null)
 	{
-		ProfileManager.CreateNewCurrentProfile("Tester");
-		GameObject screen = Hud("LoadingScreen", "LoadingScreen", typeof(LoadingScreenManager));
-		PlayerLoop.RegisterAsset("LoadingScreen/LoadingScreen", screen);
-		screen.SetActive(true);
-		Field();
-		MissionObjectiveManager.instance.respawnIfDead = true;
-		MissionObjectiveManager.instance.InitObjectivesManager();
-		SaveManager.instance.SaveMissionData(true);
-		MissionDoneScreenManager.instance.timeToType = 0.2f;
-		MissionDoneScreenManager.instance.timeOnScreen = 0.2f;
+		Field(() =>
+		{
+			InScene<MissionObjectiveManager>().respawnIfDead = true;
+			if (content != null)
+			{
+				content();
+			}
+		});
+	}
+
+	/// <summary>The point on the ground the given distance ahead, in the line of the agent camera's aim.</summary>
+	static Vector3 InAim(float distance)
+	{
+		Transform aim = GameInfoHelper.GetAgentCamera().transform;
+		return new Vector3(aim.position.x, 0f, aim.position.z + distance);
 	}
 
 	/// <summary>Brings the guard into the agent's aim, sends it away again after the key.</summary>
 	static void MarkInAim(GameObject guard)
 	{
-		guard.transform.position = new Vector3(0f, 0f, 10f);
+		guard.transform.position = InAim(10f);
 		PlayerLoop.Run(2);
 		PlayerLoop.PressKey(KeyCode.F);
 		PlayerLoop.Run(2);
@@ -409,6 +326,7 @@ public partial class WorldTests : GameTest
 		Assert.Null(GadgetController.instance.thrownGadget);
 		PlayerLoop.Run(70);
 		Assert.True(guard.GetComponent<AIHealth>().isStunned);
+		NoExceptions();
 	}
 
 	[Fact]
@@ -436,6 +354,7 @@ public partial class WorldTests : GameTest
 		Assert.Null(GadgetController.instance.thrownGadget);
 		Assert.Null(grenade.transform.parent);
 		Assert.False(grenade.GetComponent<Rigidbody>().isKinematic);
+		NoExceptions();
 	}
 
 	[Fact]
@@ -453,27 +372,27 @@ public partial class WorldTests : GameTest
 		PlayerLoop.Run(2);
 		Assert.Equal(GadgetType.GrenadeFlashbang, GadgetController.instance.CurrentGadget.gadgetType);
 		Assert.Equal("There is no gadget in that slot.", HudMessage());
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J28_PressInteractAtADoor_OpensIt()
 	{
-		Field();
-		DoorManager door = Door();
-		StartObjects();
+		DoorManager door = null;
+		Field(() => door = Door());
 		PlayerLoop.Run(3);
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(60);
 		Assert.Equal(DoorState.Opened, door.doorState);
 		Assert.True(Quaternion.Angle(door.ClosedRotation, door.transform.rotation) > 10f);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J28_LockedDoor_TapDoesNothingHoldPicksTheLockThenItOpens()
 	{
-		Field();
-		DoorManager door = Door(true);
-		StartObjects();
+		DoorManager door = null;
+		Field(() => door = Door(true));
 		PlayerLoop.Run(3);
 		Assert.True(door.Locked);
 
@@ -499,20 +418,23 @@ public partial class WorldTests : GameTest
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(5);
 		Assert.Equal(DoorState.Opened, door.doorState);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J28_KeypadCode_WrongIsRefusedRightUnlocksTheSecurityDoor()
 	{
-		Field();
-		DoorSecurity door = Zoned<DoorSecurity>(new Vector3(0f, 0f, 8f), 2f);
-		door.tag = "Vault";
-		door.gameObject.SetActive(true);
-		SecurityKeyPad keypad = Zoned<SecurityKeyPad>(new Vector3(1f, 1f, 0.5f), 3f);
-		keypad.eventTag = "Vault";
-		keypad.keypadCode = "1234";
-		keypad.gameObject.SetActive(true);
-		StartObjects();
+		DoorSecurity door = null;
+		Field(() =>
+		{
+			door = Zoned<DoorSecurity>(new Vector3(0f, 0f, 8f), 2f);
+			door.tag = "Vault";
+			door.gameObject.SetActive(true);
+			SecurityKeyPad keypad = Zoned<SecurityKeyPad>(new Vector3(1f, 1f, 0.5f), 3f);
+			keypad.eventTag = "Vault";
+			keypad.keypadCode = "1234";
+			keypad.gameObject.SetActive(true);
+		});
 		PlayerLoop.Run(3);
 
 		PlayerLoop.PressKey(KeyCode.E);
@@ -530,15 +452,15 @@ public partial class WorldTests : GameTest
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.Equal(DoorState.Opened, door.doorState);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J29_PickUpAGrenade_PutsItInTheHotbar()
 	{
 		GrenadePrefab(GadgetType.GrenadeFlashbang);
-		Field();
-		FlashbangGrenadePickableIObject grenade = Pickup<FlashbangGrenadePickableIObject>(new Vector3(0f, 0.2f, 1f));
-		StartObjects();
+		FlashbangGrenadePickableIObject grenade = null;
+		Field(() => grenade = Pickup<FlashbangGrenadePickableIObject>(new Vector3(0f, 0.2f, 1f)));
 		PlayerLoop.Run(3);
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
@@ -546,14 +468,14 @@ public partial class WorldTests : GameTest
 		Assert.Equal(1, Inventory.instance.GetAmountGadget(GadgetType.GrenadeFlashbang));
 		Assert.Equal(GadgetType.GrenadeFlashbang, HotbarManager.instance.slot2Hotbar.GadgetType);
 		Assert.Equal(GadgetType.GrenadeFlashbang, GadgetController.instance.CurrentGadget.gadgetType);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J29_HealthKit_TakenOnlyWhenHurt()
 	{
-		Field();
-		HealthPickableIObject kit = Pickup<HealthPickableIObject>(new Vector3(0f, 0.2f, 1f));
-		StartObjects();
+		HealthPickableIObject kit = null;
+		Field(() => kit = Pickup<HealthPickableIObject>(new Vector3(0f, 0.2f, 1f)));
 		PlayerLoop.Run(3);
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
@@ -565,6 +487,7 @@ public partial class WorldTests : GameTest
 		PlayerLoop.Run(3);
 		Assert.True(kit == null);
 		Assert.Equal(100f, katya.GetComponent<PlayerHealth>().health);
+		NoExceptions();
 	}
 
 	[Fact]
@@ -573,9 +496,8 @@ public partial class WorldTests : GameTest
 		GrenadePrefab(GadgetType.GrenadeFlashbang);
 		GrenadePrefab(GadgetType.GrenadeFragmentation);
 		GadgetType frag = GadgetType.GrenadeFragmentation;
-		Field(frag, frag, frag, frag, frag, frag);
-		FlashbangGrenadePickableIObject flashbang = Pickup<FlashbangGrenadePickableIObject>(new Vector3(0f, 0.2f, 1f));
-		StartObjects();
+		FlashbangGrenadePickableIObject flashbang = null;
+		Field(() => flashbang = Pickup<FlashbangGrenadePickableIObject>(new Vector3(0f, 0.2f, 1f)), frag, frag, frag, frag, frag, frag);
 		PlayerLoop.Run(3);
 		Assert.Equal(6, Inventory.instance.GetAmountGadget(frag));
 		PlayerLoop.PressKey(KeyCode.E);
@@ -586,18 +508,20 @@ public partial class WorldTests : GameTest
 		GameObject dropped = GameObject.Find("GrenadeFragmentation(Clone)");
 		Assert.NotNull(dropped);
 		Assert.Equal(new Vector3(0f, 0.2f, 1f), dropped.transform.position);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J30_MarkEnemy_TagsItOnTheMap()
 	{
 		Field();
-		GameObject guard = Guard(new Vector3(0f, 0f, 10f));
+		GameObject guard = Guard(InAim(10f));
 		PlayerLoop.Run(2);
 		PlayerLoop.PressKey(KeyCode.F);
 		PlayerLoop.Run(2);
 		Assert.Contains(guard.GetComponent<AIKnowledge>(), HackerTagTool.instance.TaggedAis);
 		Assert.True(guard.GetComponent<MissionCtrlElements>().missionCtrlTagMarker.activeSelf);
+		NoExceptions();
 	}
 
 	[Fact]
@@ -624,25 +548,30 @@ public partial class WorldTests : GameTest
 		MarkInAim(guards[4]);
 		Assert.DoesNotContain(guards[4].GetComponent<AIKnowledge>(), HackerTagTool.instance.TaggedAis);
 		Assert.Equal(2, HackerTagTool.instance.TaggedAis.Count);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J31_KatyaFallsToHerDeath_LevelReloadsFromTheMissionStart()
 	{
-		SavedMission();
-		Active("DeathFromBelow", typeof(DeathFromBelow));
+		RespawningField();
 		PlayerLoop.Run(2);
 
 		katya.transform.position = new Vector3(0f, -101f, 0f);
 		PlayerLoop.Run(2);
 		Assert.False(katya.GetComponent<PlayerHealth>().IsConscious());
 		Assert.True(MissionDoneScreenManager.instance.screen.activeSelf);
-		PlayerLoop.Run(20);
+		PlayerLoop.Run(150);
 		Assert.Equal("Katya was killed", MissionDoneScreenManager.instance.label.text);
 		Assert.Equal(1, loads);
-		PlayerLoop.Run(180);
-		Assert.Equal(2, loads);
+		RunUntil(() => loads == 2, 400);
 		Assert.Equal(SaveManager.GameLoading.MissionStartData, MissionFlowManager.LoadingType);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		GameObject again = GameInfoHelper.GetMyAvatar();
+		Assert.True(again.GetComponent<PlayerHealth>().IsConscious());
+		Assert.Equal(0f, again.transform.position.x);
+		Assert.Equal(0f, again.transform.position.z);
+		NoExceptions();
 	}
 
 	[Fact]
@@ -650,10 +579,7 @@ public partial class WorldTests : GameTest
 	{
 		Field();
 		PlayerHealth health = katya.GetComponent<PlayerHealth>();
-		health.bloodParticle = new GameObject("Blood");
-		health.bloodParticleNonlethal = new GameObject("BloodNonlethal");
 		Joints joints = katya.GetComponent<Joints>();
-		joints.head.tag = "Head";
 		PlayerLoop.Run(2);
 
 		// Ball rounds of an SG551 (40) on Normal (x0.5) through the covert outfit's armour (x0.75).
@@ -668,23 +594,48 @@ public partial class WorldTests : GameTest
 		Assert.Equal(0f, health.health);
 		Assert.False(health.IsConscious());
 		Assert.True(health.IsRagdoll);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J31_ArrestedAfterACheckpoint_ReloadsFromTheCheckpoint()
 	{
-		SavedMission();
-		SaveManager.instance.SaveMissionData(new Vector3(3f, 0f, 3f), Quaternion.identity);
+		// A story level (a challenge map always restarts from its start): the finale, with its two
+		// ways in, their doors and their transitions, which its script looks up.
+		Field("Mission10_Russia", InfoLevel.DialogueName.Mission10, () =>
+		{
+			foreach (string entrance in new[] { "MainEntrance", "SecretEntrance" })
+			{
+				DoorSecurity door = Zoned<DoorSecurity>(new Vector3(entrance == "MainEntrance" ? -5f : 5f, 0f, 20f), 2f);
+				door.tag = entrance == "MainEntrance" ? "MainEntranceDoor" : "DoorSecretEntrance";
+				door.gameObject.SetActive(true);
+				LevelTransitionIObject transition = Zoned<LevelTransitionIObject>(door.transform.position + new Vector3(0f, 0f, 1f), 2f);
+				transition.tag = "LevelTransition" + entrance;
+				transition.gameObject.AddComponent<LevelSelector>().options = new[] { "Mission10_EchoHotel" };
+				transition.gameObject.SetActive(true);
+			}
+			GameObject checkpoint = Tagged("Checkpoint", "Checkpoint", typeof(BoxCollider), typeof(CheckPoint));
+			checkpoint.transform.position = new Vector3(3f, 0.5f, 3f);
+			checkpoint.GetComponent<BoxCollider>().isTrigger = true;
+			checkpoint.SetActive(true);
+		});
+		katya.transform.position = new Vector3(3f, 0f, 3f);
+		PlayerLoop.Run(3);
+		katya.transform.position = Vector3.zero;
 		GameObject guard = Guard(new Vector3(0f, 0f, 3f));
 		PlayerLoop.Run(2);
 
 		katya.GetComponent<ArrestController>().StartArrest(guard);
 		PlayerLoop.Run(2);
 		Assert.True(MissionDoneScreenManager.instance.screen.activeSelf);
-		PlayerLoop.Run(20);
+		PlayerLoop.Run(150);
 		Assert.Equal("Katya was arrested", MissionDoneScreenManager.instance.label.text);
-		PlayerLoop.Run(180);
-		Assert.Equal(2, loads);
+		RunUntil(() => loads == 2, 400);
 		Assert.Equal(SaveManager.GameLoading.MissionProgressData, MissionFlowManager.LoadingType);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		GameObject again = GameInfoHelper.GetMyAvatar();
+		Assert.Equal(3f, again.transform.position.x, 1);
+		Assert.Equal(3f, again.transform.position.z, 1);
+		NoExceptions();
 	}
 }
