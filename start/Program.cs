@@ -65,7 +65,7 @@ public static partial class Program
 		new[] { "MusicController", "", "PhotonView", "Audio.Music.MusicController" },
 		new[] { "PlayerMessageManager", "", "PhotonView", "PlayerMessageManager" },
 		new[] { "TextChat", "", "PhotonView", "TextChatMessageManager" },
-		new[] { "FootprintManager", "FootprintManager", "FootprintManager" },
+		new[] { "FootprintManager", "FootprintManager", "PhotonView", "FootprintManager" },
 		new[] { "Managers", "", "TrajectorySimulation" },
 		new[] { "HackerManagers", "", "PhotonView", "MissionControllerManager", "CameraEnemyDetection" },
 		new[] { "MissionIntro", "", "PhotonView", "MissionIntro" },
@@ -77,6 +77,7 @@ public static partial class Program
 		new[] { "SpawnManager", "", "PhotonView", "SpawnManager" },
 		new[] { "CoverManager", "CoverManager", "CoverManager" },
 		new[] { "QADebugTool", "", "QADebugTool" },
+		new[] { "ItemsInfo", "ItemsInfo", "GadgetsInfo" },
 	};
 
 	public static int Main(string[] args)

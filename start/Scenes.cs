@@ -118,6 +118,18 @@ public static partial class Program
 		HackerTextChatManager hackerChat = Root(scene, "HackerChat", typeof(HackerTextChatManager)).GetComponent<HackerTextChatManager>();
 		hackerChat.InputControl = Child<UIInput>(hackerChat.gameObject, "Input");
 		hackerChat.EntryLabel = hackerChat.InputControl.label = Child<UILabel>(hackerChat.InputControl.gameObject, "Label");
+		// The keypad's keys, and the sheets a readable object shows.
+		foreach (string key in new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "C", "CE" })
+		{
+			KeyPadButton button = Child<KeyPadButton>(Get<KeyPadNumHUDHandler>(scene).gameObject, "Key" + key, typeof(UISprite));
+			button.number = key;
+			Child<UILabel>(button.gameObject, "Label");
+		}
+		ReadableIObjectPopUp readable = Get<ReadableIObjectPopUp>(scene);
+		foreach (GameObject sheet in new[] { readable.PostitGO, readable.DotMatrixGO, readable.LetterGO, readable.NotepadGO, readable.PrintoutGO, readable.BookGO, readable.FolderGO, readable.NewspaperGO })
+		{
+			Wire(sheet.AddComponent<ReadableIObjectHUDText>(), sheet.transform, 0);
+		}
 		Hud(scene, "Radar", typeof(AgentRadarManager)).GetComponent<AgentRadarManager>().RadarCamera.gameObject.AddComponent<CameraPlayerFollow>();
 		CompassManager compass = Hud(scene, "Compass", typeof(CompassManager)).GetComponent<CompassManager>();
 		compass.gameObject.AddComponent<UIPanel>();
@@ -214,6 +226,7 @@ public static partial class Program
 		node.SetActive(true);
 		layout.buttonNetworView = layout.buttonNetworViewCamera = layout.buttonNetworViewDoor = layout.buttonNetworViewFirewall = layout.buttonNetworViewFirewallLock = node;
 		layout.crackedLine = new Material((Shader)null);
+		layout.GetComponent<AddNetworkAccessPoint>().noConnectionLabel = Child<UILabel>(layout.gameObject, "NoConnection").gameObject;
 		SetZoomBounds bounds = layout.GetComponent<SetZoomBounds>();
 		bounds.zoom = zoom;
 		bounds.zoomBounds = new SetZoomBounds.ZoomBounds(0.15f, 0.35f);
@@ -390,6 +403,8 @@ public static partial class Program
 		dust.SetActive(true);
 		GameObject blood = Prefab("Effects/Blood", "", typeof(ParticleSystem));
 		blood.SetActive(true);
+		GameObject bloodNonlethal = Prefab("Effects/BloodNonlethal", "", typeof(ParticleSystem));
+		bloodNonlethal.SetActive(true);
 		foreach (string outfit in new[] { "CovertOps_Warm", "Headquarters", "LowProfile_Warm", "Party", "CovertOps_Warm_Buzzcut", "LowProfile_Warm_Buzzcut", "Headquarters_Buzzcut", "WenZhi" })
 		{
 			GameObject agent = Prefab("Characters/Player/Variations/Katya_" + outfit, "Player", typeof(PhotonView), typeof(CharacterController), typeof(Animator), typeof(Joints),
@@ -406,7 +421,8 @@ public static partial class Program
 			capsule.radius = 0.4f;
 			agent.GetComponent<GetTacticalMapReferences>().marker = Child<Transform>(agent, "MapMarker").gameObject;
 			agent.GetComponent<FallingController>().particleEffect = dust;
-			agent.GetComponent<PlayerHealth>().bloodParticle = agent.GetComponent<PlayerHealth>().bloodParticleNonlethal = blood;
+			agent.GetComponent<PlayerHealth>().bloodParticle = blood;
+			agent.GetComponent<PlayerHealth>().bloodParticleNonlethal = bloodNonlethal;
 			Transform hip = Child<Transform>(agent, "skin_jt_m_spine01");
 			hip.localPosition = Vector3.up;
 			hip.localRotation = Quaternion.Euler(90f, 0f, 0f);
@@ -425,6 +441,11 @@ public static partial class Program
 			GunAttachments parts = Child<GunAttachments>(weapon.gameObject, ((WeaponType)i).ToString());
 			parts.gunModel = Child<Transform>(parts.gameObject, "Model").gameObject;
 			parts.pickableGun = Child<WeaponPickableIObject>(parts.gameObject, "Pickable", typeof(BoxCollider)).gameObject;
+			// Lying in the level, the gun is picked up in its zone.
+			parts.pickableGun.tag = "InteractableObject";
+			SphereCollider zone = Child<SphereCollider>(parts.pickableGun, "Zone", typeof(InteractableObjectTrigger));
+			zone.isTrigger = true;
+			zone.radius = 3f;
 			weapon.weaponControllers[i] = parts.gameObject;
 		}
 		weapon.gameObject.SetActive(true);
@@ -449,6 +470,13 @@ public static partial class Program
 			typeof(ForwardXZ), typeof(CrossHair), typeof(DepthOfFieldController), typeof(SpyTagCaster));
 		CrossHair crossHair = camera.GetComponent<CrossHair>();
 		crossHair.unarmedCrosshair = crossHair.crosshairTop = crossHair.crosshairBottom = crossHair.crosshairLeft = crossHair.crosshairRight = new Texture2D(4, 4);
+		// The flashbang's blinding, off until a grenade goes off near her, and the effects it drives.
+		GrenadeCameraEffect blinding = camera.AddComponent<GrenadeCameraEffect>();
+		blinding.thresholdCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(2f, 1f));
+		blinding.enabled = false;
+		camera.AddComponent<CC_HueSaturationValue>().enabled = false;
+		camera.AddComponent<CC_DoubleVision>().enabled = false;
+		camera.AddComponent<CC_RGBSplit>().enabled = false;
 		camera.SetActive(true);
 	}
 
