@@ -382,8 +382,9 @@ public class MissionStatsTests : RussiaTest
 		GameObject guard = null;
 		Russia(() =>
 		{
-			guard = new GameObject("Guard", typeof(PhotonView), typeof(AIKnowledge), typeof(AIConversationInfo));
+			guard = new GameObject("Guard", typeof(PhotonView), typeof(AIKnowledge), typeof(AIConversationInfo), typeof(MissionCtrlElements));
 			guard.GetComponent<AIKnowledge>().enabled = false;
+			guard.GetComponent<MissionCtrlElements>().missionCtrlTagMarker = Program.Child<Transform>(guard, "TagMarker").gameObject;
 		});
 		GameObject.FindGameObjectWithTag("AIManager").GetComponent<AICoordinator>().FireAIFullAwarenessEvent(guard);
 		FootprintManager.instance.AiDead(guard, IncapacitationType.ShotDead);
