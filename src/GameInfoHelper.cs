@@ -199,10 +199,9 @@ public static class GameInfoHelper
             GameObject[] agents = GameObject.FindGameObjectsWithTag("Player");
             for (int i = 0; i < agents.Length; i++ )
             {
-                // The MC's agent is the Player that is not owned locally, and it is looked for
-                // only in the multiplayer view; in any other view this falls through to the error
-                // and returns null.
-                if (GameInfo.MCGameView == MCView.MultiPlayerView && !agents[i].GetPhotonView().isMine)
+                // The MC's agent is the Player that is not owned locally; in Alnevan's view this
+                // falls through to the error and returns null.
+                if (GameInfo.MCGameView != MCView.Alnevan3rdPerson && !agents[i].GetPhotonView().isMine)
                 {
                     return agents[i];
                 }

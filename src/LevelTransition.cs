@@ -444,7 +444,6 @@ public class LevelTransition : Photon.MonoBehaviour
 
 		photonView.RPC("MCRestartLevel", PhotonTargets.Others);
 
-        Application.LoadLevel(Application.loadedLevel);
 		levelName = Application.loadedLevelName;
 
         ProdLog.Log("Loading level: " + levelName);

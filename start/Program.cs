@@ -61,7 +61,7 @@ public static partial class Program
 		new[] { "Console", "Console", "PhotonView", "ConsoleWindow", "ConsoleMaximizeInfo" },
 		new[] { "MusicController", "", "PhotonView", "Audio.Music.MusicController" },
 		new[] { "PlayerMessageManager", "", "PhotonView", "PlayerMessageManager" },
-		new[] { "FootprintManager", "FootprintManager", "FootprintManager" },
+		new[] { "FootprintManager", "FootprintManager", "PhotonView", "FootprintManager" },
 		new[] { "Managers", "", "TrajectorySimulation" },
 		new[] { "HackerManagers", "", "PhotonView", "NetworkViewLogic", "MissionControllerManager", "CameraEnemyDetection" },
 		new[] { "MissionIntro", "", "PhotonView", "MissionIntro" },
@@ -69,6 +69,7 @@ public static partial class Program
 		new[] { "SecurityZoneManager", "", "SecurityZoneManager" },
 		new[] { "NetworkViewSaveData", "", "NetworkViewSaveData" },
 		new[] { "AgentSpawner", "", "PhotonView", "AgentSpawner" },
+		new[] { "HackerTagTool", "", "PhotonView", "HackerTagTool" },
 	};
 
 	public static int Main(string[] args)

@@ -70,8 +70,22 @@ public static partial class Program
 		selection.outfitUI = Child<OutfitUI>(selection.LoadoutSelectionPanel.gameObject, "Outfit");
 		selection.missioninfoCarrier = Resources.Load<GameObject>("Prefabs/MissionInfoCarrier").GetComponent<MissionInfoCarrier>();
 		HackerContent(scene);
+		// The level's dialogue folder, as its InfoLevel is authored: its mission's, or the challenge
+		// maps' (an HQ's script chooses its own).
+		string level = Application.loadedLevelName;
+		InfoLevel.DialogueName folder;
+		if (level.StartsWith("CM_"))
+		{
+			Get<InfoLevel>(scene).dialogueFolder = InfoLevel.DialogueName.ChallengeMap;
+		}
+		else if (level.StartsWith("Mission") && Enum.TryParse(level.Substring(0, 9), out folder))
+		{
+			Get<InfoLevel>(scene).dialogueFolder = folder;
+		}
 		GameObject hud = Hud(scene, "AgentHUD", typeof(HotbarManager), typeof(AgentHUDManager));
 		hud.tag = "AgentHUDElements";
+		FuckUpMessagesController failMessages = hud.GetComponent<AgentHUDManager>().FuckUpMessages;
+		failMessages.fuckUpMessagesView = failMessages.gameObject.AddComponent<FuckUpMessagesViewSpy>();
 		Child<Camera>(hud, "HUDCamera");
 		foreach (Type type in new[] { typeof(PromptManager), typeof(LockPickingHUD), typeof(KeyPadNumHUDHandler),
 			typeof(LevelTransitionAgentPopup), typeof(ReadableIObjectPopUp), typeof(AgentTextChatManager) })
@@ -80,6 +94,7 @@ public static partial class Program
 		}
 		Hud(scene, "Radar", typeof(AgentRadarManager)).GetComponent<AgentRadarManager>().RadarCamera.gameObject.AddComponent<CameraPlayerFollow>();
 		CompassManager compass = Hud(scene, "Compass", typeof(CompassManager)).GetComponent<CompassManager>();
+		compass.gameObject.AddComponent<UIPanel>();
 		for (int i = 0; i < 4; i++)
 		{
 			compass.SeparatorSprites.Add(Child<UISprite>(compass.gameObject, "Separator" + i));
@@ -102,7 +117,32 @@ public static partial class Program
 		messages.simpleMessagePrefab = Resources.Load<GameObject>("UI/SimpleMessage");
 		GameObject evaluation = Root(scene, "EvaluationHUD", typeof(PhotonView), typeof(MissionEvaluationManager));
 		Get<MissionObjectiveManager>(scene).missionEvaluationHUD = evaluation;
+		// The evaluation's two pages, hidden until it shows them: the results, with a row for each
+		// objective from its row prefab, and the footprint.
+		MissionEvaluationManager evaluationManager = evaluation.GetComponent<MissionEvaluationManager>();
+		evaluationManager.missionEvaluationResults = Child<MissionEvaluationResults>(evaluation, "Results");
+		evaluationManager.missionEvaluationResults.objectiveRow = Resources.Load<GameObject>("UI/EvaluationRow").GetComponent<EvaluationObjectiveRow>();
+		Wire(evaluationManager.missionEvaluationResults, evaluationManager.missionEvaluationResults.transform, 1);
+		evaluationManager.missionEvaluationFootprints = Child<MissionEvaluationFootprints>(evaluation, "Footprints");
+		Wire(evaluationManager.missionEvaluationFootprints, evaluationManager.missionEvaluationFootprints.transform, 1);
+		evaluationManager.missionEvaluationResults.gameObject.SetActive(false);
+		evaluationManager.missionEvaluationFootprints.gameObject.SetActive(false);
+		// The leave-the-area popup's buttons.
+		LevelTransitionAgentPopup leave = Get<LevelTransitionAgentPopup>(scene);
+		leave.buttonAccept.AddComponent<LevelTransitionPopUpBtn>().functionality = LevelTransitionPopUpBtn.ButtonFunctionality.Accept;
+		leave.buttonCancel.AddComponent<LevelTransitionPopUpBtn>().functionality = LevelTransitionPopUpBtn.ButtonFunctionality.Cancel;
 		Get<MissionInit>(scene).agentCameraPrefab = Resources.Load<GameObject>("Prefabs/AgentCamera");
+		// The pause menu, hidden until Esc: its buttons call the menu's handlers.
+		PauseMenuManager pause = Child<PauseMenuManager>(Get<PlayerControls>(scene).gameObject, "PauseMenu");
+		pause.gameObject.SetActive(false);
+		Get<PlayerControls>(scene).playerPauseMenu = pause.gameObject;
+		Button(pause.gameObject, "Resume", pause.ResumeButtonClick);
+		pause.loadFromCheckpointButton = Button(pause.gameObject, "LoadFromCheckpoint", pause.LoadFromCheckpointClick).GetComponent<UIButton>();
+		pause.loadFromStartButton = Button(pause.gameObject, "LoadFromStart", pause.LoadFromStartClick).GetComponent<UIButton>();
+		pause.abortButton = Button(pause.gameObject, "Abort", pause.AbortClicked).GetComponent<UIButton>();
+		pause.inviteButton = Button(pause.gameObject, "Invite", pause.InviteClicked).GetComponent<UIButton>();
+		Button(pause.gameObject, "MainMenu", pause.MainMenuButtonClick);
+		Button(pause.gameObject, "Quit", pause.QuitButtonClick);
 	}
 
 	// The hacker's side: the network map with its camera, zoom and icons, the windows he maximizes,
@@ -246,7 +286,8 @@ public static partial class Program
 			GameObject agent = Prefab("Characters/Player/Variations/Katya_" + outfit, "Player", typeof(PhotonView), typeof(CharacterController), typeof(Animator), typeof(Joints),
 				typeof(AgentInit), typeof(PlayerHealth), typeof(ArrestController), typeof(AgentPromptController), typeof(AgentAnimationController),
 				typeof(AgentLocomotionController), typeof(AgentCoverController), typeof(AgentWeaponController), typeof(Inventory), typeof(ClimbController),
-				typeof(TakedownController), typeof(GadgetController), typeof(FallingController), typeof(GetTacticalMapReferences), typeof(PlayerSaveLoadData), typeof(NavMeshAgent), typeof(NavMeshObstacle));
+				typeof(TakedownController), typeof(GadgetController), typeof(FallingController), typeof(GetTacticalMapReferences), typeof(PlayerSaveLoadData), typeof(NavMeshAgent), typeof(NavMeshObstacle),
+				typeof(HeadLookController), typeof(ConversationHeadtracking));
 			agent.layer = LayerMask.NameToLayer("Player");
 			agent.GetComponent<NavMeshAgent>().enabled = false;
 			CharacterController capsule = agent.GetComponent<CharacterController>();
@@ -281,6 +322,14 @@ public static partial class Program
 		Wire(row, row.transform, 0);
 		row.gameObject.SetActive(true);
 		Prefab("Prefabs/MissionInfoCarrier", "MissionInfoCarrier", typeof(MissionInfoCarrier)).SetActive(true);
+		EvaluationObjectiveRow evaluationRow = Prefab("UI/EvaluationRow", "", typeof(EvaluationObjectiveRow)).GetComponent<EvaluationObjectiveRow>();
+		Wire(evaluationRow, evaluationRow.transform, 0);
+		evaluationRow.gameObject.SetActive(true);
+		// An objective's marker in the world, and its icon on the compass.
+		MarkerHandler marker = Prefab("ObjectiveMarker", "", typeof(PhotonView), typeof(MarkerHandler)).GetComponent<MarkerHandler>();
+		Wire(marker, marker.transform, 0);
+		marker.gameObject.SetActive(true);
+		Prefab("CompassMarker", "", typeof(UISprite)).SetActive(true);
 		// The agent's camera, its crosshair's textures blank.
 		GameObject camera = Prefab("Prefabs/AgentCamera", "AgentCamera", typeof(Camera), typeof(OptionsCamera), typeof(AgentCameraController), typeof(ZoomController),
 			typeof(ForwardXZ), typeof(CrossHair), typeof(DepthOfFieldController), typeof(SpyTagCaster));

@@ -3,61 +3,37 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>I: saving and loading mission state, and the story dictionaries across missions.</summary>
-public class SaveTests : GameTest, System.IDisposable
+public class SaveTests : LevelTest
 {
-	void System.IDisposable.Dispose()
-	{
-		MissionFlowManager.gameHasStarted = false;
-		MissionFlowManager.LoadingType = SaveManager.GameLoading.NotLoading;
-		Dispose();
-	}
+	static readonly Vector3 firstPoint = new Vector3(0f, 1f, 10f);
+	CheckPoint first;
+	CheckPoint second;
 
 	/// <summary>
-	/// The save side of a running mission: its managers, the story dictionaries and the agent.
+	/// A solo game of the last story level, with two checkpoints on the agent's way, the second
+	/// turning the first off.
 	/// </summary>
-	static GameObject Mission(SaveManager.GameLoading loading = SaveManager.GameLoading.NotLoading)
+	void Russia()
 	{
-		GameInfo.gameMode = GameMode.Single;
-		GameInfo.gameRole = GameRole.Agent;
-		GameInfo.isServer = true;
-		GameInfo.isClient = false;
-		MissionFlowManager.gameHasStarted = true;
-		MissionFlowManager.LoadingType = loading;
-		PhotonNetwork.offlineMode = true;
-		PhotonNetwork.CreateRoom(null);
-
-		Active("InfoLevel", typeof(InfoLevel)).GetComponent<InfoLevel>().enabled = false;
-		LocalizationObject().SetActive(true);
-		Active("PlayerMessageManager", typeof(PlayerMessageManager));
-		Active("SaveManager", typeof(PhotonView), typeof(SaveManager));
-		Active("StoryDictionaries", typeof(PhotonView), typeof(LocalStoryDictionary), typeof(GlobalStoryDictionary));
-		Active("CheckPoints", typeof(CheckPointManager));
-
-		Active("AgentCamera").tag = "AgentCamera";
-		GameObject agent = Inactive("Agent", typeof(PhotonView), typeof(CharacterController), typeof(AgentInit), typeof(PlayerHealth), typeof(AgentLocomotionController), typeof(PlayerSaveLoadData));
-		agent.tag = "Player";
-		// Its input and animation scripts stay still: they run only for the view's owner.
-		agent.GetComponent<PhotonView>().ownerId = 99;
-		agent.SetActive(true);
-		return agent;
-	}
-
-	/// <summary>The player's new profile, made as J2 makes it.</summary>
-	static void NewProfile()
-	{
-		ProfileManager.CreateNewCurrentProfile("Tester");
-		SaveManager.SaveNewProfileData();
+		Solo("Mission10_Russia", () =>
+		{
+			RussiaExterior();
+			first = Checkpoint(firstPoint);
+			second = Checkpoint(new Vector3(0f, 1f, 20f), first);
+		});
+		// The start's save, a frame after the start.
+		PlayerLoop.Run(2);
 	}
 
 	static CheckPoint Checkpoint(Vector3 position, params CheckPoint[] previous)
 	{
-		GameObject go = Inactive("Checkpoint", typeof(BoxCollider), typeof(CheckPoint));
+		var go = new GameObject("Checkpoint", typeof(BoxCollider), typeof(CheckPoint));
 		go.tag = "Checkpoint";
 		go.transform.position = position;
 		go.GetComponent<BoxCollider>().isTrigger = true;
-		go.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+		go.GetComponent<BoxCollider>().size = new Vector3(2f, 4f, 2f);
 		go.GetComponent<CheckPoint>().previousCheckPoints = previous;
-		go.SetActive(true);
+		Saved(go.GetComponent<CheckPoint>());
 		return go.GetComponent<CheckPoint>();
 	}
 
@@ -66,120 +42,148 @@ public class SaveTests : GameTest, System.IDisposable
 		return GamePaths.GetSaveFilepath(ProfileManager.CurrentProfile.Number, type);
 	}
 
+	/// <summary>The pause menu (Esc), one of its buttons, and yes on the popup that asks.</summary>
+	static void PauseMenu(string button)
+	{
+		PlayerLoop.PressKey(KeyCode.Escape);
+		PlayerLoop.Run(2);
+		PlayerControls.instance.playerPauseMenu.transform.Find(button).SendMessage("OnClick");
+		PlayerLoop.Run(1);
+		GameObject.FindGameObjectWithTag("PopupWindow").GetComponent<PopupController>().buttonOK_Cancel.GetComponent<PopupButtons>().OK_Button.SendMessage("OnClick");
+	}
+
 	[Fact]
 	public void J55_AgentReachesCheckpoint_MissionProgressIsSavedThere()
 	{
-		NewProfile();
-		GameObject agent = Mission();
-		CheckPoint first = Checkpoint(new Vector3(0f, 0f, 10f));
-		CheckPoint second = Checkpoint(new Vector3(0f, 0f, 20f), first);
-		SaveManager.instance.SaveMissionStartData();
-		PlayerLoop.Run(2);
+		Russia();
 		Assert.True(File.Exists(SavePath(GamePaths.SaveType.MissionStart)));
 		Assert.False(File.Exists(SavePath(GamePaths.SaveType.MissionProgress)));
 
-		agent.transform.position = new Vector3(0.5f, 0f, 20f);
-		PlayerLoop.Run(2);
-
+		WalkTo(new Vector3(0.5f, 0f, 20f));
 		MissionSaveData start;
 		MissionSaveData progress;
 		Assert.True(SaveManager.TryLoadMissionStartData(ProfileManager.CurrentProfile.Number, out start));
 		Assert.True(SaveManager.TryLoadMissionProgressData(ProfileManager.CurrentProfile.Number, out progress));
 		Assert.Equal(SaveSerialization.EncodeVec3(second.transform.position), progress.playerPos);
 		Assert.Equal(start.missionSession, progress.missionSession);
+		Assert.Equal("Mission10_Russia", progress.gameLevel);
 		Assert.Same(second, CheckPointManager.instance.latestCheckPoint);
 		Assert.False(first.gameObject.activeSelf);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J55_Checkpoint_SavesOnlyForTheAgentAndOnlyOnce()
 	{
-		NewProfile();
-		GameObject agent = Mission();
-		CheckPoint checkpoint = Checkpoint(new Vector3(0f, 0f, 10f));
-		SaveManager.instance.SaveMissionStartData();
-		PlayerLoop.Run(2);
+		Russia();
 		string progress = SavePath(GamePaths.SaveType.MissionProgress);
 
-		GameInfo.gameRole = GameRole.MC;
-		agent.transform.position = checkpoint.transform.position;
-		PlayerLoop.Run(2);
+		// The player switches to the hacker; the agent's body passes the checkpoint.
+		PlayerLoop.PressKey(KeyCode.H);
+		PlayerLoop.Run(40);
+		Assert.Equal(GameRole.MC, GameInfo.gameRole);
+		WalkTo(first.transform.position);
 		Assert.False(File.Exists(progress));
-		agent.transform.position = Vector3.zero;
-		PlayerLoop.Run(2);
+		WalkTo(Vector3.zero);
 
-		GameInfo.gameRole = GameRole.Agent;
-		agent.transform.position = checkpoint.transform.position;
-		PlayerLoop.Run(2);
+		PlayerLoop.PressKey(KeyCode.H);
+		PlayerLoop.Run(40);
+		Assert.Equal(GameRole.Agent, GameInfo.gameRole);
+		WalkTo(first.transform.position);
 		Assert.True(File.Exists(progress));
 		File.Delete(progress);
-		agent.transform.position = Vector3.zero;
-		PlayerLoop.Run(2);
-		agent.transform.position = checkpoint.transform.position;
-		PlayerLoop.Run(2);
+		WalkTo(Vector3.zero);
+		WalkTo(first.transform.position);
 		Assert.False(File.Exists(progress));
+		NoExceptions();
 	}
 
 	[Fact]
-	public void J55_RestartFromCheckpoint_AgentIsBackThereWithTheMissionStory()
+	public void J55_LoadFromCheckpoint_AgentIsBackThereWithTheMissionStory()
 	{
-		NewProfile();
-		GameObject agent = Mission();
-		Checkpoint(new Vector3(0f, 0f, 10f));
-		SaveManager.instance.SaveMissionStartData();
-		PlayerLoop.Run(2);
-		LocalStoryDictionary.instance.SetVariable("Dead_WenZhi", true);
+		Russia();
 		LocalStoryDictionary.instance.SetVariable("MissionKills", 2);
-		agent.transform.position = new Vector3(0.5f, 0f, 10f);
-		PlayerLoop.Run(2);
+		WalkTo(new Vector3(0.5f, 0f, 10f));
+		LocalStoryDictionary.instance.SetVariable("MissionKills", 3);
+		WalkTo(new Vector3(0f, 0f, 30f));
 
-		PlayerLoop.Reset();
-		agent = Mission(SaveManager.GameLoading.MissionProgressData);
-		SaveManager.instance.LoadPlayer();
-		SaveManager.instance.LoadLocalDictionary();
-		Assert.Equal(new Vector3(0f, 0f, 10f), agent.transform.position);
-		Assert.True(LocalStoryDictionary.instance.GetBool("Dead_WenZhi"));
+		PauseMenu("LoadFromCheckpoint");
+		Assert.False(MissionFlowManager.gameHasStarted);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		Assert.True(MissionFlowManager.gameHasStarted);
+		Assert.Equal("Mission10_Russia", Application.loadedLevelName);
+		Assert.Equal(new Vector2(firstPoint.x, firstPoint.z), new Vector2(Agent.transform.position.x, Agent.transform.position.z));
 		Assert.Equal(2, LocalStoryDictionary.instance.GetInt("MissionKills"));
+		Assert.True(LoadingScreenManager.instance == null);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J55_LoadFromStart_RunsTheLevelAgainFromItsStart()
+	{
+		Russia();
+		LocalStoryDictionary.instance.SetVariable("MissionKills", 2);
+		WalkTo(new Vector3(0.5f, 0f, 10f));
+		Assert.True(File.Exists(SavePath(GamePaths.SaveType.MissionProgress)));
+
+		PauseMenu("LoadFromStart");
+		Assert.False(File.Exists(SavePath(GamePaths.SaveType.MissionProgress)));
+		Assert.False(MissionFlowManager.gameHasStarted);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		Assert.True(MissionFlowManager.gameHasStarted);
+		Assert.True(LoadingScreenManager.instance == null);
+		Assert.Equal("Mission10_Russia", Application.loadedLevelName);
+		Assert.NotEqual(firstPoint, Agent.transform.position);
+		Assert.Equal(0, LocalStoryDictionary.instance.GetInt("MissionKills"));
+		Assert.Equal(Objective.Status.Active, MissionObjectiveManager.instance.GetObjectiveByID("InfiltrateEchoHotel").status);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J55_MissionStartedAgain_OlderCheckpointIsNotLoaded()
 	{
-		NewProfile();
-		GameObject agent = Mission();
-		Checkpoint(new Vector3(0f, 0f, 10f));
-		SaveManager.instance.SaveMissionStartData();
-		PlayerLoop.Run(2);
-		agent.transform.position = new Vector3(0f, 0f, 10f);
-		PlayerLoop.Run(2);
+		Russia();
+		WalkTo(new Vector3(0f, 0f, 10f));
 		MissionSaveData data;
 		Assert.True(SaveManager.instance.TryGetProgressOtherwiseStartData(ProfileManager.CurrentProfile.Number, out data));
-		Assert.Equal(SaveSerialization.EncodeVec3(new Vector3(0f, 0f, 10f)), data.playerPos);
+		Assert.Equal(SaveSerialization.EncodeVec3(first.transform.position), data.playerPos);
 
-		SaveManager.instance.SaveMissionStartData();
+		// The mission is started anew: a new start save, the checkpoint's save left over.
+		LevelTransition.instance.SelectNewLevel("Mission10_Russia");
+		LevelTransition.instance.LoadSelectedLevel();
 		PlayerLoop.Run(2);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		PlayerLoop.Run(2);
+		Assert.True(File.Exists(SavePath(GamePaths.SaveType.MissionProgress)));
 		Assert.False(SaveManager.instance.TryGetProgressOtherwiseStartData(ProfileManager.CurrentProfile.Number, out data));
 		Assert.Equal(SaveManager.instance.missionStartSaveData.missionSession, data.missionSession);
+
+		PauseMenu("LoadFromCheckpoint");
+		PlayerLoop.Run(2);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		Assert.NotEqual(firstPoint, Agent.transform.position);
+		NoExceptions();
 	}
 
 	[Fact]
 	public void J56_GlobalStoryVariables_ComeBackFromTheProfileInTheNextMission()
 	{
-		NewProfile();
-		Mission();
+		Solo("CM_Loft", Floor);
 		GlobalStoryDictionary.instance.SetVariable("Mission05_Done", true);
 		GlobalStoryDictionary.instance.SetVariable("PlayerKills", 3);
 		GlobalStoryDictionary.instance.SetVariable("Ending", "Loyal");
 		SaveManager.instance.SaveProfileData();
 
-		PlayerLoop.Reset();
-		Mission();
-		Assert.False(GlobalStoryDictionary.instance.HasKey("Mission05_Done"));
-		SaveManager.instance.LoadGlobalDictionary();
+		LevelTransition.instance.SelectNewLevel("CM_Corporate");
+		LevelTransition.instance.LoadSelectedLevel();
+		PlayerLoop.Run(2);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		Assert.Equal("CM_Corporate", Application.loadedLevelName);
 		Assert.True(GlobalStoryDictionary.instance.GetBool("Mission05_Done"));
 		Assert.Equal(3, GlobalStoryDictionary.instance.GetInt("PlayerKills"));
 		Assert.Equal("Loyal", GlobalStoryDictionary.instance.GetString("Ending"));
 		Assert.True(LevelTransition.HasCompletedLevel(GameLevels.Mission05_CeruleanOffices));
 		Assert.False(LevelTransition.HasCompletedLevel(GameLevels.Mission07_Paris));
+		NoExceptions();
 	}
 }
