@@ -93,6 +93,18 @@ public static partial class Program
 		selection.outfitUI = Child<OutfitUI>(selection.LoadoutSelectionPanel.gameObject, "Outfit");
 		selection.missioninfoCarrier = Resources.Load<GameObject>("Prefabs/MissionInfoCarrier").GetComponent<MissionInfoCarrier>();
 		HackerContent(scene);
+		// The level's dialogue folder, as its InfoLevel is authored: its mission's, or the challenge
+		// maps' (an HQ's script chooses its own).
+		string level = Application.loadedLevelName;
+		InfoLevel.DialogueName folder;
+		if (level.StartsWith("CM_"))
+		{
+			Get<InfoLevel>(scene).dialogueFolder = InfoLevel.DialogueName.ChallengeMap;
+		}
+		else if (level.StartsWith("Mission") && Enum.TryParse(level.Substring(0, 9), out folder))
+		{
+			Get<InfoLevel>(scene).dialogueFolder = folder;
+		}
 		GameObject hud = Hud(scene, "AgentHUD", typeof(HotbarManager), typeof(AgentHUDManager));
 		hud.tag = "AgentHUDElements";
 		Child<Camera>(hud, "HUDCamera");
@@ -187,17 +199,35 @@ public static partial class Program
 		messages.simpleMessagePrefab = Resources.Load<GameObject>("UI/SimpleMessage");
 		GameObject evaluation = Root(scene, "EvaluationHUD", typeof(PhotonView), typeof(MissionEvaluationManager));
 		Get<MissionObjectiveManager>(scene).missionEvaluationHUD = evaluation;
+		// The evaluation's two pages, hidden until it shows them: the results, with a row for each
+		// objective from its row prefab, and the footprint.
+		MissionEvaluationManager evaluationManager = evaluation.GetComponent<MissionEvaluationManager>();
+		evaluationManager.missionEvaluationResults = Child<MissionEvaluationResults>(evaluation, "Results");
+		evaluationManager.missionEvaluationResults.objectiveRow = Resources.Load<GameObject>("UI/EvaluationRow").GetComponent<EvaluationObjectiveRow>();
+		Wire(evaluationManager.missionEvaluationResults, evaluationManager.missionEvaluationResults.transform, 1);
+		evaluationManager.missionEvaluationFootprints = Child<MissionEvaluationFootprints>(evaluation, "Footprints");
+		Wire(evaluationManager.missionEvaluationFootprints, evaluationManager.missionEvaluationFootprints.transform, 1);
+		evaluationManager.missionEvaluationResults.gameObject.SetActive(false);
+		evaluationManager.missionEvaluationFootprints.gameObject.SetActive(false);
 		Get<MissionInit>(scene).agentCameraPrefab = Resources.Load<GameObject>("Prefabs/AgentCamera");
 		// The level's area, as authored: public (no level leaves it at NoSecurity, which gives the
 		// agent no clearance to take).
 		Get<InfoLevel>(scene).ambientSecurityLevel = SecurityLevel.Public;
-		// The pause menu, hidden, with its buttons and the panel the options menu replaces.
+		// The pause menu, hidden until Esc: its buttons call the menu's handlers; the panel the
+		// options menu replaces.
 		PlayerControls controls = Get<PlayerControls>(scene);
 		PauseMenuManager pause = Child<PauseMenuManager>(controls.gameObject, "PauseMenu");
 		pause.gameObject.SetActive(false);
+		controls.playerPauseMenu = pause.gameObject;
+		Button(pause.gameObject, "Resume", pause.ResumeButtonClick);
+		pause.loadFromCheckpointButton = Button(pause.gameObject, "LoadFromCheckpoint", pause.LoadFromCheckpointClick).GetComponent<UIButton>();
+		pause.loadFromStartButton = Button(pause.gameObject, "LoadFromStart", pause.LoadFromStartClick).GetComponent<UIButton>();
+		pause.abortButton = Button(pause.gameObject, "Abort", pause.AbortClicked).GetComponent<UIButton>();
+		pause.inviteButton = Button(pause.gameObject, "Invite", pause.InviteClicked).GetComponent<UIButton>();
+		Button(pause.gameObject, "MainMenu", pause.MainMenuButtonClick);
+		Button(pause.gameObject, "Quit", pause.QuitButtonClick);
 		Wire(pause, pause.transform, 0);
 		Child<Transform>(Child<Transform>(pause.gameObject, "Camera").gameObject, "PausemenuHUD");
-		controls.playerPauseMenu = pause.gameObject;
 	}
 
 	// The hacker's side: the network map with its camera, zoom and icons, the windows he maximizes,
@@ -465,6 +495,9 @@ public static partial class Program
 		marker.gameObject.SetActive(true);
 		Prefab("CompassMarker", "", typeof(UISprite)).SetActive(true);
 		Prefab("Prefabs/MissionInfoCarrier", "MissionInfoCarrier", typeof(MissionInfoCarrier)).SetActive(true);
+		EvaluationObjectiveRow evaluationRow = Prefab("UI/EvaluationRow", "", typeof(EvaluationObjectiveRow)).GetComponent<EvaluationObjectiveRow>();
+		Wire(evaluationRow, evaluationRow.transform, 0);
+		evaluationRow.gameObject.SetActive(true);
 		// The agent's camera, its crosshair's textures blank.
 		GameObject camera = Prefab("Prefabs/AgentCamera", "AgentCamera", typeof(Camera), typeof(OptionsCamera), typeof(AgentCameraController), typeof(ZoomController),
 			typeof(ForwardXZ), typeof(CrossHair), typeof(DepthOfFieldController), typeof(SpyTagCaster));
