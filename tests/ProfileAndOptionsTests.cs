@@ -35,12 +35,6 @@ public class ProfileAndOptionsTests : RussiaTest
 		get { return Path.Combine(folder, "local", "Clandestine", "Saves"); }
 	}
 
-	// A new run of the game: no profile chosen yet in memory.
-	static void FreshStart()
-	{
-		typeof(ProfileManager).GetField("currentProfile", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	}
-
 	// Profiles a former run left behind, each with its Profile.sav.
 	static void ProfilesOnDisk(params string[] names)
 	{
@@ -49,7 +43,7 @@ public class ProfileAndOptionsTests : RussiaTest
 			ProfileManager.CreateNewCurrentProfile(name);
 			SaveManager.SaveNewProfileData();
 		}
-		FreshStart();
+		NewRun();
 	}
 
 	static DropdownList Dropdown(GameObject parent, string name)
@@ -216,8 +210,7 @@ public class ProfileAndOptionsTests : RussiaTest
 		Assert.False(newProfile.gameObject.activeSelf);
 
 		// The last played profile is gone: the one with the lowest number is taken.
-		PlayerLoop.Reset();
-		FreshStart();
+		NewRun();
 		Directory.Delete(Path.Combine(SaveFolder, "Profile1"), true);
 		Lobby();
 		Assert.Equal("Katya", ProfileManager.CurrentProfile.Name);

@@ -708,7 +708,7 @@ public partial class WorldTests
 		GameObject go = Inactive(name, typeof(PhotonView), typeof(T));
 		go.transform.position = position;
 		T doors = go.GetComponent<T>();
-		Wire(doors, go.transform, 0);
+		Program.Wire(doors, go.transform, 0);
 		ElevatorEntrance entrance = doors as ElevatorEntrance;
 		foreach (GameObject arrow in entrance != null ? new[] { entrance.arrowUp, entrance.arrowDown, entrance.arrowStop } : new GameObject[0])
 		{

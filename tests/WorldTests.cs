@@ -172,7 +172,7 @@ public partial class WorldTests : GameTest, IDisposable
 		body.radius = 0.3f;
 		template.GetComponent<AIHealth>().bloodParticle = Resources.Load<GameObject>("Effects/Blood");
 		template.GetComponent<AIHealth>().bloodParticleNonlethal = Resources.Load<GameObject>("Effects/BloodNonlethal");
-		Wire(template.GetComponent<MissionCtrlElements>(), template.transform, 1);
+		Program.Wire(template.GetComponent<MissionCtrlElements>(), template.transform, 1);
 		// What the hacker's cameras look for.
 		var elements = new GameObject("MissionCtrlElements");
 		elements.transform.SetParent(template.transform, false);
