@@ -517,7 +517,7 @@ public static partial class Program
 	// puts in them.
 	static void AIs()
 	{
-		AITemplate("AI/AITemplateEnemy", typeof(AIWeaponController), typeof(AICoverController), typeof(AISensorsEnemy));
+		AITemplate("AI/AITemplateEnemy", typeof(SpyTagEnemy), typeof(AIWeaponController), typeof(AICoverController), typeof(AISensorsEnemy));
 		AITemplate("AI/AITemplateCivilian", typeof(AISensorsCivilian));
 		GameObject model = Prefab("AI/Models/Tantalus", "", typeof(Animator));
 		AIRig(model);
@@ -537,7 +537,8 @@ public static partial class Program
 		}
 		template.layer = LayerMask.NameToLayer("AI");
 		AIHealth health = template.GetComponent<AIHealth>();
-		health.bloodParticle = health.bloodParticleNonlethal = Resources.Load<GameObject>("Effects/Blood");
+		health.bloodParticle = Resources.Load<GameObject>("Effects/Blood");
+		health.bloodParticleNonlethal = Resources.Load<GameObject>("Effects/BloodNonlethal");
 		CharacterController body = template.GetComponent<CharacterController>();
 		body.center = new Vector3(0f, 0.9f, 0f);
 		body.height = 1.8f;

@@ -6,25 +6,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>F: the guards' and civilians' AI.</summary>
-public class AITests : GameTest, IDisposable
+public class AITests : GameTest
 {
-	StringWriter errors;
-	TextWriter oldError;
-
 	GameObject player;
-
-	public AITests()
-	{
-		oldError = Console.Error;
-		errors = new StringWriter();
-		Console.SetError(errors);
-	}
-
-	void IDisposable.Dispose()
-	{
-		Console.SetError(oldError);
-		Dispose();
-	}
 
 	/// <summary>
 	/// A solo game of a challenge map whose level is a floor in an area of that security, the

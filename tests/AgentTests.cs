@@ -5,25 +5,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>D: the agent in the field: move, cover, climb, takedown, weapons.</summary>
-public class AgentTests : GameTest, IDisposable
+public class AgentTests : GameTest
 {
-	StringWriter errors;
-	TextWriter oldError;
-
 	GameObject player;
-
-	public AgentTests()
-	{
-		oldError = Console.Error;
-		errors = new StringWriter();
-		Console.SetError(errors);
-	}
-
-	void IDisposable.Dispose()
-	{
-		Console.SetError(oldError);
-		Dispose();
-	}
 
 	/// <summary>
 	/// A solo game of a challenge map whose level is a floor (and the job's content), Katya spawned

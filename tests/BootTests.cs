@@ -4,22 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>A: boot, logo and ending movies.</summary>
-public class BootTests : GameTest, IDisposable
+public class BootTests : GameTest
 {
-	readonly StringWriter errors = new StringWriter();
-	readonly TextWriter oldError = Console.Error;
-
-	public BootTests()
-	{
-		Console.SetError(errors);
-	}
-
-	void IDisposable.Dispose()
-	{
-		Console.SetError(oldError);
-		Dispose();
-	}
-
 	// The game's first scene, its logo movie of the given length.
 	static void Logo(float movieSeconds)
 	{
@@ -66,6 +52,6 @@ public class BootTests : GameTest, IDisposable
 		Assert.False(MissionFlowManager.gameHasStarted);
 		RunUntil(() => Application.loadedLevelName == "Lobby", 600);
 		Assert.Equal("Lobby", Application.loadedLevelName);
-		Assert.DoesNotContain("Exception", errors.ToString());
+		NoExceptions();
 	}
 }

@@ -11,31 +11,17 @@ using Xunit;
 /// </summary>
 public abstract class RussiaTest : GameTest, IDisposable
 {
-	protected readonly StringWriter errors = new StringWriter();
-	readonly TextWriter oldError = Console.Error;
 	protected GameObject player;
-
-	protected RussiaTest()
-	{
-		Console.SetError(errors);
-	}
 
 	void IDisposable.Dispose()
 	{
 		Cleanup();
-		Console.SetError(oldError);
 		Dispose();
 	}
 
 	/// <summary>What a test class puts back after its test, before the engine is reset.</summary>
 	protected virtual void Cleanup()
 	{
-	}
-
-	/// <summary>The game logs its own diagnostics as errors; exceptions are what must not happen.</summary>
-	protected void NoExceptions()
-	{
-		Assert.False(errors.ToString().Contains("Exception"), errors.ToString());
 	}
 
 	/// <summary>

@@ -12,18 +12,15 @@ public class DevToolsTests : GameTest, IDisposable
 {
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter stdout = Console.Out;
-	readonly TextWriter stderr = Console.Error;
 
 	public DevToolsTests()
 	{
 		Console.SetOut(log);
-		Console.SetError(log);
 	}
 
 	void IDisposable.Dispose()
 	{
 		Console.SetOut(stdout);
-		Console.SetError(stderr);
 		Dispose();
 	}
 
@@ -56,11 +53,6 @@ public class DevToolsTests : GameTest, IDisposable
 	static string LastLine
 	{
 		get { return Chat.UiTextList.textLabel.text.Split('\n').Last(); }
-	}
-
-	void NoExceptions()
-	{
-		Assert.False(log.ToString().Contains("Exception"), log.ToString());
 	}
 
 	[Fact]

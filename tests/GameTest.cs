@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Base of the job tests: a fresh engine loop, and the persistent data and save folders pointed at
@@ -11,6 +12,9 @@ using UnityEngine;
 public abstract class GameTest : IDisposable
 {
 	protected readonly string folder;
+	// The log's errors: the game logs its own diagnostics as errors; an exception is what must not happen.
+	protected readonly StringWriter errors = new StringWriter();
+	readonly TextWriter oldError = Console.Error;
 
 	protected GameTest()
 	{
@@ -24,6 +28,12 @@ public abstract class GameTest : IDisposable
 		RestoreStatics();
 		Program.RegisterPrefabs();
 		PlayerLoop.SceneLoader = Program.LoadScene;
+		Console.SetError(errors);
+	}
+
+	protected void NoExceptions()
+	{
+		Assert.False(errors.ToString().Contains("Exception"), errors.ToString());
 	}
 
 	/// <summary>
@@ -122,6 +132,7 @@ public abstract class GameTest : IDisposable
 	{
 		PlayerLoop.Reset();
 		PlayerLoop.ClearAssets();
+		Console.SetError(oldError);
 		try
 		{
 			Directory.Delete(folder, true);

@@ -14,27 +14,16 @@ using Xunit.Abstractions;
 public partial class HackerTests : GameTest, IDisposable
 {
 	readonly ITestOutputHelper output;
-	readonly StringWriter errors = new StringWriter();
-	readonly TextWriter oldError;
 
 	public HackerTests(ITestOutputHelper output)
 	{
 		this.output = output;
-		oldError = Console.Error;
-		Console.SetError(errors);
 	}
 
 	void IDisposable.Dispose()
 	{
 		output.WriteLine(errors.ToString());
-		Console.SetError(oldError);
 		Dispose();
-	}
-
-	/// <summary>The game logs its own diagnostics as errors; exceptions are what must not happen.</summary>
-	void NoExceptions()
-	{
-		Assert.DoesNotContain("Exception", errors.ToString());
 	}
 
 	// The level as it is saved: a floor under the agent's spawn, its public security, and the

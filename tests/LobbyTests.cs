@@ -5,26 +5,17 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>B: lobby, solo and co-op games, roles and disconnects, level sync, text chat.</summary>
-public class LobbyTests : GameTest, IDisposable
+public class LobbyTests : GameTest
 {
 	readonly List<string> loaded = new List<string>();
-	readonly StringWriter errors = new StringWriter();
-	readonly TextWriter oldError = Console.Error;
 
 	public LobbyTests()
 	{
-		Console.SetError(errors);
 		PlayerLoop.SceneLoader = scene =>
 		{
 			loaded.Add(scene);
 			Program.LoadScene(scene);
 		};
-	}
-
-	void IDisposable.Dispose()
-	{
-		Console.SetError(oldError);
-		Dispose();
 	}
 
 	static MainMenuLobbyManager Menu

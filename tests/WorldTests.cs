@@ -9,34 +9,14 @@ using Xunit;
 /// plays a solo challenge map through the start's loader; the level content of its job (a floor,
 /// a door, a pickup, a guard) is the test's.
 /// </summary>
-public partial class WorldTests : GameTest, IDisposable
+public partial class WorldTests : GameTest
 {
 	const string Level = "CM_Corporate";
 
-	readonly StringWriter errors = new StringWriter();
-	readonly TextWriter oldError;
 	GameObject katya;
 	// How often the level was loaded.
 	int loads;
 
-	public WorldTests()
-	{
-		oldError = Console.Error;
-		Console.SetError(errors);
-	}
-
-	void IDisposable.Dispose()
-	{
-		Console.SetError(oldError);
-		Dispose();
-	}
-
-	/// <summary>The game logs its own diagnostics as errors; exceptions are what must not happen.</summary>
-	void NoExceptions()
-	{
-		string log = errors.ToString();
-		Assert.False(log.Contains("Exception"), log);
-	}
 
 	/// <summary>An inspector value the component keeps private ([SerializeField]).</summary>
 	static void SetField(object target, string field, object value)
@@ -134,13 +114,11 @@ public partial class WorldTests : GameTest, IDisposable
 	}
 
 	/// <summary>
-	/// The level's guard and civilian prefabs: the templates the AI are built on, the mercenary model
-	/// a guard's spawner dresses him in and the civilian's model.
+	/// The level's guard and civilian models: the mercenary a guard's spawner dresses him as, and the
+	/// civilian.
 	/// </summary>
 	static void AIPrefabs()
 	{
-		Template("AI/AITemplateEnemy", typeof(SpyTagEnemy), typeof(AIWeaponController), typeof(AICoverController), typeof(AISensorsEnemy));
-		Template("AI/AITemplateCivilian", typeof(AISensorsCivilian));
 		GameObject mercenary = Inactive("MercenaryFrench", typeof(Animator));
 		Rig(mercenary.transform);
 		foreach (string part in new[] { "beard01", "Skin", "SkinBalaclava", "Balaclava", "Eyebrows", "Cap", "Glasses", "Hair01" })
@@ -153,32 +131,6 @@ public partial class WorldTests : GameTest, IDisposable
 		Rig(civilian.transform);
 		PlayerLoop.RegisterAsset("AI/Models/Civilian", civilian);
 		civilian.SetActive(true);
-	}
-
-	/// <summary>The networked AI template: what every guard or civilian carries, and the given parts.</summary>
-	static void Template(string path, params Type[] parts)
-	{
-		GameObject template = Tagged(path.Substring(3), "AI", typeof(PhotonView), typeof(CharacterController), typeof(NavMeshAgent), typeof(Joints), typeof(AIHealth), typeof(AIKnowledge),
-			typeof(AIAnimationController), typeof(AILocomotionController), typeof(BehaviourController), typeof(WaypointController), typeof(PersonalHeatMapController), typeof(BarkController),
-			typeof(AIConversationInfo), typeof(AudioZoneActor), typeof(CharacterDataController), typeof(HeadLookController), typeof(MissionCtrlElements));
-		foreach (Type part in parts)
-		{
-			template.AddComponent(part);
-		}
-		template.layer = LayerMask.NameToLayer("AI");
-		CharacterController body = template.GetComponent<CharacterController>();
-		body.center = new Vector3(0f, 0.9f, 0f);
-		body.height = 1.8f;
-		body.radius = 0.3f;
-		template.GetComponent<AIHealth>().bloodParticle = Resources.Load<GameObject>("Effects/Blood");
-		template.GetComponent<AIHealth>().bloodParticleNonlethal = Resources.Load<GameObject>("Effects/BloodNonlethal");
-		Program.Wire(template.GetComponent<MissionCtrlElements>(), template.transform, 1);
-		// What the hacker's cameras look for.
-		var elements = new GameObject("MissionCtrlElements");
-		elements.transform.SetParent(template.transform, false);
-		new GameObject("CamDetectionRenderer", typeof(MeshRenderer)).transform.SetParent(elements.transform, false);
-		PlayerLoop.RegisterAsset(path, template);
-		template.SetActive(true);
 	}
 
 	/// <summary>A friendly civilian of the level, as his spawner brings him in.</summary>
