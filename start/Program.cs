@@ -94,24 +94,13 @@ public static partial class Program
 	// The prefabs the start chain instantiates from Resources.
 	public static void RegisterPrefabs()
 	{
-		Prefab("NetworkCommunication/SpawnObjectsOnLoad", "GameSpawnerManager", "SpawnOnLoad");
-		Prefab("NetworkCommunication/LevelTransition", "", "PhotonView", "LevelTransition");
+		Prefab("NetworkCommunication/SpawnObjectsOnLoad", "GameSpawnerManager", typeof(SpawnOnLoad)).SetActive(true);
+		Prefab("NetworkCommunication/LevelTransition", "", typeof(PhotonView), typeof(LevelTransition)).SetActive(true);
 		LoadingScreen();
 		OptionsMenu();
 		Agents();
 		AIs();
 		PopupWindow(Prefab("PopupWindow", "PopupWindow", typeof(PopupController))).gameObject.SetActive(true);
-	}
-
-	static void Prefab(string path, string tag, params string[] classes)
-	{
-		var entry = new string[classes.Length + 2];
-		entry[0] = path.Substring(path.LastIndexOf('/') + 1);
-		entry[1] = tag;
-		classes.CopyTo(entry, 2);
-		GameObject go = Create(entry);
-		PlayerLoop.RegisterAsset(path, go);
-		go.SetActive(true);
 	}
 
 	public static void LoadScene(string scene)
@@ -152,7 +141,7 @@ public static partial class Program
 			created.Add(Create(new[] { "DeveloperConsole", "", "DeveloperConsole" }));
 		}
 		Wire(created);
-		// Activated together, as a scene's objects are: every Awake runs before any Start.
+		// Switched on; the engine wakes the scene's objects once the whole scene is built.
 		foreach (GameObject go in created)
 		{
 			go.SetActive(true);

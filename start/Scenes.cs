@@ -165,10 +165,10 @@ public static partial class Program
 				groups[g].options.Add(reply.gameObject);
 			}
 		}
-		Hud(scene, "PCLoginHUD", typeof(PCLoginHUD)).GetComponent<PCLoginHUD>().emailManager.inbox.AddComponent<UITable>();
 		// The PC's login takes the typed password on Return; behind it the email client lists a row
 		// for each mail, from its row prefab, and downloads a mail's attachment on a click.
-		PCLoginHUD login = Get<PCLoginHUD>(scene);
+		PCLoginHUD login = Hud(scene, "PCLoginHUD", typeof(PCLoginHUD)).GetComponent<PCLoginHUD>();
+		login.emailManager.inbox.AddComponent<UITable>();
 		login.passwordInput.label = login.password;
 		login.passwordInput.onSubmit.Add(new EventDelegate(login.ComparePassword));
 		EmailManager email = login.emailManager;

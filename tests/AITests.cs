@@ -326,19 +326,7 @@ public class AITests : GameTest
 	/// </summary>
 	static void SoloUntilSpawned(string level, Action content)
 	{
-		ProfileManager.CreateNewCurrentProfile("Katya");
-		SaveManager.SaveNewProfileData();
-		LobbyNetworkLogic.SetSinglePlayerInfo();
-		LobbyNetworkLogic.SetToOffline();
-		PlayerLoop.SceneLoader = name =>
-		{
-			Program.LoadScene(name);
-			if (name == level)
-			{
-				content();
-			}
-		};
-		LoadAndInitializeLevel.StartMultiTransferSequence(level);
+		StartSolo(level, content);
 		RunUntil(() => GameInfoHelper.GetMyAvatar() != null);
 	}
 

@@ -55,18 +55,14 @@ public abstract class RussiaTest : GameTest, IDisposable
 		RunUntil(() => PhotonNetwork.insideLobby, 60);
 		PhotonNetwork.CreateRoom(null, new RoomOptions { isVisible = false, maxPlayers = 2 }, null);
 		RunUntil(() => PhotonNetwork.inRoom, 60);
-		PlayerLoop.SceneLoader = name =>
+		Loader("Mission10_Russia", () =>
 		{
-			Program.LoadScene(name);
-			if (name == "Mission10_Russia")
+			Exterior();
+			if (content != null)
 			{
-				Exterior();
-				if (content != null)
-				{
-					content();
-				}
+				content();
 			}
-		};
+		});
 		LoadAndInitializeLevel.StartMultiTransferSequence("Mission10_Russia");
 		RunUntil(() => MissionFlowManager.gameHasStarted);
 		player = GameInfoHelper.GetMyAvatar();
@@ -98,18 +94,14 @@ public abstract class RussiaTest : GameTest, IDisposable
 		RunUntil(() => PhotonNetwork.inRoom, 60);
 		room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "MCOne", PhotonNetwork.player.ID.ToString() } });
 		PlayerLoop.Run(1);
-		PlayerLoop.SceneLoader = name =>
+		Loader("Mission10_Russia", () =>
 		{
-			Program.LoadScene(name);
-			if (name == "Mission10_Russia")
+			Exterior();
+			if (content != null)
 			{
-				Exterior();
-				if (content != null)
-				{
-					content();
-				}
+				content();
 			}
-		};
+		});
 		// The host's SendMCToNewLevel: the game's level transfer to the host's level.
 		LoadAndInitializeLevel.StartMultiTransferSequence("Mission10_Russia");
 		RunUntil(() => Application.loadedLevelName == "Mission10_Russia", 60);

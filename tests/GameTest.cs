@@ -48,7 +48,7 @@ public abstract class GameTest : IDisposable
 	}
 
 	// The start's scene loader, adding the job's level content to that scene.
-	static void Loader(string scene, Action content)
+	protected static void Loader(string scene, Action content)
 	{
 		PlayerLoop.SceneLoader = name =>
 		{
@@ -75,13 +75,19 @@ public abstract class GameTest : IDisposable
 	/// </summary>
 	protected static void Solo(string level, Action content = null)
 	{
+		StartSolo(level, content);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+	}
+
+	/// <summary>The same set-up and level transfer, without waiting for the level to start.</summary>
+	protected static void StartSolo(string level, Action content = null)
+	{
 		ProfileManager.CreateNewCurrentProfile("Katya");
 		SaveManager.SaveNewProfileData();
 		LobbyNetworkLogic.SetSinglePlayerInfo();
 		LobbyNetworkLogic.SetToOffline();
 		Loader(level, content);
 		LoadAndInitializeLevel.StartMultiTransferSequence(level);
-		RunUntil(() => MissionFlowManager.gameHasStarted);
 	}
 
 	/// <summary>A new run of the game: the engine and the statics as a new process has them; the files on disk stay.</summary>

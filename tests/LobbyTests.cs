@@ -11,10 +11,20 @@ public class LobbyTests : GameTest
 
 	public LobbyTests()
 	{
+		RecordLoads();
+	}
+
+	// The start's scene loader, the scenes it loads noted; Mexico gets its level content.
+	void RecordLoads()
+	{
 		PlayerLoop.SceneLoader = scene =>
 		{
 			loaded.Add(scene);
 			Program.LoadScene(scene);
+			if (scene == "Mission00_Mexico")
+			{
+				Mexico();
+			}
 		};
 	}
 
@@ -167,15 +177,6 @@ public class LobbyTests : GameTest
 	[Fact]
 	public void J09_PlaySolo_FromTheLogoToARunningMexico_ThenContinueItsSaveInANewRun()
 	{
-		PlayerLoop.SceneLoader = scene =>
-		{
-			loaded.Add(scene);
-			Program.LoadScene(scene);
-			if (scene == "Mission00_Mexico")
-			{
-				Mexico();
-			}
-		};
 		Application.LoadLevel("StartLogo");
 		RunUntil(() => Application.loadedLevelName == "Lobby");
 		PlayerLoop.Run(2);
@@ -199,19 +200,11 @@ public class LobbyTests : GameTest
 		Assert.Equal("Mission00_Mexico", Application.loadedLevelName);
 		Assert.NotNull(GameInfoHelper.GetMyAvatar());
 		Assert.Null(GameObject.FindGameObjectWithTag("LoadingScreen"));
-		Assert.DoesNotContain("Exception", errors.ToString());
+		NoExceptions();
 
 		// A new run: the menu offers to continue the mission from its save.
 		NewRun();
-		PlayerLoop.SceneLoader = scene =>
-		{
-			loaded.Add(scene);
-			Program.LoadScene(scene);
-			if (scene == "Mission00_Mexico")
-			{
-				Mexico();
-			}
-		};
+		RecordLoads();
 		Application.LoadLevel("StartLogo");
 		RunUntil(() => Application.loadedLevelName == "Lobby");
 		PlayerLoop.Run(2);
@@ -224,7 +217,7 @@ public class LobbyTests : GameTest
 		Assert.Equal("Mission00_Mexico", Application.loadedLevelName);
 		Assert.NotNull(GameInfoHelper.GetMyAvatar());
 		Assert.Null(GameObject.FindGameObjectWithTag("LoadingScreen"));
-		Assert.DoesNotContain("Exception", errors.ToString());
+		NoExceptions();
 	}
 
 	[Fact]
