@@ -151,13 +151,13 @@ public class AIAnimationController : Photon.MonoBehaviour {
 	Joints joints;
 
 	/// <summary>
-	/// Unholster tracking only moves Done to Playing on entering an Unholster-tagged state and
+	/// Unholster tracking moves Initianted to Playing on entering an Unholster-tagged state and
 	/// Playing to Done on leaving it. Initianted, set by the RPCs, waits until the state is
 	/// actually entered.
 	/// </summary>
 	void Update() {
 		//---- Unholstering logic ---- 
-		if(unholsterSequence == AnimationSequence.Done && InUnholsterState()) {
+		if(unholsterSequence == AnimationSequence.Initianted && InUnholsterState()) {
 			unholsterSequence = AnimationSequence.Playing;
 		}
 

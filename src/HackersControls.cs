@@ -740,11 +740,13 @@ public class HackersControls : Photon.MonoBehaviour
   {
     get
     {
-      // CameraFeed and any unlisted view fall back to the network view controls, so
-      // CameraFeedControls is never picked here.
+      // Any unlisted view falls back to the network view controls.
       var type = typeof(NetworkViewControls);
       switch (activeMCView)
       {
+        case MC_View.CameraFeed:
+          type = typeof(CameraFeedControls);
+          break;
         case MC_View.TacticalMap:
           type = typeof(TacticalMapControls);
           break;
