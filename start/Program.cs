@@ -98,6 +98,7 @@ public static partial class Program
 		Prefab("NetworkCommunication/LevelTransition", "", typeof(PhotonView), typeof(LevelTransition)).SetActive(true);
 		LoadingScreen();
 		OptionsMenu();
+		RoomRow();
 		Agents();
 		AIs();
 		PopupWindow(Prefab("PopupWindow", "PopupWindow", typeof(PopupController))).gameObject.SetActive(true);

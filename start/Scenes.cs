@@ -32,14 +32,18 @@ public static partial class Program
 		UIInput input = Child<UIInput>(newProfile, "NameInput");
 		input.label = popup.inputField = Child<UILabel>(input.gameObject, "Label");
 		input.label.text = "Name";
+		Child<LALocalizeUILabel>(newProfile, "Title", typeof(UILabel)).localizationString = "CreateNewProfile";
 		LobbyCoopMenu coop = Get<LobbyCoopMenu>(scene);
 		menu.MultiplayerLobby = coop.gameObject;
 		coop.MainMenuHUD = hud;
 		coop.GameTypeDropdown = Dropdown(coop.gameObject, "GameType", "PUBLIC", "PRIVATE");
 		coop.MissionTypeDropdown = Dropdown(coop.gameObject, "MissionType", "STORYLINE", "CHALLENGE", "HEADQUARTERS");
+		RoomList(coop);
+		MenuButtons(menu, hud);
 		// The options menu the menu's Options button shows in its place.
 		OptionsMenuController options = Get<OptionsMenuController>(scene);
 		options.optionsHUD = Child<Transform>(options.gameObject, "OptionsHUD").gameObject;
+		OptionsPanel(options.optionsHUD);
 		// The menu's music: its controller shows the menu's track controller as it starts, which
 		// plays the menu track.
 		Audio.Music.MusicController music = Get<Audio.Music.MusicController>(scene);
@@ -69,13 +73,44 @@ public static partial class Program
 		return dropdown;
 	}
 
+	// The co-op panel's list of open games (a row for each from the row prefab, the warning while
+	// there is none, the button that joins the one picked) and the name field for a hosted game.
+	static void RoomList(LobbyCoopMenu coop)
+	{
+		SetRoomTuples list = Child<SetRoomTuples>(coop.gameObject, "RoomList", typeof(UIScrollView));
+		list.tuplePrefab = Resources.Load<GameObject>("UI/GameTuple");
+		list.grid = Child<UIGrid>(list.gameObject, "Grid").gameObject;
+		LocalizeLabel warning = Child<LocalizeLabel>(list.gameObject, "NoGames", typeof(UILabel));
+		warning.localizedText = "NO_GAMES_FOUND_FOR_TYPE";
+		list.warning = warning.gameObject;
+		list.joinGameButton = Child<JoinRoom>(list.gameObject, "Join", typeof(UIButton)).gameObject;
+		UIInput roomName = Child<UIInput>(coop.gameObject, "RoomName", typeof(SetLobbyName));
+		roomName.label = Child<UILabel>(roomName.gameObject, "Label");
+	}
+
+	// The main menu's buttons, with the menu's button sounds.
+	static void MenuButtons(MainMenuLobbyManager menu, GameObject hud)
+	{
+		var sounds = ScriptableObject.CreateInstance<ButtonAudioDef>();
+		sounds.select = ScriptableObject.CreateInstance<SECTR_AudioCue>();
+		sounds.select.AudioClips.Add(new SECTR_AudioCue.ClipData(Resources.Load<AudioClip>("Audio/UI/Select")));
+		menu.ButtonsList = new List<UIButton>();
+		var buttons = new Dictionary<string, EventDelegate.Callback> { { "SoloButton", menu.StartSoloGame }, { "CoopButton", menu.StartCoopGame }, { "OptionsButton", menu.OptionsMenu }, { "QuitButton", menu.QuitGame } };
+		foreach (KeyValuePair<string, EventDelegate.Callback> entry in buttons)
+		{
+			GameObject button = Button(hud, entry.Key, entry.Value);
+			button.AddComponent<NGUIButtonSoundLink>().ButtonSoundDefinition = sounds;
+			menu.ButtonsList.Add(button.GetComponent<UIButton>());
+		}
+	}
+
 	// ---- a mission or HQ ----
 
 	static void MissionContent(List<GameObject> scene)
 	{
 		Tagged(scene, "PopUpMenuNetwork");
 		Tagged(scene, "AIDespawner", typeof(AIDespawner));
-		Tagged(scene, "MissionControllerCamera", typeof(Camera));
+		Tagged(scene, "MissionControllerCamera", typeof(Camera), typeof(OptionsCamera));
 		Tagged(scene, "MinimapCamera", typeof(Camera), typeof(CameraFollow));
 		// The AI's heat map over a small area round the level's origin.
 		HeatMapGenerator heatMap = Get<HeatMapGenerator>(scene);
@@ -606,9 +641,146 @@ public static partial class Program
 	// The options menu the pause menu makes, its panel hidden until shown.
 	static void OptionsMenu()
 	{
+		OptionWidgets();
 		GameObject go = Prefab("UI/OptionsMenuManager", "", typeof(OptionsMenuController));
 		go.GetComponent<OptionsMenuController>().optionsHUD = Child<Transform>(go, "OptionsHUD").gameObject;
+		OptionsPanel(go.GetComponent<OptionsMenuController>().optionsHUD);
 		go.SetActive(true);
+	}
+
+	// The options panel's widgets, which its rows copy in (InstantiateUIPrefab), each telling the
+	// description what it is bound to; and the key lists' row.
+	static void OptionWidgets()
+	{
+		LACheckbox checkbox = Prefab("UI/OptionsCheckbox", "", typeof(LACheckbox), typeof(NotifyDescription)).GetComponent<LACheckbox>();
+		checkbox.onGo = Button(checkbox.gameObject, "On", checkbox.Uncheck);
+		checkbox.offGo = Button(checkbox.gameObject, "Off", checkbox.Check);
+		checkbox.gameObject.SetActive(true);
+		SliderTextValue slider = Prefab("UI/OptionsSlider", "", typeof(UISlider), typeof(SliderTextValue), typeof(NotifyDescription)).GetComponent<SliderTextValue>();
+		slider.slider = slider.GetComponent<UISlider>();
+		slider.valueLabel = Child<UILabel>(slider.gameObject, "Value");
+		slider.gameObject.SetActive(true);
+		DropdownList dropdown = Prefab("UI/OptionsDropdown", "", typeof(UISprite), typeof(DropdownList), typeof(NotifyDescription)).GetComponent<DropdownList>();
+		dropdown.DefaultLabel = Child<UILabel>(dropdown.gameObject, "Label");
+		dropdown.ArrowSprite = Child<UISprite>(dropdown.gameObject, "Arrow");
+		dropdown.gameObject.SetActive(true);
+		KeybindingRow row = Prefab("UI/KeybindingRow", "", typeof(KeybindingRow)).GetComponent<KeybindingRow>();
+		row.nameLabel = Child<UILabel>(row.gameObject, "Name");
+		row.primaryButtonGo = KeyButton(row.gameObject, KeybindingButton.Type.Primary);
+		row.secondaryButtonGo = KeyButton(row.gameObject, KeybindingButton.Type.Secondary);
+		row.gameObject.SetActive(true);
+	}
+
+	static GameObject KeyButton(GameObject row, KeybindingButton.Type type)
+	{
+		KeybindingButton button = Child<KeybindingButton>(row, type.ToString(), typeof(UIButton));
+		button.keybindingType = type;
+		button.keyLabel = Child<UILabel>(button.gameObject, "Key");
+		return button.gameObject;
+	}
+
+	/// <summary>
+	/// The options panel: a row for each setting of the game's options sections, bound to it by
+	/// section and setting index (their order in GameOptions and in the section) and calling the
+	/// controller's method of its name, its widget copied in as it wakes: a checkbox for a bool, a
+	/// slider for a number, a dropdown for a choice. The difficulty rows are hidden from the co-op
+	/// hacker; a label describes the option pointed at; below, the key lists.
+	/// </summary>
+	static void OptionsPanel(GameObject hud)
+	{
+		Child<OptionsDescription>(hud, "Description", typeof(UILabel));
+		GameObject game = Child<Transform>(hud, "Game").gameObject;
+		Choice(game, "Subtitles", 0, 0, "OnIntOptionChanged", "OptionsValueSubtitlesAlwaysShow", "OptionsValueSubtitlesOnlyOptions", "OptionsValueSubtitlesAlwaysHide");
+		Checkbox(game, "AutoReload", 0, 1, "OnBoolOptionChanged");
+		Slider(game, "AimAssist", 0, 2, "OnFloatOptionChanged").showPercentage = true;
+		Checkbox(game, "BloodEffects", 0, 3, "OnBoolOptionChanged");
+		GameObject audio = Child<Transform>(hud, "Audio").gameObject;
+		string[] volumes = { "MasterVolume", "MusicVolume", "EffectsVolume", "VoiceVolume" };
+		for (int i = 0; i < volumes.Length; i++)
+		{
+			Slider(audio, volumes[i], 1, i, "Apply" + volumes[i]).showPercentage = true;
+		}
+		GameObject video = Child<Transform>(hud, "Video").gameObject;
+		Checkbox(video, "FullScreen", 2, 0, "ApplyFullScreen");
+		Row<InstantiateResolutionPrefab>(video, typeof(BindOptionValueResolution), "Resolution", 2, 1, "ApplyResolution", "Dropdown");
+		Checkbox(video, "VSync", 2, 2, "ApplyVSync");
+		Slider(video, "FieldOfView", 2, 3, "ApplyFieldOfView").showRange = new Vector2(30f, 90f);
+		Row<InstantiateVideoSettingPrefab>(video, typeof(BindOptionValueDropdownList), "QualityPreset", 2, 4, "ApplyQualityPreset", "Dropdown");
+		Choice(video, "TextureResolution", 2, 5, "ApplyTextureResolution", "OptionsValueTextureResolutionFull", "OptionsValueTextureResolutionHalf", "OptionsValueTextureResolutionQuarter");
+		Slider(video, "ShadowDistance", 2, 6, "ApplyShadowDistance").showRange = new Vector2(0f, 150f);
+		Choice(video, "ShadowQuality", 2, 7, "OnIntOptionChanged", "OptionsValueShadowQualityLow", "OptionsValueShadowQualityMedium", "OptionsValueShadowQualityHigh", "OptionsValueShadowQualityVeryHigh");
+		Checkbox(video, "FastApproximateAA", 2, 8, "ApplyFXAA");
+		Checkbox(video, "Bloom", 2, 9, "ApplyBloom");
+		Checkbox(video, "ScreenSpaceAmbientOcclusion", 2, 10, "ApplySSAO");
+		Choice(video, "DepthOfField", 2, 11, "ApplyDepthOfField", "OptionsValueDepthOfFieldOff", "OptionsValueDepthOfFieldDialogueOnly", "OptionsValueDepthOfFieldFull");
+		Checkbox(video, "GlobalFog", 2, 12, "ApplyGlobalFog");
+		GameObject controls = Child<Transform>(hud, "Controls").gameObject;
+		Slider(controls, "MouseSensitivity", 3, 0, "ApplyMouseSensitivity").showRange = new Vector2(1f, 10f);
+		Checkbox(controls, "InvertMouseYAxis", 3, 1, "ApplyInvertMouseYAxis");
+		Checkbox(controls, "ToggleAim", 3, 2, "OnBoolOptionChanged");
+		OptionsDifficultyView difficulty = Child<OptionsDifficultyView>(hud, "Difficulty");
+		difficulty.difficultyNotAvailable = Child<UILabel>(difficulty.gameObject, "NotAvailable").gameObject;
+		difficulty.difficultyNotAvailable.SetActive(false);
+		Checkbox(difficulty.gameObject, "MinimalInterface", 4, 0, "OnBoolOptionChanged");
+		var levels = new List<string> { "OptionsNameDifficultyEasy", "OptionsNameDifficultyNormal", "OptionsNameDifficultyHard", "OptionsNameDifficultyInsane" };
+		Row<InstantiateDropdownListPrefab>(difficulty.gameObject, typeof(BindOptionValueDifficultyPreset), "DifficultyPreset", 4, 1, "ApplyDifficultyPreset", "Dropdown").dropdownListItems = new List<string>(levels);
+		string[] values = { "PlayerHealth", "EnemyHealth", "EnemyAwareness", "EnemySightRange", "AdminSpeed" };
+		for (int i = 0; i < values.Length; i++)
+		{
+			InstantiateSliderPrefab slider = Slider(difficulty.gameObject, values[i], 4, i + 2, "OnIntOptionChanged");
+			slider.showStringValues = new List<string>(levels);
+			slider.hasTextualInformation = true;
+		}
+		GameObject keys = Child<UIScrollView>(hud, "Keybindings", typeof(UIPanel)).gameObject;
+		foreach (CreateKeybindings.Type type in Enum.GetValues(typeof(CreateKeybindings.Type)))
+		{
+			CreateKeybindings list = Child<CreateKeybindings>(keys, type.ToString(), typeof(UIGrid));
+			list.type = type;
+			list.rowPrefab = Resources.Load<GameObject>("UI/KeybindingRow").GetComponent<KeybindingRow>();
+			list.background = Child<UISprite>(keys, type + "Background");
+		}
+	}
+
+	// A row of the options panel bound to a setting, the widget prefab it copies in as it wakes.
+	static T Row<T>(GameObject parent, Type bind, string setting, int section, int index, string controller, string widget) where T : InstantiateUIPrefab
+	{
+		T row = Child<T>(parent, setting, bind);
+		BindOptionValue binding = (BindOptionValue)row.GetComponent(bind);
+		binding.sectionIndex = section;
+		binding.settingIndex = index;
+		binding.settingName = setting;
+		binding.controllerName = controller;
+		row.prefab = Resources.Load<GameObject>("UI/Options" + widget);
+		return row;
+	}
+
+	static void Checkbox(GameObject parent, string setting, int section, int index, string controller)
+	{
+		Row<InstantiateCheckboxPrefab>(parent, typeof(BindOptionValueCheckbox), setting, section, index, controller, "Checkbox");
+	}
+
+	static InstantiateSliderPrefab Slider(GameObject parent, string setting, int section, int index, string controller)
+	{
+		return Row<InstantiateSliderPrefab>(parent, typeof(BindOptionValueSlider), setting, section, index, controller, "Slider");
+	}
+
+	static void Choice(GameObject parent, string setting, int section, int index, string controller, params string[] items)
+	{
+		Row<InstantiateDropdownListPrefab>(parent, typeof(BindOptionValueDropdownList), setting, section, index, controller, "Dropdown").dropdownListItems = new List<string>(items);
+	}
+
+	// A row of the co-op panel's game list: the room's name, its players, a lock for a password,
+	// the highlight of the one picked.
+	static void RoomRow()
+	{
+		GameObject row = Prefab("UI/GameTuple", "", typeof(UIToggle), typeof(UIDragScrollView), typeof(SetAvailableGameTuple), typeof(SelectGameTuple));
+		SetAvailableGameTuple tuple = row.GetComponent<SetAvailableGameTuple>();
+		tuple.gameName = Child<UILabel>(row, "Name");
+		tuple.noOfPlayers = Child<UILabel>(row, "Players");
+		tuple.maxNumberOfPlayer = Child<UILabel>(row, "MaxPlayers");
+		tuple.lockIcon = Child<UISprite>(row, "Lock");
+		row.GetComponent<UIToggle>().activeSprite = Child<UISprite>(row, "Highlight");
+		row.SetActive(true);
 	}
 
 	// The loading screen: its bar starts empty and shows the completed image once full.

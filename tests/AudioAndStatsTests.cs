@@ -57,15 +57,7 @@ public class AudioAndStatsTests : RussiaTest
 	public void J57_MainMenu_PlaysMusicAndButtonSoundOnTheirBusesAtTheSettingsVolumes()
 	{
 		File.WriteAllText(GamePaths.GetCreateSettingsFilePath(), "[Audio]\nMasterVolume=0.8\nMusicVolume=0.5\nEffectsVolume=0.25\n");
-		GameObject button = null;
-		Load("Lobby", () =>
-		{
-			// A menu button with its sounds.
-			var sounds = ScriptableObject.CreateInstance<ButtonAudioDef>();
-			sounds.select = Cue("Audio/UI/Select");
-			button = Program.Child<NGUIButtonSoundLink>(GameObject.Find("menu_LobbyHUD"), "SoloButton", typeof(UIButton)).gameObject;
-			button.GetComponent<NGUIButtonSoundLink>().ButtonSoundDefinition = sounds;
-		});
+		Load("Lobby");
 		PlayerLoop.Run(2);
 		// The early-access notice gives way to the menu.
 		GameObject.Find("EarlyAccessInfo").SendMessage("OnClick");
@@ -77,7 +69,8 @@ public class AudioAndStatsTests : RussiaTest
 		Assert.Same(AudioBusManager.GetIngameMusicBus(), menuTrack.Parent);
 		Assert.Equal(0.8f * 0.5f, musicSource.volume, 3);
 
-		button.SendMessage("OnPress", true);
+		// A menu button, with its sounds.
+		GameObject.Find("menu_LobbyHUD").transform.Find("SoloButton").SendMessage("OnPress", true);
 		LA_AudioSource click = UnityEngine.Object.FindObjectsOfType<LA_AudioSource>().Single(source => source.CurrentClip != null && source.CurrentClip.name == "Select");
 		Assert.True(click.AudioPlaybackSource.isPlaying);
 		Assert.Same(AudioBusManager.GetSFXBus(), click.Parent);

@@ -112,27 +112,6 @@ public class LobbyTests : GameTest
 		return room;
 	}
 
-	// The room list of the lobby's co-op panel: a row per listed room, and the join button.
-	static SetRoomTuples RoomList()
-	{
-		GameObject row = new GameObject("GameTuple", typeof(UIToggle), typeof(UIDragScrollView));
-		row.SetActive(false);
-		SetAvailableGameTuple tuple = row.AddComponent<SetAvailableGameTuple>();
-		row.AddComponent<SelectGameTuple>();
-		tuple.gameName = Program.Child<UILabel>(row, "Name");
-		tuple.noOfPlayers = Program.Child<UILabel>(row, "Players");
-		tuple.maxNumberOfPlayer = Program.Child<UILabel>(row, "MaxPlayers");
-		tuple.lockIcon = Program.Child<UISprite>(row, "Lock");
-		PlayerLoop.RegisterAsset("GameTuple", row);
-		row.SetActive(true);
-		SetRoomTuples list = Program.Child<SetRoomTuples>(Coop.gameObject, "RoomList", typeof(UIScrollView));
-		list.tuplePrefab = row;
-		list.grid = Program.Child<UIGrid>(list.gameObject, "Grid").gameObject;
-		list.warning = Program.Child<Transform>(list.gameObject, "NoGames").gameObject;
-		list.joinGameButton = Program.Child<JoinRoom>(list.gameObject, "Join").gameObject;
-		return list;
-	}
-
 	// A level exit to the given scene in the running level.
 	static LevelTransitionIObject Exit(string level)
 	{
@@ -239,7 +218,7 @@ public class LobbyTests : GameTest
 	// ---- J10: host a co-op game ----
 
 	[Fact]
-	public void J10_HostPrivateCoopGame_MakesHiddenTwoPlayerRoomAndLoadsHeadquarters()
+	public void J10_HostPrivateCoopGame_MakesHiddenTwoPlayerRoomOfTheTypedNameAndLoadsHeadquarters()
 	{
 		Lobby("Mission00_Done");
 		Menu.StartCoopGame();
@@ -250,10 +229,16 @@ public class LobbyTests : GameTest
 		Assert.True(Coop.gameObject.activeInHierarchy);
 		Assert.False(Menu.MainMenuHUD.activeSelf);
 		Coop.GameTypeDropdown.SelectItem(1);
+		// The game's name, typed into the panel's name field, taken as the field loses the focus.
+		GameObject roomName = Coop.GetComponentInChildren<SetLobbyName>().gameObject;
+		roomName.SendMessage("OnSelect", true);
+		roomName.GetComponent<UIInput>().value = "Katya's game";
+		roomName.SendMessage("OnSelect", false);
 		Coop.OnHostClicked();
 		PlayerLoop.Run(1);
 		Room room = PhotonNetwork.room;
 		Assert.NotNull(room);
+		Assert.Equal("Katya's game", room.name);
 		Assert.False(room.visible);
 		Assert.Equal(2, room.maxPlayers);
 		Assert.Equal("Coop", room.customProperties["Mode"]);
@@ -313,7 +298,7 @@ public class LobbyTests : GameTest
 	public void J11_PickRoomFromList_JoinsItAsHacker_AFullRoomShowsWhyAndLeavesNoLoadingScreen()
 	{
 		Lobby();
-		SetRoomTuples list = RoomList();
+		SetRoomTuples list = SetRoomTuples.instance;
 		Online();
 		Assert.True(list.warning.activeSelf);
 		Assert.False(list.joinGameButton.activeSelf);

@@ -46,14 +46,6 @@ public class ProfileAndOptionsTests : RussiaTest
 		NewRun();
 	}
 
-	static DropdownList Dropdown(GameObject parent, string name)
-	{
-		DropdownList dropdown = Program.Child<DropdownList>(parent, name, typeof(UISprite));
-		dropdown.DefaultLabel = Program.Child<UILabel>(dropdown.gameObject, "Label");
-		dropdown.ArrowSprite = Program.Child<UISprite>(dropdown.gameObject, "Arrow");
-		return dropdown;
-	}
-
 	static PopupController ShownPopup()
 	{
 		return UnityEngine.Object.FindObjectsOfType<PopupController>().FirstOrDefault(p => p.gameObject.name == "PopupWindow(Clone)");
@@ -67,12 +59,12 @@ public class ProfileAndOptionsTests : RussiaTest
 	}
 
 	/// <summary>
-	/// The game's main menu: the Lobby through the start's loader, with the job's own widgets
-	/// (content) added as it loads; the early-access notice is clicked away.
+	/// The game's main menu: the Lobby through the start's loader; the early-access notice is
+	/// clicked away.
 	/// </summary>
-	void Lobby(Action content = null)
+	void Lobby()
 	{
-		Load("Lobby", content);
+		Load("Lobby");
 		PlayerLoop.Run(2);
 		menu = UnityEngine.Object.FindObjectOfType<MainMenuLobbyManager>();
 		newProfile = menu.newProfilePopup;
@@ -83,10 +75,10 @@ public class ProfileAndOptionsTests : RussiaTest
 		PlayerLoop.Run(1);
 	}
 
-	// The options menu's panel in the scene being loaded, for the job's widgets.
-	static GameObject OptionsHud()
+	// The widget of the shown options panel's row bound to the setting, under its section's group.
+	static T Widget<T>(string group, string setting) where T : Component
 	{
-		return GameObject.Find("OptionsMenuManager").GetComponent<OptionsMenuController>().optionsHUD;
+		return OptionsMenuController.instance.optionsHUD.transform.Find(group + "/" + setting).GetComponentInChildren<T>();
 	}
 
 	void TypeNameAndClickOk(string name)
@@ -276,21 +268,16 @@ public class ProfileAndOptionsTests : RussiaTest
 	[Fact]
 	public void J05_LocalizationManagerAwake_LoadsEveryTableAndLocalizesLabels()
 	{
-		GameObject upper = null;
-		GameObject plain = null;
-		ProfilesOnDisk("Katya");
-		Lobby(() =>
-		{
-			GameObject hud = GameObject.Find("menu_LobbyHUD");
-			upper = Program.Child<LALocalizeUILabel>(hud, "NewProfileLabel", typeof(UILabel)).gameObject;
-			upper.GetComponent<LALocalizeUILabel>().localizationString = "CreateNewProfile";
-			plain = Program.Child<LocalizeLabel>(hud, "ConnectingLabel", typeof(UILabel)).gameObject;
-			plain.GetComponent<LocalizeLabel>().localizedText = "CONNECTING";
-		});
-
+		// The first start: the new-profile popup, its title upper-cased.
+		Lobby();
 		Assert.Equal(GameLanguage.English, LocalizationManager.instance.CurrentLanguageSelected);
-		Assert.Equal("CREATE NEW PROFILE", upper.GetComponent<UILabel>().text);
-		Assert.Equal("Connecting...", plain.GetComponent<UILabel>().text);
+		Assert.Equal("CREATE NEW PROFILE", newProfile.GetComponentInChildren<LALocalizeUILabel>().GetComponent<UILabel>().text);
+		TypeNameAndClickOk("Katya");
+		// The co-op panel's warning while no game is open.
+		menu.StartCoopGame();
+		RunUntil(() => PhotonNetwork.insideLobby, 60);
+		PlayerLoop.Run(1);
+		Assert.Equal("No games were found for this type.", SetRoomTuples.instance.warning.GetComponent<UILabel>().text);
 		Assert.Equal("I'm in. Can you see me on the cameras?", LocalizationConversation.instance.Localized_Data["M00_KATYA_01"]);
 		Assert.Equal("Katya", LocalizationKBE_Backend.instance.Localized_Data["8f3c2a10-0001-4c2e-9a51-5b7e0d3f1a01"]);
 		Assert.Equal("Open door", LocalizationPrompts.instance.Localized_Data["Open_Door"]);
@@ -345,33 +332,6 @@ public class ProfileAndOptionsTests : RussiaTest
 		get { return Path.Combine(folder, "local", "Clandestine", "settings.ini"); }
 	}
 
-	static T Bind<T>(GameObject parent, string name, int section, int setting, string controller) where T : BindOptionValue
-	{
-		T bind = Program.Child<T>(parent, name);
-		bind.sectionIndex = section;
-		bind.settingIndex = setting;
-		bind.controllerName = controller;
-		return bind;
-	}
-
-	// A checkbox: its on and off graphics are the buttons that uncheck and check it.
-	static LACheckbox Checkbox(GameObject hud, string name, int section, int setting, string controller)
-	{
-		GameObject bind = Bind<BindOptionValueCheckbox>(hud, name, section, setting, controller).gameObject;
-		LACheckbox checkbox = Program.Child<LACheckbox>(bind, "Checkbox");
-		checkbox.onGo = Program.Child<UIButton>(checkbox.gameObject, "On").gameObject;
-		checkbox.offGo = Program.Child<UIButton>(checkbox.gameObject, "Off").gameObject;
-		checkbox.onGo.GetComponent<UIButton>().onClick.Add(new EventDelegate(checkbox.Uncheck));
-		checkbox.offGo.GetComponent<UIButton>().onClick.Add(new EventDelegate(checkbox.Check));
-		return checkbox;
-	}
-
-	static UISlider Slider(GameObject hud, string name, int section, int setting, string controller)
-	{
-		GameObject bind = Bind<BindOptionValueSlider>(hud, name, section, setting, controller).gameObject;
-		return Program.Child<UISlider>(bind, "Slider");
-	}
-
 	static void Drag(UISlider slider, float value)
 	{
 		slider.SendMessage("OnPress", true);
@@ -387,17 +347,16 @@ public class ProfileAndOptionsTests : RussiaTest
 	public void J03_OptionsFromMainMenu_UncheckVSync_RewritesSettingsIni()
 	{
 		ProfilesOnDisk("Katya");
-		LACheckbox vsync = null;
-		// Video (section 2), VSync (setting 2).
-		Lobby(() => vsync = Checkbox(OptionsHud(), "VSync", 2, 2, "ApplyVSync"));
+		Lobby();
 		Assert.Contains("VSync=True", File.ReadAllText(SettingsIni));
 		GameObject hud = OptionsMenuController.instance.optionsHUD;
 		Assert.False(hud.activeSelf);
 
-		menu.OptionsMenu();
+		menu.MainMenuHUD.transform.Find("OptionsButton").SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		Assert.True(hud.activeSelf);
 		Assert.False(menu.MainMenuHUD.activeSelf);
+		LACheckbox vsync = Widget<LACheckbox>("Video", "VSync");
 		Assert.True(vsync.value);
 
 		vsync.onGo.SendMessage("OnClick");
@@ -416,19 +375,14 @@ public class ProfileAndOptionsTests : RussiaTest
 	public void J03_DifficultyPreset_SetsAllFiveValuesAndOneChangeMakesItCustom()
 	{
 		ProfilesOnDisk("Katya");
-		DropdownList dropdown = null;
-		UISlider enemyHealth = null;
-		Lobby(() =>
-		{
-			// Difficulty (section 4): DifficultyPreset (1), EnemyHealth (3).
-			GameObject preset = Bind<BindOptionValueDifficultyPreset>(OptionsHud(), "Difficulty", 4, 1, "ApplyDifficultyPreset").gameObject;
-			dropdown = Dropdown(preset, "Presets");
-			dropdown.DropdownListItems = new List<string> { "OptionsNameDifficultyEasy", "OptionsNameDifficultyNormal", "OptionsNameDifficultyHard", "OptionsNameDifficultyInsane" };
-			enemyHealth = Slider(OptionsHud(), "EnemyHealth", 4, 3, "OnFloatOptionChanged");
-		});
+		Lobby();
 		menu.OptionsMenu();
 		PlayerLoop.Run(2);
+		DropdownList dropdown = Widget<DropdownList>("Difficulty", "DifficultyPreset");
+		UISlider enemyHealth = Widget<UISlider>("Difficulty", "EnemyHealth");
+		UILabel enemyHealthText = Widget<SliderTextValue>("Difficulty", "EnemyHealth").valueLabel;
 		Assert.Equal("Normal", dropdown.DefaultLabel.text);
+		Assert.Equal("Normal", enemyHealthText.text);
 
 		ChooseInDropdown(dropdown, "Hard");
 		string ini = File.ReadAllText(SettingsIni);
@@ -436,9 +390,10 @@ public class ProfileAndOptionsTests : RussiaTest
 		{
 			Assert.Contains(key + "=2", ini);
 		}
-		Assert.Equal(1f, enemyHealth.value);
+		Assert.Equal("Hard", enemyHealthText.text);
 
 		Drag(enemyHealth, 0f);
+		Assert.Equal("Easy", enemyHealthText.text);
 		Assert.Contains("EnemyHealth=2", File.ReadAllText(SettingsIni));
 		Release(enemyHealth);
 		ini = File.ReadAllText(SettingsIni);
@@ -453,18 +408,11 @@ public class ProfileAndOptionsTests : RussiaTest
 	public void J03_QualityPreset_SetsItsEffectsAndOneTweakMakesItCustom()
 	{
 		ProfilesOnDisk("Katya");
-		DropdownList dropdown = null;
-		LACheckbox fxaa = null;
-		Lobby(() =>
-		{
-			// Video (section 2): QualityPreset (4), FXAA (8).
-			GameObject preset = Bind<BindOptionValueDropdownList>(OptionsHud(), "Quality", 2, 4, "ApplyQualityPreset").gameObject;
-			dropdown = Dropdown(preset, "Presets");
-			dropdown.DropdownListItems = new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic", "Custom" }.Select(n => "OptionsValueQualityPreset" + n).ToList();
-			fxaa = Checkbox(OptionsHud(), "FXAA", 2, 8, "ApplyFXAA");
-		});
+		Lobby();
 		menu.OptionsMenu();
 		PlayerLoop.Run(2);
+		DropdownList dropdown = Widget<DropdownList>("Video", "QualityPreset");
+		LACheckbox fxaa = Widget<LACheckbox>("Video", "FastApproximateAA");
 		Assert.Equal("Fantastic", dropdown.DefaultLabel.text);
 
 		ChooseInDropdown(dropdown, "Fastest");
@@ -524,36 +472,6 @@ public class ProfileAndOptionsTests : RussiaTest
 		get { return Path.Combine(folder, "local", "Clandestine", "controls.ini"); }
 	}
 
-	// The key lists of the options menu, one for each kind: a row per bindable action, from the
-	// row prefab, each with a primary and a secondary key button.
-	static void KeybindingLists(params CreateKeybindings.Type[] types)
-	{
-		GameObject row = Inactive("KeybindingRow", typeof(KeybindingRow));
-		KeybindingRow rowScript = row.GetComponent<KeybindingRow>();
-		rowScript.nameLabel = Program.Child<UILabel>(row, "Name");
-		rowScript.primaryButtonGo = KeyButton(row, "Primary", KeybindingButton.Type.Primary);
-		rowScript.secondaryButtonGo = KeyButton(row, "Secondary", KeybindingButton.Type.Secondary);
-		PlayerLoop.RegisterAsset("UI/KeybindingRow", row);
-		row.SetActive(true);
-
-		GameObject view = Program.Child<UIScrollView>(OptionsHud(), "Keybindings", typeof(UIPanel)).gameObject;
-		foreach (CreateKeybindings.Type type in types)
-		{
-			CreateKeybindings list = Program.Child<CreateKeybindings>(view, type.ToString(), typeof(UIGrid));
-			list.type = type;
-			list.rowPrefab = rowScript;
-			list.background = Program.Child<UISprite>(view, type + "Background");
-		}
-	}
-
-	static GameObject KeyButton(GameObject row, string name, KeybindingButton.Type type)
-	{
-		KeybindingButton button = Program.Child<KeybindingButton>(row, name, typeof(UIButton));
-		button.keybindingType = type;
-		button.keyLabel = Program.Child<UILabel>(button.gameObject, "Key");
-		return button.gameObject;
-	}
-
 	static KeybindingButton KeyButtonOf(string action, KeybindingButton.Type type)
 	{
 		return UnityEngine.Object.FindObjectsOfType<KeybindingButton>().Single(b => b.Action == action && b.keybindingType == type);
@@ -563,7 +481,7 @@ public class ProfileAndOptionsTests : RussiaTest
 	public void J04_RebindKey_TakesTheNextKeyAndWritesControlsIni()
 	{
 		ProfilesOnDisk("Katya");
-		Lobby(() => KeybindingLists(CreateKeybindings.Type.MiscKeyBindings));
+		Lobby();
 		menu.OptionsMenu();
 		PlayerLoop.Run(2);
 		Assert.Contains("SwitchPerspective1=H", File.ReadAllText(ControlsIni));
@@ -595,7 +513,7 @@ public class ProfileAndOptionsTests : RussiaTest
 	public void J04_KeybindingLists_ShowEachActionsLookedUpName()
 	{
 		ProfilesOnDisk("Katya");
-		Lobby(() => KeybindingLists(CreateKeybindings.Type.SpyKeyBindings, CreateKeybindings.Type.HackerKeyBindings, CreateKeybindings.Type.MiscKeyBindings));
+		Lobby();
 		menu.OptionsMenu();
 		PlayerLoop.Run(2);
 
@@ -756,9 +674,6 @@ public class ProfileAndOptionsTests : RussiaTest
 	[Fact]
 	public void J03_OptionsFromPauseMenu_VolumeSliderAppliesWhileDraggedAndSavesOnRelease()
 	{
-		// Audio (section 1), MasterVolume (setting 0), in the options menu the pause menu makes.
-		GameObject options = Resources.Load<GameObject>("UI/OptionsMenuManager");
-		Slider(options.GetComponent<OptionsMenuController>().optionsHUD, "MasterVolume", 1, 0, "ApplyMasterVolume");
 		Russia();
 		Escape();
 
@@ -766,7 +681,8 @@ public class ProfileAndOptionsTests : RussiaTest
 		PlayerLoop.Run(1);
 		Assert.True(OptionsMenuController.instance.IsVisible);
 		Assert.False(PauseMenu.gameObject.activeSelf);
-		UISlider volume = OptionsMenuController.instance.optionsHUD.GetComponentInChildren<UISlider>();
+		// The options menu the pause menu makes.
+		UISlider volume = Widget<UISlider>("Audio", "MasterVolume");
 		Assert.Equal(1f, volume.value);
 
 		Drag(volume, 0.25f);
