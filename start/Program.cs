@@ -101,6 +101,8 @@ public static partial class Program
 		Agents();
 		AIs();
 		PopupWindow(Prefab("PopupWindow", "PopupWindow", typeof(PopupController))).gameObject.SetActive(true);
+		TutorialWindows();
+		Base();
 	}
 
 	public static void LoadScene(string scene)

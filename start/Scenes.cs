@@ -92,9 +92,10 @@ public static partial class Program
 		selection.itemselectionManager = Child<ItemSelectionManager>(selection.LoadoutSelectionPanel.gameObject, "Items");
 		selection.outfitUI = Child<OutfitUI>(selection.LoadoutSelectionPanel.gameObject, "Outfit");
 		selection.missioninfoCarrier = Resources.Load<GameObject>("Prefabs/MissionInfoCarrier").GetComponent<MissionInfoCarrier>();
+		MissionSelection(selection, Get<LobbyNetworkLogic>(scene));
 		HackerContent(scene);
 		// The level's dialogue folder, as its InfoLevel is authored: its mission's, or the challenge
-		// maps' (an HQ's script chooses its own).
+		// maps' (an HQ's script chooses its own); a story level's mission type, Story.
 		string level = Application.loadedLevelName;
 		InfoLevel.DialogueName folder;
 		if (level.StartsWith("CM_"))
@@ -104,6 +105,16 @@ public static partial class Program
 		else if (level.StartsWith("Mission") && Enum.TryParse(level.Substring(0, 9), out folder))
 		{
 			Get<InfoLevel>(scene).dialogueFolder = folder;
+			Get<InfoLevel>(scene).missionType = Objective.MissionType.Story;
+		}
+		if (level == "Mission00_Mexico")
+		{
+			TutorialContent(scene);
+		}
+		else if (level == "KBEHQ" || level == "HotelSafehouse")
+		{
+			// The base's set-up, which spawns its briefing room's simulator.
+			Root(scene, "BaseInit", typeof(PhotonView), typeof(BaseInit));
 		}
 		GameObject hud = Hud(scene, "AgentHUD", typeof(HotbarManager), typeof(AgentHUDManager));
 		hud.tag = "AgentHUDElements";
@@ -200,12 +211,17 @@ public static partial class Program
 		GameObject evaluation = Root(scene, "EvaluationHUD", typeof(PhotonView), typeof(MissionEvaluationManager));
 		Get<MissionObjectiveManager>(scene).missionEvaluationHUD = evaluation;
 		// The evaluation's two pages, hidden until it shows them: the results, with a row for each
-		// objective from its row prefab, and the footprint.
+		// objective from its row prefab, and the footprint; the results' Next shows the footprint,
+		// its Back the results.
 		MissionEvaluationManager evaluationManager = evaluation.GetComponent<MissionEvaluationManager>();
 		evaluationManager.missionEvaluationResults = Child<MissionEvaluationResults>(evaluation, "Results");
 		evaluationManager.missionEvaluationResults.objectiveRow = Resources.Load<GameObject>("UI/EvaluationRow").GetComponent<EvaluationObjectiveRow>();
-		Wire(evaluationManager.missionEvaluationResults, evaluationManager.missionEvaluationResults.transform, 1);
 		evaluationManager.missionEvaluationFootprints = Child<MissionEvaluationFootprints>(evaluation, "Footprints");
+		evaluationManager.missionEvaluationResults.nextScreen = evaluationManager.missionEvaluationFootprints.gameObject;
+		evaluationManager.missionEvaluationFootprints.prevScreen = evaluationManager.missionEvaluationResults.gameObject;
+		Button(evaluationManager.missionEvaluationResults.gameObject, "Next", evaluationManager.missionEvaluationResults.OnClick);
+		Button(evaluationManager.missionEvaluationFootprints.gameObject, "Back", evaluationManager.missionEvaluationFootprints.OnClickBack);
+		Wire(evaluationManager.missionEvaluationResults, evaluationManager.missionEvaluationResults.transform, 1);
 		Wire(evaluationManager.missionEvaluationFootprints, evaluationManager.missionEvaluationFootprints.transform, 1);
 		evaluationManager.missionEvaluationResults.gameObject.SetActive(false);
 		evaluationManager.missionEvaluationFootprints.gameObject.SetActive(false);
@@ -228,6 +244,102 @@ public static partial class Program
 		Button(pause.gameObject, "Quit", pause.QuitButtonClick);
 		Wire(pause, pause.transform, 0);
 		Child<Transform>(Child<Transform>(pause.gameObject, "Camera").gameObject, "PausemenuHUD");
+	}
+
+	/// <summary>
+	/// The mission selection screen inside its panel: the chosen mission's overview, an entry for
+	/// each mission of the selection table (Mexico always a story), for each game type and each
+	/// difficulty with its tick, a tick for each play style; the button to the loadout, and the
+	/// loadout panel's entries and start button.
+	/// </summary>
+	static void MissionSelection(MissionSelectionLoadoutHandler handler, LobbyNetworkLogic connection)
+	{
+		MissionSelectionManager manager = Child<MissionSelectionManager>(handler.MissionSelectionPanel.gameObject, "MissionSelectionManager");
+		GameObject go = manager.gameObject;
+		manager.missionImage = Child<UISprite>(go, "Image");
+		manager.missionName = Child<UILabel>(go, "Name");
+		manager.missionLocation = Child<UILabel>(go, "Location");
+		manager.missionTime = Child<UILabel>(go, "Time");
+		manager.missionDescription = Child<UILabel>(go, "Description");
+		foreach (string mission in new[] { "Mission00_Mexico", "Mission01_ConstructionSite", "Mission02_London", "CM_Loft" })
+		{
+			MissionEntryLevel entry = Entry<MissionEntryLevel>(go, mission);
+			entry.GetComponent<LevelSelector>().options = new[] { mission };
+			entry.GetComponent<LevelSelector>().forceStory = mission == "Mission00_Mexico";
+			if (manager.DefaultInitialEntry == null)
+			{
+				manager.DefaultInitialEntry = entry;
+			}
+		}
+		foreach (Objective.MissionType type in Enum.GetValues(typeof(Objective.MissionType)))
+		{
+			if (type != Objective.MissionType.ALL)
+			{
+				MissionEntryGameType entry = Entry<MissionEntryGameType>(go, type.ToString());
+				entry.MissionType = type;
+				if (type == Objective.MissionType.Story)
+				{
+					manager.DefaultStoryGameType = entry;
+				}
+				else if (type == Objective.MissionType.Looping)
+				{
+					manager.DefaultInitialGameType = entry;
+				}
+			}
+		}
+		MissionSelectionDifficulty difficulty = Child<MissionSelectionDifficulty>(go, "Difficulty");
+		difficulty.easyDifficultyEntry = Entry<MissionEntryDifficulty>(difficulty.gameObject, "Easy");
+		difficulty.normalDifficultyEntry = Entry<MissionEntryDifficulty>(difficulty.gameObject, "Normal");
+		difficulty.hardDifficultyEntry = Entry<MissionEntryDifficulty>(difficulty.gameObject, "Hard");
+		difficulty.insaneDifficultyEntry = Entry<MissionEntryDifficulty>(difficulty.gameObject, "Insane");
+		difficulty.easyDifficultyCheckbox = Child<UISprite>(difficulty.gameObject, "EasyTick");
+		difficulty.normalDifficultyCheckbox = Child<UISprite>(difficulty.gameObject, "NormalTick");
+		difficulty.hardDifficultyCheckbox = Child<UISprite>(difficulty.gameObject, "HardTick");
+		difficulty.insaneDifficultyCheckbox = Child<UISprite>(difficulty.gameObject, "InsaneTick");
+		MissionSelectionPlayerStyle style = Child<MissionSelectionPlayerStyle>(go, "PlayStyle");
+		foreach (PlayStyle playStyle in Enum.GetValues(typeof(PlayStyle)))
+		{
+			style.styleVisualizationAssoc.Add(new PlayStyleCheckboxAssoc { Style = playStyle, Checkbox = Child<UISprite>(style.gameObject, playStyle + "Tick") });
+		}
+		Set(manager, "difficultyController", difficulty);
+		Set(manager, "playStyleUIScript", style);
+		// The loadout's entries: each weapon, each kind of ammunition and each gadget.
+		foreach (WeaponType weapon in Enum.GetValues(typeof(WeaponType)))
+		{
+			Child<WeaponEntry>(handler.itemselectionManager.gameObject, weapon.ToString()).weaponType = weapon;
+		}
+		foreach (AmmunitionType ammo in Enum.GetValues(typeof(AmmunitionType)))
+		{
+			if (ammo != AmmunitionType.None && ammo != AmmunitionType.Empty)
+			{
+				Child<AmmoEntry>(handler.itemselectionManager.gameObject, ammo.ToString()).ammoType = ammo;
+			}
+		}
+		foreach (GadgetType gadget in Enum.GetValues(typeof(GadgetType)))
+		{
+			if (gadget != GadgetType.None)
+			{
+				Child<GadgetEntry>(handler.itemselectionManager.gameObject, gadget.ToString()).gadgetType = gadget;
+			}
+		}
+		Button(handler.MissionSelectionPanel.gameObject, "LoadoutButton", handler.ButtonLoadMenu_Click).AddComponent<BoxCollider>();
+		Button(handler.LoadoutSelectionPanel.gameObject, "StartMissionButton", connection.StartGameFromLoadoutHUD).AddComponent<BoxCollider>();
+	}
+
+	// An entry of the selection screen: its label, its click area and sounds, its background.
+	static T Entry<T>(GameObject parent, string name) where T : MissionEntry
+	{
+		T entry = Child<T>(parent, name, typeof(UILabel), typeof(BoxCollider), typeof(NGUIButtonSoundLink), typeof(T));
+		entry.background = Child<UISprite>(entry.gameObject, "Background");
+		return entry;
+	}
+
+	// The tutorial's managers: its silhouettes' manager (the silhouettes are the level's) and the
+	// parent its markers go under.
+	static void TutorialContent(List<GameObject> scene)
+	{
+		Root(scene, "SilhouetteManager", typeof(SilhouetteManager));
+		Tagged(scene, "ObjectiveMarkersParent");
 	}
 
 	// The hacker's side: the network map with its camera, zoom and icons, the windows he maximizes,
@@ -593,6 +705,43 @@ public static partial class Program
 		two.OK_Button = Button(popup.buttonOK_Cancel, "OK", popup.OKButtonPressed);
 		two.Cancel_Button = Button(popup.buttonOK_Cancel, "Cancel", popup.CancelButtonPressed);
 		return popup;
+	}
+
+	// The tutorial's windows, the agent's and the hacker's: a popup window on its own panel, with its
+	// buttons' captions, and the key icons and the step counter hidden until a step shows them.
+	static void TutorialWindows()
+	{
+		foreach (string path in new[] { "TutorialWindow", "TutorialWindowHacker" })
+		{
+			GameObject go = Prefab(path, "", typeof(UIPanel), typeof(PopupControllerTutorial));
+			var window = (PopupControllerTutorial)PopupWindow(go);
+			PopupButtons two = window.buttonOK_Cancel.GetComponent<PopupButtons>();
+			window.buttonsConfirmation = new[] { Caption(window.buttonOK.GetComponent<PopupButtons>().OK_Button), Caption(two.OK_Button) };
+			window.buttonsDecline = new[] { Caption(two.Cancel_Button) };
+			window.singleIcon = Child<UISprite>(go, "SingleIcon");
+			window.firstIcon = Child<UISprite>(go, "FirstIcon");
+			window.secondIcon = Child<UISprite>(go, "SecondIcon");
+			window.counterLabel = Child<UILabel>(go, "Counter");
+			foreach (Component hidden in new Component[] { window.singleIcon, window.firstIcon, window.secondIcon, window.counterLabel })
+			{
+				hidden.gameObject.SetActive(false);
+			}
+			go.SetActive(true);
+		}
+	}
+
+	// The base's flow manager and the briefing simulator it spawns, its light the projector.
+	static void Base()
+	{
+		Prefab("Base/BaseFlowManager", "", typeof(PhotonView), typeof(BaseFlowManager)).SetActive(true);
+		BriefingProjectorController simulator = Prefab("BriefingSimulator", "", typeof(PhotonView), typeof(Light), typeof(BriefingProjectorController)).GetComponent<BriefingProjectorController>();
+		simulator.projectorLight = simulator.GetComponent<Light>();
+		simulator.gameObject.SetActive(true);
+	}
+
+	static UILabel Caption(GameObject button)
+	{
+		return button.transform.Find("Label").GetComponent<UILabel>();
 	}
 
 	static GameObject Button(GameObject parent, string name, EventDelegate.Callback onClick)

@@ -153,7 +153,7 @@ public class LobbyTests : GameTest
 			Mission00_Mexico.GUID_Hacker_Cameras, Mission00_Mexico.GUID_Hacker_Console, Mission00_Mexico.GUID_Hacker_MinMax, Mission00_Mexico.GUID_Hacker_NetworkView,
 			Mission00_Mexico.GUID_Hacker_SwitchAgentInitial })
 		{
-			objectives.listObjectives.Add(new Objective { idObjective = id, status = Objective.Status.Active });
+			objectives.listObjectives.Add(new Objective { idObjective = id, status = Objective.Status.Active, missionType = Objective.MissionType.Story });
 		}
 		new GameObject("SilhouetteManager", typeof(SilhouetteManager));
 		new GameObject("ObjectiveMarkers").tag = "ObjectiveMarkersParent";
@@ -200,6 +200,8 @@ public class LobbyTests : GameTest
 		Assert.Equal("Mission00_Mexico", Application.loadedLevelName);
 		Assert.NotNull(GameInfoHelper.GetMyAvatar());
 		Assert.Null(GameObject.FindGameObjectWithTag("LoadingScreen"));
+		// A story level: its story goals are kept.
+		Assert.True(MissionObjectiveManager.instance.MissionObjectivesDict.ContainsKey(Mission00_Mexico.GUID_Both_Cellar));
 		NoExceptions();
 
 		// A new run: the menu offers to continue the mission from its save.

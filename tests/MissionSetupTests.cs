@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Xml;
 using Assets.Resources.Scripts.Internal.Playback;
 using UnityEngine;
@@ -18,8 +17,8 @@ public class MissionSetupTests : LevelTest
 	/// <summary>
 	/// The HQ as its script finds it on the first visit: the post-it on the basement door, the
 	/// phone switches and the triggers of their goals, the debriefing's trigger and mark, the
-	/// people and their conversation triggers, the stairs to the basement and the mission
-	/// selection screen with its trigger.
+	/// people and their conversation triggers, the stairs to the basement and the trigger of the
+	/// mission selection screen.
 	/// </summary>
 	internal static void Hq()
 	{
@@ -45,7 +44,7 @@ public class MissionSetupTests : LevelTest
 			}
 		}
 		Trigger("StairsDown", "TransportToSublevel", new Vector3(-30f, 0f, 0f));
-		SelectionScreen("Mission00_Mexico", "Mission01_ConstructionSite", "CM_Loft");
+		SelectionTrigger();
 	}
 
 	/// <summary>A person of the HQ, bound by name as her spawner binds her, with the rig her head tracking uses.</summary>
@@ -88,72 +87,13 @@ public class MissionSetupTests : LevelTest
 		return go.GetComponent<ConversationSceneTrigger>();
 	}
 
-	/// <summary>
-	/// The HQ's mission selection screen: the missions, the game types, the difficulty entries and
-	/// the play-style ticks, inside the selection panel; the loadout panel's weapon add-ons; the
-	/// trigger that opens it.
-	/// </summary>
-	static void SelectionScreen(params string[] missions)
+	/// <summary>The trigger in the HQ that opens its mission selection screen.</summary>
+	static void SelectionTrigger()
 	{
-		var handler = GameObject.Find("MissionSelectionLoadoutHandler").GetComponent<MissionSelectionLoadoutHandler>();
-		MissionSelectionManager manager = Program.Child<MissionSelectionManager>(handler.MissionSelectionPanel.gameObject, "MissionSelectionManager");
-		GameObject managerGo = manager.gameObject;
-		manager.missionImage = Program.Child<UISprite>(managerGo, "Image");
-		manager.missionName = Program.Child<UILabel>(managerGo, "Name");
-		manager.missionLocation = Program.Child<UILabel>(managerGo, "Location");
-		manager.missionTime = Program.Child<UILabel>(managerGo, "Time");
-		manager.missionDescription = Program.Child<UILabel>(managerGo, "Description");
-		foreach (string mission in missions)
-		{
-			MissionEntry entry = Entry<MissionEntryLevel>(managerGo, mission);
-			entry.GetComponent<LevelSelector>().forceStory = mission == "Mission00_Mexico";
-			if (manager.DefaultInitialEntry == null)
-			{
-				manager.DefaultInitialEntry = entry;
-			}
-		}
-		manager.DefaultInitialGameType = Entry<MissionEntryGameType>(managerGo, "Looping");
-		manager.DefaultInitialGameType.GetComponent<MissionEntryGameType>().MissionType = Objective.MissionType.Looping;
-		manager.DefaultStoryGameType = Entry<MissionEntryGameType>(managerGo, "Story");
-		manager.DefaultStoryGameType.GetComponent<MissionEntryGameType>().MissionType = Objective.MissionType.Story;
-		Entry<MissionEntryGameType>(managerGo, "Exfiltrate").GetComponent<MissionEntryGameType>().MissionType = Objective.MissionType.Exfiltrate;
-
-		MissionSelectionDifficulty difficulty = Program.Child<MissionSelectionDifficulty>(managerGo, "Difficulty");
-		difficulty.easyDifficultyEntry = Entry<MissionEntryDifficulty>(difficulty.gameObject, "Easy");
-		difficulty.normalDifficultyEntry = Entry<MissionEntryDifficulty>(difficulty.gameObject, "Normal");
-		difficulty.hardDifficultyEntry = Entry<MissionEntryDifficulty>(difficulty.gameObject, "Hard");
-		difficulty.insaneDifficultyEntry = Entry<MissionEntryDifficulty>(difficulty.gameObject, "Insane");
-		difficulty.easyDifficultyCheckbox = Program.Child<UISprite>(difficulty.gameObject, "EasyTick");
-		difficulty.normalDifficultyCheckbox = Program.Child<UISprite>(difficulty.gameObject, "NormalTick");
-		difficulty.hardDifficultyCheckbox = Program.Child<UISprite>(difficulty.gameObject, "HardTick");
-		difficulty.insaneDifficultyCheckbox = Program.Child<UISprite>(difficulty.gameObject, "InsaneTick");
-		MissionSelectionPlayerStyle style = Program.Child<MissionSelectionPlayerStyle>(managerGo, "PlayStyle");
-		style.styleVisualizationAssoc.Add(new PlayStyleCheckboxAssoc { Style = PlayStyle.Ghost, Checkbox = Program.Child<UISprite>(style.gameObject, "GhostTick") });
-		Set(manager, "difficultyController", difficulty);
-		Set(manager, "playStyleUIScript", style);
-
-		// The loadout screen's buttons: to the loadout, and start.
-		Program.Child<UIButton>(handler.MissionSelectionPanel.gameObject, "LoadoutButton", typeof(BoxCollider)).onClick.Add(new EventDelegate(handler.ButtonLoadMenu_Click));
-		LobbyNetworkLogic connection = GameObject.Find("GameConnectionManager").GetComponent<LobbyNetworkLogic>();
-		Program.Child<UIButton>(handler.LoadoutSelectionPanel.gameObject, "StartMissionButton", typeof(BoxCollider)).onClick.Add(new EventDelegate(connection.StartGameFromLoadoutHUD));
-
 		var trigger = new GameObject("MissionSelectionTrigger", typeof(BoxCollider), typeof(TriggerMissionSelectionHUD));
 		trigger.GetComponent<BoxCollider>().isTrigger = true;
 		trigger.GetComponent<BoxCollider>().size = new Vector3(2f, 4f, 2f);
 		trigger.transform.position = selectionPoint;
-	}
-
-	static T Entry<T>(GameObject parent, string scene) where T : MissionEntry
-	{
-		T entry = Program.Child<T>(parent, scene, typeof(UILabel), typeof(BoxCollider), typeof(NGUIButtonSoundLink), typeof(T));
-		entry.GetComponent<LevelSelector>().options = new[] { scene };
-		entry.background = Program.Child<UISprite>(entry.gameObject, "Background");
-		return entry;
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 
 	/// <summary>A solo game in the HQ, its debriefing played.</summary>
@@ -282,11 +222,10 @@ public class MissionSetupTests : LevelTest
 		Assert.Equal("Loft", handler.MissionSelectionDataDictionary[GameLevels.CM_Loft].Name);
 	}
 
-	static T Item<T>(ItemSelectionManager items, string name) where T : ItemEntry
+	// The player picks the loadout's entry of that name.
+	static void Pick(ItemSelectionManager items, string name)
 	{
-		T item = Program.Child<T>(items.gameObject, name);
-		items.AddItem(item);
-		return item;
+		items.AddItem(items.transform.Find(name).GetComponent<ItemEntry>());
 	}
 
 	[Fact]
@@ -302,9 +241,9 @@ public class MissionSetupTests : LevelTest
 		Assert.False(handler.MissionSelectionPanel.gameObject.activeSelf);
 		Assert.True(handler.KatyaModel.activeSelf);
 
-		Item<WeaponEntry>(handler.itemselectionManager, "Pistol").weaponType = WeaponType.RugerMKII;
-		Item<AmmoEntry>(handler.itemselectionManager, "Ammo").ammoType = AmmunitionType.Ball;
-		Item<GadgetEntry>(handler.itemselectionManager, "Flashbang").gadgetType = GadgetType.GrenadeFlashbang;
+		Pick(handler.itemselectionManager, "RugerMKII");
+		Pick(handler.itemselectionManager, "Ball");
+		Pick(handler.itemselectionManager, "GrenadeFlashbang");
 		handler.outfitUI.SelectedOutFit = AgentEnum.KatyaCovertOpsWarm;
 		Find("StartMissionButton").SendMessage("OnClick");
 		Assert.False(handler.IsEnabled);
@@ -343,7 +282,6 @@ public class MissionSetupTests : LevelTest
 		Solo("Mission01_ConstructionSite", () =>
 		{
 			Floor();
-			SelectionScreen("Mission00_Mexico");
 			exit = Interactable<LevelTransitionIObject>("LevelExit", new Vector3(10f, 0f, 0f));
 			exit.GetComponent<LevelSelector>().options = new[] { "Mission01_Slotsholmen" };
 			exit.LoadFromLoadoutSelection = true;
@@ -592,27 +530,10 @@ public class MissionSetupTests : LevelTest
 		Assert.False(PlayerControls.instance.IsHackerViewActive);
 	}
 
-	/// <summary>
-	/// The HQ's briefing room: the base's set-up, which spawns the briefing simulator with its
-	/// projector.
-	/// </summary>
-	static void BriefingRoom()
-	{
-		new GameObject("BaseInit", typeof(PhotonView), typeof(BaseInit));
-		PlayerLoop.RegisterAsset("Base/BaseFlowManager", new GameObject("BaseFlowManager", typeof(PhotonView), typeof(BaseFlowManager)));
-		var simulator = new GameObject("BriefingSimulator", typeof(PhotonView), typeof(Light), typeof(BriefingProjectorController));
-		simulator.GetComponent<BriefingProjectorController>().projectorLight = simulator.GetComponent<Light>();
-		PlayerLoop.RegisterAsset("BriefingSimulator", simulator);
-	}
-
 	[Fact]
 	public void J17_ProjectorSlideNode_ShowsTheSlideInTheBriefingRoom()
 	{
-		Solo("KBEHQ", () =>
-		{
-			Hq();
-			BriefingRoom();
-		});
+		Solo("KBEHQ", Hq);
 		Assert.NotNull(GameObject.Find("BaseFlowManager"));
 		Light projector = BriefingProjectorController.instance.projectorLight;
 
@@ -633,11 +554,7 @@ public class MissionSetupTests : LevelTest
 	[Fact]
 	public void J17_CoopBriefingRoom_IsSetUpOnlyByTheFirstPlayer()
 	{
-		HostCoop(() =>
-		{
-			Hq();
-			BriefingRoom();
-		});
+		HostCoop(Hq);
 		Assert.Equal(GameMode.MultiCoop, GameInfo.gameMode);
 		Assert.Equal(GameRole.Agent, GameInfo.gameRole);
 		Assert.NotNull(GameObject.Find("BaseFlowManager"));
@@ -647,11 +564,7 @@ public class MissionSetupTests : LevelTest
 		Program.RegisterPrefabs();
 
 		// The hacker who joins him: the briefing room is the host's.
-		JoinCoop("KBEHQ", () =>
-		{
-			Floor();
-			BriefingRoom();
-		});
+		JoinCoop("KBEHQ", Floor);
 		Assert.Equal(GameRole.MC, GameInfo.gameRole);
 		Assert.Null(GameObject.Find("BaseFlowManager"));
 		Assert.True(BriefingProjectorController.instance == null);
