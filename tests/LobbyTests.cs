@@ -124,7 +124,7 @@ public class LobbyTests : GameTest
 	}
 
 	// The first level of the story as its scene holds what its script looks up when it starts: its
-	// inspector objectives, the two policemen, the warehouse door, the markers' parent, a floor.
+	// inspector objectives, the two policemen, the warehouse door, a floor.
 	static void Mexico()
 	{
 		MissionObjectiveManager objectives = UnityEngine.Object.FindObjectOfType<MissionObjectiveManager>();
@@ -134,8 +134,6 @@ public class LobbyTests : GameTest
 		{
 			objectives.listObjectives.Add(new Objective { idObjective = id, status = Objective.Status.Active, missionType = Objective.MissionType.Story });
 		}
-		new GameObject("SilhouetteManager", typeof(SilhouetteManager));
-		new GameObject("ObjectiveMarkers").tag = "ObjectiveMarkersParent";
 		GameObject door = new GameObject("SouthernWarehouseDoor", typeof(PhotonView), typeof(BoxCollider), typeof(DoorSecurity));
 		door.tag = "InteractableObject";
 		door.GetComponent<DoorSecurity>().tag = "SouthernWarehouseDoor";
