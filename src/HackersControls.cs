@@ -771,9 +771,9 @@ public class HackersControls : Photon.MonoBehaviour
   void UpMovement()
   {
     CurrentControls.UpMovement();
-    // The network view controls always get movement input, even when another view is active. The
-    // check stops them getting it twice.
-    if (CurrentControlsType != typeof(NetworkViewControls))
+    // The network view controls get movement input in the other views too, but for the camera
+    // feed, whose keys turn the camera. The check also stops them getting it twice.
+    if (CurrentControlsType != typeof(NetworkViewControls) && CurrentControlsType != typeof(CameraFeedControls))
     {
       GetControls<NetworkViewControls>().UpMovement();
     }
@@ -782,7 +782,7 @@ public class HackersControls : Photon.MonoBehaviour
   void DownMovement()
   {
     CurrentControls.DownMovement();
-    if (CurrentControlsType != typeof(NetworkViewControls))
+    if (CurrentControlsType != typeof(NetworkViewControls) && CurrentControlsType != typeof(CameraFeedControls))
     {
       GetControls<NetworkViewControls>().DownMovement();
     }
@@ -791,7 +791,7 @@ public class HackersControls : Photon.MonoBehaviour
   void LeftMovement()
   {
     CurrentControls.LeftMovement();
-    if (CurrentControlsType != typeof(NetworkViewControls))
+    if (CurrentControlsType != typeof(NetworkViewControls) && CurrentControlsType != typeof(CameraFeedControls))
     {
       GetControls<NetworkViewControls>().LeftMovement();
     }
@@ -800,7 +800,7 @@ public class HackersControls : Photon.MonoBehaviour
   void RightMovement()
   {
     CurrentControls.RightMovement();
-    if (CurrentControlsType != typeof(NetworkViewControls))
+    if (CurrentControlsType != typeof(NetworkViewControls) && CurrentControlsType != typeof(CameraFeedControls))
     {
       GetControls<NetworkViewControls>().RightMovement();
     }

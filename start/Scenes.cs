@@ -261,10 +261,10 @@ public static partial class Program
 		bounds.zoom = zoom;
 		bounds.zoomBounds = new SetZoomBounds.ZoomBounds(0.15f, 0.35f);
 		bounds.zoomScale = 0.05f;
-		Maximizable(layout.GetComponent<ControlView>());
+		Maximizable(layout.GetComponent<ControlView>(), new Rect(0.05f, 0.5f, 0.45f, 0.5f));
 		layout.GetComponent<NetworkviewMaximizeInfo>().tooltipCamera = Child<Camera>(layout.gameObject, "TooltipCamera");
 		GameObject feed = Tagged(scene, "CameraFeed", typeof(CameraFeedMaximizeInfo));
-		Maximizable(feed.GetComponent<ControlView>());
+		Maximizable(feed.GetComponent<ControlView>(), new Rect(0.5f, 0f, 0.5f, 0.5f));
 		// The feed's controls of a hacked security camera (manual mode, disable) and its noise.
 		ManualCameraController controls = Child<ManualCameraController>(feed, "CameraControls");
 		controls.OnOffToggle = Child<UIToggle>(controls.gameObject, "Auto", typeof(UISprite));
@@ -273,7 +273,7 @@ public static partial class Program
 		controls.CameraDisableToggle.onChange.Add(new EventDelegate(controls.DisableCamera));
 		Child<TVNoiseController>(feed, "TVNoise").TVNoise = Child<MeshRenderer>(feed, "Noise").gameObject;
 		GameObject map = Tagged(scene, "TacticalMap", typeof(TacticalMapPopup), typeof(TacticalMapSelection), typeof(TacticalMapMaximizeInfo));
-		Maximizable(map.GetComponent<ControlView>());
+		Maximizable(map.GetComponent<ControlView>(), new Rect(0.5f, 0.5f, 0.5f, 0.5f));
 		// The floor buttons of the level's floors, from their prefab.
 		GameObject floor = Prefab("NetworkView/FloorButton", "", typeof(UISprite), typeof(ShowFloor));
 		floor.GetComponent<ShowFloor>().LabelFloor = Child<UILabel>(floor, "Name");
@@ -290,6 +290,9 @@ public static partial class Program
 		view.cameraFeed = Anchors(view.gameObject, "CameraWindow", 3, 2);
 		view.tacticalMap = Anchors(view.gameObject, "MapWindow", 3, 1);
 		view.console = Anchors(view.gameObject, "ConsoleWindow", 3, 2);
+		FocusOnClick(view.networkView, MC_View.NetworkView, layout.GetComponent<ControlView>());
+		FocusOnClick(view.cameraFeed, MC_View.CameraFeed, feed.GetComponent<ControlView>());
+		FocusOnClick(view.tacticalMap, MC_View.TacticalMap, map.GetComponent<ControlView>());
 		Child<IconBarManager>(view.gameObject, "IconBar", typeof(UIWidget));
 		view.suspiciousMeter = Anchors(view.gameObject, "SuspicionMeter", 1, 0);
 		view.suspiciousMeter.GetComponent<EditOnMaximize>().cameraList = new[] { Child<Camera>(view.suspiciousMeter, "SuspicionCamera", typeof(ViewportFixed)) };
@@ -343,7 +346,7 @@ public static partial class Program
 		console.ConsoleTextLabel = Child<UILabel>(Root(scene, "ConsoleText", typeof(UITextList)), "ConsoleLabel");
 		console.ConsoleTextLabel.tag = "consoleLabel";
 		console.scrollbarConsole = Child<UIScrollBar>(console.gameObject, "ConsoleScroll");
-		Maximizable(console.GetComponent<ControlView>());
+		Maximizable(console.GetComponent<ControlView>(), new Rect(0.05f, 0f, 0.45f, 0.5f));
 	}
 
 	static GameObject Tagged(List<GameObject> scene, string tag, params Type[] components)
@@ -367,11 +370,20 @@ public static partial class Program
 		return window;
 	}
 
-	// A window of the hacker's that he can maximize: its view in a corner of the screen.
-	static void Maximizable(ControlView window)
+	// A window of the hacker's that he can maximize: its view in its part of the screen.
+	static void Maximizable(ControlView window, Rect view)
 	{
 		window.debuggingControlView = Child<Camera>(window.gameObject, window.name + "View", typeof(ViewportFixed)).gameObject;
-		window.debuggingControlView.GetComponent<Camera>().rect = new Rect(0.5f, 0f, 0.5f, 0.5f);
+		window.debuggingControlView.GetComponent<Camera>().rect = view;
+	}
+
+	// A click into a window's view gives it the hacker's focus; its name label shows which has it.
+	static void FocusOnClick(GameObject window, MC_View view, ControlView control)
+	{
+		EnableView focus = window.AddComponent<EnableView>();
+		focus.currentView = view;
+		focus.windowName = window.GetComponent<EditOnMaximize>().anchors[3].GetComponent<UILabel>();
+		focus.importantCamera = control.debuggingControlView.GetComponent<Camera>();
 	}
 
 	// A HUD: each inspector reference of its components gets a child holding what it refers to.

@@ -275,6 +275,15 @@ public partial class HackerTests
 		NoExceptions();
 	}
 
+	// A click of the mouse into a window's view, as the player makes it.
+	static void ClickInto(GameObject window)
+	{
+		Rect view = window.GetComponent<ControlView>().debuggingControlView.GetComponent<Camera>().pixelRect;
+		PlayerLoop.mousePosition = new Vector3(view.x + view.width / 2f, view.y + view.height / 2f, 0f);
+		PlayerLoop.PressKey(KeyCode.Mouse0);
+		PlayerLoop.Run(2);
+	}
+
 	[Fact]
 	public void J38_ActionOnACameraNode_ShowsItsFeedToControlAndDisable()
 	{
@@ -301,8 +310,25 @@ public partial class HackerTests
 		Assert.Same(camera, NetworkViewLogic.instance.HackedCamera);
 		Assert.Same(camera, controls.CurrentCamera);
 		Assert.Equal(MC_View.CameraFeed, HackersControls.instance.activeMCView);
+		// A click into the network map takes the focus; a click into the feed brings it back.
+		ClickInto(GameObject.FindWithTag("NetworkviewLogic"));
+		Assert.Equal(MC_View.NetworkView, HackersControls.instance.activeMCView);
+		ClickInto(GameObject.FindWithTag("CameraFeed"));
+		Assert.Equal(MC_View.CameraFeed, HackersControls.instance.activeMCView);
 		Key(KeyCode.C);
 		Assert.Equal(SecurityCamInteractable.SecurityCamMode.Manual, camera.cameraMode);
+		// In the feed, A held turns the camera left (60 degrees a second), and the move keys leave
+		// the hacker where he is.
+		float yaw = camera.transform.eulerAngles.y;
+		PlayerLoop.HoldKey(KeyCode.A, true);
+		PlayerLoop.Run(30);
+		Assert.Equal(yaw - 30f, camera.transform.eulerAngles.y, 1);
+		PlayerLoop.HoldKey(KeyCode.A, false);
+		foreach (KeyCode key in new[] { KeyCode.W, KeyCode.S, KeyCode.D })
+		{
+			Key(key);
+			Assert.Equal("CAMERA_LOBBY", Here);
+		}
 		// The feed's disable toggle (its panel hides itself at the start and nothing in this build
 		// shows it again, so the toggle is set as its click would set it).
 		controls.CameraDisableToggle.value = true;
