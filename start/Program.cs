@@ -96,6 +96,7 @@ public static partial class Program
 	{
 		Prefab("NetworkCommunication/SpawnObjectsOnLoad", "GameSpawnerManager", typeof(SpawnOnLoad)).SetActive(true);
 		Prefab("NetworkCommunication/LevelTransition", "", typeof(PhotonView), typeof(LevelTransition)).SetActive(true);
+		DeadDrops();
 		LoadingScreen();
 		OptionsMenu();
 		Agents();

@@ -347,6 +347,32 @@ public static partial class Program
 		console.ConsoleTextLabel.tag = "consoleLabel";
 		console.scrollbarConsole = Child<UIScrollBar>(console.gameObject, "ConsoleScroll");
 		Maximizable(console.GetComponent<ControlView>(), new Rect(0.05f, 0f, 0.45f, 0.5f));
+		KbeDatabase(scene);
+	}
+
+	// The KBE database window: the database its parser reads; the lists of people, groups and
+	// locations, filled with a button for each entry from their row prefab; the entry's info panels
+	// and labels; the search area.
+	static void KbeDatabase(List<GameObject> scene)
+	{
+		Get<KBE_BackendParser>(scene).Kbe_Xml = Resources.Load<TextAsset>("KBEDatabase");
+		GameObject row = Prefab("UI/DatabaseButton", "", typeof(UIButton), typeof(UIButtonMessage), typeof(SetIndex), typeof(ResizeButton));
+		Child<UILabel>(row, "Name");
+		Child<UISlicedSprite>(row, "Background");
+		row.SetActive(true);
+		ShowEntry entry = Tagged(scene, "DatabasePanel", typeof(ShowEntry)).GetComponent<ShowEntry>();
+		entry.buttonPrefab = row;
+		foreach (string list in new[] { "People", "Groups", "Locations" })
+		{
+			Child<Transform>(entry.gameObject, list).tag = list;
+		}
+		foreach (string panel in new[] { "PersonInfo", "GroupInfo", "LocationInfo" })
+		{
+			Child<Transform>(entry.gameObject, panel);
+		}
+		Wire(entry, entry.transform, 0);
+		SearchDatabase search = Tagged(scene, "SearchArea", typeof(SearchDatabase)).GetComponent<SearchDatabase>();
+		search.LabelGO = Child<UILabel>(search.gameObject, "Input").gameObject;
 	}
 
 	static GameObject Tagged(List<GameObject> scene, string tag, params Type[] components)
@@ -613,6 +639,19 @@ public static partial class Program
 		Child<UILabel>(button.gameObject, "Label");
 		button.onClick.Add(new EventDelegate(onClick));
 		return button.gameObject;
+	}
+
+	// The pickups the hacker's dead drops bring to a stash spot, each taken in its zone.
+	static void DeadDrops()
+	{
+		foreach (KeyValuePair<string, Type> pickup in new Dictionary<string, Type> { { DeadDropLogic.pathAmmoDeadDrop, typeof(AmmoPickableIObject) }, { DeadDropLogic.pathHealthDeadDrop, typeof(HealthPickableIObject) } })
+		{
+			GameObject drop = Prefab(pickup.Key, "InteractableObject", typeof(PhotonView), typeof(BoxCollider), pickup.Value);
+			SphereCollider zone = Child<SphereCollider>(drop, "Zone", typeof(InteractableObjectTrigger));
+			zone.isTrigger = true;
+			zone.radius = 3f;
+			drop.SetActive(true);
+		}
 	}
 
 	// The options menu the pause menu makes, its panel hidden until shown.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -685,66 +684,13 @@ public partial class HackerTests : GameTest, IDisposable
 		NoExceptions();
 	}
 
-	const string KbeDatabase = "<KBE><Network tag=\"Network: KBE Database\"><Person tag=\"Katya\" guid=\"P1\">"
-		+ "<PersonName guid=\"8f3c2a10-0001-4c2e-9a51-5b7e0d3f1a01\"/><KnownAliases guid=\"8f3c2a10-0002-4c2e-9a51-5b7e0d3f1a01\"/>"
-		+ "<Title guid=\"8f3c2a10-0003-4c2e-9a51-5b7e0d3f1a01\"/><Birth guid=\"8f3c2a10-0004-4c2e-9a51-5b7e0d3f1a01\"/>"
-		+ "<Death guid=\"8f3c2a10-0005-4c2e-9a51-5b7e0d3f1a01\"/><Citizenship guid=\"8f3c2a10-0006-4c2e-9a51-5b7e0d3f1a01\"/>"
-		+ "<Affiliations guid=\"8f3c2a10-0007-4c2e-9a51-5b7e0d3f1a01\"/><Profile1 guid=\"8f3c2a10-0008-4c2e-9a51-5b7e0d3f1a01\"/>"
-		+ "<Profile2 guid=\"8f3c2a10-0009-4c2e-9a51-5b7e0d3f1a01\"/><Profile3 guid=\"8f3c2a10-0010-4c2e-9a51-5b7e0d3f1a01\"/>"
-		+ "</Person></Network></KBE>";
-
-	static GameObject Tagged(string name, string tag, params Type[] components)
-	{
-		GameObject go = Inactive(name, components);
-		go.tag = tag;
-		return go;
-	}
-
-	static UILabel Label(string name, Transform parent)
-	{
-		GameObject go = Active(name, typeof(UILabel));
-		go.transform.parent = parent;
-		return go.GetComponent<UILabel>();
-	}
-
-	// The database window as the scene holds it (its lists, entry panel, search field and the
-	// prefab of an entry's button), and the database it reads; its list of people.
-	static GameObject Database()
-	{
-		UnityEngine.Object.FindObjectOfType<KBE_BackendParser>().Kbe_Xml = new TextAsset(KbeDatabase);
-		GameObject row = Inactive("DatabaseButton", typeof(UIButton), typeof(UIButtonMessage), typeof(SetIndex), typeof(ResizeButton));
-		Label("Name", row.transform);
-		Active("Background", typeof(UISlicedSprite)).transform.parent = row.transform;
-		PlayerLoop.RegisterAsset("Test/DatabaseButton", row);
-		row.SetActive(true);
-		GameObject people = Tagged("People", "People");
-		foreach (string name in new[] { "Groups", "Locations", "GroupInfo", "PersonInfo", "LocationInfo" })
-		{
-			Tagged(name, name.EndsWith("Info") ? "Untagged" : name).SetActive(true);
-		}
-		people.SetActive(true);
-		GameObject go = Tagged("DatabasePanel", "DatabasePanel", typeof(ShowEntry));
-		ShowEntry entry = go.GetComponent<ShowEntry>();
-		entry.buttonPrefab = row;
-		foreach (FieldInfo field in typeof(ShowEntry).GetFields().Where(f => f.FieldType == typeof(UILabel)))
-		{
-			field.SetValue(entry, Label(field.Name, go.transform));
-		}
-		entry.texValue = Active("Picture", typeof(UITexture)).GetComponent<UITexture>();
-		go.SetActive(true);
-		GameObject search = Tagged("SearchArea", "SearchArea", typeof(SearchDatabase));
-		search.GetComponent<SearchDatabase>().LabelGO = Label("Input", search.transform).gameObject;
-		search.SetActive(true);
-		return people;
-	}
-
 	[Fact]
 	public void J40_DatabaseSearch_FindsThePersonAndItsButtonShowsTheEntry()
 	{
-		GameObject people = null;
-		StartHacker(() => people = Database());
-		SearchDatabase search = UnityEngine.Object.FindObjectOfType<SearchDatabase>();
-		ShowEntry entry = UnityEngine.Object.FindObjectOfType<ShowEntry>();
+		StartHacker();
+		SearchDatabase search = GameObject.FindWithTag("SearchArea").GetComponent<SearchDatabase>();
+		ShowEntry entry = GameObject.FindWithTag("DatabasePanel").GetComponent<ShowEntry>();
+		GameObject people = entry.transform.Find("People").gameObject;
 
 		search.LabelGO.GetComponent<UILabel>().text = "kbe";
 		search.SendMessage("OnSubmit");
@@ -752,6 +698,7 @@ public partial class HackerTests : GameTest, IDisposable
 		// The player opens the list of people.
 		people.SetActive(true);
 		GameObject katya = people.transform.GetChild(0).gameObject;
+		Assert.Equal("Katya", katya.GetComponentInChildren<UILabel>().text);
 		PlayerLoop.RunFrame();
 		Assert.NotNull(katya.GetComponent<TweenColor>());
 		entry.lbl_personName.text = string.Empty;

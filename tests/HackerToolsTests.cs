@@ -205,13 +205,9 @@ public partial class HackerTests
 		NoExceptions();
 	}
 
-	// A stash spot in the level, with its marker on the tactical map, and the pickup prefab the
-	// hacker's dead drop brings there.
-	static DeadDropLogic StashSpot(string pickup, Vector3 position)
+	// A stash spot in the level, with its marker on the tactical map.
+	static DeadDropLogic StashSpot(Vector3 position)
 	{
-		GameObject prefab = Inactive(pickup.Substring(9), typeof(PhotonView));
-		PlayerLoop.RegisterAsset(pickup, prefab);
-		prefab.SetActive(true);
 		GameObject spot = new GameObject("StashSpot");
 		spot.transform.position = position;
 		GameObject go = Inactive("DeadDrop", typeof(PhotonView), typeof(DeadDropLogic));
@@ -231,7 +227,7 @@ public partial class HackerTests
 	public void J39_HealthAssetFromADossier_SpawnsTheMedkitOnceOnAStashSpot()
 	{
 		DeadDropLogic deadDrop = null;
-		StartHacker(() => deadDrop = StashSpot(DeadDropLogic.pathHealthDeadDrop, new Vector3(-2f, 0f, 5f)));
+		StartHacker(() => deadDrop = StashSpot(new Vector3(-2f, 0f, 5f)));
 		LocalAssetButton health = Asset(LocalAssetType.HealthKit);
 
 		HackerController.instance.AddLocalAsset(LocalAssetType.HealthKit);
@@ -253,7 +249,7 @@ public partial class HackerTests
 	public void J39_AmmoAssetOnAStashSpot_SpawnsTheDeadDropAndUsesTheCharge()
 	{
 		DeadDropLogic deadDrop = null;
-		StartHacker(() => deadDrop = StashSpot(DeadDropLogic.pathAmmoDeadDrop, new Vector3(4f, 0f, 9f)));
+		StartHacker(() => deadDrop = StashSpot(new Vector3(4f, 0f, 9f)));
 		LocalAssetButton ammo = Asset(LocalAssetType.Ammo);
 
 		deadDrop.normalMarker.SendMessage("OnClick");
