@@ -408,10 +408,10 @@ public static partial class Program
 		bounds.zoom = zoom;
 		bounds.zoomBounds = new SetZoomBounds.ZoomBounds(0.15f, 0.35f);
 		bounds.zoomScale = 0.05f;
-		Maximizable(layout.GetComponent<ControlView>());
+		Maximizable(layout.GetComponent<ControlView>(), new Rect(0.05f, 0.5f, 0.45f, 0.5f));
 		layout.GetComponent<NetworkviewMaximizeInfo>().tooltipCamera = Child<Camera>(layout.gameObject, "TooltipCamera");
 		GameObject feed = Tagged(scene, "CameraFeed", typeof(CameraFeedMaximizeInfo));
-		Maximizable(feed.GetComponent<ControlView>());
+		Maximizable(feed.GetComponent<ControlView>(), new Rect(0.5f, 0f, 0.5f, 0.5f));
 		// The feed's controls of a hacked security camera (manual mode, disable) and its noise.
 		ManualCameraController controls = Child<ManualCameraController>(feed, "CameraControls");
 		controls.OnOffToggle = Child<UIToggle>(controls.gameObject, "Auto", typeof(UISprite));
@@ -420,7 +420,7 @@ public static partial class Program
 		controls.CameraDisableToggle.onChange.Add(new EventDelegate(controls.DisableCamera));
 		Child<TVNoiseController>(feed, "TVNoise").TVNoise = Child<MeshRenderer>(feed, "Noise").gameObject;
 		GameObject map = Tagged(scene, "TacticalMap", typeof(TacticalMapPopup), typeof(TacticalMapSelection), typeof(TacticalMapMaximizeInfo));
-		Maximizable(map.GetComponent<ControlView>());
+		Maximizable(map.GetComponent<ControlView>(), new Rect(0.5f, 0.5f, 0.5f, 0.5f));
 		// The floor buttons of the level's floors, from their prefab.
 		GameObject floor = Prefab("NetworkView/FloorButton", "", typeof(UISprite), typeof(ShowFloor));
 		floor.GetComponent<ShowFloor>().LabelFloor = Child<UILabel>(floor, "Name");
@@ -437,6 +437,9 @@ public static partial class Program
 		view.cameraFeed = Anchors(view.gameObject, "CameraWindow", 3, 2);
 		view.tacticalMap = Anchors(view.gameObject, "MapWindow", 3, 1);
 		view.console = Anchors(view.gameObject, "ConsoleWindow", 3, 2);
+		FocusOnClick(view.networkView, MC_View.NetworkView, layout.GetComponent<ControlView>());
+		FocusOnClick(view.cameraFeed, MC_View.CameraFeed, feed.GetComponent<ControlView>());
+		FocusOnClick(view.tacticalMap, MC_View.TacticalMap, map.GetComponent<ControlView>());
 		Child<IconBarManager>(view.gameObject, "IconBar", typeof(UIWidget));
 		view.suspiciousMeter = Anchors(view.gameObject, "SuspicionMeter", 1, 0);
 		view.suspiciousMeter.GetComponent<EditOnMaximize>().cameraList = new[] { Child<Camera>(view.suspiciousMeter, "SuspicionCamera", typeof(ViewportFixed)) };
@@ -490,7 +493,33 @@ public static partial class Program
 		console.ConsoleTextLabel = Child<UILabel>(Root(scene, "ConsoleText", typeof(UITextList)), "ConsoleLabel");
 		console.ConsoleTextLabel.tag = "consoleLabel";
 		console.scrollbarConsole = Child<UIScrollBar>(console.gameObject, "ConsoleScroll");
-		Maximizable(console.GetComponent<ControlView>());
+		Maximizable(console.GetComponent<ControlView>(), new Rect(0.05f, 0f, 0.45f, 0.5f));
+		KbeDatabase(scene);
+	}
+
+	// The KBE database window: the database its parser reads; the lists of people, groups and
+	// locations, filled with a button for each entry from their row prefab; the entry's info panels
+	// and labels; the search area.
+	static void KbeDatabase(List<GameObject> scene)
+	{
+		Get<KBE_BackendParser>(scene).Kbe_Xml = Resources.Load<TextAsset>("KBEDatabase");
+		GameObject row = Prefab("UI/DatabaseButton", "", typeof(UIButton), typeof(UIButtonMessage), typeof(SetIndex), typeof(ResizeButton));
+		Child<UILabel>(row, "Name");
+		Child<UISlicedSprite>(row, "Background");
+		row.SetActive(true);
+		ShowEntry entry = Tagged(scene, "DatabasePanel", typeof(ShowEntry)).GetComponent<ShowEntry>();
+		entry.buttonPrefab = row;
+		foreach (string list in new[] { "People", "Groups", "Locations" })
+		{
+			Child<Transform>(entry.gameObject, list).tag = list;
+		}
+		foreach (string panel in new[] { "PersonInfo", "GroupInfo", "LocationInfo" })
+		{
+			Child<Transform>(entry.gameObject, panel);
+		}
+		Wire(entry, entry.transform, 0);
+		SearchDatabase search = Tagged(scene, "SearchArea", typeof(SearchDatabase)).GetComponent<SearchDatabase>();
+		search.LabelGO = Child<UILabel>(search.gameObject, "Input").gameObject;
 	}
 
 	static GameObject Tagged(List<GameObject> scene, string tag, params Type[] components)
@@ -514,11 +543,20 @@ public static partial class Program
 		return window;
 	}
 
-	// A window of the hacker's that he can maximize: its view in a corner of the screen.
-	static void Maximizable(ControlView window)
+	// A window of the hacker's that he can maximize: its view in its part of the screen.
+	static void Maximizable(ControlView window, Rect view)
 	{
 		window.debuggingControlView = Child<Camera>(window.gameObject, window.name + "View", typeof(ViewportFixed)).gameObject;
-		window.debuggingControlView.GetComponent<Camera>().rect = new Rect(0.5f, 0f, 0.5f, 0.5f);
+		window.debuggingControlView.GetComponent<Camera>().rect = view;
+	}
+
+	// A click into a window's view gives it the hacker's focus; its name label shows which has it.
+	static void FocusOnClick(GameObject window, MC_View view, ControlView control)
+	{
+		EnableView focus = window.AddComponent<EnableView>();
+		focus.currentView = view;
+		focus.windowName = window.GetComponent<EditOnMaximize>().anchors[3].GetComponent<UILabel>();
+		focus.importantCamera = control.debuggingControlView.GetComponent<Camera>();
 	}
 
 	// A HUD: each inspector reference of its components gets a child holding what it refers to.
@@ -785,6 +823,19 @@ public static partial class Program
 		Child<UILabel>(button.gameObject, "Label");
 		button.onClick.Add(new EventDelegate(onClick));
 		return button.gameObject;
+	}
+
+	// The pickups the hacker's dead drops bring to a stash spot, each taken in its zone.
+	static void DeadDrops()
+	{
+		foreach (KeyValuePair<string, Type> pickup in new Dictionary<string, Type> { { DeadDropLogic.pathAmmoDeadDrop, typeof(AmmoPickableIObject) }, { DeadDropLogic.pathHealthDeadDrop, typeof(HealthPickableIObject) } })
+		{
+			GameObject drop = Prefab(pickup.Key, "InteractableObject", typeof(PhotonView), typeof(BoxCollider), pickup.Value);
+			SphereCollider zone = Child<SphereCollider>(drop, "Zone", typeof(InteractableObjectTrigger));
+			zone.isTrigger = true;
+			zone.radius = 3f;
+			drop.SetActive(true);
+		}
 	}
 
 	// The options menu the pause menu makes, its panel hidden until shown.

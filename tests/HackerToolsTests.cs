@@ -205,13 +205,9 @@ public partial class HackerTests
 		NoExceptions();
 	}
 
-	// A stash spot in the level, with its marker on the tactical map, and the pickup prefab the
-	// hacker's dead drop brings there.
-	static DeadDropLogic StashSpot(string pickup, Vector3 position)
+	// A stash spot in the level, with its marker on the tactical map.
+	static DeadDropLogic StashSpot(Vector3 position)
 	{
-		GameObject prefab = Inactive(pickup.Substring(9), typeof(PhotonView));
-		PlayerLoop.RegisterAsset(pickup, prefab);
-		prefab.SetActive(true);
 		GameObject spot = new GameObject("StashSpot");
 		spot.transform.position = position;
 		GameObject go = Inactive("DeadDrop", typeof(PhotonView), typeof(DeadDropLogic));
@@ -231,7 +227,7 @@ public partial class HackerTests
 	public void J39_HealthAssetFromADossier_SpawnsTheMedkitOnceOnAStashSpot()
 	{
 		DeadDropLogic deadDrop = null;
-		StartHacker(() => deadDrop = StashSpot(DeadDropLogic.pathHealthDeadDrop, new Vector3(-2f, 0f, 5f)));
+		StartHacker(() => deadDrop = StashSpot(new Vector3(-2f, 0f, 5f)));
 		LocalAssetButton health = Asset(LocalAssetType.HealthKit);
 
 		HackerController.instance.AddLocalAsset(LocalAssetType.HealthKit);
@@ -253,7 +249,7 @@ public partial class HackerTests
 	public void J39_AmmoAssetOnAStashSpot_SpawnsTheDeadDropAndUsesTheCharge()
 	{
 		DeadDropLogic deadDrop = null;
-		StartHacker(() => deadDrop = StashSpot(DeadDropLogic.pathAmmoDeadDrop, new Vector3(4f, 0f, 9f)));
+		StartHacker(() => deadDrop = StashSpot(new Vector3(4f, 0f, 9f)));
 		LocalAssetButton ammo = Asset(LocalAssetType.Ammo);
 
 		deadDrop.normalMarker.SendMessage("OnClick");
@@ -273,6 +269,15 @@ public partial class HackerTests
 		Assert.False(ammo.GetComponent<UIButton>().isEnabled);
 		Assert.True(deadDrop.isDepleted);
 		NoExceptions();
+	}
+
+	// A click of the mouse into a window's view, as the player makes it.
+	static void ClickInto(GameObject window)
+	{
+		Rect view = window.GetComponent<ControlView>().debuggingControlView.GetComponent<Camera>().pixelRect;
+		PlayerLoop.mousePosition = new Vector3(view.x + view.width / 2f, view.y + view.height / 2f, 0f);
+		PlayerLoop.PressKey(KeyCode.Mouse0);
+		PlayerLoop.Run(2);
 	}
 
 	[Fact]
@@ -301,8 +306,25 @@ public partial class HackerTests
 		Assert.Same(camera, NetworkViewLogic.instance.HackedCamera);
 		Assert.Same(camera, controls.CurrentCamera);
 		Assert.Equal(MC_View.CameraFeed, HackersControls.instance.activeMCView);
+		// A click into the network map takes the focus; a click into the feed brings it back.
+		ClickInto(GameObject.FindWithTag("NetworkviewLogic"));
+		Assert.Equal(MC_View.NetworkView, HackersControls.instance.activeMCView);
+		ClickInto(GameObject.FindWithTag("CameraFeed"));
+		Assert.Equal(MC_View.CameraFeed, HackersControls.instance.activeMCView);
 		Key(KeyCode.C);
 		Assert.Equal(SecurityCamInteractable.SecurityCamMode.Manual, camera.cameraMode);
+		// In the feed, A held turns the camera left (60 degrees a second), and the move keys leave
+		// the hacker where he is.
+		float yaw = camera.transform.eulerAngles.y;
+		PlayerLoop.HoldKey(KeyCode.A, true);
+		PlayerLoop.Run(30);
+		Assert.Equal(yaw - 30f, camera.transform.eulerAngles.y, 1);
+		PlayerLoop.HoldKey(KeyCode.A, false);
+		foreach (KeyCode key in new[] { KeyCode.W, KeyCode.S, KeyCode.D })
+		{
+			Key(key);
+			Assert.Equal("CAMERA_LOBBY", Here);
+		}
 		// The feed's disable toggle (its panel hides itself at the start and nothing in this build
 		// shows it again, so the toggle is set as its click would set it).
 		controls.CameraDisableToggle.value = true;
