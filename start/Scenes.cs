@@ -253,6 +253,9 @@ public static partial class Program
 		}
 		Child<Transform>(node, "AccessPoint");
 		Child<NetworkViewIconSelectionSprite>(node, "Selection", typeof(UISprite)).background = node.GetComponent<UISprite>();
+		// The marker a level's goal shows on the node.
+		NodeObjectiveMarker goalMarker = Child<NodeObjectiveMarker>(node, "ObjectiveMarker", typeof(PhotonView));
+		Wire(goalMarker, goalMarker.transform, 0);
 		node.SetActive(true);
 		layout.buttonNetworView = layout.buttonNetworViewCamera = layout.buttonNetworViewDoor = layout.buttonNetworViewFirewall = layout.buttonNetworViewFirewallLock = node;
 		layout.crackedLine = new Material((Shader)null);
