@@ -358,6 +358,33 @@ public class AITests : GameTest
 	}
 
 	[Fact]
+	public void J44_AlarmTaggedWithNoSocialEngineerLeft_ShowsWhyNot()
+	{
+		// Cyprus, whose start leaves the hacker no assets, and an alarm on the wall ahead of the agent.
+		AlarmInteractable alarm = null;
+		Solo("Mission09_KBEHQ", () =>
+		{
+			MissionFlowTests.StoryLevel("Mission09_KBEHQ");
+			var go = new GameObject("Alarm", typeof(PhotonView), typeof(Light), typeof(BoxCollider), typeof(AlarmInteractable));
+			go.transform.position = new Vector3(0f, 1.5f, 3f);
+			go.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.5f);
+			alarm = go.GetComponent<AlarmInteractable>();
+			alarm.alarmligth = go.GetComponent<Light>();
+		});
+		GameInfoHelper.GetMyAvatar().transform.rotation = Quaternion.LookRotation(Vector3.forward);
+		alarm.TriggerAction();
+		PlayerLoop.Run(10);
+		Assert.Equal(AlarmInteractable.AlarmStates.Flashing, alarm.alarmstate);
+
+		// The agent tags it (F).
+		PlayerLoop.PressKey(KeyCode.F);
+		PlayerLoop.Run(2);
+		Assert.Equal("There is no social engineer left to call off the alarm.", AgentHUDManager.instance.FuckUpMessages.fuckUpMessagesView.GetComponent<UILabel>().text);
+		Assert.Equal(AlarmInteractable.AlarmStates.Flashing, alarm.alarmstate);
+		NoException();
+	}
+
+	[Fact]
 	public void J45_ArmedAgentInPublicArea_GuardWalksUpAndArrestsHer()
 	{
 		GameObject agent = World(new Vector3(0f, 0f, 5f), SecurityLevel.Public, () => Guard(Vector3.zero));

@@ -156,6 +156,39 @@ public class MissionSetupTests : LevelTest
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 
+	/// <summary>
+	/// The HQ as its script finds it on the visit after Warsaw, when Sarah has the server task: the
+	/// first visit's content, Daniel, this visit's debriefing and its mark, the spot outside the
+	/// server room and the basement's door with its keypad.
+	/// </summary>
+	static void HqAfterWarsaw()
+	{
+		Hq();
+		Person("Daniel", new Vector3(120f, 0f, 20f));
+		ConversationTrigger("Debriefing M05", "Debriefing", new Vector3(0f, 0f, -30f)).PlayerPositionGameObject = new GameObject("DebriefingMarkM05", typeof(MeshRenderer));
+		var subExit = new GameObject("WP KBEHQSubExit 1", typeof(Waypoint));
+		subExit.tag = "Waypoint";
+		subExit.transform.position = new Vector3(-25f, 0f, 5f);
+		Interactable<DoorSecurity>("SubBayDoor", new Vector3(-30f, 0f, 5f)).securityKeyPad = Interactable<SecurityKeyPad>("SubBayDoorKeypad", new Vector3(-29f, 1f, 5f));
+	}
+
+	/// <summary>A solo game in the HQ after Warsaw (the profile's story as Warsaw left it), its debriefing played.</summary>
+	void InHqAfterWarsaw()
+	{
+		bool story = false;
+		Solo("KBEHQ", () =>
+		{
+			HqAfterWarsaw();
+			if (!story)
+			{
+				StoryVariables("Mission03_Done", true);
+				story = true;
+			}
+		});
+		RunUntil(() => LocalStoryDictionary.instance.GetBool("Debriefing_Played"));
+		Assert.Equal(InfoLevel.DialogueName.HQMission05, InfoLevel.instance.dialogueFolder);
+	}
+
 	/// <summary>A solo game in the HQ, its debriefing played.</summary>
 	void InHq()
 	{
@@ -430,17 +463,30 @@ public class MissionSetupTests : LevelTest
 
 	// ---- the HQ's side tasks and people ----
 
+	/// <summary>The agent walks up to one of the HQ's people, looks at him and asks (E); the conversation plays to its end.</summary>
+	static void TalkTo(string person)
+	{
+		RunUntil(() => ConversationHandler.instance.AllPlaybackContexts.Count == 0);
+		Agent.transform.rotation = Quaternion.LookRotation(Vector3.forward);
+		WalkTo(new Vector3(20f * (Array.IndexOf(People, person) + 1), 0f, 18.5f), 10);
+		PlayerLoop.PressKey(KeyCode.E);
+		PlayerLoop.Run(3);
+		Assert.NotEmpty(ConversationHandler.instance.AllPlaybackContexts);
+		RunUntil(() => ConversationHandler.instance.AllPlaybackContexts.Count == 0);
+	}
+
 	[Fact]
 	public void J18_StairsDown_OpenOnlyDuringTheServerTask()
 	{
-		InHq();
+		InHqAfterWarsaw();
 		Content("KBEHQSub", Basement);
 		WalkTo(new Vector3(-30f, 0f, 0f));
 		Assert.Equal("KBEHQ", Application.loadedLevelName);
 		WalkTo(Vector3.zero);
 
 		// Sarah gives the task.
-		MissionObjectiveManager.instance.ExecuteScriptFunction("BeginServerSidemission");
+		TalkTo("Sarah");
+		Assert.Equal(Objective.Status.Active, Goal("FixTheServers"));
 		Assert.True(Find("SubBayDoorPostIt").activeSelf);
 		WalkTo(new Vector3(-30f, 0f, 0f));
 		PlayerLoop.Run(2);
@@ -452,9 +498,9 @@ public class MissionSetupTests : LevelTest
 	[Fact]
 	public void J18_FixTheServers_TheGeneratorNeedsTheWrench()
 	{
-		InHq();
+		InHqAfterWarsaw();
 		Content("KBEHQSub", Basement);
-		MissionObjectiveManager.instance.ExecuteScriptFunction("BeginServerSidemission");
+		TalkTo("Sarah");
 		WalkTo(new Vector3(-30f, 0f, 0f));
 		PlayerLoop.Run(2);
 		RunUntil(() => MissionFlowManager.gameHasStarted);
@@ -477,12 +523,16 @@ public class MissionSetupTests : LevelTest
 		PlayerLoop.Run(2);
 		RunUntil(() => MissionFlowManager.gameHasStarted);
 		Assert.Equal("KBEHQ", Application.loadedLevelName);
+
+		// Back to Sarah, who ends the task.
+		TalkTo("Sarah");
+		Assert.Equal(Objective.Status.Completed, Goal("ReturnToSarah"));
 	}
 
-	/// <summary>Sarah's side task: the agent bugs the three phone switches, one by one.</summary>
+	/// <summary>Alnevan's side task: he gives it, and the agent bugs the three phone switches, one by one.</summary>
 	static void BugThePhones()
 	{
-		MissionObjectiveManager.instance.ExecuteScriptFunction("BeginBuggingSidemission");
+		TalkTo("Alnevan");
 		Assert.False(MiscUtils.GetFirstInteractableObjectByTag("PhoneSwitchSarah").IsDeactivated);
 		Assert.Equal(Objective.Status.Active, Goal("BugPhoneSarah"));
 		string hqSave = GamePaths.GetSaveFilepath(ProfileManager.CurrentProfile.Number, GamePaths.SaveType.Headquarters);
@@ -505,6 +555,10 @@ public class MissionSetupTests : LevelTest
 		Assert.Equal(3, LocalStoryDictionary.instance.GetInt("HQBugsPlaced"));
 		Assert.True(GlobalStoryDictionary.instance.GetBool("BuggedHQ"));
 		Assert.Equal(Objective.Status.Active, Goal("BugPhoneEnd"));
+
+		// The agent reports to Alnevan.
+		TalkTo("Alnevan");
+		Assert.Equal(Objective.Status.Completed, Goal("BugPhoneEnd"));
 	}
 
 	[Fact]
