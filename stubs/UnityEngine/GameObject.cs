@@ -17,6 +17,7 @@ namespace UnityEngine
 		internal bool m_Constructing;   // being cloned by Instantiate
 		internal bool m_Destroying;
 		internal bool m_IsAsset;        // registered with PlayerLoop.RegisterAsset: a prefab, not in the scene
+		internal bool m_Loaded;         // a registered prefab that Resources.Load has given out: in memory from then on
 		internal bool m_DontDestroyOnLoad;
 		internal string m_Tag = "Untagged";
 		internal int m_Layer;
@@ -77,12 +78,18 @@ namespace UnityEngine
 			get { return m_ActiveSelf; }
 		}
 
+		// A scene object, or a prefab once loaded: what Resources.FindObjectsOfTypeAll lists.
+		internal bool InMemory
+		{
+			get { return !m_Transform.root.m_GameObject.m_IsAsset || m_Transform.root.m_GameObject.m_Loaded; }
+		}
+
 		public bool activeInHierarchy
 		{
 			get
 			{
 				for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-					if (!t.m_GameObject.m_ActiveSelf)
+					if (!t.m_GameObject.m_ActiveSelf || t.m_GameObject.m_IsAsset)
 						return false;
 				return true;
 			}

@@ -131,18 +131,19 @@ namespace UnityEngine
 				go.m_DontDestroyOnLoad = true;
 		}
 
-		// Live objects: GameObjects active in the scene and the components on them (disabled ones too).
+		// Live objects: GameObjects active in the scene and the components on them (disabled ones too);
+		// with includeInactiveAndAssets, the inactive ones and the loaded prefabs too.
 		internal static List<Object> FindAll(Type type, bool includeInactiveAndAssets)
 		{
 			List<Object> result = new List<Object>();
 			if (type.IsAssignableFrom(typeof(GameObject)))
 			{
 				foreach (GameObject go in GameObject.s_All)
-					if (!go.m_Destroyed && (includeInactiveAndAssets || go.m_Running))
+					if (!go.m_Destroyed && (includeInactiveAndAssets && go.InMemory || go.m_Running))
 						result.Add(go);
 			}
 			foreach (Component c in Component.s_All)
-				if (!c.m_Destroyed && type.IsInstanceOfType(c) && (includeInactiveAndAssets || c.m_GameObject.m_Running))
+				if (!c.m_Destroyed && type.IsInstanceOfType(c) && (includeInactiveAndAssets && c.m_GameObject.InMemory || c.m_GameObject.m_Running))
 					result.Add(c);
 			return result;
 		}

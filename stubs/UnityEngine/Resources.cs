@@ -49,7 +49,12 @@ namespace UnityEngine
 			{
 				Object found = AsType(asset, type);
 				if ((object)found != null)
+				{
+					GameObject go = asset as GameObject ?? (asset is Component ? ((Component)asset).m_GameObject : null);
+					if ((object)go != null)
+						go.m_Transform.root.m_GameObject.m_Loaded = true;
 					return found;
+				}
 			}
 			string key = type.FullName + ":" + path;
 			Object cached;
@@ -148,7 +153,7 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		// Every object, inactive ones and registered prefabs included.
+		// Every object, inactive ones and the registered prefabs loaded so far included.
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
 			return Object.FindAll(type, true).ToArray();
