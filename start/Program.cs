@@ -100,6 +100,8 @@ public static partial class Program
 		OptionsMenu();
 		Agents();
 		AIs();
+		Gadgets();
+		InfoDevices();
 		PopupWindow(Prefab("PopupWindow", "PopupWindow", typeof(PopupController))).gameObject.SetActive(true);
 	}
 

@@ -627,6 +627,67 @@ public static partial class Program
 		go.SetActive(true);
 	}
 
+	/// <summary>
+	/// The thrown gadgets (Items/Gadgets/...): each grenade with its fuse, the model it hides as it
+	/// goes off and the effect it leaves there; the flashbang and the frag grenade, lying in a level
+	/// or dropped, are picked up in their zone. The pager: its body, its pickup zone (off while it
+	/// flies) and its icon on the hacker's map with its selection frame.
+	/// </summary>
+	static void Gadgets()
+	{
+		foreach (string effect in new[] { "Effects/Explosion", "Effects/GasCloud" })
+		{
+			Prefab(effect, "", typeof(ParticleSystem)).SetActive(true);
+		}
+		var pickups = new Dictionary<GadgetType, Type> { { GadgetType.GrenadeFlashbang, typeof(FlashbangGrenadePickableIObject) }, { GadgetType.GrenadeFragmentation, typeof(FragGrenadePickableIObject) } };
+		foreach (GadgetType type in new[] { GadgetType.GrenadeFlashbang, GadgetType.GrenadeFragmentation, GadgetType.GrenadeKnockoutGas, GadgetType.GrenadeNerveGas })
+		{
+			GameObject grenade = Prefab(PlayerGadget.GetPrefabString(type), "", typeof(PhotonView), typeof(SphereCollider), typeof(Rigidbody), typeof(GrenadeExplosion));
+			grenade.GetComponent<Rigidbody>().isKinematic = true;
+			GrenadeExplosion explosion = grenade.GetComponent<GrenadeExplosion>();
+			explosion.renderers = Child<Transform>(grenade, "Model").gameObject;
+			explosion.startAfterSec = 1f;
+			explosion.particleEffectPath = type == GadgetType.GrenadeKnockoutGas || type == GadgetType.GrenadeNerveGas ? "Effects/GasCloud" : "Effects/Explosion";
+			Type pickup;
+			if (pickups.TryGetValue(type, out pickup))
+			{
+				grenade.tag = "InteractableObject";
+				grenade.AddComponent(pickup);
+				SphereCollider zone = Child<SphereCollider>(grenade, "Zone", typeof(InteractableObjectTrigger));
+				zone.isTrigger = true;
+				zone.radius = 3f;
+			}
+			grenade.SetActive(true);
+		}
+		GameObject pager = Prefab(PagerGadget.PrefabString, "", typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(PagerIObject));
+		PagerIObject io = pager.GetComponent<PagerIObject>();
+		io.trigger = Child<SphereCollider>(pager, "Trigger", typeof(InteractableObjectTrigger)).gameObject;
+		io.trigger.GetComponent<SphereCollider>().isTrigger = true;
+		io.trigger.GetComponent<SphereCollider>().radius = 2f;
+		SetPagerIcon icon = Child<SetPagerIcon>(pager, "MissionControlElements");
+		io.missionCtrlElements_GO = icon.gameObject;
+		io.tacticalMapMarker = Child<ControlMapIconScale>(icon.gameObject, "Marker", typeof(UISprite)).gameObject;
+		io.tacticalMapMarker.SetActive(false);
+		icon.normalMarker = io.tacticalMapMarker;
+		icon.selection = Child<Transform>(icon.gameObject, "Selection").gameObject;
+		icon.interactableObject = io;
+		pager.SetActive(true);
+	}
+
+	// The intel devices an intel spawner places (InfoDevices/...): each picked up in its zone.
+	static void InfoDevices()
+	{
+		foreach (IntelObject type in new[] { IntelObject.InfoDeviceCasette, IntelObject.InfoDeviceCD, IntelObject.InfoDeviceFloppy, IntelObject.InfoDeviceMD, IntelObject.InfoDeviceVHS })
+		{
+			GameObject device = Prefab("InfoDevices/" + type, "InteractableObject", typeof(PhotonView), typeof(BoxCollider), typeof(IntelPickupIObject));
+			device.GetComponent<IntelPickupIObject>().intelObjectType = type;
+			SphereCollider zone = Child<SphereCollider>(device, "Zone", typeof(InteractableObjectTrigger));
+			zone.isTrigger = true;
+			zone.radius = 4f;
+			device.SetActive(true);
+		}
+	}
+
 	// ---- helpers ----
 
 	// A new root object of the scene being built, with the given components.

@@ -31,7 +31,6 @@ public partial class WorldTests
 	[Fact]
 	public void J27_FragGrenade_KillsGuardsInItsRadius_NotThoseBehindAWallOrFarAway()
 	{
-		GrenadePrefab(GadgetType.GrenadeFragmentation);
 		Field(() => Wall(new Vector3(-2.5f, 1.5f, 0f), new Vector3(0.5f, 5f, 20f)), GadgetType.GrenadeFragmentation);
 		GameObject near = Guard(new Vector3(0f, 0f, 4f));
 		GameObject shielded = Guard(new Vector3(-4f, 0f, 1f));
@@ -48,8 +47,6 @@ public partial class WorldTests
 	[Fact]
 	public void J27_KnockoutGas_PutsTheGuardsInTheCloudToSleep_SparesFriendsAndThoseBelow()
 	{
-		GrenadePrefab(GadgetType.GrenadeFlashbang);
-		GrenadePrefab(GadgetType.GrenadeKnockoutGas);
 		// The storey below, a guard's floor under hers.
 		Field(() => Wall(new Vector3(-1f, -3.5f, 2f), new Vector3(2f, 1f, 2f)), GadgetType.GrenadeKnockoutGas);
 		GameObject inCloud = Guard(new Vector3(2f, 0f, 3f));
@@ -96,32 +93,9 @@ public partial class WorldTests
 		NoExceptions();
 	}
 
-	/// <summary>The pager's network prefab: the body, its pickup zone (off while it flies) and its icon on the hacker's map.</summary>
-	static void PagerPrefab()
-	{
-		GameObject pager = Inactive("Pager", typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(PagerIObject));
-		PagerIObject io = pager.GetComponent<PagerIObject>();
-		io.trigger = new GameObject("Trigger", typeof(SphereCollider), typeof(InteractableObjectTrigger));
-		io.trigger.transform.parent = pager.transform;
-		io.trigger.GetComponent<SphereCollider>().isTrigger = true;
-		io.trigger.GetComponent<SphereCollider>().radius = 2f;
-		io.missionCtrlElements_GO = new GameObject("MissionControlElements", typeof(SetPagerIcon));
-		io.missionCtrlElements_GO.transform.parent = pager.transform;
-		io.tacticalMapMarker = new GameObject("Marker", typeof(UISprite), typeof(ControlMapIconScale));
-		io.tacticalMapMarker.transform.parent = io.missionCtrlElements_GO.transform;
-		io.tacticalMapMarker.SetActive(false);
-		io.missionCtrlElements_GO.GetComponent<SetPagerIcon>().normalMarker = io.tacticalMapMarker;
-		io.missionCtrlElements_GO.GetComponent<SetPagerIcon>().interactableObject = io;
-		// The icon's own behaviour belongs to the hacker's map (not in this scene).
-		io.missionCtrlElements_GO.GetComponent<SetPagerIcon>().enabled = false;
-		PlayerLoop.RegisterAsset(PagerGadget.PrefabString, pager);
-		pager.SetActive(true);
-	}
-
 	[Fact]
 	public void J27_ThrownPager_ShowsOnTheMapOnceLanded_SettingItOffSendsAGuardToCheck()
 	{
-		PagerPrefab();
 		Field(GadgetType.GadgetPager);
 		GameObject guard = Guard(new Vector3(10f, 0f, 12f));
 		PlayerLoop.Run(3);
@@ -582,13 +556,6 @@ public partial class WorldTests
 	[Fact]
 	public void J29_IntelSpawnerPlacesItsQuota_PickingADeviceUpCountsItAgainstTheLevel()
 	{
-		GameObject prefab = Tagged("InfoDeviceCD", "InteractableObject", typeof(PhotonView), typeof(BoxCollider), typeof(IntelPickupIObject));
-		var zone = new GameObject("Zone", typeof(SphereCollider), typeof(InteractableObjectTrigger));
-		zone.transform.parent = prefab.transform;
-		zone.GetComponent<SphereCollider>().isTrigger = true;
-		zone.GetComponent<SphereCollider>().radius = 4f;
-		PlayerLoop.RegisterAsset("InfoDevices/InfoDeviceCD", prefab);
-		prefab.SetActive(true);
 		GameObject manager = null;
 		Field(() =>
 		{

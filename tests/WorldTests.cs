@@ -34,24 +34,23 @@ public partial class WorldTests : GameTest
 	}
 
 	/// <summary>
-	/// A solo game of the challenge map with Katya in it, the level's content built as it loads: its
-	/// conversations' folder, a floor under her spawn point, the gadgets the level starts her with in
-	/// its hotbar slots (Inventory.Init counts them on a fresh start), and the job's own content. Runs
-	/// until she has landed.
+	/// A solo game of the challenge map with Katya in it, the level's content built as it loads: a
+	/// floor under her spawn point, the gadgets the level starts her with in its hotbar slots
+	/// (Inventory.Init counts them on a fresh start), and the job's own content. Runs until she has
+	/// landed.
 	/// </summary>
 	GameObject Field(Action content, params GadgetType[] loadout)
 	{
-		return Field(Level, InfoLevel.DialogueName.ChallengeMap, content, loadout);
+		return Field(Level, content, loadout);
 	}
 
-	/// <summary>The same in the given level, whose conversations are in the given folder.</summary>
-	GameObject Field(string level, InfoLevel.DialogueName dialogues, Action content, params GadgetType[] loadout)
+	/// <summary>The same in the given level.</summary>
+	GameObject Field(string level, Action content, params GadgetType[] loadout)
 	{
 		AIPrefabs();
 		Solo(level, () =>
 		{
 			loads++;
-			InScene<InfoLevel>().dialogueFolder = dialogues;
 			Wall(new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f)).name = "Floor";
 			HotbarManager hotbar = InScene<HotbarManager>();
 			HotbarSlot[] slots = { hotbar.slot2Hotbar, hotbar.slot3Hotbar, hotbar.slot4Hotbar, hotbar.slot5Hotbar, hotbar.slot6Hotbar, hotbar.slot7Hotbar };
@@ -197,19 +196,13 @@ public partial class WorldTests : GameTest
 		return item;
 	}
 
-	/// <summary>A thrown grenade as its network prefab holds it.</summary>
-	static void GrenadePrefab(GadgetType type)
+	/// <summary>A flashbang lying in the level, as its spawner places it at the level's start.</summary>
+	static void FlashbangLying(Vector3 position)
 	{
-		GameObject grenade = Inactive(type.ToString(), typeof(PhotonView), typeof(SphereCollider), typeof(Rigidbody), typeof(GrenadeExplosion));
-		GrenadeExplosion explosion = grenade.GetComponent<GrenadeExplosion>();
-		explosion.renderers = new GameObject("Model");
-		explosion.renderers.transform.parent = grenade.transform;
-		explosion.startAfterSec = 1f;
-		explosion.particleEffectPath = "Effects/Explosion";
-		PlayerLoop.RegisterAsset(explosion.particleEffectPath, new GameObject("Explosion"));
-		grenade.GetComponent<Rigidbody>().isKinematic = true;
-		PlayerLoop.RegisterAsset(PlayerGadget.GetPrefabString(type), grenade);
-		grenade.SetActive(true);
+		GameObject go = Inactive("GadgetSpawner", typeof(GadgetSpawner));
+		go.transform.position = position;
+		go.GetComponent<GadgetSpawner>().gadgetType = GadgetType.GrenadeFlashbang;
+		go.SetActive(true);
 	}
 
 	/// <summary>The message the agent HUD shows for what the player cannot do.</summary>
@@ -263,7 +256,6 @@ public partial class WorldTests : GameTest
 	[Fact]
 	public void J27_TapGadgetKey_ThrowsTheFlashbangAndBlindsTheGuard()
 	{
-		GrenadePrefab(GadgetType.GrenadeFlashbang);
 		Field(GadgetType.GrenadeFlashbang);
 		GameObject guard = Guard(new Vector3(0f, 0f, 5f));
 		PlayerLoop.Run(3);
@@ -284,7 +276,6 @@ public partial class WorldTests : GameTest
 	[Fact]
 	public void J27_HoldGadgetKeyAims_TabCancels_ATapThrowsEvenWithoutTheAnimationEvent()
 	{
-		GrenadePrefab(GadgetType.GrenadeFlashbang);
 		Field(GadgetType.GrenadeFlashbang);
 		PlayerLoop.Run(3);
 		PlayerLoop.HoldKey(KeyCode.G, true);
@@ -312,8 +303,6 @@ public partial class WorldTests : GameTest
 	[Fact]
 	public void J27_ItemKeys_SelectOnlyFilledSlots()
 	{
-		GrenadePrefab(GadgetType.GrenadeFlashbang);
-		GrenadePrefab(GadgetType.GrenadeFragmentation);
 		Field(GadgetType.GrenadeFlashbang, GadgetType.GrenadeFragmentation);
 		PlayerLoop.Run(3);
 		Assert.Equal(GadgetType.GrenadeFragmentation, GadgetController.instance.CurrentGadget.gadgetType);
@@ -410,9 +399,8 @@ public partial class WorldTests : GameTest
 	[Fact]
 	public void J29_PickUpAGrenade_PutsItInTheHotbar()
 	{
-		GrenadePrefab(GadgetType.GrenadeFlashbang);
-		FlashbangGrenadePickableIObject grenade = null;
-		Field(() => grenade = Pickup<FlashbangGrenadePickableIObject>(new Vector3(0f, 0.2f, 1f)));
+		Field(() => FlashbangLying(new Vector3(0f, 0.2f, 1f)));
+		FlashbangGrenadePickableIObject grenade = UnityEngine.Object.FindObjectOfType<FlashbangGrenadePickableIObject>();
 		PlayerLoop.Run(3);
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
@@ -445,11 +433,9 @@ public partial class WorldTests : GameTest
 	[Fact]
 	public void J29_GrenadeWithFullInventory_SwapsItForTheSelectedGadget()
 	{
-		GrenadePrefab(GadgetType.GrenadeFlashbang);
-		GrenadePrefab(GadgetType.GrenadeFragmentation);
 		GadgetType frag = GadgetType.GrenadeFragmentation;
-		FlashbangGrenadePickableIObject flashbang = null;
-		Field(() => flashbang = Pickup<FlashbangGrenadePickableIObject>(new Vector3(0f, 0.2f, 1f)), frag, frag, frag, frag, frag, frag);
+		Field(() => FlashbangLying(new Vector3(0f, 0.2f, 1f)), frag, frag, frag, frag, frag, frag);
+		FlashbangGrenadePickableIObject flashbang = UnityEngine.Object.FindObjectOfType<FlashbangGrenadePickableIObject>();
 		PlayerLoop.Run(3);
 		Assert.Equal(6, Inventory.instance.GetAmountGadget(frag));
 		PlayerLoop.PressKey(KeyCode.E);
@@ -554,7 +540,7 @@ public partial class WorldTests : GameTest
 	{
 		// A story level (a challenge map always restarts from its start): the finale, with its two
 		// ways in, their doors and their transitions, which its script looks up.
-		Field("Mission10_Russia", InfoLevel.DialogueName.Mission10, () =>
+		Field("Mission10_Russia", () =>
 		{
 			foreach (string entrance in new[] { "MainEntrance", "SecretEntrance" })
 			{
