@@ -941,7 +941,7 @@ public class SaveManager : Photon.MonoBehaviour
 			this.HandleDestroyedNondynamicIOs(this.saveData);
 		}
 		List<InteractableObject> ios = (from io in SaveManager.GetAllMBsInLvl<InteractableObject>()
-		where io.GetType() != typeof(DialogCameraIObject) && SaveManager.GetGuid(io) != "Dynamic"
+		where io.GetType() != typeof(DialogCameraIObject) && SaveManager.GetGuid(io) != "Dynamic" && (!(io is IntelPickupIObject) && !(io is WeaponPickableIObject) || io.gameObject.activeInHierarchy)
 		select io).ToList<InteractableObject>();
 		for (int i = 0; i < this.saveData.ioInfo.Count; i++)
 		{

@@ -115,6 +115,7 @@ public class SaveTests : LevelTest
 		Assert.Equal(new Vector2(firstPoint.x, firstPoint.z), new Vector2(Agent.transform.position.x, Agent.transform.position.z));
 		Assert.Equal(2, LocalStoryDictionary.instance.GetInt("MissionKills"));
 		Assert.True(LoadingScreenManager.instance == null);
+		Assert.DoesNotContain("leftover IO", errors.ToString());
 		NoExceptions();
 	}
 
