@@ -102,6 +102,8 @@ public static partial class Program
 		RoomRow();
 		Agents();
 		AIs();
+		Gadgets();
+		InfoDevices();
 		PopupWindow(Prefab("PopupWindow", "PopupWindow", typeof(PopupController))).gameObject.SetActive(true);
 		TutorialWindows();
 		Base();
