@@ -806,6 +806,34 @@ public class HackersControls : Photon.MonoBehaviour
     }
   }
 
+  // A move key let go tells the feed's controls it is a release, so the camera stops turning.
+  void Update()
+  {
+    if (CurrentControlsType != typeof(CameraFeedControls))
+    {
+      return;
+    }
+    MissionControllerControls controls = CurrentControls;
+    controls.Isreleased = true;
+    if (LAInput.GetKeyUp(Controls.Hacker.MoveUp))
+    {
+      controls.UpMovement();
+    }
+    if (LAInput.GetKeyUp(Controls.Hacker.MoveDown))
+    {
+      controls.DownMovement();
+    }
+    if (LAInput.GetKeyUp(Controls.Hacker.MoveLeft))
+    {
+      controls.LeftMovement();
+    }
+    if (LAInput.GetKeyUp(Controls.Hacker.MoveRight))
+    {
+      controls.RightMovement();
+    }
+    controls.Isreleased = false;
+  }
+
   private void OnMaximizingChanged(bool value)
   {
     SetMaximizeButtonsActive(value);

@@ -319,7 +319,10 @@ public partial class HackerTests
 		PlayerLoop.HoldKey(KeyCode.A, true);
 		PlayerLoop.Run(30);
 		Assert.Equal(yaw - 30f, camera.transform.eulerAngles.y, 1);
+		// Let go, it stops.
 		PlayerLoop.HoldKey(KeyCode.A, false);
+		PlayerLoop.Run(30);
+		Assert.Equal(yaw - 30f, camera.transform.eulerAngles.y, 0);
 		foreach (KeyCode key in new[] { KeyCode.W, KeyCode.S, KeyCode.D })
 		{
 			Key(key);
