@@ -519,10 +519,34 @@ public static partial class Program
 	{
 		AITemplate("AI/AITemplateEnemy", typeof(SpyTagEnemy), typeof(AIWeaponController), typeof(AICoverController), typeof(AISensorsEnemy));
 		AITemplate("AI/AITemplateCivilian", typeof(AISensorsCivilian));
-		GameObject model = Prefab("AI/Models/Tantalus", "", typeof(Animator));
+		AIModel("AI/Models/Tantalus", "Night_vision_scope", "tape");
+		foreach (string path in new[] { "AI/Models/MercenaryFrench", "AI/Models/MercenaryMedium" })
+		{
+			AIModel(path, "beard01", "Skin", "SkinBalaclava", "Balaclava", "Eyebrows", "Cap", "Glasses", "Hair01");
+		}
+		AIModel("AI/Models/MercenaryHeavy", "beard01", "Skin", "SkinBalaclava", "Balaclava", "Eyebrows", "Glasses01", "Goggles", "GogglesHelmet", "tape");
+		foreach (string path in new[] { "AI/Models/SecurityGuard", "AI/Models/SecurityGuardFit", "AI/Models/MexicanFederale", "AI/Models/MexicanFederaleFit",
+			"AI/Models/DanishPolice", "AI/Models/DanishPoliceFit", "AI/Models/FrenchPolice", "AI/Models/FrenchPoliceFit" })
+		{
+			AIModel(path, "Beard", "Cap01", "Cap02", "LwrBodyShoes", "LwrBodyBoots", "UpprBodyArmor", "UpprBodyJacket", "UpprBodyLongsleeve", "UpprBodyPullover",
+				"UpprBodyShortSleeve", "UpprBodyVest", "Hair", "Eyebrows", "Skin", "Skin02", "Eyes");
+		}
+		AIModel("AI/Models/PartyGuard", "Equipment", "Hair01", "Hair02", "Goatee");
+		AIModel("AI/Models/Civilian");
+	}
+
+	/// <summary>
+	/// A character model SpawnManager puts in a template: its animator, whose root motion and
+	/// animation events the model forwards to the character's scripts, its rig and its meshes.
+	/// </summary>
+	static void AIModel(string path, params string[] meshes)
+	{
+		GameObject model = Prefab(path, "", typeof(Animator), typeof(ForwardOnAnimatorMoveToParent), typeof(ForwardAnimationEventToParent));
 		AIRig(model);
-		Child<Transform>(model, "Night_vision_scope");
-		Child<Transform>(model, "tape");
+		foreach (string mesh in meshes)
+		{
+			Child<SkinnedMeshRenderer>(model, mesh);
+		}
 		model.SetActive(true);
 	}
 
@@ -530,7 +554,7 @@ public static partial class Program
 	{
 		GameObject template = Prefab(path, "AI", typeof(PhotonView), typeof(CharacterController), typeof(NavMeshAgent), typeof(Joints), typeof(AIHealth), typeof(AIKnowledge),
 			typeof(AIAnimationController), typeof(AILocomotionController), typeof(BehaviourController), typeof(WaypointController), typeof(PersonalHeatMapController), typeof(BarkController),
-			typeof(AIConversationInfo), typeof(AudioZoneActor), typeof(CharacterDataController), typeof(HeadLookController), typeof(MissionCtrlElements));
+			typeof(AIConversationInfo), typeof(AudioZoneActor), typeof(CharacterDataController), typeof(HeadLookController), typeof(ConversationHeadtracking), typeof(MissionCtrlElements));
 		foreach (Type part in parts)
 		{
 			template.AddComponent(part);
@@ -548,29 +572,54 @@ public static partial class Program
 		hackerView.nguiAnimationPanel = Child<Transform>(template, "Panel").gameObject;
 		// What the hacker's cameras see of him.
 		Child<MeshRenderer>(Child<Transform>(template, "MissionCtrlElements").gameObject, "CamDetectionRenderer");
+		// His marks on the tactical map, shown once a camera has seen him: a click on the mark goes
+		// to his EnemyMarkerInteraction.
+		SetMarker marks = Child<SetMarker>(hackerView.nguiAnimationPanel, "Markers");
+		marks.aliveMarker = AIMark(marks, "Alive");
+		marks.deadMarker = AIMark(marks, "Dead");
+		marks.hostileMarker = AIMark(marks, "Hostile");
+		hackerView.markers = marks.gameObject;
+		hackerView.markers.SetActive(false);
 		template.SetActive(true);
 	}
 
+	static GameObject AIMark(SetMarker marks, string name)
+	{
+		UIButtonMessage click = Child<UIButtonMessage>(marks.gameObject, name, typeof(PhotonView), typeof(UISprite), typeof(BoxCollider), typeof(ControlMapIconScale), typeof(EnemyMarkerInteraction));
+		click.functionName = "InteractwithEnemyIcon";
+		return click.gameObject;
+	}
+
 	/// <summary>
-	/// A character model's rig: the hip a metre up, its up axis forward; the chest upright above it,
-	/// the head (its -up axis forward) above that, the arms on the chest, the legs and the holster on
-	/// the hip.
+	/// A character model's rig: the hip a metre up, its up axis forward, the stomach on it; the
+	/// solar plexus upright above it, the chest and the neck above that, the head (its -up axis
+	/// forward) above those, the arms with their hands on the solar plexus, the legs with their feet
+	/// and the holster on the hip.
 	/// </summary>
-	public static void AIRig(GameObject model)
+	static void AIRig(GameObject model)
 	{
 		Transform hip = Child<Transform>(model, "skin_jt_m_spine01");
 		hip.localPosition = Vector3.up;
 		hip.localRotation = Quaternion.Euler(90f, 0f, 0f);
+		Child<Transform>(hip.gameObject, "skin_jt_m_spine02").localPosition = new Vector3(0f, 0f, -0.15f);
 		Transform chest = Child<Transform>(hip.gameObject, "skin_jt_m_spine03");
 		chest.localPosition = new Vector3(0f, 0f, -0.3f);
 		chest.localRotation = Quaternion.Euler(-90f, 0f, 0f);
+		Child<Transform>(chest.gameObject, "skin_jt_m_spine04").localPosition = Vector3.up * 0.1f;
+		Child<Transform>(chest.gameObject, "skin_jt_m_spine05").localPosition = Vector3.up * 0.2f;
 		Transform head = Child<Transform>(chest.gameObject, "skin_jt_m_spine06");
 		head.localPosition = Vector3.up * 0.3f;
 		head.localRotation = Quaternion.Euler(-90f, 0f, 0f);
 		foreach (string side in new[] { "l", "r" })
 		{
-			Child<Transform>(Child<Transform>(chest.gameObject, "skin_jt_" + side + "_shoulder01").gameObject, "skin_jt_" + side + "_elbow01");
-			Child<Transform>(Child<Transform>(hip.gameObject, "skin_jt_" + side + "_thigh01").gameObject, "skin_jt_" + side + "_knee_a01");
+			Transform elbow = Child<Transform>(Child<Transform>(chest.gameObject, "skin_jt_" + side + "_shoulder01").gameObject, "skin_jt_" + side + "_elbow01");
+			Transform hand = Child<Transform>(elbow.gameObject, "skin_jt_" + side + "_hand01");
+			Transform knee = Child<Transform>(Child<Transform>(hip.gameObject, "skin_jt_" + side + "_thigh01").gameObject, "skin_jt_" + side + "_knee_a01");
+			Child<Transform>(knee.gameObject, "skin_jt_" + side + "_foot01");
+			if (side == "r")
+			{
+				Child<Transform>(hand.gameObject, "skin_jt_r_index02");
+			}
 		}
 		Child<Transform>(hip.gameObject, "skin_jt_r_secWpn01");
 	}

@@ -57,16 +57,6 @@ public class AITests : GameTest
 		spawner.civType = type;
 	}
 
-	/// <summary>The level's civilian model, under the models the spawners load.</summary>
-	static void CivilianModel()
-	{
-		var model = new GameObject("Civilian", typeof(Animator));
-		model.SetActive(false);
-		Program.AIRig(model);
-		PlayerLoop.RegisterAsset("AI/Models/Civilian", model);
-		model.SetActive(true);
-	}
-
 	/// <summary>A loop of waypoints, WP0, WP1 ...</summary>
 	static void Waypoints(params Vector3[] positions)
 	{
@@ -384,7 +374,6 @@ public class AITests : GameTest
 	[Fact]
 	public void J46_Gunshot_OnlyGenericCivilianFleesAndLeavesTheLevel()
 	{
-		CivilianModel();
 		GameObject agent = World(new Vector3(0f, 0f, -3f), SecurityLevel.Public, () =>
 		{
 			Despawner(new Vector3(-4f, 0f, 0f));

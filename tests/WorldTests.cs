@@ -47,7 +47,6 @@ public partial class WorldTests : GameTest
 	/// <summary>The same in the given level, whose conversations are in the given folder.</summary>
 	GameObject Field(string level, InfoLevel.DialogueName dialogues, Action content, params GadgetType[] loadout)
 	{
-		AIPrefabs();
 		Solo(level, () =>
 		{
 			loads++;
@@ -79,58 +78,6 @@ public partial class WorldTests : GameTest
 		GameObject go = Inactive(name, components);
 		go.tag = tag;
 		return go;
-	}
-
-	/// <summary>
-	/// The bones of a guard's model, which his joints and hit boxes are found by: the spine up from
-	/// the hip a metre above the ground, arms from the chest, legs from the hip.
-	/// </summary>
-	static void Rig(Transform model)
-	{
-		Transform hip = Bone(model, "skin_jt_m_spine01", new Vector3(0f, 1f, 0f));
-		Transform stomach = Bone(hip, "skin_jt_m_spine02", new Vector3(0f, 0.1f, 0f));
-		Transform plexus = Bone(stomach, "skin_jt_m_spine03", new Vector3(0f, 0.1f, 0f));
-		Transform chest = Bone(plexus, "skin_jt_m_spine04", new Vector3(0f, 0.1f, 0f));
-		Transform neck = Bone(chest, "skin_jt_m_spine05", new Vector3(0f, 0.2f, 0f));
-		Bone(neck, "skin_jt_m_spine06", new Vector3(0f, 0.2f, 0f));
-		foreach (string side in new[] { "l", "r" })
-		{
-			Transform hand = Bone(Bone(Bone(chest, "skin_jt_" + side + "_shoulder01", new Vector3(0f, 0.15f, 0f)), "skin_jt_" + side + "_elbow01", new Vector3(0f, -0.3f, 0f)), "skin_jt_" + side + "_hand01", new Vector3(0f, -0.3f, 0f));
-			Bone(Bone(Bone(hip, "skin_jt_" + side + "_thigh01", Vector3.zero), "skin_jt_" + side + "_knee_a01", new Vector3(0f, -0.5f, 0f)), "skin_jt_" + side + "_foot01", new Vector3(0f, -0.4f, 0f));
-			if (side == "r")
-			{
-				Bone(hand, "skin_jt_r_index02", Vector3.zero);
-			}
-		}
-		Bone(hip, "skin_jt_r_secWpn01", Vector3.zero);
-	}
-
-	static Transform Bone(Transform parent, string name, Vector3 localPosition)
-	{
-		Transform bone = new GameObject(name).transform;
-		bone.SetParent(parent, false);
-		bone.localPosition = localPosition;
-		return bone;
-	}
-
-	/// <summary>
-	/// The level's guard and civilian models: the mercenary a guard's spawner dresses him as, and the
-	/// civilian.
-	/// </summary>
-	static void AIPrefabs()
-	{
-		GameObject mercenary = Inactive("MercenaryFrench", typeof(Animator));
-		Rig(mercenary.transform);
-		foreach (string part in new[] { "beard01", "Skin", "SkinBalaclava", "Balaclava", "Eyebrows", "Cap", "Glasses", "Hair01" })
-		{
-			new GameObject(part, typeof(SkinnedMeshRenderer)).transform.SetParent(mercenary.transform, false);
-		}
-		PlayerLoop.RegisterAsset("AI/Models/MercenaryFrench", mercenary);
-		mercenary.SetActive(true);
-		GameObject civilian = Inactive("Civilian", typeof(Animator));
-		Rig(civilian.transform);
-		PlayerLoop.RegisterAsset("AI/Models/Civilian", civilian);
-		civilian.SetActive(true);
 	}
 
 	/// <summary>A friendly civilian of the level, as his spawner brings him in.</summary>
