@@ -372,6 +372,54 @@ public class AITests : GameTest
 	}
 
 	[Fact]
+	public void J45_ShotBehindGuard_HeDrawsTurnsAndFiresAtHer()
+	{
+		GameObject agent = World(new Vector3(0f, 0f, -4f), SecurityLevel.Public, () => Guard(Vector3.zero));
+		GameObject guard = AIAt(Vector3.zero);
+		Weapon gun = guard.GetComponent<AIWeaponController>().currentWeapon;
+		int rounds = gun.currentMagazine.currentBulletCount;
+		// His model's animator, which plays his animations and sends their events.
+		Animator model = guard.GetComponentInChildren<Animator>();
+
+		// Behind his back she draws (the key, her unholster event), aims (the button held until her
+		// animator strafes) and fires.
+		PlayerLoop.PressKey(KeyCode.Alpha1);
+		PlayerLoop.Run(2);
+		agent.SendMessage("WeaponUnholster");
+		PlayerLoop.HoldKey(KeyCode.Mouse1, true);
+		PlayerLoop.Run(60);
+		PlayerLoop.SetAnimatorState(agent.GetComponent<Animator>(), 0, "Walk.Stand Strafe", "");
+		PlayerLoop.PressKey(KeyCode.Mouse0);
+		PlayerLoop.Run(2);
+		PlayerLoop.HoldKey(KeyCode.Mouse1, false);
+		Assert.Equal(AIState.Combat, guard.GetComponent<AIKnowledge>().state);
+		Assert.True(model.GetBool("EnterCombatNoise"));
+
+		// His animator enters the draw, whose event puts the gun in his hand, then aims.
+		PlayerLoop.SetAnimatorState(model, 0, "Unarmed Layer.Enter Combat Noise", "Unholster");
+		PlayerLoop.Run(2);
+		model.gameObject.SendMessage("UnholsterEvent");
+		Assert.Same(guard.GetComponent<Joints>().rightHand, gun.transform.parent);
+		PlayerLoop.SetAnimatorState(model, 0, "Aim.Stand Aim", "Aim");
+		PlayerLoop.RunFrame();
+		Assert.Equal(AnimationSequence.Done, guard.GetComponent<AIAnimationController>().unholsterSequence);
+
+		// Where he stops he turns on the spot to face her, the turn's root motion turning him.
+		Assert.True(Within(() => model.GetBool("TurnOnTheSpot"), 120));
+		PlayerLoop.SetAnimatorState(model, 0, "Aim.Aim Turn On The Spot", "");
+		PlayerLoop.SetRootMotion(model, Vector3.zero, new Vector3(0f, model.GetFloat("TurnOnTheSpotAngle"), 0f));
+		PlayerLoop.Run(60);
+		PlayerLoop.SetRootMotion(model, Vector3.zero, Vector3.zero);
+		PlayerLoop.SetAnimatorState(model, 0, "Aim.Stand Aim", "Aim");
+		Assert.InRange(Vector3.Angle(guard.transform.forward, agent.transform.position - guard.transform.position), 0f, 5f);
+
+		// He fires at her, and hits her.
+		Assert.True(Within(() => agent.GetComponent<PlayerHealth>().health < 100f, 120));
+		Assert.True(gun.currentMagazine.currentBulletCount < rounds);
+		NoException();
+	}
+
+	[Fact]
 	public void J46_Gunshot_OnlyGenericCivilianFleesAndLeavesTheLevel()
 	{
 		GameObject agent = World(new Vector3(0f, 0f, -3f), SecurityLevel.Public, () =>
