@@ -226,10 +226,26 @@ public class ConversationTests : RussiaTest
 		RunUntil(() => ConversationHandler.instance.AllPlaybackContexts.Count == 0, 600);
 	}
 
+	/// <summary>A guard's spawner in the level, binding him under that name for the conversations.</summary>
+	static void GuardSpawner(string bindName, Vector3 position)
+	{
+		var go = new GameObject(bindName + "Spawner", typeof(AISpawnerTantalus));
+		new GameObject("Gizmo").transform.parent = go.transform;
+		go.transform.position = position;
+		go.GetComponent<AISpawnerTantalus>().initialWeapon = WeaponType.RugerMKII;
+		go.GetComponent<AISpawnerTantalus>().bindName = bindName;
+	}
+
 	[Fact]
 	public void J53_WalkIntoConversationTrigger_PlaysLineAndSetsStoryFlag()
 	{
-		GuardsSmallTalk();
+		// The guards' small talk by a guard the level's spawner brings in.
+		Russia(() =>
+		{
+			GuardSpawner("SecurityGuard01", new Vector3(12f, 0f, 0f));
+			trigger = ConversationTrigger("GuardsSmallTalk", new Vector3(10f, 0f, 0f));
+		});
+		RunUntil(() => ConversationHandler.instance.AllPlaybackContexts.Count == 0, 600);
 		Assert.False(trigger.IsConversationPlaying);
 
 		MoveTo(trigger.transform.position, 4);
