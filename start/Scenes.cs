@@ -93,6 +93,9 @@ public static partial class Program
 		selection.outfitUI = Child<OutfitUI>(selection.LoadoutSelectionPanel.gameObject, "Outfit");
 		selection.missioninfoCarrier = Resources.Load<GameObject>("Prefabs/MissionInfoCarrier").GetComponent<MissionInfoCarrier>();
 		HackerContent(scene);
+		// The cameras see a character (and the tactical map shows his mark) when nothing that blocks
+		// the AI's sight stands between them and his hit boxes.
+		Get<CameraEnemyDetection>(scene).applyOnLayer = MiscUtils.MakeLayerMask("Default", "BlockVisibility", "Cover", "Door", "Reflected", "HitBox");
 		// The level's dialogue folder, as its InfoLevel is authored: its mission's, or the challenge
 		// maps' (an HQ's script chooses its own).
 		string level = Application.loadedLevelName;

@@ -11,48 +11,29 @@ public partial class HackerTests
 		target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
 	}
 
-	// A guard as his spawner brings him in (owned by the master), with his markers on the tactical
-	// map: a click on his marker (alive or knocked out) tags, bribes or cleans him; the tag marker
-	// shows his tag.
-	// His animation, knowledge and senses work in the agent's field only.
-	static AIKnowledge Guard(string name)
+	// A guard's spawner in the level (a mercenary's), him with his back to the agent a few metres
+	// ahead of her.
+	static void Guard(float x)
 	{
-		GameObject go = Inactive(name, typeof(PhotonView), typeof(NavMeshAgent), typeof(Animator), typeof(AIHealth), typeof(AIKnowledge), typeof(AIAnimationController), typeof(AISensorsCivilian), typeof(MissionCtrlElements));
-		go.tag = "AI";
-		go.transform.position = new Vector3(20f, 0f, 20f);
-		go.GetComponent<PhotonView>().ownerId = PhotonNetwork.player.ID;
-		go.GetComponent<AIKnowledge>().aiType = AIType.Enemy;
-		go.GetComponent<AIAnimationController>().animator = go.GetComponent<Animator>();
-		go.GetComponent<AIAnimationController>().enabled = go.GetComponent<AIKnowledge>().enabled = go.GetComponent<AISensors>().enabled = false;
-		GameObject detection = Inactive("MissionCtrlElements");
-		detection.transform.parent = go.transform;
-		Inactive("CamDetectionRenderer", typeof(MeshRenderer)).transform.parent = detection.transform;
-		detection.SetActive(true);
-		MissionCtrlElements elements = go.GetComponent<MissionCtrlElements>();
-		elements.missionCtrlTagMarker = Inactive("TagMarker");
-		elements.missionCtrlTagMarker.transform.parent = go.transform;
-		elements.markers = Inactive("Markers", typeof(SetMarker));
-		elements.markers.transform.parent = go.transform;
-		SetMarker markers = elements.markers.GetComponent<SetMarker>();
-		markers.aliveMarker = Marker("Alive");
-		markers.deadMarker = Marker("Dead");
-		markers.hostileMarker = Marker("Hostile");
-		foreach (GameObject marker in new[] { markers.aliveMarker, markers.deadMarker, markers.hostileMarker })
-		{
-			marker.transform.parent = elements.markers.transform;
-		}
-		elements.markers.SetActive(true);
-		go.SetActive(true);
-		return go.GetComponent<AIKnowledge>();
+		var go = new GameObject("Spawner", typeof(AISpawnerMercenaryFrench));
+		new GameObject("Gizmo").transform.parent = go.transform;
+		go.transform.position = new Vector3(x, 0f, 6f);
+		go.GetComponent<AISpawnerMercenaryFrench>().initialWeapon = WeaponType.RugerMKII;
 	}
 
-	// An AI's marker: its clicks go to his EnemyMarkerInteraction.
-	static GameObject Marker(string name)
+	// A civilian's spawner beside them, and the model it makes him with.
+	static void Civilian(float x)
 	{
-		GameObject marker = Inactive(name, typeof(PhotonView), typeof(UISprite), typeof(BoxCollider), typeof(ControlMapIconScale), typeof(EnemyMarkerInteraction), typeof(UIButtonMessage));
-		marker.GetComponent<UIButtonMessage>().target = marker;
-		marker.GetComponent<UIButtonMessage>().functionName = "InteractwithEnemyIcon";
-		return marker;
+		var go = new GameObject("CivilianSpawner", typeof(AISpawnerCivilian));
+		new GameObject("Gizmo").transform.parent = go.transform;
+		go.transform.position = new Vector3(x, 0f, 6f);
+		go.GetComponent<AISpawnerCivilian>().prefab = Resources.Load<GameObject>("AI/Models/Civilian");
+	}
+
+	// The guard the level's spawner brought in there.
+	static AIKnowledge GuardAt(float x)
+	{
+		return AICoordinator.instance.allAI.First(ai => Mathf.Abs(ai.transform.position.x - x) < 0.5f).GetComponent<AIKnowledge>();
 	}
 
 	static void ClickMarker(AIKnowledge ai)
@@ -75,8 +56,14 @@ public partial class HackerTests
 	[Fact]
 	public void J38_ClicksOnSeenGuards_TagTheThreeLatestButNotTheUnconscious()
 	{
-		AIKnowledge[] guards = null;
-		StartHacker(() => guards = new[] { Guard("A"), Guard("B"), Guard("C"), Guard("D"), Guard("E") });
+		StartHacker(() =>
+		{
+			for (int i = 0; i < 5; i++)
+			{
+				Guard(i - 2f);
+			}
+		});
+		AIKnowledge[] guards = { GuardAt(-2f), GuardAt(-1f), GuardAt(0f), GuardAt(1f), GuardAt(2f) };
 
 		for (int i = 0; i < 4; i++)
 		{
@@ -114,13 +101,12 @@ public partial class HackerTests
 	[Fact]
 	public void J38_BribeOnASeenGuard_BribesHimOnceAndUsesTheCharge()
 	{
-		AIKnowledge guard = null, civilian = null;
 		StartHacker(() =>
 		{
-			guard = Guard("Guard");
-			civilian = Guard("Civilian");
-			civilian.aiType = AIType.Civilian;
+			Guard(0f);
+			Civilian(2f);
 		});
+		AIKnowledge guard = GuardAt(0f), civilian = GuardAt(2f);
 		HackerController hacker = HackerController.instance;
 		// Two bribes from the agent's dossiers.
 		hacker.AddLocalAsset(LocalAssetType.Bribe, 2);
@@ -147,12 +133,12 @@ public partial class HackerTests
 	[Fact]
 	public void J39_CleanerOnAKnockedOutGuard_RemovesHimAndUsesACharge()
 	{
-		AIKnowledge awake = null, down = null;
 		StartHacker(() =>
 		{
-			awake = Guard("Awake");
-			down = Guard("Down");
+			Guard(-1f);
+			Guard(1f);
 		});
+		AIKnowledge awake = GuardAt(-1f), down = GuardAt(1f);
 		// The agent knocks one out.
 		down.GetComponent<AIHealth>().SetConsciousness(false);
 		PlayerLoop.Run(10);
@@ -163,8 +149,9 @@ public partial class HackerTests
 		Assert.Equal(3, hacker.AvailableCleaner);
 		Assert.True(TagShown(awake));
 		ClickMarker(down);
-		PlayerLoop.RunFrame();
 
+		// He fades out, and is gone.
+		RunUntil(() => down == null, 300);
 		Assert.True(down == null);
 		Assert.Equal(2, hacker.AvailableCleaner);
 		Assert.Equal(LocalAssetType.Cleaner, hacker.SelectedLocalAsssetType);
