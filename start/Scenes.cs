@@ -478,7 +478,7 @@ public static partial class Program
 			parts.pickableGun.tag = "InteractableObject";
 			SphereCollider zone = Child<SphereCollider>(parts.pickableGun, "Zone", typeof(InteractableObjectTrigger));
 			zone.isTrigger = true;
-			zone.radius = 3f;
+			zone.radius = 5f;
 			weapon.weaponControllers[i] = parts.gameObject;
 		}
 		weapon.gameObject.SetActive(true);

@@ -788,8 +788,13 @@ public class AgentTests : GameTest
 		PlayerLoop.Run(2);
 		Assert.Equal("You have no weapon to draw.", Message);
 
-		pickable.GetComponent<WeaponPickableIObject>().Action();
-		PlayerLoop.RunFrame();
+		// Where the gun lies she is told she can pick it up; she steps to it and takes it with the
+		// interaction key.
+		Assert.Equal("Pick up weapon", Prompt);
+		WalkTo(gun.transform.position.z - 1f, 1f);
+		Assert.Equal("Pick up weapon", Prompt);
+		PlayerLoop.PressKey(KeyCode.E);
+		PlayerLoop.Run(3);
 		Assert.True(PlayerAnimator.GetBool("PickUp"));
 		AnimationEvent("Pickup");
 		Assert.Same(gun, Weapons.currentWeapon);
