@@ -96,6 +96,7 @@ public static partial class Program
 		// The cameras see a character (and the tactical map shows his mark) when nothing that blocks
 		// the AI's sight stands between them and his hit boxes.
 		Get<CameraEnemyDetection>(scene).applyOnLayer = MiscUtils.MakeLayerMask("Default", "BlockVisibility", "Cover", "Door", "Reflected", "HitBox");
+		AIMaterialsContent(scene);
 		// The level's dialogue folder, as its InfoLevel is authored: its mission's, or the challenge
 		// maps' (an HQ's script chooses its own).
 		string level = Application.loadedLevelName;
@@ -584,6 +585,19 @@ public static partial class Program
 		hackerView.markers = marks.gameObject;
 		hackerView.markers.SetActive(false);
 		template.SetActive(true);
+	}
+
+	// The hair and skin materials the guards' spawn controllers dress them in (blank: no art here).
+	static void AIMaterialsContent(List<GameObject> scene)
+	{
+		AIMaterials materials = Root(scene, "AIMaterials", typeof(AIMaterials)).GetComponent<AIMaterials>();
+		foreach (FieldInfo field in typeof(AIMaterials).GetFields())
+		{
+			if (field.FieldType == typeof(Material))
+			{
+				field.SetValue(materials, new Material(Shader.Find("Diffuse")));
+			}
+		}
 	}
 
 	static GameObject AIMark(SetMarker marks, string name)
