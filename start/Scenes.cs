@@ -475,11 +475,13 @@ public static partial class Program
 			GunAttachments parts = Child<GunAttachments>(weapon.gameObject, ((WeaponType)i).ToString());
 			parts.gunModel = Child<Transform>(parts.gameObject, "Model").gameObject;
 			parts.pickableGun = Child<WeaponPickableIObject>(parts.gameObject, "Pickable", typeof(BoxCollider)).gameObject;
-			// Lying in the level, the gun is picked up in its zone.
+			// Lying in the level, the gun is picked up in its zone: the prompt holds within 1.6 m of
+			// it (the trigger leaves a sphere zone beyond 2/5 of its radius), where it falls when she
+			// drops it.
 			parts.pickableGun.tag = "InteractableObject";
 			SphereCollider zone = Child<SphereCollider>(parts.pickableGun, "Zone", typeof(InteractableObjectTrigger));
 			zone.isTrigger = true;
-			zone.radius = 5f;
+			zone.radius = 4f;
 			weapon.weaponControllers[i] = parts.gameObject;
 		}
 		weapon.gameObject.SetActive(true);
