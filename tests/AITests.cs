@@ -36,25 +36,15 @@ public class AITests : GameTest
 	/// <summary>A guard's spawner in the level, him facing yaw, his patrol starting at the waypoint of that name.</summary>
 	static void Guard(Vector3 position, float yaw = 0f, string firstWaypoint = null)
 	{
-		var go = new GameObject("Spawner", typeof(AISpawnerTantalus));
-		new GameObject("Gizmo").transform.parent = go.transform;
-		go.transform.position = position;
-		go.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
-		AISpawnerTantalus spawner = go.GetComponent<AISpawnerTantalus>();
+		AISpawnerTantalus spawner = Spawner<AISpawnerTantalus>(position, yaw);
 		spawner.firstWaypoint = firstWaypoint == null ? null : GameObject.Find(firstWaypoint);
-		spawner.initialWeapon = WeaponType.RugerMKII;
 		spawner.bindName = "Tantalus";
 	}
 
 	/// <summary>A civilian's spawner and the model it is made with.</summary>
 	static void Civilian(Vector3 position, AICivilianType type)
 	{
-		var go = new GameObject("CivilianSpawner", typeof(AISpawnerCivilian));
-		new GameObject("Gizmo").transform.parent = go.transform;
-		go.transform.position = position;
-		AISpawnerCivilian spawner = go.GetComponent<AISpawnerCivilian>();
-		spawner.prefab = (GameObject)Resources.Load("AI/Models/Civilian");
-		spawner.civType = type;
+		Spawner<AISpawnerCivilian>(position).civType = type;
 	}
 
 	/// <summary>A loop of waypoints, WP0, WP1 ...</summary>
@@ -276,16 +266,13 @@ public class AITests : GameTest
 	/// <summary>An alarm, a reinforcement spawner near it and a guard.</summary>
 	static void AlarmLevel()
 	{
-		GameObject spawner = new GameObject("ReinforcementSpawner", typeof(AISpawnerTantalus));
-		new GameObject("Gizmo").transform.parent = spawner.transform;
-		spawner.transform.position = new Vector3(-6f, 0f, 6f);
-		spawner.GetComponent<AISpawnerTantalus>().spawnerType = EnemySpawnerType.OnReinforcements;
-		spawner.GetComponent<AISpawnerTantalus>().initialWeapon = WeaponType.RugerMKII;
+		AISpawnerTantalus spawner = Spawner<AISpawnerTantalus>(new Vector3(-6f, 0f, 6f));
+		spawner.spawnerType = EnemySpawnerType.OnReinforcements;
 		var go = new GameObject("Alarm", typeof(PhotonView), typeof(Light), typeof(AlarmInteractable));
 		go.transform.position = new Vector3(6f, 0f, 6f);
 		AlarmInteractable alarm = go.GetComponent<AlarmInteractable>();
 		alarm.alarmligth = go.GetComponent<Light>();
-		alarm.reinforcementSpawner = spawner.GetComponent<AISpawnerTantalus>();
+		alarm.reinforcementSpawner = spawner;
 		Guard(Vector3.zero);
 	}
 

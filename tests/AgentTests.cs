@@ -62,13 +62,7 @@ public class AgentTests : GameTest
 	/// <summary>A guard the level's spawner brings in when the mission starts.</summary>
 	static void Guard(Vector3 position, float yaw, bool takedownable = false)
 	{
-		var spawner = new GameObject("Spawner", typeof(AISpawnerTantalus));
-		new GameObject("Gizmo").transform.parent = spawner.transform;
-		spawner.transform.position = position;
-		spawner.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
-		AISpawnerTantalus tantalus = spawner.GetComponent<AISpawnerTantalus>();
-		tantalus.initialWeapon = WeaponType.RugerMKII;
-		tantalus.takedownable = takedownable;
+		Spawner<AISpawnerTantalus>(position, yaw).takedownable = takedownable;
 	}
 
 	static GameObject TheGuard()

@@ -229,11 +229,7 @@ public class ConversationTests : RussiaTest
 	/// <summary>A guard's spawner in the level, binding him under that name for the conversations.</summary>
 	static void GuardSpawner(string bindName, Vector3 position)
 	{
-		var go = new GameObject(bindName + "Spawner", typeof(AISpawnerTantalus));
-		new GameObject("Gizmo").transform.parent = go.transform;
-		go.transform.position = position;
-		go.GetComponent<AISpawnerTantalus>().initialWeapon = WeaponType.RugerMKII;
-		go.GetComponent<AISpawnerTantalus>().bindName = bindName;
+		Spawner<AISpawnerTantalus>(position).bindName = bindName;
 	}
 
 	[Fact]

@@ -163,6 +163,29 @@ public abstract class GameTest : IDisposable
 		return go;
 	}
 
+	/// <summary>
+	/// A guard's or civilian's spawner of the level, facing yaw, with the child its gizmo is (which
+	/// it hides as it wakes): a guard armed with the Ruger, a civilian made from the civilian model.
+	/// </summary>
+	protected static T Spawner<T>(Vector3 position, float yaw = 0f) where T : AISpawner
+	{
+		GameObject go = Inactive(typeof(T).Name, typeof(T));
+		new GameObject("Gizmo").transform.SetParent(go.transform, false);
+		go.transform.position = position;
+		go.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+		T spawner = go.GetComponent<T>();
+		if (spawner is AISpawnerEnemy)
+		{
+			(spawner as AISpawnerEnemy).initialWeapon = WeaponType.RugerMKII;
+		}
+		else
+		{
+			(spawner as AISpawnerCivilian).prefab = Resources.Load<GameObject>("AI/Models/Civilian");
+		}
+		go.SetActive(true);
+		return spawner;
+	}
+
 	/// <summary>The same, active at once.</summary>
 	protected static GameObject Active(string name, params Type[] components)
 	{

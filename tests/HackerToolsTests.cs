@@ -15,19 +15,13 @@ public partial class HackerTests
 	// ahead of her.
 	static void Guard(float x)
 	{
-		var go = new GameObject("Spawner", typeof(AISpawnerMercenaryFrench));
-		new GameObject("Gizmo").transform.parent = go.transform;
-		go.transform.position = new Vector3(x, 0f, 6f);
-		go.GetComponent<AISpawnerMercenaryFrench>().initialWeapon = WeaponType.RugerMKII;
+		Spawner<AISpawnerMercenaryFrench>(new Vector3(x, 0f, 6f));
 	}
 
 	// A civilian's spawner beside them, and the model it makes him with.
 	static void Civilian(float x)
 	{
-		var go = new GameObject("CivilianSpawner", typeof(AISpawnerCivilian));
-		new GameObject("Gizmo").transform.parent = go.transform;
-		go.transform.position = new Vector3(x, 0f, 6f);
-		go.GetComponent<AISpawnerCivilian>().prefab = Resources.Load<GameObject>("AI/Models/Civilian");
+		Spawner<AISpawnerCivilian>(new Vector3(x, 0f, 6f));
 	}
 
 	// The guard the level's spawner brought in there.

@@ -82,13 +82,8 @@ public partial class WorldTests : GameTest
 	/// <summary>A friendly civilian of the level, as his spawner brings him in.</summary>
 	static GameObject Friend(Vector3 position)
 	{
-		GameObject go = Inactive("CivilianSpawner", typeof(AISpawnerCivilian));
-		new GameObject("Gizmo").transform.SetParent(go.transform, false);
-		go.transform.position = position;
-		AISpawnerCivilian spawner = go.GetComponent<AISpawnerCivilian>();
-		spawner.prefab = Resources.Load<GameObject>("AI/Models/Civilian");
+		AISpawnerCivilian spawner = Spawner<AISpawnerCivilian>(position);
 		spawner.civType = AICivilianType.Friendly;
-		go.SetActive(true);
 		GameObject friend = spawner.Spawn();
 		spawner.Init();
 		return friend;
@@ -97,13 +92,8 @@ public partial class WorldTests : GameTest
 	/// <summary>A guard of the level, a mercenary, as his spawner brings him in.</summary>
 	static GameObject Guard(Vector3 position)
 	{
-		GameObject go = Inactive("GuardSpawner", typeof(AISpawnerMercenaryFrench));
-		new GameObject("Gizmo").transform.SetParent(go.transform, false);
-		go.transform.position = position;
-		AISpawnerMercenaryFrench spawner = go.GetComponent<AISpawnerMercenaryFrench>();
-		spawner.initialWeapon = WeaponType.RugerMKII;
+		AISpawnerMercenaryFrench spawner = Spawner<AISpawnerMercenaryFrench>(position);
 		spawner.bindName = "Mercenary";
-		go.SetActive(true);
 		GameObject guard = spawner.Spawn();
 		spawner.Init();
 		return guard;
