@@ -1074,7 +1074,7 @@ public static partial class Program
 	/// The thrown gadgets (Items/Gadgets/...): each grenade with its fuse, the model it hides as it
 	/// goes off and the effect it leaves there; the flashbang and the frag grenade, lying in a level
 	/// or dropped, are picked up in their zone. The pager: its body, its pickup zone (off while it
-	/// flies) and its icon on the hacker's map with its selection frame.
+	/// flies) and its icon on the hacker's map, whose click sets it off, with its selection frame.
 	/// </summary>
 	static void Gadgets()
 	{
@@ -1109,10 +1109,14 @@ public static partial class Program
 		io.trigger.GetComponent<SphereCollider>().radius = 2f;
 		SetPagerIcon icon = Child<SetPagerIcon>(pager, "MissionControlElements");
 		io.missionCtrlElements_GO = icon.gameObject;
-		io.tacticalMapMarker = Child<ControlMapIconScale>(icon.gameObject, "Marker", typeof(UISprite)).gameObject;
+		UIButtonMessage click = Child<UIButtonMessage>(icon.gameObject, "Marker", typeof(UISprite), typeof(BoxCollider), typeof(ControlMapIconScale));
+		click.target = icon.gameObject;
+		click.functionName = "ClickEvent";
+		io.tacticalMapMarker = click.gameObject;
 		io.tacticalMapMarker.SetActive(false);
 		icon.normalMarker = io.tacticalMapMarker;
-		icon.selection = Child<Transform>(icon.gameObject, "Selection").gameObject;
+		icon.nguiPanel = Child<UIPanel>(icon.gameObject, "Panel").gameObject;
+		icon.selection = Child<UISprite>(icon.nguiPanel, "Selection").gameObject;
 		icon.interactableObject = io;
 		pager.SetActive(true);
 	}

@@ -402,29 +402,13 @@ public partial class HackerTests
 	public void J42_PagerIconOnTheTacticalMap_SelectsItAndSetsThePagerOff()
 	{
 		PagerIObject pager = null;
-		SetPagerIcon icon = null;
 		StartHacker(() =>
 		{
-			GameObject go = Inactive("Pager", typeof(Rigidbody), typeof(BoxCollider), typeof(PagerIObject));
-			go.transform.position = new Vector3(20f, 0f, 20f);
+			// A pager lying in the level.
+			GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(PagerGadget.PrefabString), new Vector3(20f, 0f, 20f), Quaternion.identity);
 			pager = go.GetComponent<PagerIObject>();
-			pager.trigger = Inactive("Trigger");
-			pager.missionCtrlElements_GO = Inactive("MissionControlElements", typeof(SetPagerIcon));
-			pager.missionCtrlElements_GO.transform.parent = go.transform;
-			pager.tacticalMapMarker = Inactive("Marker", typeof(UISprite), typeof(BoxCollider), typeof(ControlMapIconScale), typeof(UIButtonMessage));
-			pager.tacticalMapMarker.transform.parent = pager.missionCtrlElements_GO.transform;
-			icon = pager.missionCtrlElements_GO.GetComponent<SetPagerIcon>();
-			icon.interactableObject = pager;
-			icon.normalMarker = pager.tacticalMapMarker;
-			icon.nguiPanel = Active("Panel", typeof(UIPanel));
-			icon.nguiPanel.transform.parent = pager.missionCtrlElements_GO.transform;
-			icon.selection = Active("Selection", typeof(UISprite));
-			icon.selection.transform.parent = icon.nguiPanel.transform;
-			pager.tacticalMapMarker.GetComponent<UIButtonMessage>().target = icon.gameObject;
-			pager.tacticalMapMarker.GetComponent<UIButtonMessage>().functionName = "ClickEvent";
-			pager.missionCtrlElements_GO.SetActive(true);
-			go.SetActive(true);
 		});
+		SetPagerIcon icon = pager.missionCtrlElements_GO.GetComponent<SetPagerIcon>();
 		PlayerLoop.Run(250);
 		Assert.True(pager.tacticalMapMarker.activeSelf);
 
