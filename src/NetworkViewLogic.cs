@@ -165,6 +165,7 @@ public class NetworkViewLogic : MonoBehaviour
 		HackedCamera = securityCamera;
 		HasEverSwitchedToOtherCamera = true;
 		ManualCameraController.instance.CurrentCamera = securityCamera;
+		NGUITools.SetActive(ManualCameraController.instance.gameObject, true);
 		SetFeedLabelsCamera(securityCamera);
 		HackersControls.instance.EnableCameraFeed();
 
@@ -181,6 +182,7 @@ public class NetworkViewLogic : MonoBehaviour
 	{
 		HackedCamera = null;
 		ManualCameraController.instance.CurrentCamera = null;
+		NGUITools.SetActive(ManualCameraController.instance.gameObject, false);
 		SetFeedLabelsCamera(null);
 
 		if (CameraDisconnectedEvent != null)

@@ -309,13 +309,14 @@ public partial class HackerTests
 			Key(key);
 			Assert.Equal("CAMERA_LOBBY", Here);
 		}
-		// The feed's disable toggle (its panel hides itself at the start and nothing in this build
-		// shows it again, so the toggle is set as its click would set it).
-		controls.CameraDisableToggle.value = true;
+		// The feed's controls show while it is connected: a click on Disable disables the camera.
+		Assert.True(controls.CameraDisableToggle.gameObject.activeInHierarchy);
+		controls.CameraDisableToggle.SendMessage("OnClick");
 		Assert.Equal(SecurityCamInteractable.SecurityCamStates.Disabled, camera.cameraState);
 		Key(KeyCode.Q);
 		Assert.Null(NetworkViewLogic.instance.HackedCamera);
 		Assert.Null(controls.CurrentCamera);
+		Assert.False(controls.gameObject.activeSelf);
 		NoExceptions();
 	}
 
