@@ -253,7 +253,7 @@ public partial class HackerTests
 	}
 
 	// A click of the mouse into a window's view, as the player makes it.
-	static void ClickInto(GameObject window)
+	internal static void ClickInto(GameObject window)
 	{
 		Rect view = window.GetComponent<ControlView>().debuggingControlView.GetComponent<Camera>().pixelRect;
 		PlayerLoop.mousePosition = new Vector3(view.x + view.width / 2f, view.y + view.height / 2f, 0f);
