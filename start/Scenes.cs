@@ -505,8 +505,8 @@ public static partial class Program
 	}
 
 	// The KBE database window: the database its parser reads; the lists of people, groups and
-	// locations, filled with a button for each entry from their row prefab; the entry's info panels
-	// and labels; the search area.
+	// locations, filled with a button for each entry from their row prefab, in a table, each under a
+	// header that opens it; the entry's info panels and labels; the search area with its field.
 	static void KbeDatabase(List<GameObject> scene)
 	{
 		Get<KBE_BackendParser>(scene).Kbe_Xml = Resources.Load<TextAsset>("KBEDatabase");
@@ -516,17 +516,24 @@ public static partial class Program
 		row.SetActive(true);
 		ShowEntry entry = Tagged(scene, "DatabasePanel", typeof(ShowEntry)).GetComponent<ShowEntry>();
 		entry.buttonPrefab = row;
+		GameObject table = Child<UITable>(entry.gameObject, "Lists").gameObject;
 		foreach (string list in new[] { "People", "Groups", "Locations" })
 		{
-			Child<Transform>(entry.gameObject, list).tag = list;
+			ExpandGroups header = Child<ExpandGroups>(table, list + "Header", typeof(UIButtonTween));
+			header.table = table;
+			UIButtonTween tween = header.GetComponent<UIButtonTween>();
+			tween.enableTargetOnPlay = true;
+			tween.tweenTarget = Child<Transform>(table, list).gameObject;
+			tween.tweenTarget.tag = list;
 		}
 		foreach (string panel in new[] { "PersonInfo", "GroupInfo", "LocationInfo" })
 		{
 			Child<Transform>(entry.gameObject, panel);
 		}
 		Wire(entry, entry.transform, 0);
-		SearchDatabase search = Tagged(scene, "SearchArea", typeof(SearchDatabase)).GetComponent<SearchDatabase>();
-		search.LabelGO = Child<UILabel>(search.gameObject, "Input").gameObject;
+		SearchDatabase search = Tagged(scene, "SearchArea", typeof(SearchDatabase), typeof(UIInput)).GetComponent<SearchDatabase>();
+		search.GetComponent<UIInput>().label = Child<UILabel>(search.gameObject, "Input");
+		search.LabelGO = search.GetComponent<UIInput>().label.gameObject;
 	}
 
 	static GameObject Tagged(List<GameObject> scene, string tag, params Type[] components)

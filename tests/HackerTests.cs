@@ -685,25 +685,28 @@ public partial class HackerTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void J40_DatabaseSearch_FindsThePersonAndItsButtonShowsTheEntry()
+	public void J40_DatabaseHeadersOpenTheListsAndTheSearchFindsThePerson()
 	{
 		StartHacker();
-		SearchDatabase search = GameObject.FindWithTag("SearchArea").GetComponent<SearchDatabase>();
 		ShowEntry entry = GameObject.FindWithTag("DatabasePanel").GetComponent<ShowEntry>();
-		GameObject people = entry.transform.Find("People").gameObject;
+		Transform lists = entry.transform.Find("Lists");
 
-		search.LabelGO.GetComponent<UILabel>().text = "kbe";
-		search.SendMessage("OnSubmit");
-		Assert.True(search.isFound);
-		// The player opens the list of people.
-		people.SetActive(true);
-		GameObject katya = people.transform.GetChild(0).gameObject;
-		Assert.Equal("Katya", katya.GetComponentInChildren<UILabel>().text);
-		PlayerLoop.RunFrame();
-		Assert.NotNull(katya.GetComponent<TweenColor>());
-		entry.lbl_personName.text = string.Empty;
-		katya.SendMessage("OnClick");
+		// The player opens the groups and the locations by their headers and clicks their entries.
+		lists.Find("GroupsHeader").SendMessage("OnClick");
+		Assert.True(lists.Find("Groups").gameObject.activeSelf);
+		lists.Find("Groups").GetChild(0).SendMessage("OnClick");
+		Assert.Equal("Location: Harbour Warehouse", entry.lbl_groupLocation.text);
+		lists.Find("LocationsHeader").SendMessage("OnClick");
+		lists.Find("Locations").GetChild(0).SendMessage("OnClick");
+		Assert.Equal("Owner: Northgate Couriers", entry.lbl_locationOwner.text);
 
+		// He searches for "kbe": the people open with Katya highlighted, and her button shows her.
+		Type(GameObject.FindWithTag("SearchArea").GetComponent<UIInput>(), "kbe");
+		PlayerLoop.Run(2);
+		Transform people = lists.Find("People");
+		Assert.NotNull(people.GetChild(0).GetComponent<TweenColor>());
+		Assert.Null(people.GetChild(1).GetComponent<TweenColor>());
+		people.GetChild(0).SendMessage("OnClick");
 		Assert.Equal("Katya", entry.lbl_personName.text);
 		Assert.Equal("-", entry.lbl_personDeath.text);
 		Assert.Equal("Works in the field.\nWorks with a hacker.\nNo further records.", entry.lbl_paragraphValue.text);

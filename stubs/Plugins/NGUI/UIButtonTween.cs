@@ -1,4 +1,4 @@
-// Stand-in for NGUI: UIButtonTween (NGUI 2), plays the target's tweens; each OnClick plays them the other way.
+// Stand-in for NGUI: UIButtonTween (NGUI 2), plays the target's tweens (enabling a disabled target first when set to); each OnClick plays them the other way.
 using System;
 using UnityEngine;
 
@@ -6,6 +6,8 @@ public class UIButtonTween : MonoBehaviour
 {
 	public GameObject tweenTarget;
 	public bool includeChildren;
+	// A target that is disabled when played is enabled first (a header that opens its hidden list).
+	public bool enableTargetOnPlay;
 
 	[NonSerialized] bool mForward;
 
@@ -19,6 +21,8 @@ public class UIButtonTween : MonoBehaviour
 	{
 		mForward = forward;
 		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
+		if (enableTargetOnPlay && !go.activeSelf)
+			go.SetActive(true);
 		UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
 		foreach (UITweener tween in tweens)
 			tween.Play(forward);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: UIInput, a text field: its value shows in its label; onChange on a new value; onSubmit on Enter while selected.
+// Stand-in for NGUI: UIInput, a text field: its value shows in its label; onChange on a new value; on Enter while selected, onSubmit and the OnSubmit message to its object.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -72,6 +72,9 @@ public class UIInput : MonoBehaviour
 	void Update()
 	{
 		if (isSelected && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
+		{
 			Notify(onSubmit);
+			SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }
