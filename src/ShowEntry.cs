@@ -233,6 +233,7 @@ public class ShowEntry : MonoBehaviour
 			pbuttonGO.transform.localPosition = peopleButtonPos;
 			//This is to get the script
 			pbuttonGO.GetComponent<UIButtonMessage>().target = this.gameObject;
+			peopleButtonPos += buttonOffset;
 			pbuttonGO.GetComponentInChildren<UILabel>().text = peopleEntries[x].name;
 			pbuttonGO.GetComponent<SetIndex>().idx = x;
 			pbuttonGO.GetComponent<SetIndex>().type = DbEntryTypes.People;
