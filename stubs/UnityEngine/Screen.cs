@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Screen (1280 x 720 unless set, again after PlayerLoop.Reset; no display, so its own resolution is the one there is) and Resolution.
+// Stand-in for the Unity engine: Screen (1280 x 720 unless set, again after PlayerLoop.Reset; a display whose modes, listed as Unity lists them in ascending order, end with that one) and Resolution.
 namespace UnityEngine
 {
 	public struct Resolution
@@ -47,7 +47,16 @@ namespace UnityEngine
 
 		public static Resolution[] resolutions
 		{
-			get { return new Resolution[] { currentResolution }; }
+			get
+			{
+				return new Resolution[]
+				{
+					new Resolution { width = 800, height = 600, refreshRate = 60 },
+					new Resolution { width = 1024, height = 768, refreshRate = 60 },
+					new Resolution { width = 1152, height = 864, refreshRate = 60 },
+					new Resolution { width = 1280, height = 720, refreshRate = 60 },
+				};
+			}
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
