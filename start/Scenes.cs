@@ -39,11 +39,17 @@ public static partial class Program
 		coop.GameTypeDropdown = Dropdown(coop.gameObject, "GameType", "PUBLIC", "PRIVATE");
 		coop.MissionTypeDropdown = Dropdown(coop.gameObject, "MissionType", "STORYLINE", "CHALLENGE", "HEADQUARTERS");
 		RoomList(coop);
+		// The co-op panel's buttons (host, join, back), which it disables while it connects.
+		coop.ButtonsList = new List<UIButton>();
+		foreach (KeyValuePair<string, EventDelegate.Callback> entry in new Dictionary<string, EventDelegate.Callback> { { "HostButton", coop.OnHostClicked }, { "JoinButton", coop.OnJoinClicked }, { "BackButton", coop.OnBackButtonClicked } })
+		{
+			coop.ButtonsList.Add(Button(coop.gameObject, entry.Key, entry.Value).GetComponent<UIButton>());
+		}
 		MenuButtons(menu, hud);
 		// The options menu the menu's Options button shows in its place.
 		OptionsMenuController options = Get<OptionsMenuController>(scene);
 		options.optionsHUD = Child<Transform>(options.gameObject, "OptionsHUD").gameObject;
-		OptionsPanel(options.optionsHUD);
+		OptionsPanel(options.optionsHUD, Get<SetupDefaultKeys>(scene));
 		// The menu's music: its controller shows the menu's track controller as it starts, which
 		// plays the menu track.
 		Audio.Music.MusicController music = Get<Audio.Music.MusicController>(scene);
@@ -95,7 +101,7 @@ public static partial class Program
 		sounds.select = ScriptableObject.CreateInstance<SECTR_AudioCue>();
 		sounds.select.AudioClips.Add(new SECTR_AudioCue.ClipData(Resources.Load<AudioClip>("Audio/UI/Select")));
 		menu.ButtonsList = new List<UIButton>();
-		var buttons = new Dictionary<string, EventDelegate.Callback> { { "SoloButton", menu.StartSoloGame }, { "CoopButton", menu.StartCoopGame }, { "OptionsButton", menu.OptionsMenu }, { "QuitButton", menu.QuitGame } };
+		var buttons = new Dictionary<string, EventDelegate.Callback> { { "SoloButton", menu.StartSoloGame }, { "CoopButton", menu.StartCoopGame }, { "OptionsButton", menu.OptionsMenu }, { "CreditsButton", menu.LoadCreditsScene }, { "QuitButton", menu.QuitGame } };
 		foreach (KeyValuePair<string, EventDelegate.Callback> entry in buttons)
 		{
 			GameObject button = Button(hud, entry.Key, entry.Value);
@@ -275,6 +281,7 @@ public static partial class Program
 		pause.gameObject.SetActive(false);
 		controls.playerPauseMenu = pause.gameObject;
 		Button(pause.gameObject, "Resume", pause.ResumeButtonClick);
+		Button(pause.gameObject, "Settings", pause.SettingsButtonClick);
 		pause.loadFromCheckpointButton = Button(pause.gameObject, "LoadFromCheckpoint", pause.LoadFromCheckpointClick).GetComponent<UIButton>();
 		pause.loadFromStartButton = Button(pause.gameObject, "LoadFromStart", pause.LoadFromStartClick).GetComponent<UIButton>();
 		pause.abortButton = Button(pause.gameObject, "Abort", pause.AbortClicked).GetComponent<UIButton>();
@@ -909,13 +916,14 @@ public static partial class Program
 		}
 	}
 
-	// The options menu the pause menu makes, its panel hidden until shown.
+	// The options menu the pause menu makes, its panel hidden until shown; the key lists' reset
+	// calls its own key defaults, as a prefab reaches no scene object.
 	static void OptionsMenu()
 	{
 		OptionWidgets();
-		GameObject go = Prefab("UI/OptionsMenuManager", "", typeof(OptionsMenuController));
+		GameObject go = Prefab("UI/OptionsMenuManager", "", typeof(OptionsMenuController), typeof(SetupDefaultKeys));
 		go.GetComponent<OptionsMenuController>().optionsHUD = Child<Transform>(go, "OptionsHUD").gameObject;
-		OptionsPanel(go.GetComponent<OptionsMenuController>().optionsHUD);
+		OptionsPanel(go.GetComponent<OptionsMenuController>().optionsHUD, go.GetComponent<SetupDefaultKeys>());
 		go.SetActive(true);
 	}
 
@@ -955,9 +963,10 @@ public static partial class Program
 	/// section and setting index (their order in GameOptions and in the section) and calling the
 	/// controller's method of its name, its widget copied in as it wakes: a checkbox for a bool, a
 	/// slider for a number, a dropdown for a choice. The difficulty rows are hidden from the co-op
-	/// hacker; a label describes the option pointed at; below, the key lists.
+	/// hacker; a label describes the option pointed at; below, the key lists and the button that
+	/// resets them to the default keys.
 	/// </summary>
-	static void OptionsPanel(GameObject hud)
+	static void OptionsPanel(GameObject hud, SetupDefaultKeys defaults)
 	{
 		Child<OptionsDescription>(hud, "Description", typeof(UILabel));
 		GameObject game = Child<Transform>(hud, "Game").gameObject;
@@ -1010,6 +1019,7 @@ public static partial class Program
 			list.rowPrefab = Resources.Load<GameObject>("UI/KeybindingRow").GetComponent<KeybindingRow>();
 			list.background = Child<UISprite>(keys, type + "Background");
 		}
+		Button(hud, "ResetKeys", defaults.ResetDefaultKeys);
 	}
 
 	// A row of the options panel bound to a setting, the widget prefab it copies in as it wakes.

@@ -90,7 +90,7 @@ public abstract class RussiaTest : GameTest, IDisposable
 		PlayerLoop.Run(1);
 		UnityEngine.Object.FindObjectOfType<MainMenuLobbyManager>().StartCoopGame();
 		RunUntil(() => PhotonNetwork.insideLobby, 60);
-		UnityEngine.Object.FindObjectOfType<LobbyCoopMenu>().OnJoinClicked();
+		GameObject.Find("JoinButton").SendMessage("OnClick");
 		RunUntil(() => PhotonNetwork.inRoom, 60);
 		room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "MCOne", PhotonNetwork.player.ID.ToString() } });
 		PlayerLoop.Run(1);

@@ -92,7 +92,7 @@ public class LobbyTests : GameTest
 	{
 		Lobby("Mission00_Done");
 		Online();
-		Coop.OnHostClicked();
+		Coop.transform.Find("HostButton").SendMessage("OnClick");
 		PlayerLoop.Run(2);
 	}
 
@@ -104,7 +104,7 @@ public class LobbyTests : GameTest
 		Lobby();
 		Online();
 		Coop.MissionTypeDropdown.SelectItem(2);
-		Coop.OnJoinClicked();
+		Coop.transform.Find("JoinButton").SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "MCOne", PhotonNetwork.player.ID.ToString() } });
 		UnityEngine.Object.Instantiate(Resources.Load("NetworkCommunication/LevelTransition"));
@@ -234,7 +234,7 @@ public class LobbyTests : GameTest
 		roomName.SendMessage("OnSelect", true);
 		roomName.GetComponent<UIInput>().value = "Katya's game";
 		roomName.SendMessage("OnSelect", false);
-		Coop.OnHostClicked();
+		Coop.transform.Find("HostButton").SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		Room room = PhotonNetwork.room;
 		Assert.NotNull(room);
@@ -262,7 +262,7 @@ public class LobbyTests : GameTest
 		Lobby();
 		Online();
 		Coop.MissionTypeDropdown.SelectItem(2);
-		Coop.OnJoinClicked();
+		Coop.transform.Find("JoinButton").SendMessage("OnClick");
 		Assert.Equal(LocalizationGUI.instance.Localized_Data["JOINING_GAME"], ShownPopup().UiLabel.text);
 		PlayerLoop.Run(1);
 		Assert.Same(room, PhotonNetwork.room);
@@ -285,7 +285,7 @@ public class LobbyTests : GameTest
 		Lobby();
 		Online();
 		Coop.MissionTypeDropdown.SelectItem(0);
-		Coop.OnJoinClicked();
+		Coop.transform.Find("JoinButton").SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		Assert.False(PhotonNetwork.inRoom);
 		PopupController popup = ShownPopup();

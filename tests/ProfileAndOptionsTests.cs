@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A: profiles (J2), options (J3), key bindings (J4), text in the chosen language (J5), the pause menu (J6), quitting and going back (J7).</summary>
+/// <summary>A: profiles (J2), options (J3), key bindings (J4), text in the chosen language (J5), the pause menu (J6), quitting and going back (J7), the credits (J8).</summary>
 public class ProfileAndOptionsTests : RussiaTest
 {
 	readonly StringWriter log = new StringWriter();
@@ -318,7 +318,7 @@ public class ProfileAndOptionsTests : RussiaTest
 		// Hosting a co-op game from the menu.
 		menu.StartCoopGame();
 		RunUntil(() => PhotonNetwork.insideLobby, 60);
-		UnityEngine.Object.FindObjectOfType<LobbyCoopMenu>().OnHostClicked();
+		GameObject.Find("HostButton").SendMessage("OnClick");
 		Assert.Equal(GameMode.MultiCoop, GameInfo.gameMode);
 		Assert.Equal("Ask the hacker to open the security door.", LocalizationTutorial.instance.TryGetLocalizedData("PromptAgentSwitchHackerSecDoor"));
 		Assert.Equal("Skip the tutorial?", LocalizationTutorial.instance.TryGetLocalizedData("PromptSkipTutorial"));
@@ -344,7 +344,7 @@ public class ProfileAndOptionsTests : RussiaTest
 	}
 
 	[Fact]
-	public void J03_OptionsFromMainMenu_UncheckVSync_RewritesSettingsIni()
+	public void J03_OptionsFromMainMenu_UncheckVSyncAndPickResolution_RewritesSettingsIni()
 	{
 		ProfilesOnDisk("Katya");
 		Lobby();
@@ -363,6 +363,12 @@ public class ProfileAndOptionsTests : RussiaTest
 		Assert.False(vsync.value);
 		Assert.Contains("VSync=False", File.ReadAllText(SettingsIni));
 		Assert.Equal(0, QualitySettings.vSyncCount);
+		// The screen's modes of at least 1024 x 768.
+		DropdownList resolution = Widget<DropdownList>("Video", "Resolution");
+		Assert.Equal(new List<string> { "1024x768 at 60Hz", "1152x864 at 60Hz" }, resolution.DropdownListItems);
+		ChooseInDropdown(resolution, "1152x864 at 60Hz");
+		Assert.Contains("ResolutionWidth=1152", File.ReadAllText(SettingsIni));
+		Assert.Equal(864, Screen.height);
 
 		PlayerLoop.PressKey(KeyCode.Escape);
 		PlayerLoop.Run(2);
@@ -502,7 +508,7 @@ public class ProfileAndOptionsTests : RussiaTest
 		Assert.Equal("J", LAInput.GetText(Controls.Misc.SwitchPerspective));
 
 		// Back to the defaults.
-		SetupDefaultKeys.instance.ResetDefaultKeys();
+		OptionsMenuController.instance.optionsHUD.transform.Find("ResetKeys").SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		Assert.Equal("H", primary.keyLabel.text);
 		Assert.Contains("SwitchPerspective1=H", File.ReadAllText(ControlsIni));
@@ -677,7 +683,7 @@ public class ProfileAndOptionsTests : RussiaTest
 		Russia();
 		Escape();
 
-		PauseMenu.SettingsButtonClick();
+		PauseMenu.transform.Find("Settings").SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		Assert.True(OptionsMenuController.instance.IsVisible);
 		Assert.False(PauseMenu.gameObject.activeSelf);
@@ -745,14 +751,27 @@ public class ProfileAndOptionsTests : RussiaTest
 		RunUntil(() => PhotonNetwork.insideLobby, 60);
 		Assert.True(menu.MultiplayerLobby.activeSelf);
 		Assert.False(menu.MainMenuHUD.activeSelf);
-		UnityEngine.Object.FindObjectOfType<LobbyCoopMenu>().OnJoinClicked();
+		GameObject.Find("JoinButton").SendMessage("OnClick");
 		RunUntil(() => PhotonNetwork.inRoom, 60);
 
-		menu.BackToMainMenuFromLobby();
+		GameObject.Find("BackButton").SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		Assert.False(PhotonNetwork.inRoom || PhotonNetwork.connected);
 		Assert.False(menu.MultiplayerLobby.activeSelf);
 		Assert.True(menu.MainMenuHUD.activeSelf);
+		NoExceptions();
+	}
+
+	// ---- J8: the credits ----
+
+	[Fact]
+	public void J08_CreditsFromMainMenu_LoadsTheCreditsScene()
+	{
+		ProfilesOnDisk("Katya");
+		Lobby();
+		menu.MainMenuHUD.transform.Find("CreditsButton").SendMessage("OnClick");
+		PlayerLoop.Run(1);
+		Assert.Equal("Credits", Application.loadedLevelName);
 		NoExceptions();
 	}
 }
