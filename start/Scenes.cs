@@ -663,13 +663,15 @@ public static partial class Program
 			GunAttachments parts = Child<GunAttachments>(weapon.gameObject, ((WeaponType)i).ToString());
 			parts.gunModel = Child<Transform>(parts.gameObject, "Model").gameObject;
 			parts.pickableGun = Child<WeaponPickableIObject>(parts.gameObject, "Pickable", typeof(BoxCollider)).gameObject;
-			// Lying in the level, the gun is picked up in its zone: the prompt holds within 1.6 m of
-			// it (the trigger leaves a sphere zone beyond 2/5 of its radius), where it falls when she
-			// drops it.
+			parts.pickableGun.GetComponent<BoxCollider>().size = new Vector3(0.25f, 0.05f, 0.15f);
+			// Lying in the level, the gun is picked up in its zone, scaled to a quarter: she steps into
+			// it 1.4 m from the gun (1 m and her own 0.4), within the 1.6 m (2/5 of its radius) where
+			// the trigger keeps the prompt, and it falls 1.3 m ahead of her when she drops it.
 			parts.pickableGun.tag = "InteractableObject";
 			SphereCollider zone = Child<SphereCollider>(parts.pickableGun, "Zone", typeof(InteractableObjectTrigger));
 			zone.isTrigger = true;
 			zone.radius = 4f;
+			zone.transform.localScale = Vector3.one * 0.25f;
 			weapon.weaponControllers[i] = parts.gameObject;
 		}
 		weapon.gameObject.SetActive(true);
@@ -896,15 +898,18 @@ public static partial class Program
 		return button.gameObject;
 	}
 
-	// The pickups the hacker's dead drops bring to a stash spot, each taken in its zone.
+	// The pickups the hacker's dead drops bring to a stash spot, each taken in its zone (scaled as
+	// the gun's).
 	static void DeadDrops()
 	{
 		foreach (KeyValuePair<string, Type> pickup in new Dictionary<string, Type> { { DeadDropLogic.pathAmmoDeadDrop, typeof(AmmoPickableIObject) }, { DeadDropLogic.pathHealthDeadDrop, typeof(HealthPickableIObject) } })
 		{
 			GameObject drop = Prefab(pickup.Key, "InteractableObject", typeof(PhotonView), typeof(BoxCollider), pickup.Value);
+			drop.GetComponent<BoxCollider>().size = new Vector3(0.4f, 0.2f, 0.3f);
 			SphereCollider zone = Child<SphereCollider>(drop, "Zone", typeof(InteractableObjectTrigger));
 			zone.isTrigger = true;
-			zone.radius = 3f;
+			zone.radius = 4f;
+			zone.transform.localScale = Vector3.one * 0.25f;
 			drop.SetActive(true);
 		}
 	}
@@ -1087,6 +1092,7 @@ public static partial class Program
 		{
 			GameObject grenade = Prefab(PlayerGadget.GetPrefabString(type), "", typeof(PhotonView), typeof(SphereCollider), typeof(Rigidbody), typeof(GrenadeExplosion));
 			grenade.GetComponent<Rigidbody>().isKinematic = true;
+			grenade.GetComponent<SphereCollider>().radius = 0.05f;
 			GrenadeExplosion explosion = grenade.GetComponent<GrenadeExplosion>();
 			explosion.renderers = Child<Transform>(grenade, "Model").gameObject;
 			explosion.startAfterSec = 1f;
@@ -1098,7 +1104,8 @@ public static partial class Program
 				grenade.AddComponent(pickup);
 				SphereCollider zone = Child<SphereCollider>(grenade, "Zone", typeof(InteractableObjectTrigger));
 				zone.isTrigger = true;
-				zone.radius = 3f;
+				zone.radius = 4f;
+				zone.transform.localScale = Vector3.one * 0.25f;
 			}
 			grenade.SetActive(true);
 		}
@@ -1117,16 +1124,19 @@ public static partial class Program
 		pager.SetActive(true);
 	}
 
-	// The intel devices an intel spawner places (InfoDevices/...): each picked up in its zone.
+	// The intel devices an intel spawner places (InfoDevices/...): each picked up in its zone (scaled
+	// as the gun's).
 	static void InfoDevices()
 	{
 		foreach (IntelObject type in new[] { IntelObject.InfoDeviceCasette, IntelObject.InfoDeviceCD, IntelObject.InfoDeviceFloppy, IntelObject.InfoDeviceMD, IntelObject.InfoDeviceVHS })
 		{
 			GameObject device = Prefab("InfoDevices/" + type, "InteractableObject", typeof(PhotonView), typeof(BoxCollider), typeof(IntelPickupIObject));
 			device.GetComponent<IntelPickupIObject>().intelObjectType = type;
+			device.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.05f, 0.15f);
 			SphereCollider zone = Child<SphereCollider>(device, "Zone", typeof(InteractableObjectTrigger));
 			zone.isTrigger = true;
 			zone.radius = 4f;
+			zone.transform.localScale = Vector3.one * 0.25f;
 			device.SetActive(true);
 		}
 	}

@@ -782,10 +782,13 @@ public class AgentTests : GameTest
 		PlayerLoop.Run(2);
 		Assert.Equal("You have no weapon to draw.", Message);
 
-		// Where the gun lies she is told she can pick it up; she steps to it and takes it with the
-		// interaction key.
+		// Where the gun lies she is told she can pick it up; from a few steps off she walks up to it
+		// and takes it with the interaction key.
 		Assert.Equal("Pick up weapon", Prompt);
-		WalkTo(gun.transform.position.z - 1f, 1f);
+		player.transform.position = gun.transform.position - new Vector3(0f, 0f, 4f);
+		PlayerLoop.Run(2);
+		Assert.Equal("", Prompt);
+		WalkTo(gun.transform.position.z - 0.5f, 1f);
 		Assert.Equal("Pick up weapon", Prompt);
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
@@ -794,6 +797,7 @@ public class AgentTests : GameTest
 		Assert.Same(gun, Weapons.currentWeapon);
 		Assert.Same(player.GetComponent<Joints>().rightHand, gun.transform.parent);
 		Assert.False(pickable.activeSelf);
+		Assert.DoesNotContain("not found in the prompt localization xml", errors.ToString());
 		NoException();
 	}
 

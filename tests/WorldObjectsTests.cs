@@ -578,9 +578,9 @@ public partial class WorldTests
 		Assert.Single(manager.GetComponentsInChildren<InfoDeviceSpawner>());
 		Assert.NotEqual(devices[0].tag, devices[1].tag);
 		Assert.Equal(2, InfoLevel.instance.CollectibleIntelInScene);
-		katya.transform.position = devices[0].transform.position - new Vector3(0f, 0f, 1f);
-		PlayerLoop.Run(3);
-
+		katya.transform.position = devices[0].transform.position - new Vector3(0f, 0f, 4f);
+		WalkUp(devices[0].transform.position);
+		Assert.Equal("Pick up intel", Prompt());
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.False(devices[0].gameObject.activeSelf);
@@ -601,11 +601,13 @@ public partial class WorldTests
 		});
 		int before = HackerController.instance.AvailableSocialEngineer;
 		PlayerLoop.Run(3);
+		Assert.Equal("Pick up dossier", Prompt());
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.True(dossier == null);
 		Assert.Equal(before + 3, HackerController.instance.AvailableSocialEngineer);
 		Assert.Equal("Social engineers added to the hacker's assets", PlayerMessage());
+		Assert.DoesNotContain("not found in the prompt localization xml", errors.ToString());
 		NoExceptions();
 	}
 

@@ -142,6 +142,24 @@ public partial class WorldTests : GameTest
 		go.SetActive(true);
 	}
 
+	/// <summary>Katya walks up to the point, a step each frame, and stops half a metre short of it.</summary>
+	void WalkUp(Vector3 point)
+	{
+		point.y = katya.transform.position.y;
+		for (int i = 0; i < 600 && Vector3.Distance(katya.transform.position, point) > 0.5f; i++)
+		{
+			katya.GetComponent<CharacterController>().Move((point - katya.transform.position).normalized * 0.05f);
+			PlayerLoop.RunFrame();
+		}
+		PlayerLoop.Run(2);
+	}
+
+	/// <summary>The prompt the agent HUD shows for what she can do.</summary>
+	static string Prompt()
+	{
+		return PromptManager.instance.promptLabel.text;
+	}
+
 	/// <summary>The message the agent HUD shows for what the player cannot do.</summary>
 	static string HudMessage()
 	{
@@ -336,9 +354,10 @@ public partial class WorldTests : GameTest
 	[Fact]
 	public void J29_PickUpAGrenade_PutsItInTheHotbar()
 	{
-		Field(() => FlashbangLying(new Vector3(0f, 0.2f, 1f)));
+		Field(() => FlashbangLying(new Vector3(0f, 0.2f, 4f)));
 		FlashbangGrenadePickableIObject grenade = UnityEngine.Object.FindObjectOfType<FlashbangGrenadePickableIObject>();
-		PlayerLoop.Run(3);
+		WalkUp(grenade.transform.position);
+		Assert.Equal("Pick up flashbang grenade", Prompt());
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.True(grenade == null);
@@ -351,9 +370,12 @@ public partial class WorldTests : GameTest
 	[Fact]
 	public void J29_HealthKit_TakenOnlyWhenHurt()
 	{
-		HealthPickableIObject kit = null;
-		Field(() => kit = Pickup<HealthPickableIObject>(new Vector3(0f, 0.2f, 1f)));
-		PlayerLoop.Run(3);
+		// The medkit a dead drop brings.
+		Field();
+		DeadDropLogic.SpawnHealth(new Vector3(0f, 0f, 4f));
+		HealthPickableIObject kit = UnityEngine.Object.FindObjectOfType<HealthPickableIObject>();
+		WalkUp(kit.transform.position);
+		Assert.Equal("Pick up health kit", Prompt());
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.True(kit != null);
