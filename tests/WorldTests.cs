@@ -370,9 +370,9 @@ public partial class WorldTests : GameTest
 	[Fact]
 	public void J29_HealthKit_TakenOnlyWhenHurt()
 	{
-		// The medkit a dead drop brings.
+		// The medkit a dead drop brings, walked up to at a slant.
 		Field();
-		DeadDropLogic.SpawnHealth(new Vector3(0f, 0f, 4f));
+		DeadDropLogic.SpawnHealth(new Vector3(3f, 0f, 3f));
 		HealthPickableIObject kit = UnityEngine.Object.FindObjectOfType<HealthPickableIObject>();
 		WalkUp(kit.transform.position);
 		Assert.Equal("Pick up health kit", Prompt());

@@ -259,7 +259,7 @@ namespace UnityEngine
 		}
 	}
 
-	// OnTriggerEnter/Stay/Exit, each fixed step, for overlapping bounds where one collider is a trigger and
+	// OnTriggerEnter/Stay/Exit, each fixed step, for overlapping bounds (a sphere by its radius) where one collider is a trigger and
 	// one moves with a Rigidbody or is a CharacterController (as in Unity: two static colliders get none).
 	internal static class Triggers
 	{
@@ -302,7 +302,7 @@ namespace UnityEngine
 					Collider b = live[j];
 					if (!(a.isTrigger || b.isTrigger) || !(moves[i] || moves[j]) || (object)a.m_GameObject == b.m_GameObject)
 						continue;
-					if (!bounds[i].Intersects(bounds[j]))
+					if (!Overlap(a, bounds[i], bounds[j]) || !Overlap(b, bounds[j], bounds[i]))
 						continue;
 					long key = Physics.PairKey(a, b);
 					if (Physics.s_Ignored.Contains(key))
@@ -329,6 +329,14 @@ namespace UnityEngine
 				Send(p, "OnTriggerStay");
 			foreach (Pair p in exited)
 				Send(p, "OnTriggerExit");
+		}
+
+		// bounds overlap; a sphere's own round shape must reach the other's bounds
+		static bool Overlap(Collider c, Bounds own, Bounds other)
+		{
+			if (!own.Intersects(other))
+				return false;
+			return !(c is SphereCollider) || other.SqrDistance(own.center) <= own.extents.x * own.extents.x;
 		}
 
 		// to each collider's object (and its Rigidbody's, when that sits on a parent), with the other collider;
