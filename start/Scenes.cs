@@ -251,7 +251,7 @@ public static partial class Program
 		Get<MissionObjectiveManager>(scene).missionEvaluationHUD = evaluation;
 		// The evaluation's two pages, hidden until it shows them: the results, with a row for each
 		// objective from its row prefab, and the footprint; the results' Next shows the footprint,
-		// its Back the results.
+		// its Back the results, its Continue the next level and its Back to HQ the HQ.
 		MissionEvaluationManager evaluationManager = evaluation.GetComponent<MissionEvaluationManager>();
 		evaluationManager.missionEvaluationResults = Child<MissionEvaluationResults>(evaluation, "Results");
 		evaluationManager.missionEvaluationResults.objectiveRow = Resources.Load<GameObject>("UI/EvaluationRow").GetComponent<EvaluationObjectiveRow>();
@@ -260,6 +260,8 @@ public static partial class Program
 		evaluationManager.missionEvaluationFootprints.prevScreen = evaluationManager.missionEvaluationResults.gameObject;
 		Button(evaluationManager.missionEvaluationResults.gameObject, "Next", evaluationManager.missionEvaluationResults.OnClick);
 		Button(evaluationManager.missionEvaluationFootprints.gameObject, "Back", evaluationManager.missionEvaluationFootprints.OnClickBack);
+		Button(evaluationManager.missionEvaluationFootprints.gameObject, "Continue", evaluationManager.missionEvaluationFootprints.ContinueToNextMission);
+		Button(evaluationManager.missionEvaluationFootprints.gameObject, "BackToHQ", evaluationManager.missionEvaluationFootprints.LoadHq);
 		Wire(evaluationManager.missionEvaluationResults, evaluationManager.missionEvaluationResults.transform, 1);
 		Wire(evaluationManager.missionEvaluationFootprints, evaluationManager.missionEvaluationFootprints.transform, 1);
 		evaluationManager.missionEvaluationResults.gameObject.SetActive(false);
@@ -300,7 +302,9 @@ public static partial class Program
 		manager.missionLocation = Child<UILabel>(go, "Location");
 		manager.missionTime = Child<UILabel>(go, "Time");
 		manager.missionDescription = Child<UILabel>(go, "Description");
-		foreach (string mission in new[] { "Mission00_Mexico", "Mission01_ConstructionSite", "Mission02_London", "CM_Loft" })
+		string[] missions = { "Mission00_Mexico", "Mission01_ConstructionSite", "Mission02_London", "Mission03_VatkovMansion", "Mission05_CeruleanOffices", "Mission07_Paris",
+			"Mission09_KBEHQ", "Mission10_Russia", "CM_Loft", "CM_Corporate", "CM_ConstructionSite", "CM_Interpol" };
+		foreach (string mission in missions)
 		{
 			MissionEntryLevel entry = Entry<MissionEntryLevel>(go, mission);
 			entry.GetComponent<LevelSelector>().options = new[] { mission };
@@ -360,6 +364,11 @@ public static partial class Program
 			{
 				Child<GadgetEntry>(handler.itemselectionManager.gameObject, gadget.ToString()).gadgetType = gadget;
 			}
+		}
+		// The outfit's entries, one for each outfit; it shows those the mission offers.
+		foreach (AgentEnum outfit in Enum.GetValues(typeof(AgentEnum)))
+		{
+			Button(handler.outfitUI.gameObject, outfit.ToString(), handler.outfitUI.SelectOutfit);
 		}
 		Button(handler.MissionSelectionPanel.gameObject, "LoadoutButton", handler.ButtonLoadMenu_Click).AddComponent<BoxCollider>();
 		Button(handler.LoadoutSelectionPanel.gameObject, "StartMissionButton", connection.StartGameFromLoadoutHUD).AddComponent<BoxCollider>();

@@ -10,7 +10,7 @@ public class MissionSetupTests : LevelTest
 {
 	static readonly string[] People = { "Josiah", "Sarah", "Radko", "Alnevan", "Grishin" };
 	static readonly string[] Phones = { "Josiah", "Sarah", "Radko" };
-	static readonly Vector3 selectionPoint = new Vector3(20f, 0f, -20f);
+	internal static readonly Vector3 selectionPoint = new Vector3(20f, 0f, -20f);
 
 	// ---- the HQ's level content ----
 
@@ -121,7 +121,7 @@ public class MissionSetupTests : LevelTest
 			HqAfterWarsaw();
 			if (!story)
 			{
-				StoryVariables("Mission03_Done", true);
+				StoryVariables("Mission02_Done", true, "Mission03_Done", true);
 				story = true;
 			}
 		});
@@ -130,7 +130,7 @@ public class MissionSetupTests : LevelTest
 	}
 
 	/// <summary>A solo game in the HQ, its debriefing played.</summary>
-	void InHq()
+	internal static void InHq()
 	{
 		Solo("KBEHQ", Hq);
 		RunUntil(() => LocalStoryDictionary.instance.GetBool("Debriefing_Played"));
@@ -149,7 +149,7 @@ public class MissionSetupTests : LevelTest
 		return null;
 	}
 
-	static void Click(string name)
+	internal static void Click(string name)
 	{
 		Find(name).SendMessage("OnClick");
 		PlayerLoop.Run(1);
@@ -205,6 +205,20 @@ public class MissionSetupTests : LevelTest
 	}
 
 	[Fact]
+	public void J15_NextStoryMission_IsChosenFromTheList()
+	{
+		InHqAfterWarsaw();
+		WalkTo(selectionPoint);
+		Click("Mission03_VatkovMansion");
+		Assert.Equal(GameLevels.Mission03_VatkovMansion, LevelTransition.instance.SelectedLevel);
+		Assert.Equal("WARSAW", MissionSelectionManager.instance.missionName.text);
+		Click("Mission05_CeruleanOffices");
+		Assert.Equal("CALIFORNIA", MissionSelectionManager.instance.missionName.text);
+		Click("Mission07_Paris");
+		Assert.Equal(GameLevels.Mission05_CeruleanOffices, LevelTransition.instance.SelectedLevel);
+	}
+
+	[Fact]
 	public void J15_StoryOnlyMission_LocksTheGameTypeToStory()
 	{
 		InHq();
@@ -255,10 +269,10 @@ public class MissionSetupTests : LevelTest
 		Assert.Equal("Loft", handler.MissionSelectionDataDictionary[GameLevels.CM_Loft].Name);
 	}
 
-	// The player picks the loadout's entry of that name.
+	// The player clicks the loadout's entry of that name.
 	static void Pick(ItemSelectionManager items, string name)
 	{
-		items.AddItem(items.transform.Find(name).GetComponent<ItemEntry>());
+		items.transform.Find(name).SendMessage("OnClick");
 	}
 
 	[Fact]
@@ -277,7 +291,11 @@ public class MissionSetupTests : LevelTest
 		Pick(handler.itemselectionManager, "RugerMKII");
 		Pick(handler.itemselectionManager, "Ball");
 		Pick(handler.itemselectionManager, "GrenadeFlashbang");
-		handler.outfitUI.SelectedOutFit = AgentEnum.KatyaCovertOpsWarm;
+		// A second click drops a chosen entry; the map offers its outfits, of which the player picks one.
+		Pick(handler.itemselectionManager, "GrenadeSmoke");
+		Pick(handler.itemselectionManager, "GrenadeSmoke");
+		Assert.False(handler.outfitUI.transform.Find("KatyaParty").gameObject.activeSelf);
+		Click("KatyaLowProfileWarm");
 		Find("StartMissionButton").SendMessage("OnClick");
 		Assert.False(handler.IsEnabled);
 		Assert.True(GameInfo.IsLoadingFromKBE);
@@ -288,7 +306,10 @@ public class MissionSetupTests : LevelTest
 		RunUntil(() => MissionFlowManager.gameHasStarted);
 		Assert.Equal("CM_Loft", Application.loadedLevelName);
 		Assert.Equal("CM_Loft", PhotonNetwork.room.customProperties[LobbyNetworkLogic.MASTER_SCENENAME]);
-		Assert.StartsWith("Katya_CovertOps_Warm", Agent.name);
+		Assert.StartsWith("Katya_LowProfile_Warm", Agent.name);
+		Assert.Equal(AmmunitionType.Ball, Agent.GetComponent<Inventory>().holster.GetComponent<Weapon>().currentMagazine.ammoType);
+		Assert.Equal(1, Inventory.instance.GetAmountGadget(GadgetType.GrenadeFlashbang));
+		Assert.Equal(0, Inventory.instance.GetAmountGadget(GadgetType.GrenadeSmoke));
 		Assert.Equal(Objective.MissionType.Exfiltrate, InfoLevel.instance.missionType);
 		Assert.Null(GameObject.FindGameObjectWithTag("MissionInfoCarrier"));
 	}
@@ -468,7 +489,7 @@ public class MissionSetupTests : LevelTest
 	}
 
 	/// <summary>Alnevan's side task: he gives it, and the agent bugs the three phone switches, one by one.</summary>
-	static void BugThePhones()
+	internal static void BugThePhones()
 	{
 		TalkTo("Alnevan");
 		Assert.False(MiscUtils.GetFirstInteractableObjectByTag("PhoneSwitchSarah").IsDeactivated);
