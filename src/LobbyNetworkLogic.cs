@@ -158,6 +158,8 @@ public class LobbyNetworkLogic : Photon.MonoBehaviour
 		PlayerControls.instance.ResumeGameTime();
 		MissionSelectionLoadoutHandler.instance.CreateInfoCarrier();
 		MissionSelectionLoadoutHandler.instance.DeactivateHUD();
+		// Profile data is saved before the level load, so global flags carry into the mission.
+		SaveManager.instance.SaveProfileData();
 		LevelTransition.instance.LoadSelectedLevel();
 	}
 

@@ -159,7 +159,7 @@ public class MissionEvaluationResults : MissionEvaluationScreen
                 continue;
             }
 
-            if (objective.missionType != InfoLevel.instance.missionType)
+            if (objective.missionType != InfoLevel.instance.missionType && objective.missionType != Objective.MissionType.ALL)
             {
                 continue;
             }

@@ -169,22 +169,33 @@ public class SaveTests : LevelTest
 	[Fact]
 	public void J56_GlobalStoryVariables_ComeBackFromTheProfileInTheNextMission()
 	{
-		Solo("CM_Loft", Floor);
+		// In the HQ: the third bugged phone marks it bugged; the story as the earlier missions left it.
+		MissionSetupTests.InHq();
+		MissionSetupTests.BugThePhones();
 		GlobalStoryDictionary.instance.SetVariable("Mission05_Done", true);
 		GlobalStoryDictionary.instance.SetVariable("PlayerKills", 3);
 		GlobalStoryDictionary.instance.SetVariable("Ending", "Loyal");
-		SaveManager.instance.SaveProfileData();
 
-		LevelTransition.instance.SelectNewLevel("CM_Corporate");
-		LevelTransition.instance.LoadSelectedLevel();
+		// A challenge map chosen from the HQ's list and started from the loadout.
+		Content("CM_Corporate", Floor);
+		WalkTo(MissionSetupTests.selectionPoint);
+		MissionSetupTests.Click("CM_Corporate");
+		MissionSetupTests.Click("LoadoutButton");
+		MissionSetupTests.Click("StartMissionButton");
 		PlayerLoop.Run(2);
 		RunUntil(() => MissionFlowManager.gameHasStarted);
 		Assert.Equal("CM_Corporate", Application.loadedLevelName);
-		Assert.True(GlobalStoryDictionary.instance.GetBool("Mission05_Done"));
+		Assert.True(GlobalStoryDictionary.instance.GetBool("BuggedHQ"));
 		Assert.Equal(3, GlobalStoryDictionary.instance.GetInt("PlayerKills"));
 		Assert.Equal("Loyal", GlobalStoryDictionary.instance.GetString("Ending"));
 		Assert.True(LevelTransition.HasCompletedLevel(GameLevels.Mission05_CeruleanOffices));
 		Assert.False(LevelTransition.HasCompletedLevel(GameLevels.Mission07_Paris));
-		NoExceptions();
+
+		// Back in the HQ, through Abort in the pause menu.
+		PauseMenu("Abort");
+		RunUntil(() => Application.loadedLevelName == "KBEHQ" && MissionFlowManager.LoadingType == SaveManager.GameLoading.NotLoading);
+		PlayerLoop.Run(30);
+		Assert.True(MissionFlowManager.gameHasStarted);
+		Assert.True(GlobalStoryDictionary.instance.GetBool("BuggedHQ"));
 	}
 }
