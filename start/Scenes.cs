@@ -154,6 +154,13 @@ public static partial class Program
 		{
 			// The base's set-up, which spawns its briefing room's simulator.
 			Root(scene, "BaseInit", typeof(PhotonView), typeof(BaseInit));
+			// The briefing screen: its movie (a blank placeholder) with the movie's sound, the HQ
+			// screen it hides while the movie plays, and its Play and Stop buttons.
+			BriefingMovieManager briefing = Root(scene, "BriefingMovieManager", typeof(PhotonView), typeof(BriefingMovieManager)).GetComponent<BriefingMovieManager>();
+			Child<GUITexture>(briefing.gameObject, "BriefingPlay", typeof(GUITexture), typeof(AudioSource), typeof(BriefingPlay)).texture = Resources.Load<MovieTexture>("Movies/Briefing");
+			Root(scene, "HQScreen");
+			Button(briefing.gameObject, "Play", briefing.PlayBriefing);
+			Button(briefing.gameObject, "Stop", briefing.StopBriefing);
 		}
 		GameObject hud = Hud(scene, "AgentHUD", typeof(HotbarManager), typeof(AgentHUDManager));
 		hud.tag = "AgentHUDElements";

@@ -1,7 +1,6 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Xml;
-using Assets.Resources.Scripts.Internal.Playback;
 using UnityEngine;
 using Xunit;
 
@@ -540,7 +539,8 @@ public class MissionSetupTests : LevelTest
 		WalkTo(new Vector3(20f, 0f, 18.5f), 10);
 		Assert.True(PromptManager.instance.IsCurrentPromptSender(GameObject.Find("Josiah")));
 		PlayerLoop.PressKey(KeyCode.E);
-		PlayerLoop.Run(3);
+		// The key is taken at the trigger's next fixed step; the line shows as it starts.
+		RunUntil(() => ConversationHUDManager.instance.overheadElements.subtitleLabel.text != "", 10);
 		Assert.Equal("Good to have you with us. Sarah and Radko will get you settled.", ConversationHUDManager.instance.overheadElements.subtitleLabel.text);
 		Assert.Equal("Josiah", ConversationHUDManager.instance.overheadElements.speakerNameLabel.text);
 		RunUntil(() => LocalStoryDictionary.instance.GetBool("Josiah_Played"), 1000);
@@ -585,24 +585,39 @@ public class MissionSetupTests : LevelTest
 	}
 
 	[Fact]
-	public void J17_ProjectorSlideNode_ShowsTheSlideInTheBriefingRoom()
+	public void J17_HqBriefing_ChangesTheSlidesWithItsLines_PlayAndStopRunTheMovie()
 	{
-		Solo("KBEHQ", Hq);
-		Assert.NotNull(GameObject.Find("BaseFlowManager"));
+		// The HQ after Mexico: its script puts the agent on the debriefing's mark, in its trigger, and begins it.
+		Solo("KBEHQ", () =>
+		{
+			Hq();
+			GameObject.Find("DebriefingMark").transform.position = GameObject.Find("ConversationTrigger Debriefing M01").transform.position;
+		});
 		Light projector = BriefingProjectorController.instance.projectorLight;
+		UILabel subtitle = ConversationHUDManager.instance.overheadElements.subtitleLabel;
+		var shown = new List<string>();
+		RunUntil(() =>
+		{
+			shown.Add(subtitle.text + " | " + (projector.cookie == null ? "" : projector.cookie.name));
+			return LocalStoryDictionary.instance.GetBool("Debriefing_Played");
+		});
+		// Each line with the slide its node put up (the slides' art is not here: the engine's blank
+		// placeholder for their path).
+		Assert.Contains("Welcome to headquarters. Talk to the team, then pick your next job. | Mexico", shown);
+		Assert.Contains("Mexico was only the start. These are the people we go after next. | Targets", shown);
+		Assert.Same(Resources.Load("Textures/ProjectorCookies/Targets"), projector.cookie);
 
-		var script = new XmlDocument();
-		// A briefing conversation's slide node (its type and parameter from Resources/Domain).
-		script.LoadXml("<Node Id=\"n1\" Guid=\"84d805e1-4373-528a-b24d-8c3e00f3d568\"><Parameter guid=\"f9904587-7b98-5e2e-a2c5-6843dadd7300\" value=\"London\"/></Node>");
-		var node = new CNode(script.DocumentElement);
-		var logic = (CNodeLogic)Activator.CreateInstance(CGlobalData.Instance.GetNodeLogicTypeForNode(node));
-		logic.Init(node, null);
-		logic.Start(0f);
-		Assert.True(logic.IsDone);
-		// The slide's art is not here: the engine's blank placeholder for its path.
-		Assert.NotNull(projector.cookie);
-		Assert.Equal("London", projector.cookie.name);
-		Assert.Same(Resources.Load("Textures/ProjectorCookies/London"), projector.cookie);
+		// The briefing screen's Play runs the movie in the HQ screen's place; Stop ends it.
+		MovieTexture movie = (MovieTexture)GameObject.Find("BriefingPlay").guiTexture.texture;
+		GameObject.Find("BriefingMovieManager/Play").SendMessage("OnClick");
+		Assert.True(BriefingMovieManager.instance.IsPlaying);
+		Assert.True(movie.isPlaying);
+		Assert.Null(GameObject.Find("HQScreen"));
+		GameObject.Find("BriefingMovieManager/Stop").SendMessage("OnClick");
+		Assert.False(BriefingMovieManager.instance.IsPlaying);
+		Assert.False(movie.isPlaying);
+		Assert.DoesNotContain("BriefingPlay", errors.ToString());
+		Assert.DoesNotContain("HQ not found", errors.ToString());
 	}
 
 	[Fact]
