@@ -437,7 +437,7 @@ public class MissionStatsTests : RussiaTest
 		options.EnemyHealth.Value = DifficultyLevel.Easy;
 		PlayerLoop.Run(2);
 		options.EnemyHealth.Value = DifficultyLevel.Hard;
-		PlayerControls.instance.PlayerPauseMenu.GetComponent<PauseMenuManager>().ResumeButtonClick();
+		PlayerControls.instance.PlayerPauseMenu.transform.Find("Resume").SendMessage("OnClick");
 		PlayerLoop.Run(2);
 		Assert.Equal(1f, Time.timeScale);
 		// Lowered while playing.

@@ -88,7 +88,8 @@ public abstract class RussiaTest : GameTest, IDisposable
 		Room room = PhotonHost.CreateRoom("Host's game", options, "Host");
 		Load("Lobby");
 		PlayerLoop.Run(1);
-		UnityEngine.Object.FindObjectOfType<MainMenuLobbyManager>().StartCoopGame();
+		GameObject.Find("EarlyAccessInfo").SendMessage("OnClick");
+		GameObject.Find("CoopButton").SendMessage("OnClick");
 		RunUntil(() => PhotonNetwork.insideLobby, 60);
 		GameObject.Find("JoinButton").SendMessage("OnClick");
 		RunUntil(() => PhotonNetwork.inRoom, 60);

@@ -59,6 +59,7 @@ public class LobbyTests : GameTest
 		}
 		Application.LoadLevel("Lobby");
 		PlayerLoop.Run(2);
+		GameObject.Find("EarlyAccessInfo").SendMessage("OnClick");
 	}
 
 	// A save of the current profile, as the game writes it (only the level matters here).
@@ -72,7 +73,7 @@ public class LobbyTests : GameTest
 	// Co-op from the main menu: connected, in the lobby, the co-op panel shown.
 	static void Online()
 	{
-		Menu.StartCoopGame();
+		GameObject.Find("CoopButton").SendMessage("OnClick");
 		PlayerLoop.Run(2);
 	}
 
@@ -165,7 +166,8 @@ public class LobbyTests : GameTest
 		newProfile.popupControlller.buttonOK.GetComponent<PopupButtons>().OK_Button.SendMessage("OnClick");
 		Assert.Equal("Katya", ProfileManager.CurrentProfile.Name);
 
-		Menu.StartSoloGame();
+		GameObject.Find("EarlyAccessInfo").SendMessage("OnClick");
+		GameObject.Find("SoloButton").SendMessage("OnClick");
 		PlayerLoop.RunFrame();
 		Assert.True(PhotonNetwork.offlineMode && PhotonNetwork.inRoom);
 		Assert.Equal(GameRole.Agent, GameInfo.gameRole);
@@ -187,7 +189,8 @@ public class LobbyTests : GameTest
 		Application.LoadLevel("StartLogo");
 		RunUntil(() => Application.loadedLevelName == "Lobby");
 		PlayerLoop.Run(2);
-		Menu.StartSoloGame();
+		GameObject.Find("EarlyAccessInfo").SendMessage("OnClick");
+		GameObject.Find("SoloButton").SendMessage("OnClick");
 		PopupController popup = ShownPopup();
 		Assert.Contains("[68ace1]MEXICO[-]", popup.UiLabel.text);
 		popup.buttonOK_Cancel.GetComponent<PopupButtons>().OK_Button.SendMessage("OnClick");
@@ -204,7 +207,7 @@ public class LobbyTests : GameTest
 	{
 		Lobby("Mission00_Done");
 		SaveMission(GamePaths.SaveType.MissionProgress, "Mission02_London");
-		Menu.StartSoloGame();
+		GameObject.Find("SoloButton").SendMessage("OnClick");
 		PopupController popup = ShownPopup();
 		// The mission's name from the mission selection table, in the highlight colour.
 		Assert.Contains("[68ace1]LONDON[-]", popup.UiLabel.text);
@@ -221,7 +224,7 @@ public class LobbyTests : GameTest
 	public void J10_HostPrivateCoopGame_MakesHiddenTwoPlayerRoomOfTheTypedNameAndLoadsHeadquarters()
 	{
 		Lobby("Mission00_Done");
-		Menu.StartCoopGame();
+		GameObject.Find("CoopButton").SendMessage("OnClick");
 		Assert.True(Popup.IsDisplayingPopup);
 		PlayerLoop.Run(2);
 		Assert.True(PhotonNetwork.insideLobby);
@@ -290,7 +293,7 @@ public class LobbyTests : GameTest
 		Assert.False(PhotonNetwork.inRoom);
 		PopupController popup = ShownPopup();
 		Assert.Equal(LocalizationGUI.instance.Localized_Data["NO_GAMES_FOUND_FOR_TYPE"], popup.UiLabel.text);
-		popup.OKButtonPressed();
+		popup.transform.Find("ButtonOK/OK").SendMessage("OnClick");
 		Assert.False(Popup.IsDisplayingPopup);
 	}
 
@@ -312,7 +315,7 @@ public class LobbyTests : GameTest
 		Assert.False(PhotonNetwork.inRoom);
 		Assert.True(Popup.IsDisplayingPopup);
 		Assert.Null(GameObject.FindGameObjectWithTag("LoadingScreen"));
-		ShownPopup().OKButtonPressed();
+		ShownPopup().transform.Find("ButtonOK/OK").SendMessage("OnClick");
 
 		Room room = HostRoom("Headquarters", "PUBLIC", "HEADQUARTERS");
 		PlayerLoop.Run(1);
@@ -352,7 +355,7 @@ public class LobbyTests : GameTest
 		PlayerLoop.Run(1);
 		PopupController popup = ShownPopup();
 		Assert.Equal(LocalizationGUI.instance.Localized_Data["DisconnectedFromPhoton"], popup.UiLabel.text);
-		popup.OKButtonPressed();
+		popup.transform.Find("ButtonOK/OK").SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		Assert.Equal("Lobby", Application.loadedLevelName);
 	}
@@ -369,7 +372,7 @@ public class LobbyTests : GameTest
 		Assert.False(room.customProperties.ContainsKey("AgentOne"));
 		PopupController popup = ShownPopup();
 		Assert.Equal(LocalizationGUI.instance.Localized_Data["ServerDisconnected"], popup.UiLabel.text);
-		popup.OKButtonPressed();
+		popup.transform.Find("ButtonOK/OK").SendMessage("OnClick");
 		Assert.False(PhotonNetwork.connected);
 		Assert.Equal(GameRole.Agent, GameInfo.gameRole);
 		PlayerLoop.Run(1);

@@ -274,7 +274,7 @@ public class ProfileAndOptionsTests : RussiaTest
 		Assert.Equal("CREATE NEW PROFILE", newProfile.GetComponentInChildren<LALocalizeUILabel>().GetComponent<UILabel>().text);
 		TypeNameAndClickOk("Katya");
 		// The co-op panel's warning while no game is open.
-		menu.StartCoopGame();
+		menu.MainMenuHUD.transform.Find("CoopButton").SendMessage("OnClick");
 		RunUntil(() => PhotonNetwork.insideLobby, 60);
 		PlayerLoop.Run(1);
 		Assert.Equal("No games were found for this type.", SetRoomTuples.instance.warning.GetComponent<UILabel>().text);
@@ -316,7 +316,7 @@ public class ProfileAndOptionsTests : RussiaTest
 		Assert.Equal("Skip the tutorial?", LocalizationTutorial.instance.TryGetLocalizedData("PromptSkipTutorial"));
 
 		// Hosting a co-op game from the menu.
-		menu.StartCoopGame();
+		menu.MainMenuHUD.transform.Find("CoopButton").SendMessage("OnClick");
 		RunUntil(() => PhotonNetwork.insideLobby, 60);
 		GameObject.Find("HostButton").SendMessage("OnClick");
 		Assert.Equal(GameMode.MultiCoop, GameInfo.gameMode);
@@ -382,7 +382,7 @@ public class ProfileAndOptionsTests : RussiaTest
 	{
 		ProfilesOnDisk("Katya");
 		Lobby();
-		menu.OptionsMenu();
+		menu.MainMenuHUD.transform.Find("OptionsButton").SendMessage("OnClick");
 		PlayerLoop.Run(2);
 		DropdownList dropdown = Widget<DropdownList>("Difficulty", "DifficultyPreset");
 		UISlider enemyHealth = Widget<UISlider>("Difficulty", "EnemyHealth");
@@ -415,7 +415,7 @@ public class ProfileAndOptionsTests : RussiaTest
 	{
 		ProfilesOnDisk("Katya");
 		Lobby();
-		menu.OptionsMenu();
+		menu.MainMenuHUD.transform.Find("OptionsButton").SendMessage("OnClick");
 		PlayerLoop.Run(2);
 		DropdownList dropdown = Widget<DropdownList>("Video", "QualityPreset");
 		LACheckbox fxaa = Widget<LACheckbox>("Video", "FastApproximateAA");
@@ -488,7 +488,7 @@ public class ProfileAndOptionsTests : RussiaTest
 	{
 		ProfilesOnDisk("Katya");
 		Lobby();
-		menu.OptionsMenu();
+		menu.MainMenuHUD.transform.Find("OptionsButton").SendMessage("OnClick");
 		PlayerLoop.Run(2);
 		Assert.Contains("SwitchPerspective1=H", File.ReadAllText(ControlsIni));
 		KeybindingButton primary = KeyButtonOf("SwitchPerspective", KeybindingButton.Type.Primary);
@@ -520,7 +520,7 @@ public class ProfileAndOptionsTests : RussiaTest
 	{
 		ProfilesOnDisk("Katya");
 		Lobby();
-		menu.OptionsMenu();
+		menu.MainMenuHUD.transform.Find("OptionsButton").SendMessage("OnClick");
 		PlayerLoop.Run(2);
 
 		KeybindingButton forward = KeyButtonOf("Forward", KeybindingButton.Type.Primary);
@@ -584,7 +584,7 @@ public class ProfileAndOptionsTests : RussiaTest
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(time, Time.time);
 
-		PauseMenu.ResumeButtonClick();
+		PauseMenu.transform.Find("Resume").SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		Assert.False(PauseMenu.gameObject.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
@@ -636,13 +636,13 @@ public class ProfileAndOptionsTests : RussiaTest
 		Assert.True(File.Exists(start) && File.Exists(progress));
 		Escape();
 
-		PauseMenu.AbortClicked();
+		PauseMenu.transform.Find("Abort").SendMessage("OnClick");
 		Assert.Equal("Abort the mission and return to headquarters?", ShownPopup().UiLabel.text);
 		ClickPopup(false);
 		Assert.True(File.Exists(start) && File.Exists(progress));
 		Assert.True(Player.IsPausemenuVisible);
 
-		PauseMenu.AbortClicked();
+		PauseMenu.transform.Find("Abort").SendMessage("OnClick");
 		ClickPopup(true);
 		Assert.False(File.Exists(start) || File.Exists(progress));
 		Assert.False(Player.IsPausemenuVisible);
@@ -656,7 +656,15 @@ public class ProfileAndOptionsTests : RussiaTest
 	public void J06_AbortMission_TheCoopHackerMayNot()
 	{
 		CoopHackerRussia();
-		PauseMenu.AbortClicked();
+		// The host's agent arrives, and its word that it has loaded starts the level.
+		GameObject katya = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Characters/Player/Variations/Katya_CovertOps_Warm"));
+		katya.GetComponent<PhotonView>().ownerId = PhotonNetwork.masterClient.ID;
+		katya.GetComponent<PhotonView>().RPC("SpawnSetupRPC", PhotonTargets.All);
+		MissionFlowManager.instance.photonView.RPC("SpyHasLoaded", PhotonTargets.All);
+		RunUntil(() => MissionFlowManager.gameHasStarted);
+		Escape();
+		Assert.True(Player.IsPausemenuVisible);
+		PauseMenu.transform.Find("Abort").SendMessage("OnClick");
 		Assert.Null(ShownPopup());
 		NoExceptions();
 	}
@@ -669,7 +677,7 @@ public class ProfileAndOptionsTests : RussiaTest
 		// In co-op the game goes on behind the menu.
 		Assert.True(Player.IsPausemenuVisible);
 		Assert.Equal(1f, Time.timeScale);
-		PauseMenu.MainMenuButtonClick();
+		PauseMenu.transform.Find("MainMenu").SendMessage("OnClick");
 		ClickPopup(true);
 		RunUntil(() => Application.loadedLevelName == "Lobby", 300);
 		Assert.False(PhotonNetwork.connected || PhotonNetwork.inRoom);
@@ -712,7 +720,7 @@ public class ProfileAndOptionsTests : RussiaTest
 	{
 		ProfilesOnDisk("Katya");
 		Lobby();
-		menu.QuitGame();
+		menu.MainMenuHUD.transform.Find("QuitButton").SendMessage("OnClick");
 		PlayerLoop.Run(1);
 		Assert.True(PlayerLoop.quitRequested);
 		Assert.False(GameInfo.QuitGame);
@@ -724,7 +732,7 @@ public class ProfileAndOptionsTests : RussiaTest
 	{
 		CoopRussia();
 		Escape();
-		PauseMenu.QuitButtonClick();
+		PauseMenu.transform.Find("Quit").SendMessage("OnClick");
 		Assert.Equal("Quit the game? Unsaved progress will be lost.", ShownPopup().UiLabel.text);
 		ClickPopup(true);
 		Assert.False(Player.IsPausemenuVisible);
@@ -747,7 +755,7 @@ public class ProfileAndOptionsTests : RussiaTest
 		Lobby();
 
 		// Co-op: the co-op lobby in place of the menu, then a game joined, waiting for its host.
-		menu.StartCoopGame();
+		menu.MainMenuHUD.transform.Find("CoopButton").SendMessage("OnClick");
 		RunUntil(() => PhotonNetwork.insideLobby, 60);
 		Assert.True(menu.MultiplayerLobby.activeSelf);
 		Assert.False(menu.MainMenuHUD.activeSelf);
