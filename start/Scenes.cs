@@ -128,7 +128,7 @@ public static partial class Program
 		MissionSelectionLoadoutHandler selection = Get<MissionSelectionLoadoutHandler>(scene);
 		selection.MissionSelectionPanel = Child<UIPanel>(selection.gameObject, "MissionSelectionPanel");
 		selection.LoadoutSelectionPanel = Child<UIPanel>(selection.gameObject, "LoadoutSelectionPanel");
-		selection.LoadoutBackButton = Child<Transform>(selection.LoadoutSelectionPanel.gameObject, "Back").gameObject;
+		selection.LoadoutBackButton = Button(selection.LoadoutSelectionPanel.gameObject, "Back", selection.ButtonSelectMission_Click);
 		selection.KatyaModel = Child<Transform>(selection.gameObject, "KatyaModel").gameObject;
 		selection.itemselectionManager = Child<ItemSelectionManager>(selection.LoadoutSelectionPanel.gameObject, "Items");
 		selection.outfitUI = Child<OutfitUI>(selection.LoadoutSelectionPanel.gameObject, "Outfit");

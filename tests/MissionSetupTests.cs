@@ -46,12 +46,15 @@ public class MissionSetupTests : LevelTest
 		SelectionTrigger();
 	}
 
-	/// <summary>A person of the HQ, bound by name as her spawner binds her, with the rig her head tracking uses.</summary>
+	/// <summary>A person of the HQ, bound by name as her spawner binds her, with the rig her head tracking uses and her hidden marks on the hacker's map.</summary>
 	static void Person(string bindName, Vector3 position)
 	{
 		var go = new GameObject(bindName, typeof(PhotonView), typeof(CharacterController), typeof(NavMeshAgent), typeof(Joints), typeof(InitJoints), typeof(AIHealth),
-			typeof(HeadLookController), typeof(ConversationHeadtracking), typeof(AIConversationInfo));
+			typeof(HeadLookController), typeof(ConversationHeadtracking), typeof(AIConversationInfo), typeof(MissionCtrlElements));
 		go.tag = "AI";
+		MissionCtrlElements mapIcons = go.GetComponent<MissionCtrlElements>();
+		mapIcons.markers = Program.Child<Transform>(go, "Markers").gameObject;
+		mapIcons.markers.SetActive(false);
 		go.GetComponent<CharacterController>().center = new Vector3(0f, 0.9f, 0f);
 		go.GetComponent<CharacterController>().height = 1.8f;
 		go.transform.position = position;
@@ -68,7 +71,6 @@ public class MissionSetupTests : LevelTest
 			senses.enabled = false;
 			senses.detectometer = new Detectometer(go.transform, false);
 			go.AddComponent<AIKnowledge>().enabled = false;
-			MissionCtrlElements mapIcons = go.AddComponent<MissionCtrlElements>();
 			mapIcons.enabled = false;
 			mapIcons.missionCtrlTagMarker = Program.Child<Transform>(go, "TagMarker").gameObject;
 		}
