@@ -694,14 +694,10 @@ public static partial class Program
 			parts.gunModel = Child<Transform>(parts.gameObject, "Model").gameObject;
 			parts.pickableGun = Child<WeaponPickableIObject>(parts.gameObject, "Pickable", typeof(BoxCollider)).gameObject;
 			parts.pickableGun.GetComponent<BoxCollider>().size = new Vector3(0.25f, 0.05f, 0.15f);
-			// Lying in the level, the gun is picked up in its zone, scaled to a quarter: she steps into
-			// it 1.4 m from the gun (1 m and her own 0.4), within the 1.6 m (2/5 of its radius) where
-			// the trigger keeps the prompt, and it falls 1.3 m ahead of her when she drops it.
+			// Lying in the level, the gun is picked up in its zone, which she is in when she drops it
+			// (it falls 1.3 m ahead of her).
 			parts.pickableGun.tag = "InteractableObject";
-			SphereCollider zone = Child<SphereCollider>(parts.pickableGun, "Zone", typeof(InteractableObjectTrigger));
-			zone.isTrigger = true;
-			zone.radius = 4f;
-			zone.transform.localScale = Vector3.one * 0.25f;
+			PickupZone(parts.pickableGun);
 			weapon.weaponControllers[i] = parts.gameObject;
 		}
 		weapon.gameObject.SetActive(true);
@@ -928,18 +924,14 @@ public static partial class Program
 		return button.gameObject;
 	}
 
-	// The pickups the hacker's dead drops bring to a stash spot, each taken in its zone (scaled as
-	// the gun's).
+	// The pickups the hacker's dead drops bring to a stash spot, each taken in its zone.
 	static void DeadDrops()
 	{
 		foreach (KeyValuePair<string, Type> pickup in new Dictionary<string, Type> { { DeadDropLogic.pathAmmoDeadDrop, typeof(AmmoPickableIObject) }, { DeadDropLogic.pathHealthDeadDrop, typeof(HealthPickableIObject) } })
 		{
 			GameObject drop = Prefab(pickup.Key, "InteractableObject", typeof(PhotonView), typeof(BoxCollider), pickup.Value);
 			drop.GetComponent<BoxCollider>().size = new Vector3(0.4f, 0.2f, 0.3f);
-			SphereCollider zone = Child<SphereCollider>(drop, "Zone", typeof(InteractableObjectTrigger));
-			zone.isTrigger = true;
-			zone.radius = 4f;
-			zone.transform.localScale = Vector3.one * 0.25f;
+			PickupZone(drop);
 			drop.SetActive(true);
 		}
 	}
@@ -1135,10 +1127,7 @@ public static partial class Program
 			{
 				grenade.tag = "InteractableObject";
 				grenade.AddComponent(pickup);
-				SphereCollider zone = Child<SphereCollider>(grenade, "Zone", typeof(InteractableObjectTrigger));
-				zone.isTrigger = true;
-				zone.radius = 4f;
-				zone.transform.localScale = Vector3.one * 0.25f;
+				PickupZone(grenade);
 			}
 			grenade.SetActive(true);
 		}
@@ -1161,8 +1150,7 @@ public static partial class Program
 		pager.SetActive(true);
 	}
 
-	// The intel devices an intel spawner places (InfoDevices/...): each picked up in its zone (scaled
-	// as the gun's).
+	// The intel devices an intel spawner places (InfoDevices/...): each picked up in its zone.
 	static void InfoDevices()
 	{
 		foreach (IntelObject type in new[] { IntelObject.InfoDeviceCasette, IntelObject.InfoDeviceCD, IntelObject.InfoDeviceFloppy, IntelObject.InfoDeviceMD, IntelObject.InfoDeviceVHS })
@@ -1170,12 +1158,20 @@ public static partial class Program
 			GameObject device = Prefab("InfoDevices/" + type, "InteractableObject", typeof(PhotonView), typeof(BoxCollider), typeof(IntelPickupIObject));
 			device.GetComponent<IntelPickupIObject>().intelObjectType = type;
 			device.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.05f, 0.15f);
-			SphereCollider zone = Child<SphereCollider>(device, "Zone", typeof(InteractableObjectTrigger));
-			zone.isTrigger = true;
-			zone.radius = 4f;
-			zone.transform.localScale = Vector3.one * 0.25f;
+			PickupZone(device);
 			device.SetActive(true);
 		}
+	}
+
+	// A pick-up's zone: a sphere of radius 4 scaled to a quarter, so she steps into it 1.4 m from the
+	// pick-up (1 m and her own 0.4), within the 1.6 m (2/5 of its radius) where the trigger keeps the
+	// prompt.
+	static void PickupZone(GameObject pickup)
+	{
+		SphereCollider zone = Child<SphereCollider>(pickup, "Zone", typeof(InteractableObjectTrigger));
+		zone.isTrigger = true;
+		zone.radius = 4f;
+		zone.transform.localScale = Vector3.one * 0.25f;
 	}
 
 	// ---- helpers ----
