@@ -777,8 +777,8 @@ public abstract class ObjectivesScript : IDisposable, ISaveMissionData
         for (int i = 0; i < missionObjectivesList.Count; i++)
         {
             // Hidden objectives and objectives from another mission type add nothing to the level
-            // score.
-            if (missionObjectivesList[i].status == Objective.Status.Hidden || missionObjectivesList[i].missionType != InfoLevel.instance.missionType)
+            // score; objectives of type ALL count in every mission type.
+            if (missionObjectivesList[i].status == Objective.Status.Hidden || (missionObjectivesList[i].missionType != InfoLevel.instance.missionType && missionObjectivesList[i].missionType != Objective.MissionType.ALL))
             {
                 continue;       // skip over this objective
             }

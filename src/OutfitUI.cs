@@ -3,11 +3,14 @@ using UnityEngine;
 
 /// <summary>
 /// The outfit picked in the loadout menu, from its entries (named after the outfits): it offers
-/// the selected mission's outfits, its first picked until the player clicks another.
+/// the selected mission's outfits, its first picked until the player clicks another, which it keeps
+/// while the same mission stays chosen.
 /// </summary>
 public class OutfitUI : MonoBehaviour
 {
 	public AgentEnum SelectedOutFit;
+	// The mission whose outfits were last offered.
+	GameLevels outfitsLevel;
 
 	void OnEnable()
 	{
@@ -18,7 +21,11 @@ public class OutfitUI : MonoBehaviour
 			{
 				NGUITools.SetActive(entry.gameObject, mission.Outfits.Contains((AgentEnum)Enum.Parse(typeof(AgentEnum), entry.name)));
 			}
-			SelectedOutFit = mission.Outfits[0];
+			if (outfitsLevel != LevelTransition.instance.SelectedLevel || !mission.Outfits.Contains(SelectedOutFit))
+			{
+				SelectedOutFit = mission.Outfits[0];
+			}
+			outfitsLevel = LevelTransition.instance.SelectedLevel;
 		}
 	}
 

@@ -546,6 +546,7 @@ public static partial class Program
 			header.table = table;
 			UIButtonTween tween = header.GetComponent<UIButtonTween>();
 			tween.enableTargetOnPlay = true;
+			tween.disableTargetOnReverse = true;
 			tween.tweenTarget = Child<Transform>(table, list).gameObject;
 			tween.tweenTarget.tag = list;
 		}

@@ -111,7 +111,7 @@ public abstract class RussiaTest : GameTest, IDisposable
 
 	// The ground, the level's dialogue folder, the entrances behind their locked doors and the
 	// trigger by the back entrance.
-	static void Exterior()
+	protected static void Exterior()
 	{
 		GameObject.FindWithTag("InfoLevel").GetComponent<InfoLevel>().dialogueFolder = InfoLevel.DialogueName.Mission10;
 		var ground = new GameObject("Ground", typeof(BoxCollider));
@@ -327,6 +327,41 @@ public class ConversationTests : RussiaTest
 		// The done screen types its text.
 		PlayerLoop.Run(120);
 		Assert.Equal("Mission completed", MissionDoneScreenManager.instance.label.text);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J52_HotelEnd_StoresTheEvaluationsTotalAsTheLevelsIntel()
+	{
+		Solo("Mission10_EchoHotel", () =>
+		{
+			Exterior();
+			// The kill house, its marker on the trigger of the confrontation.
+			Interactable<MissionObjectiveTrigger>("KillHouseMarker", go =>
+			{
+				go.GetComponent<MissionScriptFunction>().function = new[] { "TriggerGrishinConfrontation" };
+				go.GetComponent<BoxCollider>().isTrigger = true;
+				go.transform.position = new Vector3(32f, 0f, 0f);
+			});
+			// Grishin, with the holster the level start puts his gun in.
+			GameObject grishin = Character("Grishin", new Vector3(42f, 0f, 0f));
+			new GameObject("skin_jt_r_secWpn01").transform.parent = grishin.transform;
+			grishin.GetComponent<Joints>().ReferenceJoints();
+			ConversationTrigger("ConversationTrigger Grishin", "GrishinConfrontation", new Vector3(60f, 0f, 0f));
+			Interactable<IntelPickupIObject>("Intel").transform.position = new Vector3(-30f, 0f, 0f);
+		});
+		player = GameInfoHelper.GetMyAvatar();
+		RunUntil(() => ConversationHandler.instance.AllPlaybackContexts.Count == 0, 600);
+		// A node of the level's conversations marks the kill house reached; there the confrontation
+		// starts, whose last node ends the mission.
+		MissionObjectiveManager.instance.ExecuteScriptFunction("KillHouseReached");
+		MoveTo(new Vector3(32f, 0f, 0f), 5);
+		RunUntil(() => MissionEvaluationManager.instance.isShowingEvaluation, 1000);
+		PlayerLoop.Run(2);
+		// The two goals of the hotel count in the evaluation and in the level's stored score alike.
+		Assert.Equal(20000, MissionEvaluationManager.instance.missionEvaluationResults.totalValue);
+		Assert.Equal(20000, GlobalStoryDictionary.instance.GetInt("Mission10_EchoHotel_Intel"));
+		Assert.Equal(20000, GlobalStoryDictionary.instance.GetInt("TotalIntelCollectedInGame"));
 		NoExceptions();
 	}
 

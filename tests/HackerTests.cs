@@ -694,6 +694,11 @@ public partial class HackerTests : GameTest, IDisposable
 		// The player opens the groups and the locations by their headers and clicks their entries.
 		lists.Find("GroupsHeader").SendMessage("OnClick");
 		Assert.True(lists.Find("Groups").gameObject.activeSelf);
+		// A second click closes the list, a third opens it again.
+		lists.Find("GroupsHeader").SendMessage("OnClick");
+		Assert.False(lists.Find("Groups").gameObject.activeSelf);
+		lists.Find("GroupsHeader").SendMessage("OnClick");
+		Assert.True(lists.Find("Groups").gameObject.activeSelf);
 		lists.Find("Groups").GetChild(0).SendMessage("OnClick");
 		Assert.Equal("Location: Harbour Warehouse", entry.lbl_groupLocation.text);
 		lists.Find("LocationsHeader").SendMessage("OnClick");

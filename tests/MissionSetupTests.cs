@@ -297,6 +297,9 @@ public class MissionSetupTests : LevelTest
 		Pick(handler.itemselectionManager, "GrenadeSmoke");
 		Assert.False(handler.outfitUI.transform.Find("KatyaParty").gameObject.activeSelf);
 		Click("KatyaLowProfileWarm");
+		// Back to the list and into the same mission's loadout again keeps the picked outfit.
+		handler.LoadoutBackButton.SendMessage("OnClick");
+		Click("LoadoutButton");
 		Find("StartMissionButton").SendMessage("OnClick");
 		Assert.False(handler.IsEnabled);
 		Assert.True(GameInfo.IsLoadingFromKBE);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: UIButtonTween (NGUI 2), plays the target's tweens (enabling a disabled target first when set to); each OnClick plays them the other way.
+// Stand-in for NGUI: UIButtonTween (NGUI 2), plays the target's tweens (enabling a disabled target first, and disabling it when played back, when set to); each OnClick plays them the other way.
 using System;
 using UnityEngine;
 
@@ -8,6 +8,8 @@ public class UIButtonTween : MonoBehaviour
 	public bool includeChildren;
 	// A target that is disabled when played is enabled first (a header that opens its hidden list).
 	public bool enableTargetOnPlay;
+	// The target is disabled when played back (the header closing its list).
+	public bool disableTargetOnReverse;
 
 	[NonSerialized] bool mForward;
 
@@ -26,5 +28,7 @@ public class UIButtonTween : MonoBehaviour
 		UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
 		foreach (UITweener tween in tweens)
 			tween.Play(forward);
+		if (disableTargetOnReverse && !forward)
+			go.SetActive(false);
 	}
 }
