@@ -204,6 +204,8 @@ public partial class WorldTests
 		});
 		PlayerLoop.Run(3);
 		shot.HasBeenShot();
+		Assert.Equal("Switch light", Prompt());
+		Assert.DoesNotContain("not found in the prompt localization xml", errors.ToString());
 
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
