@@ -1103,8 +1103,9 @@ public static partial class Program
 	/// <summary>
 	/// The thrown gadgets (Items/Gadgets/...): each grenade with its fuse, the model it hides as it
 	/// goes off and the effect it leaves there; the flashbang and the frag grenade, lying in a level
-	/// or dropped, are picked up in their zone. The pager: its body, its pickup zone (off while it
-	/// flies) and its icon on the hacker's map, whose click sets it off, with its selection frame.
+	/// or dropped, are picked up in their zone. The pager: in the networked object, its small body with
+	/// its script and its pickup zone (off while it flies); its icon on the hacker's map, whose click
+	/// sets it off, with its selection frame.
 	/// </summary>
 	static void Gadgets()
 	{
@@ -1131,14 +1132,16 @@ public static partial class Program
 			}
 			grenade.SetActive(true);
 		}
-		GameObject pager = Prefab(PagerGadget.PrefabString, "", typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(PagerIObject));
-		PagerIObject io = pager.GetComponent<PagerIObject>();
-		io.trigger = Child<SphereCollider>(pager, "Trigger", typeof(InteractableObjectTrigger)).gameObject;
-		io.trigger.GetComponent<SphereCollider>().isTrigger = true;
-		io.trigger.GetComponent<SphereCollider>().radius = 2f;
+		GameObject pager = Prefab(PagerGadget.PrefabString, "", typeof(PhotonView));
+		PagerIObject io = Child<PagerIObject>(pager, "Pager", typeof(Rigidbody), typeof(BoxCollider));
+		io.gameObject.tag = "InteractableObject";
+		io.GetComponent<BoxCollider>().size = new Vector3(0.1f, 0.03f, 0.06f);
+		PickupZone(io.gameObject);
+		io.trigger = io.transform.Find("Zone").gameObject;
 		SetPagerIcon icon = Child<SetPagerIcon>(pager, "MissionControlElements");
 		io.missionCtrlElements_GO = icon.gameObject;
 		UIButtonMessage click = Child<UIButtonMessage>(icon.gameObject, "Marker", typeof(UISprite), typeof(BoxCollider), typeof(ControlMapIconScale));
+		click.gameObject.layer = LayerMask.NameToLayer("MinimapActive");
 		click.target = icon.gameObject;
 		click.functionName = "ClickEvent";
 		io.tacticalMapMarker = click.gameObject;
@@ -1166,7 +1169,7 @@ public static partial class Program
 	// A pick-up's zone: a sphere of radius 4 scaled to a quarter, so she steps into it 1.4 m from the
 	// pick-up (1 m and her own 0.4), within the 1.6 m (2/5 of its radius) where the trigger keeps the
 	// prompt.
-	static void PickupZone(GameObject pickup)
+	public static void PickupZone(GameObject pickup)
 	{
 		SphereCollider zone = Child<SphereCollider>(pickup, "Zone", typeof(InteractableObjectTrigger));
 		zone.isTrigger = true;

@@ -783,12 +783,15 @@ public class AgentTests : GameTest
 		Assert.Equal("You have no weapon to draw.", Message);
 
 		// Where the gun lies she is told she can pick it up; from a few steps off she walks up to it
-		// and takes it with the interaction key.
+		// at a slant (W and D, facing 45 degrees) and takes it with the interaction key.
 		Assert.Equal("Pick up weapon", Prompt);
-		player.transform.position = gun.transform.position - new Vector3(0f, 0f, 4f);
+		player.transform.position = gun.transform.position - new Vector3(3f, 0f, 3f);
+		player.transform.rotation = Quaternion.Euler(0f, 45f, 0f);
 		PlayerLoop.Run(2);
 		Assert.Equal("", Prompt);
+		PlayerLoop.HoldKey(KeyCode.D, true);
 		WalkTo(gun.transform.position.z - 0.5f, 1f);
+		PlayerLoop.HoldKey(KeyCode.D, false);
 		Assert.Equal("Pick up weapon", Prompt);
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);

@@ -407,7 +407,7 @@ public partial class HackerTests
 		{
 			// A pager lying in the level.
 			GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(PagerGadget.PrefabString), new Vector3(20f, 0f, 20f), Quaternion.identity);
-			pager = go.GetComponent<PagerIObject>();
+			pager = go.GetComponentInChildren<PagerIObject>();
 		});
 		SetPagerIcon icon = pager.missionCtrlElements_GO.GetComponent<SetPagerIcon>();
 		PlayerLoop.Run(250);

@@ -100,18 +100,27 @@ public partial class WorldTests
 		GameObject guard = Guard(new Vector3(10f, 0f, 12f));
 		PlayerLoop.Run(3);
 		GameObject pager = Throw(new Vector3(0.4f, 1.2f, 8f), 60);
-		PagerIObject io = pager.GetComponent<PagerIObject>();
+		PagerIObject io = pager.GetComponentInChildren<PagerIObject>();
 		Assert.Equal(0, Inventory.instance.GetAmountGadget(GadgetType.GadgetPager));
 		Assert.False(io.tacticalMapMarker.activeSelf);
 		PlayerLoop.Run(190);
 		Assert.True(io.tacticalMapMarker.activeSelf);
-		Assert.True(pager.GetComponent<Rigidbody>().isKinematic);
+		Assert.True(io.GetComponent<Rigidbody>().isKinematic);
 
 		// What a confirmed tag of the pager runs.
 		io.TriggerActionFromMC();
 		PlayerLoop.Run(2);
 		Assert.True(io.hasBeenTriggered);
 		Assert.NotNull(guard.GetComponent<AIKnowledge>().suspiciousInvestigation);
+
+		// She walks up to it and takes it back.
+		WalkUp(io.transform.position);
+		Assert.True(PromptManager.instance.IsCurrentPromptSender(io.gameObject));
+		Assert.Equal(PromptManager.instance.GetPlayerMessage(GamePrompts.PagerPickUp), Prompt());
+		PlayerLoop.PressKey(KeyCode.E);
+		PlayerLoop.Run(3);
+		Assert.Equal(1, Inventory.instance.GetAmountGadget(GadgetType.GadgetPager));
+		Assert.True(pager == null);
 		NoExceptions();
 	}
 
@@ -596,11 +605,11 @@ public partial class WorldTests
 		AssetDossierIObject dossier = null;
 		Field(() =>
 		{
-			dossier = Pickup<AssetDossierIObject>(new Vector3(0f, 0.2f, 1f));
+			dossier = Pickup<AssetDossierIObject>(new Vector3(2f, 0.2f, 2f));
 			dossier.localAssetType = LocalAssetType.SocialEngineer;
 		});
 		int before = HackerController.instance.AvailableSocialEngineer;
-		PlayerLoop.Run(3);
+		WalkUp(dossier.transform.position);
 		Assert.Equal("Pick up dossier", Prompt());
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
@@ -648,10 +657,11 @@ public partial class WorldTests
 		AmmoPickableIObject ammo = null;
 		Field(() =>
 		{
-			ammo = Pickup<AmmoPickableIObject>(new Vector3(0f, 0.2f, 1f));
+			ammo = Pickup<AmmoPickableIObject>(new Vector3(2f, 0.2f, 2f));
 			GunLying(new Vector3(-5f, 0f, 8f));
 		});
-		PlayerLoop.Run(3);
+		WalkUp(ammo.transform.position);
+		Assert.True(PromptManager.instance.IsCurrentPromptSender(ammo.gameObject));
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.True(ammo != null);
@@ -662,7 +672,7 @@ public partial class WorldTests
 		Magazine magazine = AgentWeaponController.instance.currentWeapon.currentMagazine;
 		magazine.currentBulletCount = 3;
 		katya.transform.position = Vector3.zero;
-		PlayerLoop.Run(3);
+		WalkUp(ammo.transform.position);
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.True(ammo == null);

@@ -125,12 +125,15 @@ public partial class WorldTests : GameTest
 		return door;
 	}
 
-	/// <summary>An item lying a step in front of Katya, with its pickup zone.</summary>
+	/// <summary>An item lying in the level, with its pickup zone as the start's pick-ups have it.</summary>
 	static T Pickup<T>(Vector3 position) where T : PickableIObject
 	{
-		T item = Zoned<T>(position, 3f);
-		item.gameObject.SetActive(true);
-		return item;
+		GameObject item = Tagged(typeof(T).Name, "InteractableObject", typeof(PhotonView), typeof(BoxCollider), typeof(T));
+		item.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.1f, 0.2f);
+		Program.PickupZone(item);
+		item.transform.position = position;
+		item.SetActive(true);
+		return item.GetComponent<T>();
 	}
 
 	/// <summary>A flashbang lying in the level, as its spawner places it at the level's start.</summary>
@@ -142,10 +145,11 @@ public partial class WorldTests : GameTest
 		go.SetActive(true);
 	}
 
-	/// <summary>Katya walks up to the point, a step each frame, and stops half a metre short of it.</summary>
+	/// <summary>Katya walks up to the point, facing it, a step each frame, and stops half a metre short of it.</summary>
 	void WalkUp(Vector3 point)
 	{
 		point.y = katya.transform.position.y;
+		katya.transform.rotation = Quaternion.LookRotation(point - katya.transform.position);
 		for (int i = 0; i < 600 && Vector3.Distance(katya.transform.position, point) > 0.5f; i++)
 		{
 			katya.GetComponent<CharacterController>().Move((point - katya.transform.position).normalized * 0.05f);

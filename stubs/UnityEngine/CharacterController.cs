@@ -129,6 +129,11 @@ namespace UnityEngine
 		{
 			return CapsuleBounds(center, radius, height, 1);
 		}
+
+		internal override bool Capsule(out Vector3 p1, out Vector3 p2, out float r)
+		{
+			return CapsuleAxis(center, radius, height, 1, out p1, out p2, out r);
+		}
 	}
 
 	// What OnControllerColliderHit gets when Move meets a collider.

@@ -65,6 +65,24 @@ namespace UnityEngine
 			return LocalBoxToWorld(center, size);
 		}
 
+		// a capsule's axis segment (its two ends) and radius in world space, with scale; false for the other shapes
+		internal virtual bool Capsule(out Vector3 p1, out Vector3 p2, out float r)
+		{
+			p1 = p2 = Vector3.zero;
+			r = 0f;
+			return false;
+		}
+
+		internal bool CapsuleAxis(Vector3 center, float radius, float height, int direction, out Vector3 p1, out Vector3 p2, out float r)
+		{
+			r = radius * MaxScale();
+			Vector3 half = transform.localToWorldMatrix.MultiplyVector(new Vector3(direction == 0 ? 1f : 0f, direction == 1 ? 1f : 0f, direction == 2 ? 1f : 0f)) * (height * 0.5f);
+			half = half.normalized * Mathf.Max(half.magnitude - r, 0f);
+			p1 = transform.TransformPoint(center) - half;
+			p2 = transform.TransformPoint(center) + half;
+			return true;
+		}
+
 		// the largest scale the transform gives a length (spheres and capsules grow by it)
 		internal float MaxScale()
 		{
@@ -127,6 +145,11 @@ namespace UnityEngine
 		internal override Bounds WorldBounds()
 		{
 			return CapsuleBounds(center, radius, height, direction);
+		}
+
+		internal override bool Capsule(out Vector3 p1, out Vector3 p2, out float r)
+		{
+			return CapsuleAxis(center, radius, height, direction, out p1, out p2, out r);
 		}
 	}
 

@@ -259,8 +259,9 @@ namespace UnityEngine
 		}
 	}
 
-	// OnTriggerEnter/Stay/Exit, each fixed step, for overlapping bounds (a sphere by its radius) where one collider is a trigger and
-	// one moves with a Rigidbody or is a CharacterController (as in Unity: two static colliders get none).
+	// OnTriggerEnter/Stay/Exit, each fixed step, for overlapping bounds (a sphere by its radius, and against a capsule by both
+	// radii) where one collider is a trigger and one moves with a Rigidbody or is a CharacterController (as in Unity: two static
+	// colliders get none).
 	internal static class Triggers
 	{
 		sealed class Pair
@@ -302,7 +303,7 @@ namespace UnityEngine
 					Collider b = live[j];
 					if (!(a.isTrigger || b.isTrigger) || !(moves[i] || moves[j]) || (object)a.m_GameObject == b.m_GameObject)
 						continue;
-					if (!Overlap(a, bounds[i], bounds[j]) || !Overlap(b, bounds[j], bounds[i]))
+					if (!Overlap(a, bounds[i], b, bounds[j]) || !Overlap(b, bounds[j], a, bounds[i]))
 						continue;
 					long key = Physics.PairKey(a, b);
 					if (Physics.s_Ignored.Contains(key))
@@ -331,11 +332,20 @@ namespace UnityEngine
 				Send(p, "OnTriggerExit");
 		}
 
-		// bounds overlap; a sphere's own round shape must reach the other's bounds
-		static bool Overlap(Collider c, Bounds own, Bounds other)
+		// bounds overlap; a sphere's own round shape must reach the other's bounds, or a capsule's round shape: its axis
+		// segment within the sum of their radii, whatever way it faces
+		static bool Overlap(Collider c, Bounds own, Collider o, Bounds other)
 		{
 			if (!own.Intersects(other))
 				return false;
+			Vector3 p1, p2;
+			float r;
+			if (c is SphereCollider && o.Capsule(out p1, out p2, out r))
+			{
+				Vector3 axis = p2 - p1;
+				Vector3 nearest = p1 + axis * Mathf.Clamp01(Vector3.Dot(own.center - p1, axis) / Mathf.Max(axis.sqrMagnitude, 1e-6f));
+				return (own.center - nearest).sqrMagnitude <= (own.extents.x + r) * (own.extents.x + r);
+			}
 			return !(c is SphereCollider) || other.SqrDistance(own.center) <= own.extents.x * own.extents.x;
 		}
 
