@@ -116,7 +116,7 @@ public partial class WorldTests
 		// She walks up to it and takes it back.
 		WalkUp(io.transform.position);
 		Assert.True(PromptManager.instance.IsCurrentPromptSender(io.gameObject));
-		Assert.Equal(PromptManager.instance.GetPlayerMessage(GamePrompts.PagerPickUp), Prompt());
+		Assert.Equal("Pick up pager", Prompt());
 		PlayerLoop.PressKey(KeyCode.E);
 		PlayerLoop.Run(3);
 		Assert.Equal(1, Inventory.instance.GetAmountGadget(GadgetType.GadgetPager));
