@@ -1137,8 +1137,7 @@ public static partial class Program
 		PagerIObject io = Child<PagerIObject>(pager, "Pager", typeof(Rigidbody), typeof(BoxCollider));
 		io.gameObject.tag = "InteractableObject";
 		io.GetComponent<BoxCollider>().size = new Vector3(0.1f, 0.03f, 0.06f);
-		PickupZone(io.gameObject);
-		io.trigger = io.transform.Find("Zone").gameObject;
+		io.trigger = PickupZone(io.gameObject).gameObject;
 		SetPagerIcon icon = Child<SetPagerIcon>(pager, "MissionControlElements");
 		io.missionCtrlElements_GO = icon.gameObject;
 		UIButtonMessage click = Child<UIButtonMessage>(icon.gameObject, "Marker", typeof(UISprite), typeof(BoxCollider), typeof(ControlMapIconScale));
@@ -1170,12 +1169,13 @@ public static partial class Program
 	// A pick-up's zone: a sphere of radius 4 scaled to a quarter, so she steps into it 1.4 m from the
 	// pick-up (1 m and her own 0.4), within the 1.6 m (2/5 of its radius) where the trigger keeps the
 	// prompt.
-	public static void PickupZone(GameObject pickup)
+	public static SphereCollider PickupZone(GameObject pickup)
 	{
 		SphereCollider zone = Child<SphereCollider>(pickup, "Zone", typeof(InteractableObjectTrigger));
 		zone.isTrigger = true;
 		zone.radius = 4f;
 		zone.transform.localScale = Vector3.one * 0.25f;
+		return zone;
 	}
 
 	// ---- helpers ----
