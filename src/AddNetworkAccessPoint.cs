@@ -61,7 +61,7 @@ public class AddNetworkAccessPoint : MonoBehaviour {
 		List<NetworkViewIconInfo> networkNodes = NetworkViewLayout.instance.listNetworkNodes;
 		for(int i= 0;i < networkNodes.Count; i++)
 		{
-			if(networkNodes[i].type == NetWorkViewTypeIcons.Computer)
+			if(networkNodes[i].type == NetWorkViewTypeIcons.PC)
 			{
 				computerNetworkNodes.Add(networkNodes[i]);
 			}
@@ -91,7 +91,7 @@ public class AddNetworkAccessPoint : MonoBehaviour {
         List<NetworkViewIconInfo> computerNetworkNodes = new List<NetworkViewIconInfo>();
         for (int i = 0; i < networkNodes.Count; i++)
         {
-            if (networkNodes[i].type == NetWorkViewTypeIcons.Computer)
+            if (networkNodes[i].type == NetWorkViewTypeIcons.PC)
             {
                 computerNetworkNodes.Add(networkNodes[i]);
             }

@@ -125,18 +125,37 @@ public partial class HackerTests : GameTest, IDisposable
 		NoExceptions();
 	}
 
-	// A remote modem on a node adds it to the hacker's access points (the layout's entry the modem
-	// path calls; no network file in this build gives a Computer node, which that path looks for).
+	// The agent starts with a modem and holds E at the reception's PC (tagged as its node): the hacker's
+	// V jumps to it and back home; once she takes it back, V has nowhere to go.
 	[Fact]
-	public void J32_VpnKey_CyclesThroughTheRemoteModems()
+	public void J32_VpnKey_CyclesThroughTheModemsTheAgentPlacesOnPCs()
 	{
-		StartHacker();
-		NetworkViewLayout.instance.AddRemoteAccess(Node("DOOR_LOBBY"));
+		PCInteractableObject pc = null;
+		Solo("CM_Corporate", () =>
+		{
+			Level(false);
+			Resources.FindObjectsOfTypeAll<HotbarManager>()[0].slot2Hotbar.GadgetType = GadgetType.GadgetRemoteModem;
+			pc = WorldTests.Zoned<PCInteractableObject>(new Vector3(0f, 1f, 1.5f), 4f);
+			pc.tag = "PCReception";
+			pc.gameObject.SetActive(true);
+		});
+		PlayerLoop.Run(3);
+		WorldTests.HoldInteract();
+		Assert.Equal(PCInteractableObject.PCStates.ModemPlaced, pc.pcState);
 
+		SwitchView();
 		Key(KeyCode.V);
-		Assert.Equal("DOOR_LOBBY", Here);
+		Assert.Equal("PC_RECEPTION", Here);
 		Key(KeyCode.V);
 		Assert.Equal("HOME", Here);
+
+		SwitchView();
+		WorldTests.HoldInteract();
+		Assert.Equal(PCInteractableObject.PCStates.Normal, pc.pcState);
+		SwitchView();
+		Key(KeyCode.V);
+		Assert.Equal("HOME", Here);
+		Assert.EndsWith("There is no other remote access point to jump to.[-]", ConsoleWindow.instance.ConsoleTextLabel.text);
 		NoExceptions();
 	}
 

@@ -124,7 +124,7 @@ public partial class WorldTests
 		NoExceptions();
 	}
 
-	static void HoldInteract()
+	internal static void HoldInteract()
 	{
 		PlayerLoop.HoldKey(KeyCode.E, true);
 		PlayerLoop.Run(40);

@@ -100,7 +100,7 @@ public partial class WorldTests : GameTest
 	}
 
 	/// <summary>An object with its interaction zone around it (the zone is the object's sibling in a frame).</summary>
-	static T Zoned<T>(Vector3 position, float radius) where T : InteractableObject
+	internal static T Zoned<T>(Vector3 position, float radius) where T : InteractableObject
 	{
 		GameObject frame = new GameObject(typeof(T).Name + "Frame");
 		frame.transform.position = position;
