@@ -134,7 +134,7 @@ public partial class HackerTests : GameTest, IDisposable
 		Solo("CM_Corporate", () =>
 		{
 			Level(false);
-			Resources.FindObjectsOfTypeAll<HotbarManager>()[0].slot2Hotbar.GadgetType = GadgetType.GadgetRemoteModem;
+			WorldTests.InScene<HotbarManager>().slot2Hotbar.GadgetType = GadgetType.GadgetRemoteModem;
 			pc = WorldTests.Zoned<PCInteractableObject>(new Vector3(0f, 1f, 1.5f), 4f);
 			pc.tag = "PCReception";
 			pc.gameObject.SetActive(true);

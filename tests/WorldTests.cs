@@ -28,7 +28,7 @@ public partial class WorldTests : GameTest
 	/// The one T of the scene being built: its objects are not awake yet, so the usual searches do
 	/// not find them.
 	/// </summary>
-	static T InScene<T>() where T : Component
+	internal static T InScene<T>() where T : Component
 	{
 		return Resources.FindObjectsOfTypeAll<T>()[0];
 	}
