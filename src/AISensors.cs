@@ -185,7 +185,7 @@ public abstract class AISensors : Photon.MonoBehaviour {
 	#region Init
 	public void Init ()
 	{
-		if(GameInfo.IsMulti() && GameInfo.isClient || GameInfo.IsAlnevan) {
+		if(GameInfo.IsMulti() && GameInfo.isClient && !GameInfo.IsAlnevan) {
 			return;
 		}
 
@@ -485,7 +485,7 @@ public abstract class AISensors : Photon.MonoBehaviour {
 		// zero in 1 s.
 		if (playerAwareness > 0f) 
 		{
-			if (playerAwareness > 0.5f)
+			if (playerAwareness < 0.5f)
 				secondNotice = false;
 			if(awarenessResetTimer <= 0) {
 				playerAwareness -= Time.deltaTime * 1;
@@ -683,7 +683,7 @@ public abstract class AISensors : Photon.MonoBehaviour {
 					if(cdc.trespassing == true && oldCharacterMemory != null) {
 						// Trespassing time accumulates only while a previous memory exists. A gap
 						// in visibility resets it, because the new memory starts fresh.
-						characterMemory.timeTrespassing = oldCharacterMemory.timeTrespassing + Time.fixedDeltaTime;
+						characterMemory.timeTrespassing = oldCharacterMemory.timeTrespassing + Time.deltaTime;
 					}
 					// After 15 accumulated seconds, trespassing alone makes the player
 					// Threatening.
@@ -710,7 +710,7 @@ public abstract class AISensors : Photon.MonoBehaviour {
 						if(distFromLastKnowPos < 0.01f) distFromLastKnowPos = 0; // cancels out cop echolocation
 
 						characterMemory.arrestDistanceMoved = oldCharacterMemory.arrestDistanceMoved + distFromLastKnowPos;
-						characterMemory.arrestTime = oldCharacterMemory.arrestTime + Time.fixedDeltaTime;
+						characterMemory.arrestTime = oldCharacterMemory.arrestTime + Time.deltaTime;
 					}
 
 					if(!agentInit.IsLowProfile() && SecurityZoneManager.GetSecurityLevel(character) == SecurityLevel.LowSecurity) {
