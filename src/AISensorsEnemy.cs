@@ -250,7 +250,7 @@ public class AISensorsEnemy : AISensors {
 		Debug.Log(knowledge.prefix + "I see a dead body");
 		GetComponent<BehaviourController>().ManualInterrupt();
 		// Accident victims get a bark but no investigation and no weapon draw.
-		if ( health.isAccidentVictim ) {
+		if ( character.GetComponent<AIHealth>().isAccidentVictim ) {
 			barkController.Bark(CName.AIAccident);
 		} else {
 			barkController.Bark(CName.AICarcass);
