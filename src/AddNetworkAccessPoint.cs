@@ -114,8 +114,8 @@ public class AddNetworkAccessPoint : MonoBehaviour {
                     vpntunneling.currentVPNNode = null;
                     // A node missing from the list gives index -1, which passes this test and
                     // throws at index - 1; the exit is left null only when the list is shorter
-                    // than the index.
-                    if(remotemodemlist.Count > index)
+                    // than the index or the node is the only modem.
+                    if(remotemodemlist.Count > index && remotemodemlist.Count > 1)
                     {
                         
                         if (index == 0) //If Vpnnode is first in the list.
