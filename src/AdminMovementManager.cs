@@ -173,10 +173,9 @@ public class AdminMovementManager : MonoBehaviour
             // Transition to the suspicious state
             adminCoordinator.SwitchState(AdminAICoordinator.State.Suspicious);
 
-            if (debugAdminTarget)
+            if (debugAdminTarget && _targetNode != null)
             {
-                // _targetNode is still null if this fires before the first target is chosen, so
-                // this line needs debugAdminTarget off or a target set.
+                // _targetNode is still null if this fires before the first target is chosen.
                 _targetNode.buttonSprite.color = Color.white;
             }
             _selectedTarget = node;
