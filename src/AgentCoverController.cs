@@ -180,8 +180,8 @@ public class AgentCoverController : Photon.MonoBehaviour {
 			return;
 		}
 
-		// Press length decides the action: a release under 0.5 s toggles cover, holding 0.25 s or
-		// more at a corner moves around it.
+		// Press length decides the action: a release under 0.5 s toggles cover unless the press
+		// already moved around a corner, holding 0.25 s or more at a corner moves around it.
 		if (LAInput.GetButton(Controls.Spy.Cover)) {
 			holdToggleTimer += Time.deltaTime;
 		}
@@ -204,6 +204,7 @@ public class AgentCoverController : Photon.MonoBehaviour {
 		}
 		if (holdToggleTimer >= 0.25f && AroundCornerCheck()) {
 			state.MoveAroundCorner();
+			holdToggleTimer = Mathf.Max(holdToggleTimer, 0.5f);
 		}
 	}
 

@@ -374,11 +374,16 @@ public class AgentTests : GameTest
 		Assert.Same(Cover.currentCoverPoint, UnityEngine.Object.FindObjectOfType<CoverPoint>());
 		Assert.Equal("Move around corner", Prompt);
 
-		// Space held at the corner moves her around it.
+		// Space held at the corner moves her around it; let go before half a second, the move
+		// goes on and she does not leave cover.
 		PlayerLoop.HoldKey(KeyCode.Space, true);
 		PlayerLoop.Run(20);
 		Assert.True(((AgentCoverMove)Locomotion.state).movingAroundCorner);
 		Assert.Equal(1f, Locomotion.speed);
+		PlayerLoop.HoldKey(KeyCode.Space, false);
+		PlayerLoop.RunFrame();
+		Assert.False(((AgentCoverMove)Locomotion.state).exiting);
+		Assert.True(((AgentCoverMove)Locomotion.state).movingAroundCorner);
 		NoException();
 	}
 
