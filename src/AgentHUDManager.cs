@@ -217,8 +217,11 @@ public class AgentHUDManager : MonoBehaviour
 		if(AgentWeaponController.instance.currentWeapon != null)
 		{
 			//update current round magazine colors
-			AgentWeaponController.instance.currentWeapon.currentMagazine.GetUISlider().foregroundWidget.GetComponent<UISprite>().color = Color.white;
-			AgentWeaponController.instance.currentWeapon.currentMagazine.GetUISlider().backgroundWidget.GetComponent<UISprite>().color = Color.white;
+			if(AgentWeaponController.instance.currentWeapon.currentMagazine != null)
+			{
+				AgentWeaponController.instance.currentWeapon.currentMagazine.GetUISlider().foregroundWidget.GetComponent<UISprite>().color = Color.white;
+				AgentWeaponController.instance.currentWeapon.currentMagazine.GetUISlider().backgroundWidget.GetComponent<UISprite>().color = Color.white;
+			}
 
 			// Magazines of other weapon types are dimmed to 25% alpha, not hidden.
 			for(int i = 0; i < Inventory.instance.AllMagazines.Count; i++)
@@ -272,8 +275,8 @@ public class AgentHUDManager : MonoBehaviour
 
 
 	/// <summary>
-	/// Throws if nothing is equipped and the holster is empty, or if the weapon has no current
-	/// magazine.
+	/// Returns false if nothing is equipped and the holster holds no gun, or if the gun's type
+	/// does not match the magazine.
 	/// </summary>
 	public bool IsMagazineCompatibleWithGun(Magazine magazine)
 	{
@@ -281,11 +284,12 @@ public class AgentHUDManager : MonoBehaviour
 		if(AgentWeaponController.instance.currentWeapon != null)
 		{
 			//check magazine type
-			if(AgentWeaponController.instance.currentWeapon.currentMagazine.weaponType == magazine.weaponType)
+			if(AgentWeaponController.instance.currentWeapon.weaponType == magazine.weaponType)
 				return true;
 		}
 		//no weapon equipped, but is magazine compatible with holstered weapon.
-		else if(Inventory.instance.holster.GetComponent<Weapon>().currentMagazine.weaponType == magazine.weaponType)
+		else if(Inventory.instance.holster != null && Inventory.instance.holster.GetComponent<Weapon>() != null &&
+			Inventory.instance.holster.GetComponent<Weapon>().weaponType == magazine.weaponType)
 		{
 			return true;
 		}
