@@ -476,9 +476,10 @@ public class AgentLocomotionController : Photon.MonoBehaviour {
 			// Slides at 2 m/s; rotation follows the share of the straight-line distance covered,
 			// so it reaches the target rotation on arrival.
 			transform.position = Vector3.MoveTowards (transform.position, _dialogNavmeshDestination, Time.deltaTime * 2);
-			// If the slide starts exactly on the destination this divides by zero; the equality
-			// check below still ends the move.
-			float progress = (transform.position - _dialogNavmeshOrigin).magnitude / (_dialogNavmeshDestination - _dialogNavmeshOrigin).magnitude;
+			// If the slide starts exactly on the destination the rotation goes straight to the
+			// target; the equality check below still ends the move.
+			float slideDistance = (_dialogNavmeshDestination - _dialogNavmeshOrigin).magnitude;
+			float progress = slideDistance > 0f ? (transform.position - _dialogNavmeshOrigin).magnitude / slideDistance : 1f;
 			transform.rotation = Quaternion.Lerp (_dialogNavmeshOriginRotation, _dialogNavmeshTargetRotation, progress);
 
 			if (transform.position == _dialogNavmeshDestination) {
