@@ -79,12 +79,12 @@ public class AgentPromptController : Photon.MonoBehaviour
 
     public void ShowPrompt(AgentPrompt prompt)
     {
-        showPrompt = true;
-
-        // A lower prompt never replaces a higher one; a Takedown outranks a Vault.
-        if (prompt > currentPrompt)
+        // Within a frame a lower prompt never replaces a higher one; a Takedown outranks a Vault.
+        if (!showPrompt || prompt > currentPrompt)
         {
             currentPrompt = prompt;
         }
+
+        showPrompt = true;
     }
 }
