@@ -290,9 +290,8 @@ public class AlarmInteractable : SecurityKeyPad, ISpyTaggable
             return;
         }
 
-        // A late joiner is sent only the On state, so any other state is not replayed to them
-        // here.
-        if (alarmstate == AlarmStates.On)
+        // A late joiner starts Off, so every other state is replayed to them here.
+        if (alarmstate != AlarmStates.Off)
         {
             photonView.RPC("SwitchAlarmState", player, (int)alarmstate);
         }
