@@ -121,9 +121,9 @@ public class AssetBundleLoad : MonoBehaviour
 		}
 		
 			
-		// This is non-null from the moment loading starts, so unloading can run before the
-		// download has finished.
-		if (bundleDownload [bundleNumber] != null) {
+		// This is non-null from the moment loading starts, so the download must also have
+		// finished without error before unloading.
+		if (bundleDownload [bundleNumber] != null && bundleDownload [bundleNumber].isDone && bundleDownload [bundleNumber].error == null && bundleDownload [bundleNumber].assetBundle != null) {
 			// Passing true also unloads objects that were loaded from the bundle.
 			bundleDownload [bundleNumber].assetBundle.Unload(true);
 			Destroy (instantiatedObj [bundleNumber]);
