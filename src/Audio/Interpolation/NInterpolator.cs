@@ -12,8 +12,8 @@ namespace Audio.Interpolation
 
         #region Interpolation
         /// <summary>
-        /// Logarithmic mode steps in log10 space, so amount works as a factor: from value 0.1
-        /// toward 1 with amount 2, the result is 10^(-1+0.301), about 0.2. Values of zero or below
+        /// Logarithmic mode steps in log10 space, so 1 + amount works as a factor: from value 0.1
+        /// toward 1 with amount 1, the result is 10^(-1+0.301), about 0.2. Values of zero or below
         /// give no usable log. Any type other than the two handled snaps to end.
         /// </summary>
         private static float Interpolate( float value, float end, float amount, InterpolationType type )
@@ -21,7 +21,7 @@ namespace Audio.Interpolation
             if ( type == InterpolationType.Logarithmic )
             {
                 float log = Mathf.Log10(value);
-                float amt = Mathf.Log10(amount);
+                float amt = Mathf.Log10(1.0f + amount);
                 float end1 = Mathf.Log10(end);
 
                 if (log < end1)
@@ -40,7 +40,7 @@ namespace Audio.Interpolation
                         log = end1;
                     }
                 }
-                return Mathf.Pow(10, log);
+                return log == end1 ? end : Mathf.Pow(10, log);
             }
             else if ( type == InterpolationType.Linear )
             {
