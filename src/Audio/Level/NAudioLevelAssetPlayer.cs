@@ -289,9 +289,11 @@ namespace Audio.Level
                 return;
             }
 
-            // Only the one-shot sound is faded out, and the reference is kept. Triggered sounds
-            // and the loop are left running.
-            if (this._currentAudioSource != null && this.LevelAsset.PlaybackMode == LevelAssetPlaybackMode.TriggerOnlyOnce)
+            // Only the one-shot sound and the loop are faded out, and the reference is kept.
+            // Triggered sounds are left running.
+            if (this._currentAudioSource != null
+                && (this.LevelAsset.PlaybackMode == LevelAssetPlaybackMode.TriggerOnlyOnce
+                    || this.LevelAsset.PlaybackMode == LevelAssetPlaybackMode.LoopAudioAsset))
             {
                 this._currentAudioSource.FadeOut(1.0f, true);
             }
