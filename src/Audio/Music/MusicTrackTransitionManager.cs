@@ -144,7 +144,7 @@ namespace Audio.Music
 				_nullTransition													= null;
 				Notify(transition, NOTIFICATIONLIST_EMPTY);
 			}
-			else if(_transitions[transition.ToTrack] == transition)
+			else if(transition.ToTrack != null && _transitions[transition.ToTrack] == transition)
 			{
 				// Deliberately leaving the empty key in place. We can use this to check if track already has a transition
 				_transitions[transition.ToTrack]								= null;
