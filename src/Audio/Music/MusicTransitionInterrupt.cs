@@ -20,7 +20,8 @@ namespace Audio.Music
 			// Without a reverse source, the switch happens immediately, with the hit.
 			if(_reverseSource == null)
 			{
-				CurrentFromTrack.Stop();
+				if(CurrentFromTrack != null)
+					CurrentFromTrack.Stop();
 				ToTrack.Volume			= 1f;
 				ToTrack.Play();
 				JallaTec.Factory
@@ -34,7 +35,8 @@ namespace Audio.Music
 			// The reverse cue's length sets when the old track stops and the new one starts, so
 			// the swap lands on its end.
 			float reverseDuration		= _reverseSource.DurationSeconds;
-			CurrentFromTrack.ScheduleStop(reverseDuration);
+			if(CurrentFromTrack != null)
+				CurrentFromTrack.ScheduleStop(reverseDuration);
 			ToTrack.Volume				= 1f;
 			ToTrack.SchedulePlay(reverseDuration);
 			
