@@ -94,6 +94,7 @@ public class AudioGate : LA_AudioBus
 		if (!IsActivated)
 		{
 			Volume = 0;
+			_lastScale = -1;
 			return;
 		}
 
@@ -103,14 +104,15 @@ public class AudioGate : LA_AudioBus
 		// 3.0625 / 12.25 = 0.25.
 		var scale = (BleedingDistance <= 0) ? 1 : Mathf.Clamp01(DistanceToAuditor / BleedingDistance);
 
-		// Volume and filters only change when the scale changes; the pan above is updated every
-		// frame.
-		if (scale == _lastScale)
+		// Volume and filters only change when the scale or the bleeding amount changes; the pan
+		// above is updated every frame.
+		if (scale == _lastScale && BleedingAmount == _lastBleedingAmount)
 		{
 			return;
 		}
 
 		_lastScale = scale;
+		_lastBleedingAmount = BleedingAmount;
 
 		// We can do this calculation only when the distance has changed
 		Volume = Lerp01(startVolume, endVolume, _lastScale) * BleedingAmount;
@@ -184,6 +186,7 @@ public class AudioGate : LA_AudioBus
 
 	#region Utility
 	private float _lastScale;
+	private float _lastBleedingAmount;
 	#endregion
 
 	#region Bounds getting / calculation
@@ -223,6 +226,11 @@ public class AudioGate : LA_AudioBus
 		if (_collider == null)
 		{
 			_collider = collider;
+		}
+
+		if (_collider == null)
+		{
+			return Vector3.Max(GateBounds.min, Vector3.Min(GateBounds.max, position));
 		}
 
 		return _collider.ClosestPointOnBounds(position);

@@ -65,6 +65,16 @@ namespace UnityEngine
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		}
 
+		public static Vector3 Min(Vector3 a, Vector3 b)
+		{
+			return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
+		}
+
+		public static Vector3 Max(Vector3 a, Vector3 b)
+		{
+			return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
+		}
+
 		public static float Distance(Vector3 a, Vector3 b)
 		{
 			return (a - b).magnitude;
