@@ -74,7 +74,13 @@ public class AudioZoneActor : MonoBehaviour
 
             // Louder gates count as nearer: volume 0.5 at squared distance 16 gives 16 × 0.25 = 4.
             // A gate with volume 1 scores 0 whatever its distance.
-            var sqrDist = _bleedingGateDistances[gate.GetInstanceID()] * (1 - gate.Volume) * (1 - gate.Volume);
+            float cachedSqrDist;
+            if (!_bleedingGateDistances.TryGetValue(gate.GetInstanceID(), out cachedSqrDist))
+            {
+                cachedSqrDist = gate.GateBounds.SqrDistance(transform.position);
+                _bleedingGateDistances[gate.GetInstanceID()] = cachedSqrDist;
+            }
+            var sqrDist = cachedSqrDist * (1 - gate.Volume) * (1 - gate.Volume);
 
             if (sqrDist < minSqrDist)
             {
