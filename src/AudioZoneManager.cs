@@ -30,7 +30,7 @@ public class AudioZoneManager : MonoBehaviour
 
     public static bool IsInstantiated
     {
-        get { return _instance == null; }
+        get { return _instance != null; }
     }
 
     public static void RegisterAudioZone(AudioZone audioZone)
