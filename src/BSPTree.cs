@@ -26,7 +26,7 @@ public class BSPTree
 	}
 
 	/// <summary>
-	/// Descends to a single leaf by plane side and scans only that leaf's points.
+	/// Descends to a leaf by plane side, then also scans other leaves whose plane lies closer than the current best.
 	/// </summary>
 	public int SearchNearestNeighbour(Vector3 searchVector)
 	{
@@ -59,7 +59,31 @@ public class BSPTree
 				result = bspnode.indices[i];
 			}
 		}
+		this.SearchNode(this.root, searchVector, ref result, ref num);
 		return result;
+	}
+
+	private void SearchNode(BSPNode node, Vector3 searchVector, ref int result, ref float num)
+	{
+		if (node.child1 == null && node.child2 == null)
+		{
+			for (int i = 0; i < node.indices.Length; i++)
+			{
+				float num2 = Vector3.Distance(searchVector, this.pointCloud[node.indices[i]]);
+				if (num2 < num)
+				{
+					num = num2;
+					result = node.indices[i];
+				}
+			}
+			return;
+		}
+		bool side = node.plane.GetSide(searchVector);
+		this.SearchNode(side ? node.child1 : node.child2, searchVector, ref result, ref num);
+		if (Mathf.Abs(node.plane.GetDistanceToPoint(searchVector)) < num)
+		{
+			this.SearchNode(side ? node.child2 : node.child1, searchVector, ref result, ref num);
+		}
 	}
 
 	/// <summary>

@@ -30,6 +30,12 @@ namespace UnityEngine
 			return Vector3.Dot(m_Normal, point) + m_Distance > 0f;
 		}
 
+		/// <summary>Signed distance: positive on the side the normal points to.</summary>
+		public float GetDistanceToPoint(Vector3 point)
+		{
+			return Vector3.Dot(m_Normal, point) + m_Distance;
+		}
+
 		/// <summary>
 		/// enter = distance along the ray to the plane (0 when parallel). True only when the ray meets
 		/// the plane ahead of its origin; behind it, enter is negative and the result false.
