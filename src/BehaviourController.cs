@@ -641,7 +641,7 @@ public class BehaviourController : BABehaviorLib_AgentBlueprint {
     {
         // Succeeds only in the SeeHostileNoBark context and only if a target is set. In any other
         // context it fails without reading the target.
-        if (sender.ActiveContext == (int)BLBehaviorLib.ContextType.SeeHostileNoBark && knownledge.target.isConscious)
+        if (sender.ActiveContext == (int)BLBehaviorLib.ContextType.SeeHostileNoBark && knownledge.target != null && knownledge.target.isConscious)
             return Behave.Runtime.BehaveResult.Success;
         else
             return Behave.Runtime.BehaveResult.Failure;
