@@ -28,6 +28,15 @@ public class BindOptionValueCheckbox : BindOptionValue
 		((GameOptions.SettingBool)GetSetting(section).optionsSetting).ValueChanged += OnValueChanged;
 	}
 
+	private void OnDestroy()
+	{
+		if (!initialized)
+			return;
+
+		SectionTuple section = GetSection();
+		((GameOptions.SettingBool)GetSetting(section).optionsSetting).ValueChanged -= OnValueChanged;
+	}
+
 	public void SaveCheckboxValue(bool newState)
 	{
 		// Skips the one state-change event raised by OnValueChanged, so a setting change does not
