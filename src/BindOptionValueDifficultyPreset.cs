@@ -46,6 +46,21 @@ public class BindOptionValueDifficultyPreset : BindOptionValue
         StartCoroutine("PostponeNameUpdateByFrame");
 	}
 
+    private void OnDestroy()
+    {
+        if (!initialized) return;
+
+        // Unregister event handlers
+        var section = GetSection();
+        ((GameOptions.SettingDifficulty)GetSetting(section).optionsSetting).ValueChanged -= OnPresetValueChanged;
+
+        GameOptions.instance.DifficultyOptions.PlayerHealth.ValueChanged -= OnADifficultyValueChanged;
+        GameOptions.instance.DifficultyOptions.EnemyHealth.ValueChanged -= OnADifficultyValueChanged;
+        GameOptions.instance.DifficultyOptions.EnemyAwareness.ValueChanged -= OnADifficultyValueChanged;
+        GameOptions.instance.DifficultyOptions.EnemySightRange.ValueChanged -= OnADifficultyValueChanged;
+        GameOptions.instance.DifficultyOptions.AdminSpeed.ValueChanged -= OnADifficultyValueChanged;
+    }
+
     private IEnumerator PostponeNameUpdateByFrame()
     {
         yield return null;
