@@ -43,8 +43,8 @@ public class BuggableCircuitBreakerIObject : InteractableObject
     }
     public override void TriggerAction(bool isholding = false)
     {
-        // The flag is set only on the machine that triggered it. Remote peers run Action through
-        // the RPC but keep their own flag false until RPC_SyncHasBeenBugged arrives.
+        // The flag is set here and in Action, so remote peers that run Action through the RPC
+        // also keep it.
         hasBeenBugged = true;
         Action();
         photonView.RPC("Action", PhotonTargets.Others, (int)0);
@@ -53,6 +53,7 @@ public class BuggableCircuitBreakerIObject : InteractableObject
     [RPC]
     public override void Action(int aiViewID = -1000)
     {
+        hasBeenBugged = true;
         if(null != CircuitBugged)
         {
             CircuitBugged(this);
@@ -74,8 +75,8 @@ public class BuggableCircuitBreakerIObject : InteractableObject
     
     void OpenTheLid()
     {
-        // RotateAdd is relative, so each call turns the lid again by the same amount. Running
-        // Action and RPC_SyncHasBeenBugged on the same peer rotates it twice.
+        // RotateAdd is relative, so each call turns the lid again by the same amount;
+        // RPC_SyncHasBeenBugged therefore opens it only on a peer that was not yet bugged.
         iTween.RotateAdd(lid, iTween.Hash("amount", lidOpenPosition, "time", 1f, "easetype", iTween.EaseType.easeInOutCirc));
     }
 
@@ -106,9 +107,10 @@ public class BuggableCircuitBreakerIObject : InteractableObject
         // Convectly load all the basics of the IObject
         base.LoadData(infoIO);
 
-        // bool.Parse throws when the key is absent or its value is not "True" or "False", so older
-        // saves without this key fail to load.
-        hasBeenBugged = bool.Parse(infoIO[SaveBuggableCicuitData.hasBeenBugged.ToString ()]);
+        // A save without this key loads as not bugged; bool.Parse still throws on a value other
+        // than "True" or "False".
+        string bugged = infoIO[SaveBuggableCicuitData.hasBeenBugged.ToString ()];
+        hasBeenBugged = bugged != null && bool.Parse(bugged);
 
         if(HasBeenBugged)
         {
@@ -122,9 +124,10 @@ public class BuggableCircuitBreakerIObject : InteractableObject
     [RPC]
     protected void RPC_SyncHasBeenBugged(bool hasBeenBugged)
     {
+        bool wasBugged = this.hasBeenBugged;
         this.hasBeenBugged = hasBeenBugged;
 
-        if(hasBeenBugged)
+        if(hasBeenBugged && !wasBugged)
         {
             OpenTheLid();
         }
