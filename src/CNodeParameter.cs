@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -91,7 +92,7 @@ public class CNodeParameter
         get 
         {
 			float value = 0;
-			if(float.TryParse(StringValue, out value))
+			if(float.TryParse(StringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
 			{
 				return value;
 			}
