@@ -106,8 +106,8 @@ public class CameraFollow : Singleton<CameraFollow>
             _playerFloorZoneActor = playerGO.AddComponent<FloorZoneActor>();
         }
 
-        // Jumps straight to the player at zoom scale 0.3, then follows. The jump sets the floor
-        // target, but it is only used while interpolating.
+        // Jumps straight to the player at zoom scale 0.3, then follows. The jump also applies the
+        // player's floor.
         PanToPlayerWithDefaultZoom(false);
         AutoFollow(_playerFloorZoneActor);
 
@@ -149,7 +149,7 @@ public class CameraFollow : Singleton<CameraFollow>
                     OrthographicSizeScale = Mathf.SmoothDamp(OrthographicSizeScale, _lerpTargetOrthographicSizeScale, ref _currentVeloF, 0.15f);
 
                     // Zoom can keep the move running after the position has settled.
-                    if (!_isInterpolating)
+                    if (!_isInterpolating && MaxOrthographicSize > MinOrthographicSize)
                         _isInterpolating = Mathf.Abs(OrthographicSizeScale - _lerpTargetOrthographicSizeScale) >= 0.001f;
                 }
 
@@ -255,10 +255,10 @@ public class CameraFollow : Singleton<CameraFollow>
             // Subtract half the screen. We want the map to only be translatable, so that no part can be seen outside of the bounds.
             Bounds bounds = FloorBounds;
 
-            // Shrinks the allowed area by half the viewport's world width and height. The result
+            // Shrinks the allowed area by half the viewport's world width and height on each side. The result
             // is floored at 0, which pins the camera to the map centre.
-            float x = Mathf.Max(bounds.size.x - _camera.pixelWidth * MetersPerPixel * 0.5f, 0);
-            float z = Mathf.Max(bounds.size.z - _camera.pixelHeight * MetersPerPixel * 0.5f, 0);
+            float x = Mathf.Max(bounds.size.x - _camera.pixelWidth * MetersPerPixel, 0);
+            float z = Mathf.Max(bounds.size.z - _camera.pixelHeight * MetersPerPixel, 0);
             bounds.size = new Vector3(x, bounds.size.y, z);
 
             return bounds;
@@ -284,8 +284,8 @@ public class CameraFollow : Singleton<CameraFollow>
     {
         float scale = orthographicSize * 2f / _camera.pixelHeight;
         Bounds bounds = FloorBounds;
-        float x = Mathf.Max(bounds.size.x - _camera.pixelWidth * scale * 0.5f, 0);
-        float z = Mathf.Max(bounds.size.z - _camera.pixelHeight * scale * 0.5f, 0);
+        float x = Mathf.Max(bounds.size.x - _camera.pixelWidth * scale, 0);
+        float z = Mathf.Max(bounds.size.z - _camera.pixelHeight * scale, 0);
         bounds.size = new Vector3(x, bounds.size.y, z);
 
         Vector3 result = transform.position;
@@ -344,6 +344,8 @@ public class CameraFollow : Singleton<CameraFollow>
     {
         Pan(position, interpolate);
         _lerpTargetFloor = floor;
+        if (!interpolate && floor >= 0)
+            Singleton<FloorSelector>.Instance.CurrentFloor = floor;
     }
     
     public void Pan(Vector3 position, float zoomLevel, bool interpolate)
@@ -371,6 +373,8 @@ public class CameraFollow : Singleton<CameraFollow>
     {
         Pan(position, zoomLevel, interpolate);
         _lerpTargetFloor = floor;
+        if (!interpolate && floor >= 0)
+            Singleton<FloorSelector>.Instance.CurrentFloor = floor;
     }
 
     public void PanWithDefaultZoom(Vector3 position, bool interpolate)
