@@ -33,15 +33,15 @@ public class CheckPoint : MonoBehaviour, ISaveGenericGuidBased
                 Disable();
             }
             
-            CheckPointManager.instance.SetLastCheckPoint(this);
-            SaveManager.instance.SaveMissionData(transform.position, transform.rotation);
-
             // Deactivates earlier checkpoints so the player cannot walk back and overwrite this
             // save with an older position.
             foreach (var previousCheckPoint in previousCheckPoints)
             {
-                previousCheckPoint.gameObject.SetActive(false);
+                previousCheckPoint.Disable();
             }
+
+            CheckPointManager.instance.SetLastCheckPoint(this);
+            SaveManager.instance.SaveMissionData(transform.position, transform.rotation);
         }
     }
 
