@@ -21,9 +21,8 @@ public class ClearComponents : MonoBehaviour {
 		var comps = goToClear.GetComponents<MonoBehaviour>();
 		
 		foreach(MonoBehaviour comp in comps ) {
-			// Matches exceptions against the GameObject name, which is the same for every
-			// component, so either all or none are removed.
-			if(comp != null && !exceptions.Contains(comp.name)) {
+			// Matches exceptions against each component's type name, so listed components are kept.
+			if(comp != null && !exceptions.Contains(comp.GetType().Name)) {
 				DestroyImmediate(comp);
 			}
 		}
