@@ -24,10 +24,10 @@ public class ClockWallSetTime : MonoBehaviour
 	{
         if (infoLevel == null) infoLevel = GameObject.FindGameObjectWithTag("InfoLevel").GetComponent<InfoLevel>();
 		
-		// currentMinute starts at -1 so the first tick always poses the arms. After the hour
-		// wraps, minute y is below currentMinute, so interval mode waits for the minute to catch
-		// up.
-		if ((!intervalUpdate) || (infoLevel.missionTime.y >= currentMinute))
+		// currentMinute starts at -1 so the first tick always poses the arms. In interval mode
+		// the arms move whenever minute y differs from currentMinute, including when the hour
+		// wraps.
+		if ((!intervalUpdate) || (infoLevel.missionTime.y != currentMinute))
 		{
 			// 30 degrees per hour plus 0.5 per minute, e.g. 3:30 gives 90 + 15 = 105 degrees;
 			// minutes use 6 degrees each, so 30 minutes gives 180.
