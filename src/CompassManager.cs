@@ -146,6 +146,7 @@ public class CompassManager : MonoBehaviour {
             if ( !compassObjective )
             {             
                 Debug.Log("Removing map marker as it is null");
+                Destroy( compassObjectiveMarkers[ compassObjective ] );
                 compassObjectiveMarkers.Remove( compassObjective );
                 return;
             }
