@@ -114,6 +114,7 @@ public abstract class ControlView : MonoBehaviour
 		{
 			if (minimapGO == null)
 			{
+				controlViewsToBeHiddenList.Remove(minimapGO);
 				minimapGO = GameObject.FindGameObjectWithTag("MissionControllerCamera");
 
 				if (!controlViewsToBeHiddenList.Contains(minimapGO))
