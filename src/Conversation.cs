@@ -159,7 +159,7 @@ public class Conversation
 		}
 		else if( NodeStructure.Meta.BarkBindName == "Player" )
 		{
-			_participants = new ConversationParticipant[] { ConversationBindNames.Instance.GetParticipantFromBindName( "Player" ) };
+			_participants = new ConversationParticipant[] { ConversationBindNames.Instance.GetParticipantFromBindName( "Player" ) }.Where( p => p != null ).ToArray();
 		}
 		else if( Owner != null )
 		{
