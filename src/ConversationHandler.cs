@@ -460,7 +460,7 @@ public class ConversationHandler : Photon.MonoBehaviour
         {
             if (pc.NodeStructure.Name == "AlnevanBarks")
             {
-                if (ConversationAIBarks.CompareBarks(type, pc.StartingNode.TypeName) <= 0)
+                if (pc.StartingNode != null && ConversationAIBarks.CompareBarks(type, pc.StartingNode.TypeName) <= 0)
                 {
                     return false;
                 }
