@@ -575,7 +575,7 @@ public class ConversationParticipant
 
         // The navmesh agent is switched off only when the participant is standing still, and is
         // re-enabled in ExitDialog.
-        if (_agentLocomotionController)
+        if (AgentLocomotionController)
         {
             if (NavMeshAgent.enabled && !_agentLocomotionController.IsDialogNavmeshMoving)
             {
@@ -583,7 +583,7 @@ public class ConversationParticipant
                 isNavMeshAgentDisabledInAttitude = true;
             }
         }
-        else if (_aiLocomotionController)
+        else if (AILocomotionController)
         {
             if (NavMeshAgent.enabled && !_aiLocomotionController.IsMoving())
             {
