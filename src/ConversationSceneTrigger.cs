@@ -704,14 +704,20 @@ public class ConversationSceneTrigger : MonoBehaviour
 
             if (CheckPlayerIncognito)
             {
+                var playerParticipant = _playerParticipant ?? ConversationBindNames.Instance.GetParticipantFromBindName("Player");
+                if (playerParticipant == null)
+                {
+                    return false;
+                }
+
                 // the player must be low-profile
-                if (!_playerParticipant.AgentInit.IsLowProfile())
+                if (!playerParticipant.AgentInit.IsLowProfile())
                 {
                     return false;
                 }
 
                 // the player must be unarmed
-                if (_playerParticipant.AgentWeaponController.currentWeapon != null)
+                if (playerParticipant.AgentWeaponController.currentWeapon != null)
                 {
                     return false;
                 }
