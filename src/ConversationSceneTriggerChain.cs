@@ -40,7 +40,7 @@ public class ConversationSceneTriggerChain : MonoBehaviour
                 // The first trigger with an active conversation should not be retriggered
                 if (i == indexPlaying)
                 {
-                    _retriggerable[i] = true;
+                    _retriggerable[i] = false;
                 }
                 else
                 {
@@ -126,7 +126,8 @@ public class ConversationSceneTriggerChain : MonoBehaviour
         {
             if (sceneTrigger.ConversationObject == conversation)
             {
-                return _retriggerable[i];
+                // The playing one stays runnable: CanRun is checked on every frame of its playback.
+                return _retriggerable[i] || sceneTrigger.IsConversationPlaying;
             }
             i++;
         }
