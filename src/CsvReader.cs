@@ -36,17 +36,17 @@ public class CsvReader
 		while (!streamReader.EndOfStream)
 		{
 			string text = streamReader.ReadLine();
-			// Prefix match on the raw line: idfield "1" also matches a line starting "10". The
-			// match is split on semicolons.
-			if (text.StartsWith(idfield))
+			// The line is split on semicolons and matches when its first field equals idfield.
+			string[] fields = text.Split(new char[]
 			{
-				return text.Split(new char[]
-				{
-					';'
-				});
+				';'
+			});
+			if (fields[0] == idfield)
+			{
+				return fields;
 			}
 		}
-		// null when no line starts with idfield.
+		// null when no line has idfield as its first field.
 		return null;
 	}
 }
