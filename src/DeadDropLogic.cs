@@ -132,11 +132,15 @@ public class DeadDropLogic : SetMapIcon, ISaveGenericGuidBased
 		else if (GameInfo.IsMulti())
 		{
 			// In multiplayer the spawn is requested from the master client through SpawnOnServer,
-			// which places the item at the spot.
+			// or made directly when this is the master client, placing the item at the spot.
 			if (GameInfo.isClient || GameInfo.IsOnlyPlayerInCoop)
 			{
                 Debug.Log("Calling RPC from client for spawninig item: " + pathDeadrop);
 				photonView.RPC("SpawnOnServer", PhotonTargets.MasterClient, pathDeadrop);
+			}
+			else
+			{
+				SpawnDeadDrop(pathDeadrop, transform.parent.position);
 			}
 		}
 		
