@@ -65,6 +65,7 @@ public class DebugControlView : MonoBehaviour
 			// first restored frame.
 			GetComponent<SetZoomBounds>().zoomBounds = normalZoomBounds;
 			ResetCameraView();
+			controlView_collider.enabled = true;
 
 			cameraSet = true;
 		}
