@@ -52,8 +52,8 @@ public class DisableLights : MonoBehaviour
 	void Awake ()
     {
 		// FindObjectsOfTypeAll also returns inactive lights and lights on loaded assets, not only
-		// active scene objects.
-		Light[] sceneLights = UnityEngine.Resources.FindObjectsOfTypeAll<Light>().ToArray();
+		// active scene objects; lights on loaded prefabs are filtered out so assets are never changed.
+		Light[] sceneLights = UnityEngine.Resources.FindObjectsOfTypeAll<Light>().Where(l => IsSceneObject(l.transform)).ToArray();
 		lightCount = sceneLights.Length;
 		lightInfo = new LightInformation[sceneLights.Length];
 
@@ -77,6 +77,22 @@ public class DisableLights : MonoBehaviour
             lightInfo[i] = li;
 		}
 	}
+
+    /// <summary>
+    /// A loaded prefab is never active in the hierarchy; a scene object is, unless it or a parent
+    /// is switched off.
+    /// </summary>
+    static bool IsSceneObject(Transform t)
+    {
+        if (t.gameObject.activeInHierarchy)
+            return true;
+        for (; t != null; t = t.parent)
+        {
+            if (!t.gameObject.activeSelf)
+                return true;
+        }
+        return false;
+    }
 
     /// <summary>
     /// Undoes the per-frame changes: re-enables each light and restores its shadow type and
