@@ -183,14 +183,14 @@ public class DoorManager : InteractableObject
             ContainedInteractableObjects[i].IsDeactivated = true;           
         }
 
-        if (LockedProb > 0)
+        if (LockedProb > 0 && !_locked)
         {
             // LockedProb is compared with a whole roll from 0 to 99; for example 30 locks on rolls
             // 0 to 29, 30 of 100 outcomes.
             _locked = Random.Range(0, 100) < LockedProb;
             if (this.strength == Strength.Random)
             {
-                this.strength = (Strength)Random.Range((int)Strength.Easy, (int)Strength.Hard);
+                this.strength = (Strength)Random.Range((int)Strength.Easy, (int)Strength.Hard + 1);
             }
             // The partner half of a double door gets the same lock and strength so both halves
             // open together.
@@ -643,7 +643,7 @@ public class DoorManager : InteractableObject
             {
                 if (doorState == DoorState.Closed)
                 {
-                    if (System.Math.Abs(closedRotation.eulerAngles.y - CurrentPivotTransform.rotation.eulerAngles.y) > 0.3f)
+                    if (Quaternion.Angle(closedRotation, CurrentPivotTransform.rotation) > 0.3f)
                     { // not the animation end
                     }
                     else
@@ -943,7 +943,7 @@ public class DoorManager : InteractableObject
 
     public void ChargeLockPicking()
     {
-        if (_locked && LockPickingHUD.instance.IsVisible && isPlayerInRange)
+        if (_locked && _snapTowardLocker && LockPickingHUD.instance.IsVisible && isPlayerInRange)
         {
             float hudRotation = LockPickingHUD.instance.fillingSprite.fillAmount;
             // Easy always unlocks; above half fill it counts as broken, otherwise as picked.
@@ -1012,6 +1012,10 @@ public class DoorManager : InteractableObject
             // closes.
             if (!_locked)
             {
+                if (otherDoor != null)
+                {
+                    otherDoor._locked = false;
+                }
                 AICoordinator.instance.ReportVisualEvent(VisualEventContext.Lockpicking, GameObject.FindGameObjectWithTag("Player"));
                 DisableLockPicking();
             }

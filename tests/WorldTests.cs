@@ -289,6 +289,29 @@ public partial class WorldTests : GameTest
 	}
 
 	[Fact]
+	public void J28_DoorSwungTheNegativeWay_ClosesAndOpensAgain()
+	{
+		DoorManager door = null;
+		Field(() =>
+		{
+			door = Door();
+			door.rotationAngle = -90;
+			door.rotationSpeed = 120f;
+		});
+		PlayerLoop.Run(3);
+		PlayerLoop.PressKey(KeyCode.E);
+		PlayerLoop.Run(90);
+		Assert.Equal(DoorState.Opened, door.doorState);
+		PlayerLoop.PressKey(KeyCode.E);
+		PlayerLoop.Run(90);
+		Assert.Equal(DoorState.Closed, door.doorState);
+		PlayerLoop.PressKey(KeyCode.E);
+		PlayerLoop.Run(5);
+		Assert.Equal(DoorState.Opened, door.doorState);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void J28_LockedDoor_TapDoesNothingHoldPicksTheLockThenItOpens()
 	{
 		DoorManager door = null;
