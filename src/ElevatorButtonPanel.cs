@@ -78,7 +78,7 @@ public class ElevatorButtonPanel : InteractableObject
         if(isactive && isPlayerInRange && !elevatorPanelHUD.activeInHierarchy || !isactive && elevatorPanelHUD.activeInHierarchy)
         {
             RemovePromptMessage();
-            Screen.lockCursor = isactive;
+            Screen.lockCursor = !isactive;
             PlayerControls.instance.IsElevatorHUDActive = isactive;
             NGUITools.SetActive(elevatorPanelHUD, isactive);
         }
