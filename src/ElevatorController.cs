@@ -70,6 +70,7 @@ public class ElevatorController : Photon.MonoBehaviour {
                 doorLeft.transform.localPosition = initialPositionDoorL;
                 doorRight.transform.localPosition = initialPositionDoorR;
                 isClosingDoor = false;
+                _doorsTotallyClosed = true;
             }
         }
         else if (isOpeningDoor) {
@@ -113,6 +114,7 @@ public class ElevatorController : Photon.MonoBehaviour {
     protected virtual void OpenCloseDoor() {
         // Both flags clear first so only one door motion can run at a time.
         isOpeningDoor = isClosingDoor = false;
+        _doorsTotallyClosed = false;
         switch (_doorsState) {
             case DoorState.Closed:
                 isClosingDoor = true;
