@@ -293,8 +293,11 @@ public class ElevatorManager : Photon.MonoBehaviour {
 
         StartOpeningClosingDoors(DoorState.Opened);
 
-        // Buffered so clients that join later also get the car's latest position.
-        photonView.RPC("SetElevatorPosition", PhotonTargets.OthersBuffered, elevator.transform.position, katyaInside);
+        // Buffered so clients that join later also get the car's latest position; the inside flag
+        // only goes to clients present now.
+        if (katyaInside)
+            photonView.RPC("SetElevatorPosition", PhotonTargets.Others, elevator.transform.position, true);
+        photonView.RPC("SetElevatorPosition", PhotonTargets.OthersBuffered, elevator.transform.position, false);
     }
 
     [RPC]
