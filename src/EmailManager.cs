@@ -112,9 +112,11 @@ public class EmailManager : MonoBehaviour {
 			// to story conditions.
 			emailList = emailParser.GetParsedInformation(currentInbox, this.validEmails);
 			AddNewEmail();
-			// Assumes the inbox has at least one child after adding; with no valid mails
-			// GetChild(0) throws.
-			ShowFirstEmail();
+			// The first mail is only shown when at least one mail passed the filter.
+			if(emailList.Count > 0)
+			{
+				ShowFirstEmail();
+			}
 			
 		}
 
@@ -172,6 +174,7 @@ public class EmailManager : MonoBehaviour {
 	{
 		MailData firstMail = inbox.transform.GetChild(0).GetComponent<MailData>();
 		string firstID = firstMail.curEmail.emailID;
+		currentEmail = 0;
 		ShowEmailText(firstID, firstMail);
 		inbox.GetComponent<UITable>().Reposition();
 		// The list is shifted to a fixed local Y after repositioning so the first mail sits at the
@@ -199,6 +202,7 @@ public class EmailManager : MonoBehaviour {
 		selectedMail.hover = ColorHelper.SelectMailColor;
 		selectedMail.UpdateColor();
 		MailData data = selectedMail.GetComponent<MailData>();
+		currentEmail = selectedMail.transform.GetSiblingIndex();
 		string selectedEmailID = data.curEmail.emailID;
 		// The click sound plays only when a different mail is picked.
 		if(selectedEmailID != this.currentEmailID)

@@ -193,6 +193,11 @@ namespace UnityEngine
 			return m_Children[index];
 		}
 
+		public int GetSiblingIndex()
+		{
+			return (object)m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
+		}
+
 		// A child by name, or a descendant by path "a/b/c"; inactive ones too.
 		public Transform Find(string name)
 		{
