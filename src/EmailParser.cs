@@ -44,11 +44,11 @@ public class EmailParser : MonoBehaviour {
 			foreach (XmlNode element in child) {
 				if (element.Name == "emailID") {
 					valueEmail.emailID = element.InnerText;
-					// Tabs are removed from the ID kept on the mail, but the dictionary keeps the
-					// raw text used for the valid-ID check.
+					// Tabs are removed from the ID kept on the mail and from the dictionary
+					// value used for the valid-ID check.
 					valueEmail.emailID = valueEmail.emailID.Replace("\t", string.Empty);
 					// Dictionary.Add throws if a mail has two tags of the same name.
-					dic.Add("emailID", element.InnerText);
+					dic.Add("emailID", valueEmail.emailID);
 				}
 				if (element.Name == "Subject") {
 					valueEmail.subject = element.InnerText;
