@@ -150,16 +150,18 @@ public abstract class EnemyAIData : AIData
     /// </param>
     protected EnemyAIData(SaveDictionary aiInfo, GameVersion gameVersion) : base(aiInfo, gameVersion)
     {
-        // Every key is read without a fallback, yet SaveData writes agitatedPatrol and
-        // ignoreCuriousInvestigations only for saves at or above a given version.
+        // SaveData writes agitatedPatrol and ignoreCuriousInvestigations only for saves at or above
+        // a given version, so they are read only for those versions.
         weaponType =
             Enum<WeaponType>.Parse(aiInfo[Enum<SavedAIDataEnemy>.ToString(SavedAIDataEnemy.weaponType)], false, true);
         weaponSilenced = bool.Parse(aiInfo[Enum<SavedAIDataEnemy>.ToString(SavedAIDataEnemy.weaponSilenced)]);
         isHolstered = bool.Parse(aiInfo[Enum<SavedAIDataEnemy>.ToString(SavedAIDataEnemy.isHolstered)]);
         dropWeaponWhenDead = bool.Parse(aiInfo[Enum<SavedAIDataEnemy>.ToString(SavedAIDataEnemy.dropWeaponWhenDead)]);
-        agitatedPatrol = bool.Parse(aiInfo[Enum<SavedAIDataEnemy>.ToString(SavedAIDataEnemy.agitatedPatrol)]);
-        ignoreCuriousInvestigations = 
-            bool.Parse(aiInfo[Enum<SavedAIDataEnemy>.ToString(SavedAIDataEnemy.ignoreCuriousInvestigations)]);
+        if (gameVersion >= GameVersion.Version20)
+            agitatedPatrol = bool.Parse(aiInfo[Enum<SavedAIDataEnemy>.ToString(SavedAIDataEnemy.agitatedPatrol)]);
+        if (gameVersion >= GameVersion.Version31)
+            ignoreCuriousInvestigations = 
+                bool.Parse(aiInfo[Enum<SavedAIDataEnemy>.ToString(SavedAIDataEnemy.ignoreCuriousInvestigations)]);
     }
     #endregion
 
