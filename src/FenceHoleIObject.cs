@@ -55,6 +55,7 @@ public class FenceHoleIObject : InteractableObject
 	public override void Action(int aiViewID = -1000)
 	{
 		DisableGameObject();
+		hasBeenCut = true;
         IsDeactivated = true;
 
 		JallaTec.Factory.New(_fenceHoleCutSound, this.transform.position).
