@@ -108,7 +108,7 @@ public class FloorSelector : Singleton<FloorSelector> {
 	void OnPlayerZonesChanged (object sender) {
 		// The first zone entry moves the view to the player's floor. Later moves only raise
 		// PlayerChangedFloorEvent.
-		if (!_hasInitialized && _playerFloorActor.Zones.Any()) {
+		if (!_hasInitialized && _playerFloorActor.Zones.Any() && _playerFloorActor.LatestZone != null) {
 			CurrentFloor = _playerFloorActor.LatestZone.Floor;
 			_hasInitialized = true;
 		}
