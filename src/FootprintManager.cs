@@ -501,9 +501,9 @@ public class FootprintManager : Photon.MonoBehaviour
 
 			if (incapacitationType == IncapacitationType.LethalTakedown && AITakeDownEvent != null)
 			{				
-				// The second argument is passed as false even though this branch handles a lethal
+				// The second argument is passed as true because this branch handles a lethal
 				// takedown.
-				AITakeDownEvent(dead, false);
+				AITakeDownEvent(dead, true);
 			}
 		}
 		else
