@@ -16,11 +16,10 @@ public class FreezeTransformRotation : MonoBehaviour
 
 	void LateUpdate()
 	{
-		// Frozen axes are forced to 0 degrees, not kept at originalEuler, which is stored but
-		// unread.
-		float x = X_Freeze ? 0 : transform.rotation.eulerAngles.x;
-		float y = Y_Freeze ? 0 : transform.rotation.eulerAngles.y;
-		float z = Z_Freeze ? 0 : transform.rotation.eulerAngles.z;
+		// Frozen axes are kept at originalEuler, the rotation stored at Start.
+		float x = X_Freeze ? originalEuler.x : transform.rotation.eulerAngles.x;
+		float y = Y_Freeze ? originalEuler.y : transform.rotation.eulerAngles.y;
+		float z = Z_Freeze ? originalEuler.z : transform.rotation.eulerAngles.z;
 
 		transform.rotation = Quaternion.Euler(new Vector3(x, y, z));
 	}
