@@ -128,8 +128,8 @@ public class GraphAlgorithms : MonoBehaviour {
 		NetworkViewIconInfo indexNode = target;
 		Stack<NetworkViewIconInfo> path = new Stack<NetworkViewIconInfo>();
 		path.Push(target);
-		// Relies on previous links from this run; a target never reached keeps whatever previous
-		// it held before.
+		// Relies on previous links from this run; a target never reached has no previous, so the
+		// path holds only the target.
 		while(indexNode.previous != null) {
 			indexNode = indexNode.previous;
 			path.Push(indexNode);
