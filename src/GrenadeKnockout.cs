@@ -18,6 +18,8 @@ public class GrenadeKnockout : PlayerGrenade
 		flashbangPrefab = Resources.Load("Items/Gadgets/GrenadeFlashbang") as GameObject;
 		GadgetInfo gadgetInfo = GameObject.FindGameObjectWithTag ("ItemsInfo").GetComponent<GadgetsInfo> ().GetGadgetStats (gadgetType);
 		radius = gadgetInfo.radius;
+		stunnedDurationMin = gadgetInfo.durationMin;
+		stunnedDurationMax = gadgetInfo.durationMax;
 		// The gas is silent: noise is forced to 0.
 		noise = 0;
 	}
@@ -41,8 +43,8 @@ public class GrenadeKnockout : PlayerGrenade
 	}
 	
 	/// <summary>
-	/// This constructor never sets the durations, so they keep their default of 0 and
-	/// Random.Range(0, 0) gives a stun of 0.
+	/// The constructor copies the durations from the gadget stats, and the stun lasts a
+	/// random time between them.
 	/// </summary>
 	public override void GadgetEffect(GameObject enemy)
 	{
