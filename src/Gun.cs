@@ -112,14 +112,13 @@ public class Gun<T> : Equipment<T> where T : UISprite
 				SetColorToWeaponIconList(selectedGO, translucent, weaponIconList);
                 // we can change props right away when there is a weapon in the scene
 				currentWeapon.RemoveAttachment(attachmentType);
-				// Removal strips the enum name from the sprite name, which only matches when that
-				// name equals the suffix GetAttachmentString used; LAM does, Silencer's suffix is
-				// "Suppressor".
-				gunSprite.spriteName = gunSprite.spriteName.Replace(attachmentType.ToString(), string.Empty);
+				// Removal rebuilds the name from the remaining attachments, so the suffixes match
+				// the ones GetAttachmentString uses.
+				gunSprite.spriteName = "IconGun" + currentWeapon.WeaponName + GetAttachmentString(currentWeapon.equippedAttachments);
 				gunSprite.MakePixelPerfect();
 			}
 		}
-		else if(Inventory.instance.holster.GetComponent<Weapon>() != null) // there is no weapon in the scene, can happen when equipping before gamestart or after disableholster event
+		else if(Inventory.instance.holster != null && Inventory.instance.holster.GetComponent<Weapon>() != null) // there is no weapon in the scene, can happen when equipping before gamestart or after disableholster event
 		{
 			Weapon holsterWeapon = Inventory.instance.holster.GetComponent<Weapon>();
 
@@ -139,7 +138,7 @@ public class Gun<T> : Equipment<T> where T : UISprite
 			{
 				SetColorToWeaponIconList(selectedGO, translucent, weaponIconList);
 				holsterWeapon.RemoveAttachment(attachmentType);
-				gunSprite.spriteName = gunSprite.spriteName.Replace(attachmentType.ToString(), string.Empty);
+				gunSprite.spriteName = "IconGun" + holsterWeapon.WeaponName + GetAttachmentString(holsterWeapon.equippedAttachments);
                 gunSprite.MakePixelPerfect();
 
 				AgentWeaponController.instance.StartUnholsteringAndReloadingAnimations();
