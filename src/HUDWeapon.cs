@@ -69,10 +69,13 @@ public class HUDWeapon : MonoBehaviour
 
     private void DrawAmmo()
     {
-        MagazineIcon currentMagazine = GetCurrentMagazine();
-        // Each shot takes 0.1 from the slider no matter what maxAmmo is, so 10 shots empty it when
-        // maxAmmo is 10.
-        currentMagazine.GetComponent<UISlider>().value -= 0.1f;
+        if ( magazinePool.Count > 0 )
+        {
+            MagazineIcon currentMagazine = GetCurrentMagazine();
+            // Each shot takes 0.1 from the slider no matter what maxAmmo is, so 10 shots empty it when
+            // maxAmmo is 10.
+            currentMagazine.GetComponent<UISlider>().value -= 0.1f;
+        }
         currentAmmo--;
         
     }
@@ -151,7 +154,10 @@ public class HUDWeapon : MonoBehaviour
         {
             AddMagazine();
             // Needs at least two magazines in the pool, or indexing Count - 2 throws.
-            ReverseMagazineOrder();
+            if ( magazinePool.Count > 1 )
+            {
+                ReverseMagazineOrder();
+            }
         }
     }
 
