@@ -83,6 +83,8 @@ public class HackerAvatarPresence : MonoBehaviour
 	
 	void SetHackerAvatarActive (bool isActive)
 	{
+		if (!isActive)
+			currentTarget = null;
 		hackerAvatarVisGo.SetActive(isActive);
 	}
 }
