@@ -162,6 +162,7 @@ public abstract class HealthBase : Photon.MonoBehaviour
     [RPC]
     public void DeactivateRagdoll()
     {
+        isRagdoll = false;
         // Reverses the ragdoll: hitbox bodies become kinematic with collisions off, and the
         // controller, agent and animator are enabled again.
         GetComponent<CharacterController>().enabled = true;
