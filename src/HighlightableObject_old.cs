@@ -41,7 +41,7 @@ public class HighlightableObject_old : MonoBehaviour {
 			
 			Debug.DrawRay( ray.origin, ray.direction*20, Color.red);
 		}
-		else if(objectHightlighted > 0 && hasHit == true && hitInfo.collider.name != highlightableObject.name){
+		else if(objectHightlighted > 0 && hasHit == true && hitInfo.collider.gameObject != highlightableObject){
 			Debug.DrawRay( ray.origin, ray.direction*20, Color.green);
 			if(highlightableObject != null){
 				objectHightlighted = 0;
