@@ -230,12 +230,12 @@ public class HitBoxPrinter : MonoBehaviour {
 
     /// <summary>
     /// Eight decimals plus an "f" suffix give a float literal that compiles, e.g. 0.5 becomes
-    /// "0.50000000f". The current culture is used for formatting, so a comma decimal separator
-    /// would break the output.
+    /// "0.50000000f". The invariant culture is used for formatting, so the decimal separator
+    /// is always a dot.
     /// </summary>
     string FToStr(float fValue)
     {
-        return fValue.ToString("F8")+"f";
+        return fValue.ToString("F8", System.Globalization.CultureInfo.InvariantCulture)+"f";
     }
 
 }
