@@ -257,7 +257,7 @@ public class InfoLevel : Photon.MonoBehaviour
 			#region Copy global fog to mission controller's camera
 			// In single player the same player also sees the mission controller camera, so it
 			// receives the fog as well.
-			if (GameInfo.gameMode == GameMode.Single)
+			if (GameInfo.gameMode == GameMode.Single && GetComponent<GlobalFog>() != null)
 			{
 				if (missionControllerCamera != null)
 				{
@@ -282,7 +282,7 @@ public class InfoLevel : Photon.MonoBehaviour
 		}
 		else
 		{
-			if (missionControllerCamera != null)
+			if (missionControllerCamera != null && GetComponent<GlobalFog>() != null)
 			{
 				#region Copy global fog 
 				if (missionControllerCamera.GetComponent<GlobalFog>() == null)
@@ -298,7 +298,7 @@ public class InfoLevel : Photon.MonoBehaviour
 				missionControllerCamera.GetComponent<GlobalFog>().startDistance = GetComponent<GlobalFog>().startDistance;
 				#endregion
 			}
-			else
+			else if (missionControllerCamera == null)
 			{
 				Debug.LogError("Mission Controller Camera not found");
 			}
