@@ -128,17 +128,17 @@ public class IntelPickupIObject : PickableIObject
     }
 
     /// <summary>
-    /// Sets the state locally and on all other clients by RPC.
+    /// Sets the state locally and on all other clients by buffered RPC, so players who join later also get it.
     /// </summary>
     private void SetIntelIOActive(bool active)
     {
-        photonView.RPC("SetActiveOnMc", PhotonTargets.Others, active);
+        photonView.RPC("SetActiveOnMc", PhotonTargets.OthersBuffered, active);
         gameObject.SetActive(active);
     }
 
     /// <summary>
-    /// Hidden state is not held by the RPC buffer, so the master client sends it to each joining
-    /// player itself.
+    /// Hidden state reaches later joiners through the RPC buffer; a hidden intel object is
+    /// inactive and gets no Photon callbacks, so this sends only while it is shown.
     /// </summary>
     protected void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
     {
