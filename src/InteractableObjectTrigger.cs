@@ -158,6 +158,7 @@ public class InteractableObjectTrigger : MonoBehaviour
 			// Exit distance is a fraction of the radius, e.g. radius 5 exits beyond 2 units.
 			if(distanceToPlayer > col.radius/2.5f)
 			{
+				playerDetected = false;
 				ExitTrigger(true);
 			}
 		}
