@@ -485,9 +485,11 @@ public abstract class LA_AudioBase : LA_AudioBus
 				{
 					_isPlaying = false;
 					IsScheduled = false;
+					_hasStartedPlaying = false;
+					AudioPlaybackSource.Stop();
 				}
 				// The sample position wraps modulo the clip length. Setting it also marks the
-				// source as not playing without stopping the AudioSource.
+				// source as not playing and stops the AudioSource.
 				AudioPlaybackSource.timeSamples = value % AudioPlaybackSource.clip.samples;
 			}
 		}
