@@ -606,6 +606,7 @@ public class LA_AudioBus : MonoBehaviour
 	protected void OnDestroy()
 	{
 		RemoveFromParent();
+		RemoteVCA = null;
 	}
 
 	protected virtual void AudibleVolumeChanged()
