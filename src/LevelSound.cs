@@ -57,7 +57,7 @@ public class LevelSound : MonoBehaviour {
 			return;
 		}
 		
-		if(loops && !IsPlaying)
+		if(!IsPlaying)
 		{
 			Play();
 		}

@@ -130,6 +130,32 @@ public class AudioAndStatsTests : RussiaTest
 	}
 
 	[Fact]
+	public void J57_PeriodicLevelSound_PlaysItsOneShotWhenItFires()
+	{
+		LevelSound sound = null;
+		Russia(() =>
+		{
+			AudioZone zone = new GameObject("Courtyard", typeof(BoxCollider), typeof(AudioZone)).GetComponent<AudioZone>();
+			zone.GetComponent<BoxCollider>().isTrigger = true;
+			zone.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 10f);
+			zone.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+			// A bird call in the courtyard, every minute from the start.
+			var periodically = new GameObject("Bird", typeof(LevelSoundPlayPeriodically)).GetComponent<LevelSoundPlayPeriodically>();
+			sound = periodically.GetComponent<LevelSound>();
+			sound.audioCue = Cue("Audio/Ambience/Rain");
+			periodically.levelSound = sound;
+			periodically.triggerFirstImmediately = true;
+			periodically.triggerInterval = new Vector2(60f, 60f);
+		});
+		// The trigger fired as the level started; the call (a blank clip here) has played through,
+		// and a one-shot that has played deactivates itself until the trigger fires again.
+		PlayerLoop.Run(5);
+		Assert.False(sound.isActivated);
+		Assert.Null(sound.PlayingAudioSource);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void J57_Hacker_HearsTheLevelThroughTheFilteredChain_TheAgentAgainPlain()
 	{
 		Russia();
