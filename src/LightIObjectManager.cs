@@ -40,8 +40,8 @@ public class LightIObjectManager : InteractableObject, IDestroyable
 	{
 		type = InteractableObjectType.Light;
 
-		// Replicates the initial state, so every client sends its own copy at start.
-		SwitchStateAndReplicate(lightInitialState);
+		// Applies the initial state locally only; late joiners receive the current state from peers.
+		SwitchState((int)lightInitialState);
 	}
 	
 	public override void FirstStart()
