@@ -29,6 +29,8 @@ public class LocalizationConversation : MonoBehaviour {
         foreach (XmlNode childLoop in b_Root.ChildNodes)
         {
             XmlNode inode = childLoop;
+            if (inode.NodeType != XmlNodeType.Element)
+                continue;
             // The first attribute of each child is the key, whatever its name; a later duplicate
             // key overwrites the earlier one.
             localized_Data[inode.Attributes[0].Value] = inode.InnerText;
