@@ -30,7 +30,7 @@ public class LocalizationKBE_Backend : MonoBehaviour {
         {
             // Children without a guid attribute are skipped; a repeated guid throws from Add and
             // stops the load.
-            if (childLoop.Attributes["guid"] != null)
+            if (childLoop.Attributes != null && childLoop.Attributes["guid"] != null)
             {
                 localized_Data.Add(childLoop.Attributes["guid"].Value, childLoop.InnerText);
             }
