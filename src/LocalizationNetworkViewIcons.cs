@@ -42,7 +42,7 @@ public class LocalizationNetworkViewIcons : MonoBehaviour {
 
         foreach (XmlNode childLoop in b_Root.ChildNodes)
         {
-            if (childLoop.Attributes["id"] != null)
+            if (childLoop.Attributes != null && childLoop.Attributes["id"] != null)
             {
                 // A repeated id throws from Add; children without an id are skipped.
                 localized_Data.Add(childLoop.Attributes["id"].Value, childLoop.InnerText);
@@ -64,7 +64,7 @@ public class LocalizationNetworkViewIcons : MonoBehaviour {
 
         foreach (XmlNode childLoop in b_Root.ChildNodes)
         {
-            if (childLoop.Attributes["id"] != null)
+            if (childLoop.Attributes != null && childLoop.Attributes["id"] != null)
             {
                 localized_Data.Add(childLoop.Attributes["id"].Value, childLoop.InnerText);
             }
