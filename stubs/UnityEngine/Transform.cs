@@ -198,6 +198,16 @@ namespace UnityEngine
 			return (object)m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
 		}
 
+		public bool IsChildOf(Transform parent)
+		{
+			for (Transform t = this; (object)t != null; t = t.m_Parent)
+			{
+				if (t == parent)
+					return true;
+			}
+			return false;
+		}
+
 		// A child by name, or a descendant by path "a/b/c"; inactive ones too.
 		public Transform Find(string name)
 		{
