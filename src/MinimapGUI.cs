@@ -13,7 +13,7 @@ public class MinimapGUI : MonoBehaviour {
         if (Event.current.type == EventType.Repaint) {
             // Fills the bottom-right quarter: it starts at the screen centre and is half the
             // screen wide and high.
-            Graphics.DrawTexture(new Rect(Screen.width / 2f, Screen.height / 2f, Screen.width / 2f, Screen.height / 2f),  minimapTex, minimapMat);
+            Graphics.DrawTexture(new Rect(Screen.width / 2f, Screen.height / 2f, Screen.width / 2f, Screen.height / 2f),  minimapTex, minimapMatMask);
         }
 	}
 }
