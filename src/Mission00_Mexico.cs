@@ -1230,7 +1230,7 @@ public class Mission00_Mexico : ObjectivesStory, IDisposable
     {
         base.OnPhotonPlayerConnected(newPlayer);
 
-        if (Hacker != null && Hacker.objective != null)
+        if (Hacker != null && Hacker.objective != null && Agent != null && Agent.objective != null)
         {
             if (Hacker.objective.idObjective != Agent.objective.idObjective)
             {
@@ -1239,7 +1239,7 @@ public class Mission00_Mexico : ObjectivesStory, IDisposable
             Hacker.logic.Abort();
             ExitLogic(Objective.Owner.Hacker);
         }
-        if (Agent != null && !IsGameModeValid(Agent.objective.idObjective))
+        if (Agent != null && Agent.objective != null && !IsGameModeValid(Agent.objective.idObjective))
         {
             Agent.logic.Finish();
         }
