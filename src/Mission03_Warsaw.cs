@@ -120,13 +120,12 @@ public class Mission03_Warsaw : ObjectivesStory
     {
         AIKnowledge knowledge = aiGameObject.GetComponent<AIKnowledge>();
 
-        // A fleeing civilian shows the cover-blown screen directly, without going through
-        // CoverBlown. The Xenia check and the hasCoverBeenBlown flag do not apply here.
-        if (knowledge != null && knowledge.aiType == AIType.Civilian)
+        // A fleeing civilian blows the cover without going through CoverBlown. The Xenia check
+        // does not apply here, but the hasCoverBeenBlown flag does.
+        if (knowledge != null && knowledge.aiType == AIType.Civilian && !hasCoverBeenBlown)
         {
             // Cover is blown...
-            MissionDoneScreenManager.instance.ScreenHasFinished += DelayedReloadGame;
-            MissionDoneScreenManager.instance.EnableScreen(MissionDoneScreenManager.ScreenReason.CoverBlown);
+            ReloadMissionOnCoverBlown();
         }
     }
 
@@ -136,7 +135,8 @@ public class Mission03_Warsaw : ObjectivesStory
         // Losing Baxter before his book is obtained fails the mission with the VIP reason. After
         // the book, a death is only recorded in Dead_RichardBaxter, which ExitLevel copies to the
         // global story.
-        if (sender.GetComponent<AIConversationInfo>().BindName == "RichardBaxter")
+        AIConversationInfo convInfo = sender.GetComponent<AIConversationInfo>();
+        if (convInfo != null && convInfo.BindName == "RichardBaxter")
         {
             // kill the footprint after the kill func
             FootprintManager.instance.PurgeAIFromFootprint(sender);
@@ -154,7 +154,8 @@ public class Mission03_Warsaw : ObjectivesStory
     {
         base.OnAIKnockedDown(sender);
         // A knockdown follows the same rule as a death but does not set Dead_RichardBaxter.
-        if (sender.GetComponent<AIConversationInfo>().BindName == "RichardBaxter")
+        AIConversationInfo convInfo = sender.GetComponent<AIConversationInfo>();
+        if (convInfo != null && convInfo.BindName == "RichardBaxter")
         {
             // kill the footprint after the kill func
             FootprintManager.instance.PurgeAIFromFootprint(sender);
