@@ -69,7 +69,7 @@ public class Mission07_Paris : ObjectivesStory
 		{
 			// On load after the attack, the cameras are switched off again, repeating what
 			// TantalusAttack did on the live run.
-			bool flag3 = GlobalStoryDictionary.instance.GetBool("TantalusAttacked");
+			bool flag3 = LocalStoryDictionary.instance.GetBool("TantalusAttacked");
 			if (flag3)
 			{
 				List<InteractableObject> interactableObjectByType = MiscUtils.GetInteractableObjectByType(typeof(SecurityCamInteractable));
