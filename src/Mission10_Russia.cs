@@ -112,7 +112,7 @@ public class Mission10_Russia : ObjectivesStory
 
         // Killing or knocking down this target ends the mission in failure; the game reloads once
         // the failure screen finishes.
-        if (sender.GetComponent<AIConversationInfo>().BindName == "Grishin")
+        if (sender.GetComponent<AIConversationInfo>() != null && sender.GetComponent<AIConversationInfo>().BindName == "Grishin")
         {
             MissionDoneScreenManager.instance.ScreenHasFinished += DelayedReloadGame;
             MissionDoneScreenManager.instance.EnableScreen(MissionDoneScreenManager.ScreenReason.KilledVIP);
@@ -131,7 +131,7 @@ public class Mission10_Russia : ObjectivesStory
 
         // Knockdowns count the same as kills, both for the failure rule and for the exterior
         // count.
-        if (sender.GetComponent<AIConversationInfo>().BindName == "Grishin")
+        if (sender.GetComponent<AIConversationInfo>() != null && sender.GetComponent<AIConversationInfo>().BindName == "Grishin")
         {
             MissionDoneScreenManager.instance.ScreenHasFinished += DelayedReloadGame;
             MissionDoneScreenManager.instance.EnableScreen(MissionDoneScreenManager.ScreenReason.KilledVIP);
