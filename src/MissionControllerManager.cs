@@ -302,8 +302,8 @@ public class MissionControllerManager : Photon.MonoBehaviour {
 	}
 
 	public void StopFlashingTextFileTransfer(FileTransferTool fileTransferTool) {
-		// A new enumerator, so this does not stop a running FlashingText.
-		StopCoroutine(fileTransferTool.FlashingText());
+		// Stops the FlashingText coroutine started by name on the tool.
+		fileTransferTool.StopCoroutine("FlashingText");
 	}
 
 	#endregion
