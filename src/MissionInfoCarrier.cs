@@ -35,16 +35,10 @@ public class MissionInfoCarrier : MonoBehaviour
 
     void Awake()
     {
-		// The instance field is only assigned when it is already non-null, so the first carrier
-		// keeps it null and is the one kept across scene loads.
-		if(instance != null)
-		{
-			instance = this;
-		}
-		else
-		{
-			DontDestroyOnLoad(this);
-		}
+		// Each carrier is made for the coming mission and must outlive the level load; the newest
+		// one is the instance.
+		instance = this;
+		DontDestroyOnLoad(this);
     }
   
     public AgentEnum GetAgentEnumOutfit()
@@ -68,14 +62,15 @@ public class MissionInfoCarrier : MonoBehaviour
 		
 		_gadgetList = new List<GadgetType>();
       
-        // hasWeapon starts true and is only ever cleared, so an empty weapon list turns the weapon
-        // path off for good on this carrier.
+        // hasWeapon is set on each call, so an empty weapon list turns the weapon path off for
+        // this loadout only.
         if (listweapons.Count == 0)
         {
             hasWeapon = false;
         }
 		else
 		{
+			hasWeapon = true;
 			weaponType = (listweapons[0] as WeaponEntry).weaponType;
             
 		}
