@@ -289,7 +289,7 @@ public class MissionObjectiveManager : Photon.MonoBehaviour {
 		if(lvl == null)
 			lvl = GameObject.FindGameObjectWithTag("InfoLevel").GetComponent<InfoLevel>();
 
-		if (obj.missionType != lvl.missionType)
+		if (obj.missionType != Objective.MissionType.ALL && obj.missionType != lvl.missionType)
 			return false;
 
 		return true;
@@ -808,7 +808,7 @@ public class MissionObjectiveManager : Photon.MonoBehaviour {
 			debugEndGame = false;
 		}
 
-		if (teleportAlnevanAfterDialog && GameInfo.isServer)
+		if (teleportAlnevanAfterDialog && GameInfo.isServer && !ConversationHandler.IsInDialog())
 		{
 			teleportAlnevanAfterDialog = false;
 			photonView.RPC("IsAlnevanTeleportedAfterParis_ServerResponse", PhotonTargets.Others);
