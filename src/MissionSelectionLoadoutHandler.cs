@@ -239,6 +239,8 @@ public class MissionSelectionLoadoutHandler : MonoBehaviour
     public void ActivateHUD()
     {
         IsEnabled = true;
+        startFromLoadout = false;
+        NGUITools.SetActive(LoadoutBackButton, true);
 
         NGUITools.SetActive(gameObject, true);
 
