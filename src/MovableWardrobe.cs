@@ -53,6 +53,7 @@ public class MovableWardrobe : InteractableObject {
 	[RPC]
 	public override void Action(int aiViewID = -1000)
 	{
+		hasBeenMoved = true;
 		PlayAnimation();
 
 		// With SetParent(transform) the Vector3.zero is taken as the spot on the wardrobe, so the
