@@ -124,7 +124,8 @@ public class NetworkViewControls : MissionControllerControls
 
     /// <summary>
     /// Returns true when the target is the admin's node and the admin is not mid-animation, or when
-    /// the admin is moving toward the hacker's current node and the target is the admin's node.
+    /// the admin is moving toward the hacker's current node and the target is the admin's node,
+    /// or when the admin is moving toward the target.
     /// </summary>
     private bool CheckIfAdminisOnNode(NetworkViewIconInfo movingToNode)
     {
@@ -138,6 +139,11 @@ public class NetworkViewControls : MissionControllerControls
             && movingToNode == AdminMovementManager.instance.CurrentNode)
         {
             // Admin is moving towards you
+            return true;
+        }
+        if (AdminMovementManager.instance.Movingtowards(movingToNode))
+        {
+            // Admin is moving to the target node
             return true;
         }
         return false;
