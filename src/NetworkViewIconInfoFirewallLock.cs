@@ -6,8 +6,8 @@ using Realtime.Messages;
 /// </summary>
 public class NetworkViewIconInfoFirewallLock : NetworkViewIconInfoFirewall
 {
-	private const string hackedSprite = "FirewallLock";
-	private const string normalSprite = "FirewallLockHacked";
+	private const string hackedSprite = "FirewallLockHacked";
+	private const string normalSprite = "FirewallLock";
 
 	/// <summary>
 	/// Refuses while the HUD is open, while the view is still rebooting, or once this lock is
