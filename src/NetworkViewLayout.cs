@@ -383,9 +383,9 @@ public class NetworkViewLayout : Photon.MonoBehaviour
                 node.AppendChild(pathsTo);
             }
         }
-        string lowerCase = string.Empty;
-        // The file name has an empty prefix, so it is always "_NVBakedInfoPaths.xml" under
-        // Resources/BakedInfoNV.
+        string lowerCase = MiscUtils.GetSceneName();
+        // The file name is prefixed with the scene name, giving "<scene>_NVBakedInfoPaths.xml"
+        // under Resources/BakedInfoNV.
         string filenameXML = lowerCase + "_NVBakedInfoPaths.xml";
         string pathInAssetsFolder = "Assets/Resources/" + pathXMLs + filenameXML;
         // The save goes to the project's Assets folder and so only makes sense in the editor.
@@ -448,7 +448,7 @@ public class NetworkViewLayout : Photon.MonoBehaviour
                 node.AppendChild(radius);
             }
         }
-        string lowerCase = string.Empty;
+        string lowerCase = MiscUtils.GetSceneName();
 
         // A failed save is logged and the radius data in memory is kept.
         try
