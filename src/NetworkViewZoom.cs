@@ -58,9 +58,8 @@ public class NetworkViewZoom : MonoBehaviour {
 	/// </summary>
 	void OnMaximise() {
 		_isMaximized = true;
-		// The clamp here uses the unscaled bounds, so a doubled size above minzoom is cut back to
-		// minzoom.
-		camera.orthographicSize = Mathf.Clamp(camera.orthographicSize * ortographicMaximizeFactor, maxzoom, minzoom);
+		// The clamp here uses the scaled bounds, matching ClampCameraOrthoSize while maximised.
+		camera.orthographicSize = Mathf.Clamp(camera.orthographicSize * ortographicMaximizeFactor, maxzoom * ortographicMaximizeFactor, minzoom * ortographicMaximizeFactor);
 	}
 
 	void OnMinimise() {
