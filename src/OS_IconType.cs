@@ -46,6 +46,7 @@ public class OS_IconType : MonoBehaviour {
 	void Update(){
 
 		spriteName = iconPath;
+		transform.FindChild("Background").GetComponent<UISprite>().spriteName = spriteName;
 	}
 	
 	void ResizeToSpriteSize(){
