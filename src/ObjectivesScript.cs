@@ -562,6 +562,12 @@ public abstract class ObjectivesScript : IDisposable, ISaveMissionData
         {
             stringBuilder = new StringBuilder();
 
+            // A marker whose object was already destroyed has nothing left to save.
+            if (obj.Value == null)
+            {
+                continue;
+            }
+
             // A MarkerHandler means a world marker made by AddObjectiveMarker. Otherwise the
             // stored object is a network node from AddHackerGoalMarker.
             MarkerHandler markerHandler = obj.Value.GetComponent<MarkerHandler>();
