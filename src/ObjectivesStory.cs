@@ -59,6 +59,16 @@ public class ObjectivesStory : ObjectivesScript
         {
             takeDownController.TakeDownEvent -= new TakedownController.TakeDownHandler(OnAITakeDown);
         }
+
+        if (cameraEnemyDetection != null)
+        {
+            cameraEnemyDetection.CharacterSeenEvent -= new CameraEnemyDetection.CharacterSeenHandler(OnCharacterSeen);
+        }
+
+        if (PlayerControls.instance != null)
+        {
+            PlayerControls.instance.HackerSideSwitched -= OnHackerSideSwitched;
+        }
     }
 
     /// <summary>
@@ -69,12 +79,14 @@ public class ObjectivesStory : ObjectivesScript
         base.CharacterHostileEvent(aiGameObject);
 
         //Handle the lower  public space check.
-        alertAiHealth = aiGameObject.GetComponent<AIHealth>();
+        AIHealth hostileAiHealth = aiGameObject.GetComponent<AIHealth>();
 
-        if (alertAiHealth == null)
+        if (hostileAiHealth == null)
         {
             return;
         }
+
+        alertAiHealth = hostileAiHealth;
 
         // A countdown already running is not restarted by further hostile guards, so the check
         // runs once per window, timed from the first alert. alertAiHealth still points at the
