@@ -193,6 +193,11 @@ public class PCInteractableObject : InteractableObject
         {
             photonView.RPC("RPC_SyncPCState", PhotonTargets.Others, (int)pcState);
         }
+
+        if (hackState != PCHackStates.Normal)
+        {
+            photonView.RPC("RPC_SyncPCHackState", PhotonTargets.Others, (int)hackState);
+        }
     }
     #endregion
 
@@ -219,6 +224,7 @@ public class PCInteractableObject : InteractableObject
         else
         {
             accessPoint.RemoveRemoteModemToNetworkView(this);
+            RemovePromptMessage();
             Inventory.instance.AddOrSwapGadget(GadgetType.GadgetRemoteModem);
             Inventory.instance.UpdateEquipmentHUD(GadgetType.GadgetRemoteModem, true);
         }
@@ -309,6 +315,12 @@ public class PCInteractableObject : InteractableObject
     protected void RPC_SyncPCState(int pcState)
     {
         this.pcState = (PCStates)pcState;
+
+        // The master reports connections placed by other clients.
+        if (PhotonNetwork.isMasterClient && (this.pcState == PCStates.ModemPlaced || this.pcState == PCStates.RootkitPlaced))
+        {
+            MissionObjectiveManager.instance.ModemConnected(this.tag);
+        }
     }
 
     /// PC object saved data enum.

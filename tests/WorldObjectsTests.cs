@@ -172,6 +172,7 @@ public partial class WorldTests
 		HoldInteract();
 		Assert.Equal(PCInteractableObject.PCStates.Normal, pc.pcState);
 		Assert.Equal(1, Inventory.instance.GetAmountGadget(GadgetType.GadgetRemoteModem));
+		Assert.DoesNotContain("Take remote modem", Prompt());
 
 		// A PC open to a rootkit takes one without a modem.
 		pc.AllowRootkit = true;
