@@ -79,7 +79,8 @@ public class PauseMenuManager : MonoBehaviour
 		
 		// This handler is removed again in OnOptionsMenuClosed, so each opening subscribes once
 		// and unsubscribes once.
-		OptionsMenuController.instance.OptionsMenuControllerClosed += OnOptionsMenuClosed;
+		OptionsMenuController optionsController = OptionsMenuController.instance != null ? OptionsMenuController.instance : optionsGO.GetComponent<OptionsMenuController>();
+		optionsController.OptionsMenuControllerClosed += OnOptionsMenuClosed;
 		
 		// The pause menu hides while options are open and comes back when options close.
 		NGUITools.SetActive(gameObject, false);
