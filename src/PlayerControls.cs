@@ -653,7 +653,7 @@ public class PlayerControls : Photon.MonoBehaviour
             // Floor logic
             if (EnableFloorEvent != null)
             {
-                for (int i = 0; i < FloorManager.Instance.FloorCount; ++i)
+                for (int i = 0; i < FloorManager.Instance.FloorCount && i < 9; ++i)
                 {
                     if (Input.GetKeyUp(string.Format("{0}", i + 1)))
                     {
