@@ -62,19 +62,19 @@ public class RPCHelper : MonoBehaviour
     #endregion
     #region "COMPLEX TYPE PACKERS"
     /// <summary>
-    /// Writes three values, each closed by '^', producing "4^5.8^TestString^".
+    /// Writes three values separated by '|' and closed by '^', producing "4|5.8|TestString^".
     /// </summary>
     public static void PackComplexExample(MissionFlowManager mfm, StringBuilder stringBuilder)
     {
-        PackInt(4, false, true, stringBuilder);
-        PackFloat(5.8f, false, true, stringBuilder);
+        PackInt(4, true, false, stringBuilder);
+        PackFloat(5.8f, true, false, stringBuilder);
         PackString("TestString", false, true, stringBuilder);
     }
 
     public static MissionFlowManager UnpackComplexExample(string superSection)
     {
         // Reads values by '|' position, so packing must put '|' between them for this to split;
-        // the packer above uses '^' instead.
+        // the packer above does so.
         string[] subsections = GetAllSubSections(superSection);
 
         int _intExample = UnpackInt(subsections[0]);
