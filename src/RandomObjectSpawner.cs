@@ -107,6 +107,7 @@ public class RandomObjectSpawner : Photon.MonoBehaviour, ISaveGenericGuidBased
 
 	void Spawn()
 	{
+		activeObjectList = new List<RandomObjectInstance>();
 		int objListIdx = 0;
 		for (int i = 0; i < objList.Count; i++)
 		{
@@ -223,7 +224,7 @@ public class RandomObjectSpawner : Photon.MonoBehaviour, ISaveGenericGuidBased
 			}
 		}
 
-		this.activeObjectList = activeObjectList;
+		this.activeObjectList.AddRange(activeObjectList);
 
 		//Disable the object if it doesn't get selected
 		for (int i = 0; i < objGroup.Count; i++)
