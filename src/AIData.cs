@@ -213,7 +213,7 @@ public abstract class AIData
 			Debug.LogError( "Disabled idle barks missing " + e );
 		}
 
-		// Only health is parsed with invariant culture; the other floats use the current culture.
+		// Floats are parsed with the invariant culture, as SaveSerialization writes them.
 		health = Single.Parse( aiInfo[SavedAIData.health.ToString()], CultureInfo.InvariantCulture );
 		isConscious = Boolean.Parse( aiInfo[SavedAIData.isConscious.ToString()] );
 		bodyArmor = Boolean.Parse( aiInfo[SavedAIData.bodyArmor.ToString()] );
@@ -239,12 +239,12 @@ public abstract class AIData
 
 		reinforcement = Boolean.Parse( aiInfo[SavedAIData.reinforcement.ToString()] );
 
-		playerAwareness = Single.Parse( aiInfo[SavedAIData.playerAwareness.ToString()] );
-		awarenessResetTimer = Single.Parse( aiInfo[SavedAIData.awarenessResetTimer.ToString()] );
+		playerAwareness = Single.Parse( aiInfo[SavedAIData.playerAwareness.ToString()], CultureInfo.InvariantCulture );
+		awarenessResetTimer = Single.Parse( aiInfo[SavedAIData.awarenessResetTimer.ToString()], CultureInfo.InvariantCulture );
 
 		firstWaypointName = aiInfo[SavedAIData.initialWaypointName.ToString()];
 		targetWaypointName = aiInfo[SavedAIData.targetWaypointName.ToString()];
-		waypointTimer = Single.Parse( aiInfo[SavedAIData.waypointTimer.ToString()] );
+		waypointTimer = Single.Parse( aiInfo[SavedAIData.waypointTimer.ToString()], CultureInfo.InvariantCulture );
 	}
 
 	/// <summary>

@@ -115,9 +115,9 @@ public static class SaveSerialization
     // Float
     public static void Append(ref StringBuilder sb, string name, float value)
     {
-        // Uses the current culture, unlike the vector encoders, so a comma decimal separator can
-        // be written here.
-        SaveSerialization.Append(ref sb, name, value.ToString());
+        // Uses the invariant culture, like the vector encoders, so '.' is always the decimal
+        // separator here.
+        SaveSerialization.Append(ref sb, name, value.ToString(DefaultCultureInfo));
     }
 
     // String - InfoBuilder
