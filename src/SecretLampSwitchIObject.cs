@@ -96,10 +96,11 @@ public class SecretLampSwitchIObject : InteractableObject
         {
             TriggerAction();
         }
-
-        // Sent whatever the value, after TriggerAction has already sent Action to others. A true
-        // value therefore rotates remote lamps twice.
-        photonView.RPC("RPC_SyncHasBeenTurned", PhotonTargets.Others, hasBeenTurned);
+        else
+        {
+            // Sent only when false, since TriggerAction has already sent Action to others.
+            photonView.RPC("RPC_SyncHasBeenTurned", PhotonTargets.Others, hasBeenTurned);
+        }
     }
 
     [RPC]
