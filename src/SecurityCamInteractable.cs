@@ -626,7 +626,7 @@ public class SecurityCamInteractable : InteractableObject, IDestroyable, ISpyTag
         {
             case CameraRotationState.InitialState:
             {
-                var angleTotake = Quaternion.Angle(parentTransform.rotation, Quaternion.Euler(0,
+                var angleTotake = Quaternion.Angle(parentTransform.rotation, Quaternion.Euler(initialRotation.eulerAngles.x,
                     initialRotation.eulerAngles.y + rotationAngle, 0));
                 // Once within 0.01° of the start pose, the camera snaps exactly onto it, resets
                 // the sweep and begins rotating to the left. Until then it turns toward the pose
