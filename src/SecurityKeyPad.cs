@@ -204,9 +204,9 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
             string _keypadCode = string.Empty;
             for (int i = 0; i < keyPadList.Count; i++)
             {
-                // gameObject is compared with the component itself, a GameObject against a
-                // MonoBehaviour. The first other keypad with the same tag supplies the shared
-                // code, even when its code is empty.
+                // gameObject never equals this component, so this keypad is in the list too: the
+                // first keypad with the same tag, maybe this one, supplies the code that all of
+                // them take below, even when its code is empty.
                 if (keyPadList[i].gameObject != this && keyPadList[i].tag == this.tag)
                 {
                     if (keyPadList[i].keypadCode != string.Empty)
@@ -729,11 +729,14 @@ public class SecurityKeyPad : InteractableObject, ISpyTaggable
 	{
 		base.LoadData(infoIO);
 
-		// Expects every saved key; a missing key or bad bool throws. SetState rebroadcasts the
+		// Expects the saved state; a missing or unknown one throws. SetState rebroadcasts the
 		// loaded state when hosting.
 		keypadCode = infoIO[EnumOptimization.Generics.Enum<SavedKeypadIODate>.ToString(SavedKeypadIODate.keypadCode)];
-		isShowingMessage = bool.Parse(infoIO[EnumOptimization.Generics.Enum<SavedKeypadIODate>.ToString(SavedKeypadIODate.isKeypadShowingMessage)]);
-		SetState(EnumOptimization.Generics.Enum<SecurityKeyPadStates>.Parse(infoIO[EnumOptimization.Generics.Enum<SavedKeypadIODate>.ToString(SavedKeypadIODate.currentKeypadState)], false, true));
+		// No feedback coroutine and no keypad HUD survive a load, so the flag starts cleared and a
+		// keypad saved while its code was being entered starts in Normal again.
+		isShowingMessage = false;
+		SecurityKeyPadStates loadedState = EnumOptimization.Generics.Enum<SecurityKeyPadStates>.Parse(infoIO[EnumOptimization.Generics.Enum<SavedKeypadIODate>.ToString(SavedKeypadIODate.currentKeypadState)], false, true);
+		SetState(loadedState == SecurityKeyPadStates.BeingHacked ? SecurityKeyPadStates.Normal : loadedState);
 		UpdateLightState();
 	}
 	#endregion
