@@ -123,12 +123,11 @@ public class SetCameraIcon : SetMapIcon {
 		base.UpdateMarker();
 
 		if (interactableObject){
-			// Only the Y component of the camera's local rotation quaternion is copied, so the
-			// icon turns with the camera while X, Z and W keep the icon's own values.
-			this.transform.localRotation = new Quaternion(this.transform.localRotation.x,
-			                                              interactableObject.transform.localRotation.y,
-			                                              this.transform.localRotation.z,
-			                                              this.transform.localRotation.w);
+			// Only the camera's local Y euler angle is copied, so the
+			// icon turns with the camera while X and Z keep the icon's own angles.
+			this.transform.localRotation = Quaternion.Euler(this.transform.localEulerAngles.x,
+			                                              interactableObject.transform.localEulerAngles.y,
+			                                              this.transform.localEulerAngles.z);
 		}
 		else{
 				Debug.LogError ("ERROR: interactableObject variable not set for camera icon: " + gameObject.name + " at " + Application.loadedLevelName);
