@@ -51,6 +51,7 @@ public class SetWindowID : MonoBehaviour
     public void DestroyWindow(GameObject go)
     {
         DestroyImmediate(go);
+        list_WinIDs.RemoveAll(w => w == null);
         Shift();
     }
 
