@@ -212,14 +212,14 @@ public class SteamPipeIObject : InteractableObject, ISpyTaggable
         // only accept Default -> Hacked -> Fired.
         if (state == SteamPipeState.Hacked || state == SteamPipeState.Fired)
         {
-            photonView.RPC("ChangeSteamPipeState", PhotonTargets.Others, (int)SteamPipeState.Hacked);
+            photonView.RPC("ChangeSteamPipeState", newPlayer, (int)SteamPipeState.Hacked);
         }
 
         if (state == SteamPipeState.Fired)
         {
-            photonView.RPC("ChangeSteamPipeState", PhotonTargets.Others, (int)SteamPipeState.Fired);
+            photonView.RPC("ChangeSteamPipeState", newPlayer, (int)SteamPipeState.Fired);
             // A fired pipe is deactivated for the new player so they do not replay the burst.
-            photonView.RPC("RPC_DeactivateSteamPipe", PhotonTargets.Others);
+            photonView.RPC("RPC_DeactivateSteamPipe", newPlayer);
         }
     }
 
@@ -480,6 +480,12 @@ public class SteamPipeIObject : InteractableObject, ISpyTaggable
             for (int j = 0; j < hitAIs.Count; ++j)
             {
                 _hitRootsCached.Add(hitAIs[j].transform.root);
+            }
+
+            Collider[] hitColliders = Physics.OverlapSphere(result[i], radius, layerMaskToCastAgainst);
+            for (int j = 0; j < hitColliders.Length; ++j)
+            {
+                _hitRootsCached.Add(hitColliders[j].transform.root);
             }
         }
 
