@@ -35,9 +35,10 @@ public static class UIUtil
 
 		if (screenPos.z < 0)
 		{
-			// Points behind the camera project mirrored, so negating flips the direction before
-			// the edge icon is placed.
-			screenPos *= -1;
+			// Points behind the camera project mirrored, so mirroring about the screen centre flips
+			// the direction before the edge icon is placed.
+			screenPos.x = Screen.width - screenPos.x;
+			screenPos.y = Screen.height - screenPos.y;
 		}
 
 		return(CalculateOffscreenData(screenPos, halfScreenPos, 20.0f));
@@ -103,11 +104,12 @@ public static class UIUtil
 		float time = (float)parms[3];
 
 		float start = Time.time;
-		// Ends once normalisedTime reaches 1, where Lerp returns exactly `to`.
-		while (widget.alpha != to)
+		float normalisedTime = 0;
+		// Ends once normalisedTime reaches 1, where Lerp returns `to`.
+		while (normalisedTime < 1)
 		{
 			float elapsed = Time.time - start;
-			float normalisedTime = Mathf.Clamp(elapsed / time, 0, 1);
+			normalisedTime = Mathf.Clamp(elapsed / time, 0, 1);
 			widget.alpha = Mathf.Lerp(from, to, normalisedTime);
 			MiscUtils.RegisterWhileLoop();
 			yield return null;
