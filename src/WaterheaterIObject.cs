@@ -60,6 +60,7 @@ public class WaterheaterIObject : InteractableObject
         SetAudioBus (AudioBusManager.GetLevelSFXBus ()).
         InstantiateAndPlay ();
 
+        hasBeenRigged = true;
         TurnTheValve();
         IsDeactivated = true;
         TriggerEvent();
@@ -112,9 +113,11 @@ public class WaterheaterIObject : InteractableObject
         {
             TriggerAction();
         }
-
-        // Sent even when false, after TriggerAction has already sent Action to others.
-        photonView.RPC("RPC_SyncHasBeenRigged", PhotonTargets.Others, hasBeenRigged);
+        else
+        {
+            // Sent when false; when rigged, the Action sent by TriggerAction sets the state on others.
+            photonView.RPC("RPC_SyncHasBeenRigged", PhotonTargets.Others, hasBeenRigged);
+        }
     }
 
     [RPC]
