@@ -239,6 +239,20 @@ public class Waypoint : MonoBehaviour
                 probabilitySplits.RemoveAt(j);
                 j--;
             }
+            else
+            {
+                var split = probabilitySplits[j];
+                int removedBefore = 0;
+                for (int k = 0; k < split.index; k++)
+                {
+                    if (connectedWaypointsOrder[k] == waypoint)
+                    {
+                        removedBefore++;
+                    }
+                }
+                split.index -= removedBefore;
+                probabilitySplits[j] = split;
+            }
         }
 
         List<GameObject> temp = new List<GameObject>();
