@@ -56,6 +56,7 @@ public class SearchableFileCabinetIObject : InteractableObject
     [RPC]
     public override void Action(int aiViewID = -1000)
     {
+        hasBeenSearched = true;
         PlayAnimation();
         IsDeactivated = true;
 

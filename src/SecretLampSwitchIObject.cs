@@ -51,6 +51,7 @@ public class SecretLampSwitchIObject : InteractableObject
     [RPC]
     public override void Action(int aiViewID = -1000)
     {
+        hasBeenTurned = true;
         TurnLamp();
         IsDeactivated = true;
         TriggerEvent();
