@@ -233,10 +233,10 @@ public class EquipmentWheelManager : MonoBehaviour
 				{
 					doesAttachmentWeaponMatch = !AgentWeaponController.instance.currentWeapon.equippedAttachments.Contains(sender.GetComponent<Attachment>().attachmentType);
 				}
-				else
+				else if(Inventory.instance.holster != null)
 				{
 					// With no weapon drawn, the holster's weapon is checked instead; this assumes
-					// holster is set and has a Weapon.
+					// the holster has a Weapon.
 					doesAttachmentWeaponMatch = !Inventory.instance.holster.GetComponent<Weapon>().equippedAttachments.Contains(sender.GetComponent<Attachment>().attachmentType);
 				}
 
