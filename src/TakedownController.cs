@@ -1,3 +1,4 @@
+using System.Globalization;
 using Analytics;
 using Photon;
 using UnityEngine;
@@ -908,7 +909,7 @@ public class TakedownController : Photon.MonoBehaviour
 		float result = 0f;
 		if (array.Length > 1)
 		{
-			float.TryParse(array[1], out result);
+			float.TryParse(array[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
 		}
 		switch (array[0])
 		{
