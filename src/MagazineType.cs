@@ -56,12 +56,14 @@ public class MagazineType<T> :
 		if (AgentWeaponController.instance.currentWeapon != null)
 		{			
 			Weapon currentweapon = AgentWeaponController.instance.currentWeapon;
+			if (currentweapon.currentMagazine == null) return;
 			
 			UISprite[] loadedMagazineSlider = AgentWeaponController.instance.currentWeapon.currentMagazine.GetUISlider().GetComponentsInChildren<UISprite>();
 			UpdateSprites(listMagazines, loadedMagazineSlider, currentnameForeground, currentnameBackground, currentweapon);
 		} else if (Inventory.instance.holster != null)
 		{
 			Weapon currentweapon = Inventory.instance.holster.GetComponent<Weapon>();
+			if (currentweapon.currentMagazine == null) return;
 			UISprite[] loadedMagazineSlider = Inventory.instance.holster.GetComponent<Weapon>().currentMagazine.GetUISlider().GetComponentsInChildren<UISprite>();
 			UpdateSprites(listMagazines, loadedMagazineSlider, currentnameForeground, currentnameBackground, currentweapon);
 		}		
