@@ -208,6 +208,11 @@ public abstract class ControlView : MonoBehaviour
 
 		ResetAdditionalElements();
 
+		if (controlView_collider != null)
+		{
+			controlView_collider.enabled = true;
+		}
+
 		// enable necessary stuff
 		for (int i = 0; i < controlViewsToBeHiddenList.Count; ++i)
 		{
