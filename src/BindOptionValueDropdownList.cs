@@ -27,6 +27,15 @@ public class BindOptionValueDropdownList : BindOptionValue
 		((GameOptions.SettingInt)GetSetting(section).optionsSetting).ValueChanged += OnValueChanged;
 	}
 
+	private void OnDestroy()
+	{
+		if (!initialized)
+			return;
+
+		SectionTuple section = GetSection();
+		((GameOptions.SettingInt)GetSetting(section).optionsSetting).ValueChanged -= OnValueChanged;
+	}
+
 	//Eventhandler for short time ui adjustments while setting is changed.
 	private void OnValueChanged(int value)
 	{
