@@ -114,6 +114,7 @@ public abstract class ControlView : MonoBehaviour
 		{
 			if (minimapGO == null)
 			{
+				controlViewsToBeHiddenList.Remove(minimapGO);
 				minimapGO = GameObject.FindGameObjectWithTag("MissionControllerCamera");
 
 				if (!controlViewsToBeHiddenList.Contains(minimapGO))
@@ -206,6 +207,11 @@ public abstract class ControlView : MonoBehaviour
 		}
 
 		ResetAdditionalElements();
+
+		if (controlView_collider != null)
+		{
+			controlView_collider.enabled = true;
+		}
 
 		// enable necessary stuff
 		for (int i = 0; i < controlViewsToBeHiddenList.Count; ++i)

@@ -51,6 +51,7 @@ public class SecretLampSwitchIObject : InteractableObject
     [RPC]
     public override void Action(int aiViewID = -1000)
     {
+        hasBeenTurned = true;
         TurnLamp();
         IsDeactivated = true;
         TriggerEvent();
@@ -96,10 +97,11 @@ public class SecretLampSwitchIObject : InteractableObject
         {
             TriggerAction();
         }
-
-        // Sent whatever the value, after TriggerAction has already sent Action to others. A true
-        // value therefore rotates remote lamps twice.
-        photonView.RPC("RPC_SyncHasBeenTurned", PhotonTargets.Others, hasBeenTurned);
+        else
+        {
+            // Sent only when false, since TriggerAction has already sent Action to others.
+            photonView.RPC("RPC_SyncHasBeenTurned", PhotonTargets.Others, hasBeenTurned);
+        }
     }
 
     [RPC]
