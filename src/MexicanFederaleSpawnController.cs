@@ -22,7 +22,7 @@ using Pathfinding.RVO;
 // 								-Skin02 (! hide using)
 // 							-UpprBodyArmor
 // 							-UpprBodyJacket
-// 							-UpprBodyLongSleeve
+// 							-UpprBodyLongsleeve
 // 							-UpprBodyPullover
 // 							-UpprBodyShortSleeve
 // 							-UpprBodyVest

@@ -21,7 +21,7 @@ using Pathfinding;
 // 								-Skin02 (! hide using)
 // 							-UpprBodyArmor
 // 							-UpprBodyJacket
-// 							-UpprBodyLongSleeve
+// 							-UpprBodyLongsleeve
 // 							-UpprBodyPullover
 // 							-UpprBodyShortSleeve
 // 							-UpprBodyVest
