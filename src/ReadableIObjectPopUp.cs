@@ -90,9 +90,9 @@ public class ReadableIObjectPopUp : MonoBehaviour
 					// never uses the index, so break only leaves this object's loop.
 					for(int i = 0 ; i < list.Length ;i++){
 						if(go.GetComponent<SecurityKeyPad>()!=null){
-							// Matches the bracket text against the keypad's Unity tag, so every
-							// keypad sharing that tag yields the same replacement and the first
-							// match wins.
+							// Matches the bracket text against the keypad's own tag field (which
+							// hides the Unity tag), so every keypad sharing that tag yields the same
+							// replacement and the first match wins.
 							if(code==go.GetComponent<SecurityKeyPad>().tag){
 								string newValue = go.GetComponent<SecurityKeyPad>().keypadCode;
 								Debug.LogError("Code: "+newValue+" token: "+token);
