@@ -55,7 +55,7 @@ public class Mission10_Russia : ObjectivesStory
                     LocalizationGUI.instance.GetLocalizedText("RussiaReachTheKillHouse"),
                     Objective.Status.Active, Objective.Owner.Agent, false, 10000, true);
 
-                AddObjectiveMarker(1, "ReachTheKillHouse", (GameObject)MiscUtils.GetFirstInteractableObjectByTag("KillHouseMarker").gameObject, MarkerHandler.ObjectiveType.Primary);
+                AddObjectiveMarker(1, "ReachTheKillHouse", MiscUtils.GetFirstInteractableObjectByTag("KillHouseMarker").gameObject, MarkerHandler.ObjectiveType.Primary);
                 // Dead_WenZhi is a global flag, so a death in an earlier mission removes this
                 // character from the scene.
                 if (GlobalStoryDictionary.instance.GetBool("Dead_WenZhi") == true)
