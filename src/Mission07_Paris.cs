@@ -32,29 +32,27 @@ public class Mission07_Paris : ObjectivesStory
 			if (GlobalStoryDictionary.instance.GetBool("BRANCH_HIGH_PROFILE"))
 			{
 				ConversationBindNames.Instance.GetParticipantFromBindName("Grishin").Despawn();
-				AISpawnerEnemy[] array = AICoordinator.OnMissionEventSpawners();
-				for (int i = 0; i < array.Length; i++)
+				AISpawnerEnemy[] spawners = AICoordinator.OnMissionEventSpawners();
+				for (int i = 0; i < spawners.Length; i++)
 				{
-					AISpawnerEnemy aISpawnerEnemy = array[i];
-					bool flag = aISpawnerEnemy.bindName.StartsWith("SecurityGuard");
-					if (flag)
+					AISpawnerEnemy spawner = spawners[i];
+					if (spawner.bindName.StartsWith("SecurityGuard"))
 					{
-						aISpawnerEnemy.Spawn();
-						aISpawnerEnemy.Init();
+						spawner.Spawn();
+						spawner.Init();
 					}
 				}
 			}
 			else
 			{
-				AISpawnerEnemy[] array2 = AICoordinator.OnMissionEventSpawners();
-				for (int j = 0; j < array2.Length; j++)
+				AISpawnerEnemy[] spawners = AICoordinator.OnMissionEventSpawners();
+				for (int j = 0; j < spawners.Length; j++)
 				{
-					AISpawnerEnemy aISpawnerEnemy2 = array2[j];
-					bool flag2 = aISpawnerEnemy2.bindName.StartsWith("Mercenary");
-					if (flag2)
+					AISpawnerEnemy spawner = spawners[j];
+					if (spawner.bindName.StartsWith("Mercenary"))
 					{
-						aISpawnerEnemy2.Spawn();
-						aISpawnerEnemy2.Init();
+						spawner.Spawn();
+						spawner.Init();
 					}
 				}
 			}
@@ -69,27 +67,25 @@ public class Mission07_Paris : ObjectivesStory
 		{
 			// On load after the attack, the cameras are switched off again, repeating what
 			// TantalusAttack did on the live run.
-			bool flag3 = LocalStoryDictionary.instance.GetBool("TantalusAttacked");
-			if (flag3)
+			if (LocalStoryDictionary.instance.GetBool("TantalusAttacked"))
 			{
-				List<InteractableObject> interactableObjectByType = MiscUtils.GetInteractableObjectByType(typeof(SecurityCamInteractable));
-				for (int k = 0; k < interactableObjectByType.Count; k++)
+				List<InteractableObject> securityCams = MiscUtils.GetInteractableObjectByType(typeof(SecurityCamInteractable));
+				for (int k = 0; k < securityCams.Count; k++)
 				{
-					(interactableObjectByType[k] as SecurityCamInteractable).SetCanDetectPlayer(false);
+					(securityCams[k] as SecurityCamInteractable).SetCanDetectPlayer(false);
 				}
 			}
 		}
 		// This runs on both fresh starts and loads, so the alarm reinforcement wiring and the
 		// DisableAdmin setting are reapplied every time the level starts.
-		bool flag4 = GlobalStoryDictionary.instance.GetBool("BRANCH_HIGH_PROFILE");
-		if (flag4)
+		if (GlobalStoryDictionary.instance.GetBool("BRANCH_HIGH_PROFILE"))
 		{
-			GameObject gameObject = GameObject.Find("AISpawnerFrenchPolice Reinforcements");
-			AISpawnerEnemy aISpawnerEnemy3 = gameObject.GetComponent<AISpawnerEnemy>();
-			List<InteractableObject> interactableObjectByType2 = MiscUtils.GetInteractableObjectByType(typeof(AlarmInteractable));
-			for (int l = 0; l < interactableObjectByType2.Count; l++)
+			GameObject reinforcementsObject = GameObject.Find("AISpawnerFrenchPolice Reinforcements");
+			AISpawnerEnemy reinforcementSpawner = reinforcementsObject.GetComponent<AISpawnerEnemy>();
+			List<InteractableObject> alarms = MiscUtils.GetInteractableObjectByType(typeof(AlarmInteractable));
+			for (int l = 0; l < alarms.Count; l++)
 			{
-				(interactableObjectByType2[l] as AlarmInteractable).reinforcementSpawner = aISpawnerEnemy3;
+				(alarms[l] as AlarmInteractable).reinforcementSpawner = reinforcementSpawner;
 			}
 			InfoLevel.instance.DisableAdmin = true;
 		}
@@ -102,15 +98,13 @@ public class Mission07_Paris : ObjectivesStory
 		// Timer runs repeatedly, so each step is guarded by a story flag. The radio message plays
 		// once both teams are checked, and nothing here sets SupportTeamsChecked_Played, so only
 		// the message's own completion stops it from repeating.
-		bool flag = !LocalStoryDictionary.instance.GetBool("SupportTeamsChecked_Played") && LocalStoryDictionary.instance.GetBool("CheckedSurveillanceTeam") && LocalStoryDictionary.instance.GetBool("CheckedExtractionTeam");
-		if (flag)
+		if (!LocalStoryDictionary.instance.GetBool("SupportTeamsChecked_Played") && LocalStoryDictionary.instance.GetBool("CheckedSurveillanceTeam") && LocalStoryDictionary.instance.GetBool("CheckedExtractionTeam"))
 		{
 			RadioMessageTrigger.PlayRadioMessage("SupportTeamsChecked");
 		}
 		// The flag is set before saving so the saved data already records the autosave and a
 		// reload does not save again.
-		bool flag2 = LocalStoryDictionary.instance.GetBool("TantalusAttack_Played") && !LocalStoryDictionary.instance.GetBool("AutosavedAfterAttack");
-		if (flag2)
+		if (LocalStoryDictionary.instance.GetBool("TantalusAttack_Played") && !LocalStoryDictionary.instance.GetBool("AutosavedAfterAttack"))
 		{
 			LocalStoryDictionary.instance.SetVariable("AutosavedAfterAttack", true);
 			SaveManager.instance.SaveMissionData(false);
@@ -122,8 +116,7 @@ public class Mission07_Paris : ObjectivesStory
 	{
 		// Only Grishin's PC, only on the high-profile branch and only once triggers the attack
 		// conversation. Later connections to the same node do nothing.
-		bool flag = nodeTag == "PC_Boss" && !LocalStoryDictionary.instance.GetBool("ConnectedToGrishinLaptop") && GlobalStoryDictionary.instance.GetBool("BRANCH_HIGH_PROFILE");
-		if (flag)
+		if (nodeTag == "PC_Boss" && !LocalStoryDictionary.instance.GetBool("ConnectedToGrishinLaptop") && GlobalStoryDictionary.instance.GetBool("BRANCH_HIGH_PROFILE"))
 		{
 			LocalStoryDictionary.instance.SetVariable("ConnectedToGrishinLaptop", true);
 			GameObject.Find("ConversationTrigger TantalusAttack").GetComponent<ConversationSceneTrigger>().TriggerConversation();
@@ -136,8 +129,7 @@ public class Mission07_Paris : ObjectivesStory
 		base.OnAIDied(sender);
 		// This assumes every AI that dies has an AIConversationInfo. Killing Grishin ends the
 		// mission with the KilledVIP screen, and the game reloads once that screen finishes.
-		bool flag = sender.GetComponent<AIConversationInfo>().BindName == "Grishin";
-		if (flag)
+		if (sender.GetComponent<AIConversationInfo>().BindName == "Grishin")
 		{
 			MissionDoneScreenManager.instance.ScreenHasFinished += new MissionDoneScreenManager.ScreenHasFinishedHandler(this.DelayedReloadGame);
 			MissionDoneScreenManager.instance.EnableScreen(MissionDoneScreenManager.ScreenReason.KilledVIP);
@@ -164,8 +156,7 @@ public class Mission07_Paris : ObjectivesStory
 	public void AddMainGoal()
 	{
 		// Guarded so a repeated trigger does not add the goal or marker twice, or save again.
-		bool flag = !LocalStoryDictionary.instance.GetBool("MainGoalAdded");
-		if (flag)
+		if (!LocalStoryDictionary.instance.GetBool("MainGoalAdded"))
 		{
 			LocalStoryDictionary.instance.SetVariable("MainGoalAdded", true);
 			ObjectivesScript.AddGoal("FindGrishinsSafehouse", LocalizationGUI.instance.GetLocalizedText("ParisFindGrishinsSafehouse"), Objective.Status.Active, Objective.Owner.Agent, false, 10000, true);
@@ -190,14 +181,12 @@ public class Mission07_Paris : ObjectivesStory
 		this.RemoveGoalMarker(1);
 		// Support-team goals not yet done are marked failed before leaving, so no goal is left
 		// active at exit.
-		bool flag = !LocalStoryDictionary.instance.GetBool("CheckedSurveillanceTeam");
-		if (flag)
+		if (!LocalStoryDictionary.instance.GetBool("CheckedSurveillanceTeam"))
 		{
 			this.UpdateGoal("CheckSurveillanceTeam", Objective.Status.Failed);
 			this.RemoveGoalMarker(2);
 		}
-		bool flag2 = !LocalStoryDictionary.instance.GetBool("CheckedExtractionTeam");
-		if (flag2)
+		if (!LocalStoryDictionary.instance.GetBool("CheckedExtractionTeam"))
 		{
 			this.UpdateGoal("CheckExtractionTeam", Objective.Status.Failed);
 			this.RemoveGoalMarker(3);
@@ -210,8 +199,7 @@ public class Mission07_Paris : ObjectivesStory
 	{
 		// Only the high-profile branch moves on to the PC goal here. In both branches the trigger
 		// is removed with true.
-		bool flag = GlobalStoryDictionary.instance.GetBool("BRANCH_HIGH_PROFILE");
-		if (flag)
+		if (GlobalStoryDictionary.instance.GetBool("BRANCH_HIGH_PROFILE"))
 		{
 			RadioMessageTrigger.PlayRadioMessage("SafehouseDesk");
 			this.UpdateGoal("FindGrishinsSafehouse", Objective.Status.Completed);
@@ -234,65 +222,58 @@ public class Mission07_Paris : ObjectivesStory
 		this.TeleportCharacterToWaypoint("MercenaryFrench01", "WP Dead_Extraction_Team 91", false, true);
 		this.TeleportCharacterToWaypoint("MercenaryFrench02", "WP Dead_Extraction_Team 92", false, true);
 		this.TeleportCharacterToWaypoint("MercenaryFrench03", "WP Dead_Extraction_Team 93", false, true);
-		AIHealth[] array = UnityEngine.Object.FindObjectsOfType<AIHealth>();
-		foreach (AIHealth aIHealth in array)
+		AIHealth[] healths = UnityEngine.Object.FindObjectsOfType<AIHealth>();
+		foreach (AIHealth health in healths)
 		{
-			bool flag = !aIHealth.IsConscious();
-			if (!flag)
+			if (health.IsConscious())
 			{
-				string bindName = aIHealth.gameObject.GetComponent<AIConversationInfo>().BindName;
-				bool flag2 = bindName == "FelicienRicard" || bindName == "GhislaineMelanson" || bindName == "FredericBusson" || bindName == "MercenaryFrench01" || bindName == "MercenaryFrench02" || bindName == "MercenaryFrench03" || bindName.StartsWith("SecurityGuard");
-				if (flag2)
+				string bindName = health.gameObject.GetComponent<AIConversationInfo>().BindName;
+				if (bindName == "FelicienRicard" || bindName == "GhislaineMelanson" || bindName == "FredericBusson" || bindName == "MercenaryFrench01" || bindName == "MercenaryFrench02" || bindName == "MercenaryFrench03" || bindName.StartsWith("SecurityGuard"))
 				{
-					aIHealth.KilledFromMissionScript(IncapacitationType.Steampipe);
-					aIHealth.ActivateRagdoll();
-					AICoordinator.instance.investigatedDeadBodies.Add(aIHealth.gameObject);
-					FloorZoneActor component = aIHealth.gameObject.GetComponent<FloorZoneActor>();
+					health.KilledFromMissionScript(IncapacitationType.Steampipe);
+					health.ActivateRagdoll();
+					AICoordinator.instance.investigatedDeadBodies.Add(health.gameObject);
+					FloorZoneActor floorZoneActor = health.gameObject.GetComponent<FloorZoneActor>();
 					// Only AIs with a FloorZoneActor are reassigned to a zone, which matters
 					// because their bodies were just teleported.
-					bool flag3 = component;
-					if (flag3)
+					if (floorZoneActor)
 					{
-						component.AssignClosestZone();
+						floorZoneActor.AssignClosestZone();
 					}
 				}
 			}
 		}
-		List<InteractableObject> interactableObjectByType = MiscUtils.GetInteractableObjectByType(typeof(SecurityCamInteractable));
-		for (int j = 0; j < interactableObjectByType.Count; j++)
+		List<InteractableObject> securityCams = MiscUtils.GetInteractableObjectByType(typeof(SecurityCamInteractable));
+		for (int j = 0; j < securityCams.Count; j++)
 		{
-			(interactableObjectByType[j] as SecurityCamInteractable).SetCanDetectPlayer(false);
+			(securityCams[j] as SecurityCamInteractable).SetCanDetectPlayer(false);
 		}
 		// The sewer door's security state is switched and the door actioned, opening the escape
 		// route. This is skipped if the tagged object has no DoorSecurity.
 		DoorSecurity doorSecurity = MiscUtils.GetFirstInteractableObjectByTag("SewerEntranceDoor").GetComponent<DoorSecurity>();
-		bool flag4 = doorSecurity != null;
-		if (flag4)
+		if (doorSecurity != null)
 		{
 			doorSecurity.SwitchDoorSecurityState();
 			doorSecurity.TriggerAction(false);
 		}
-		AISpawnerEnemy[] array2 = AICoordinator.OnMissionEventSpawners();
-		for (int k = 0; k < array2.Length; k++)
+		AISpawnerEnemy[] spawners = AICoordinator.OnMissionEventSpawners();
+		for (int k = 0; k < spawners.Length; k++)
 		{
-			AISpawnerEnemy aISpawnerEnemy = array2[k];
-			bool flag5 = aISpawnerEnemy.bindName == "Tantalus";
-			if (flag5)
+			AISpawnerEnemy spawner = spawners[k];
+			if (spawner.bindName == "Tantalus")
 			{
-				aISpawnerEnemy.Spawn();
-				aISpawnerEnemy.Init();
+				spawner.Spawn();
+				spawner.Init();
 			}
 		}
 		// Other code reads this flag, including the escape-marker triggers and a later reload.
 		LocalStoryDictionary.instance.SetVariable("TantalusAttacked", true);
-		bool flag6 = !LocalStoryDictionary.instance.GetBool("CheckedSurveillanceTeam");
-		if (flag6)
+		if (!LocalStoryDictionary.instance.GetBool("CheckedSurveillanceTeam"))
 		{
 			this.UpdateGoal("CheckSurveillanceTeam", Objective.Status.Failed);
 			this.RemoveGoalMarker(2);
 		}
-		bool flag7 = !LocalStoryDictionary.instance.GetBool("CheckedExtractionTeam");
-		if (flag7)
+		if (!LocalStoryDictionary.instance.GetBool("CheckedExtractionTeam"))
 		{
 			this.UpdateGoal("CheckExtractionTeam", Objective.Status.Failed);
 			this.RemoveGoalMarker(3);
@@ -311,8 +292,7 @@ public class Mission07_Paris : ObjectivesStory
 		// The route markers only advance after the attack and before the explosives goal starts.
 		// Otherwise the trigger is removed with false, unlike the true used once the marker has
 		// moved on.
-		bool flag = LocalStoryDictionary.instance.GetBool("TantalusAttacked") && !LocalStoryDictionary.instance.GetBool("SemtexObjectiveActive");
-		if (flag)
+		if (LocalStoryDictionary.instance.GetBool("TantalusAttacked") && !LocalStoryDictionary.instance.GetBool("SemtexObjectiveActive"))
 		{
 			this.RemoveGoalMarker(1);
 			this.AddObjectiveMarker(1, "Regroup", MiscUtils.GetFirstInteractableObjectByTag("TriggerEscapePathMarker02").gameObject, MarkerHandler.ObjectiveType.Primary);
@@ -327,8 +307,7 @@ public class Mission07_Paris : ObjectivesStory
 
 	public void EscapePathMarker02(MissionObjectiveTrigger objectiveTrigger)
 	{
-		bool flag = LocalStoryDictionary.instance.GetBool("TantalusAttacked") && !LocalStoryDictionary.instance.GetBool("SemtexObjectiveActive");
-		if (flag)
+		if (LocalStoryDictionary.instance.GetBool("TantalusAttacked") && !LocalStoryDictionary.instance.GetBool("SemtexObjectiveActive"))
 		{
 			this.RemoveGoalMarker(1);
 			this.AddObjectiveMarker(1, "Regroup", GameObject.Find("ConversationTrigger Alnevan"), MarkerHandler.ObjectiveType.Primary);
@@ -344,8 +323,7 @@ public class Mission07_Paris : ObjectivesStory
 	public void KatyaTakeCover()
 	{
 		// Only the master client forces its own avatar into cover.
-		bool isMasterClient = PhotonNetwork.isMasterClient;
-		if (isMasterClient)
+		if (PhotonNetwork.isMasterClient)
 		{
 			GameInfoHelper.GetMyAvatar().GetComponent<AgentCoverController>().EnterCover();
 		}
@@ -402,11 +380,10 @@ public class Mission07_Paris : ObjectivesStory
 	{
 		// The first trigger only primes the wardrobe, and the second one activates it. Both remove
 		// the trigger with false.
-		bool flag = LocalStoryDictionary.instance.GetBool("WardrobePrimed");
-		if (flag)
+		if (LocalStoryDictionary.instance.GetBool("WardrobePrimed"))
 		{
-			InteractableObject firstInteractableObjectByTag = MiscUtils.GetFirstInteractableObjectByTag("DevTempleWardrobe");
-			firstInteractableObjectByTag.IsDeactivated = false;
+			InteractableObject wardrobe = MiscUtils.GetFirstInteractableObjectByTag("DevTempleWardrobe");
+			wardrobe.IsDeactivated = false;
 		}
 		else
 		{
@@ -421,11 +398,9 @@ public class Mission07_Paris : ObjectivesStory
 		// The achievement unlock and the kill and footprint totals run only on the first
 		// completion, so replaying the level does not add its kills or footprint to the running
 		// totals twice.
-		bool flag = !GlobalStoryDictionary.instance.GetBool("Mission07_Done");
-		if (flag)
+		if (!GlobalStoryDictionary.instance.GetBool("Mission07_Done"))
 		{
-			bool flag2 = GlobalStoryDictionary.instance.GetBool("BRANCH_HIGH_PROFILE");
-			if (flag2)
+			if (GlobalStoryDictionary.instance.GetBool("BRANCH_HIGH_PROFILE"))
 			{
 				base.UnlockAchievement(SteamStatsAndAchievements.Achievement.Disavowed);
 				this.UnlockAchievementClient(SteamStatsAndAchievements.Achievement.Disavowed);
@@ -447,11 +422,10 @@ public class Mission07_Paris : ObjectivesStory
 		// Intel is stored as a whole percentage rounded down: 7 of 9 collectibles gives 700 / 9 =
 		// 77. Only a higher score than the stored one replaces it, so a replay never lowers the
 		// record. A level with zero collectible intel would divide by zero here.
-		int num = FootprintManager.instance.IntelObtained * 100 / InfoLevel.instance.CollectibleIntelCount;
-		bool flag3 = num > GlobalStoryDictionary.instance.GetInt("Mission07_Intel");
-		if (flag3)
+		int intelPercent = FootprintManager.instance.IntelObtained * 100 / InfoLevel.instance.CollectibleIntelCount;
+		if (intelPercent > GlobalStoryDictionary.instance.GetInt("Mission07_Intel"))
 		{
-			GlobalStoryDictionary.instance.SetVariable("Mission07_Intel", num);
+			GlobalStoryDictionary.instance.SetVariable("Mission07_Intel", intelPercent);
 		}
 		base.ExitLevel();
 	}
