@@ -119,7 +119,7 @@ public class SaveManager : Photon.MonoBehaviour
 		}
 		for (int i = 0; i < this.guidLinks.Count; i++)
 		{
-			if (!(this.guidLinks[i].comp != null))
+			if (this.guidLinks[i].comp == null)
 			{
 				if (this.guidLinks[i].guid == "Dynamic")
 				{
@@ -135,12 +135,12 @@ public class SaveManager : Photon.MonoBehaviour
 
 	private static string GetEncodedTime(DateTime dt)
 	{
-		return SaveSerialization.EncodeVec3(new Vector3((float)dt.Hour, (float)dt.Minute, (float)dt.Second));
+		return SaveSerialization.EncodeVec3(new Vector3(dt.Hour, dt.Minute, dt.Second));
 	}
 
 	private static string GetEncodedDate(DateTime dt)
 	{
-		return SaveSerialization.EncodeVec3(new Vector3((float)dt.Year, (float)dt.Month, (float)dt.Day));
+		return SaveSerialization.EncodeVec3(new Vector3(dt.Year, dt.Month, dt.Day));
 	}
 
 	public static bool HasStoryMissionProgression(out SaveManager.GameLoading progressionFileType, out MissionSaveData missionSaveData)
@@ -190,9 +190,9 @@ public class SaveManager : Photon.MonoBehaviour
 			IoUtil.SerializeToBinaryFile(profileSaveData, GamePaths.GetSaveFilepath(ProfileManager.CurrentProfile.Number, GamePaths.SaveType.Profile));
 			MemoryManager.ReleaseUnusedMemory();
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			UnityEngine.Debug.LogError("SaveProfileData failed: " + message);
+			UnityEngine.Debug.LogError("SaveProfileData failed: " + e);
 		}
 	}
 
@@ -203,9 +203,9 @@ public class SaveManager : Photon.MonoBehaviour
 		{
 			IoUtil.SerializeToBinaryFile(newProfileSaveData, GamePaths.GetSaveFilepath(profileNumber, GamePaths.SaveType.Profile));
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			UnityEngine.Debug.LogError("SaveProfileData failed: " + message);
+			UnityEngine.Debug.LogError("SaveProfileData failed: " + e);
 		}
 	}
 
@@ -218,9 +218,9 @@ public class SaveManager : Photon.MonoBehaviour
 			this.profileSaveData.dateLastPlayed = SaveManager.GetEncodedDate(now);
 			IoUtil.SerializeToBinaryFile(this.profileSaveData, GamePaths.GetSaveFilepath(ProfileManager.CurrentProfile.Number, GamePaths.SaveType.Profile));
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			UnityEngine.Debug.LogError("SaveProfileLastPlayedDate failed: " + message);
+			UnityEngine.Debug.LogError("SaveProfileLastPlayedDate failed: " + e);
 		}
 	}
 
@@ -247,9 +247,9 @@ public class SaveManager : Photon.MonoBehaviour
 			}
 			this.SaveMissionData(ref missionSaveData, this.GetMissionSessionId(ProfileManager.CurrentProfile.Number, isStartLevelData), saveFilepath, null, null);
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			UnityEngine.Debug.LogError("Saving failed: " + message);
+			UnityEngine.Debug.LogError("Saving failed: " + e);
 		}
 	}
 
@@ -260,9 +260,9 @@ public class SaveManager : Photon.MonoBehaviour
 			this.missionProgressSaveData = new MissionSaveData();
 			this.SaveMissionData(ref this.missionProgressSaveData, this.GetMissionSessionId(ProfileManager.CurrentProfile.Number, false), GamePaths.GetSaveFilepath(ProfileManager.CurrentProfile.Number, GamePaths.SaveType.MissionProgress), new Vector3?(checkoointPosition), new Quaternion?(checkppointRotation));
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			UnityEngine.Debug.LogError("Saving failed: " + message);
+			UnityEngine.Debug.LogError("Saving failed: " + e);
 		}
 	}
 
@@ -273,9 +273,9 @@ public class SaveManager : Photon.MonoBehaviour
 		{
 			this.SaveMissionData(ref result, this.GetMissionSessionId(ProfileManager.CurrentProfile.Number, false), pathToSaveTo + IoUtil.DirectorySeparator + GamePaths.GetSaveFilename(GamePaths.SaveType.MissionDebugData), null, null);
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			UnityEngine.Debug.LogError("Saving failed: " + message);
+			UnityEngine.Debug.LogError("Saving failed: " + e);
 		}
 		return result;
 	}
@@ -337,18 +337,18 @@ public class SaveManager : Photon.MonoBehaviour
 		{
 			InfoLevel.instance.SaveData(ref missionDataToSaveTo);
 		}
-		catch (Exception e2)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e2);
+			SaveManager.ReportSaveException(e);
 		}
-		GameObject gameObject = GameInfoHelper.GetMyAvatar();
+		GameObject myAvatar = GameInfoHelper.GetMyAvatar();
 		try
 		{
-			gameObject.GetComponent<PlayerSaveLoadData>().SaveData(ref missionDataToSaveTo);
+			myAvatar.GetComponent<PlayerSaveLoadData>().SaveData(ref missionDataToSaveTo);
 		}
-		catch (Exception e3)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e3);
+			SaveManager.ReportSaveException(e);
 		}
 		if (playerPositionOverride != null)
 		{
@@ -360,35 +360,35 @@ public class SaveManager : Photon.MonoBehaviour
 		}
 		try
 		{
-			gameObject.GetComponent<AgentWeaponController>().SaveData(ref missionDataToSaveTo);
+			myAvatar.GetComponent<AgentWeaponController>().SaveData(ref missionDataToSaveTo);
 		}
-		catch (Exception e4)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e4);
+			SaveManager.ReportSaveException(e);
 		}
 		try
 		{
-			gameObject.GetComponent<Inventory>().SaveData(ref missionDataToSaveTo);
+			myAvatar.GetComponent<Inventory>().SaveData(ref missionDataToSaveTo);
 		}
-		catch (Exception e5)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e5);
+			SaveManager.ReportSaveException(e);
 		}
 		try
 		{
 			AgentCameraController.instance.SaveData(ref missionDataToSaveTo);
 		}
-		catch (Exception e6)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e6);
+			SaveManager.ReportSaveException(e);
 		}
 		try
 		{
 			FootprintManager.instance.SaveData(ref missionDataToSaveTo);
 		}
-		catch (Exception e7)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e7);
+			SaveManager.ReportSaveException(e);
 		}
 		this.SaveAIs(ref missionDataToSaveTo);
 		missionDataToSaveTo.enemyIdCount = AISpawnController.IdCounter;
@@ -396,9 +396,9 @@ public class SaveManager : Photon.MonoBehaviour
 		{
 			this.SaveDetectedEnemies(ref missionDataToSaveTo);
 		}
-		catch (Exception e8)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e8);
+			SaveManager.ReportSaveException(e);
 		}
 		this.SaveGenericGuidBased<RandomObjectSpawner>(ref missionDataToSaveTo.randomObjectSpawners);
 		this.SaveInteractableObjects(ref missionDataToSaveTo);
@@ -416,9 +416,9 @@ public class SaveManager : Photon.MonoBehaviour
 			{
 				SecurityZoneManager.instance.SaveData(ref missionDataToSaveTo);
 			}
-			catch (Exception e9)
+			catch (Exception e)
 			{
-				SaveManager.ReportSaveException(e9);
+				SaveManager.ReportSaveException(e);
 			}
 		}
 		if (GameInfo.GameVersion >= GameVersion.v2_6_0)
@@ -427,9 +427,9 @@ public class SaveManager : Photon.MonoBehaviour
 			{
 				MissionObjectiveManager.instance.PlayStyleTracker.SaveData(ref missionDataToSaveTo);
 			}
-			catch (Exception e10)
+			catch (Exception e)
 			{
-				SaveManager.ReportSaveException(e10);
+				SaveManager.ReportSaveException(e);
 			}
 		}
 		missionDataToSaveTo.intelCountInMission = InfoLevel.instance.CollectibleIntelCount;
@@ -439,40 +439,40 @@ public class SaveManager : Photon.MonoBehaviour
 		{
 			NetworkViewSaveData.instance.SaveNetworkViewIconData(ref missionDataToSaveTo);
 		}
-		catch (Exception e11)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e11);
+			SaveManager.ReportSaveException(e);
 		}
 		try
 		{
 			HackersControls.instance.hacker.GetComponent<ShowHackerIcon>().SaveData(ref missionDataToSaveTo);
 		}
-		catch (Exception e12)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e12);
+			SaveManager.ReportSaveException(e);
 		}
 		try
 		{
 			HackerController.instance.SaveData(ref missionDataToSaveTo);
 		}
-		catch (Exception e13)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e13);
+			SaveManager.ReportSaveException(e);
 		}
 		try
 		{
 			LocalStoryDictionary.instance.SaveData(ref missionDataToSaveTo);
 		}
-		catch (Exception e14)
+		catch (Exception e)
 		{
-			SaveManager.ReportSaveException(e14);
+			SaveManager.ReportSaveException(e);
 		}
 		this.SaveDestroyedNondynamicIOs(ref missionDataToSaveTo);
 		IoUtil.SerializeToBinaryFile(missionDataToSaveTo, filePath);
-		string text;
-		if (LocalizationGUI.instance.Localized_Data.TryGetValue("SavingProgress", out text))
+		string savingProgressText;
+		if (LocalizationGUI.instance.Localized_Data.TryGetValue("SavingProgress", out savingProgressText))
 		{
-			PlayerMessageManager.instance.ShowPlayerMessage(PlayerMessageManager.PlayerMessageType.Simple, PlayerMessageManager.PlayerMessageNotificationType.Positive, text);
+			PlayerMessageManager.instance.ShowPlayerMessage(PlayerMessageManager.PlayerMessageType.Simple, PlayerMessageManager.PlayerMessageNotificationType.Positive, savingProgressText);
 		}
 		MemoryManager.ReleaseUnusedMemory();
 	}
@@ -491,58 +491,58 @@ public class SaveManager : Photon.MonoBehaviour
 
 	private void SaveAIs(ref MissionSaveData dataToSaveTo)
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("AI");
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] aiObjects = GameObject.FindGameObjectsWithTag("AI");
+		for (int i = 0; i < aiObjects.Length; i++)
 		{
 			try
 			{
-				AIConversationInfo component = array[i].GetComponent<AIConversationInfo>();
-				if (!(component != null) || !(component.BindName == "Alnevan"))
+				AIConversationInfo conversationInfo = aiObjects[i].GetComponent<AIConversationInfo>();
+				if (conversationInfo == null || conversationInfo.BindName != "Alnevan")
 				{
-					AIData aidata = null;
-					AISpawnController component2 = array[i].GetComponent<AISpawnController>();
-					Type type = component2.GetType();
-					if (type == typeof(SecurityGuardSpawnController))
+					AIData aiData = null;
+					AISpawnController spawnController = aiObjects[i].GetComponent<AISpawnController>();
+					Type spawnControllerType = spawnController.GetType();
+					if (spawnControllerType == typeof(SecurityGuardSpawnController))
 					{
-						aidata = new SecurityGuardAIData(array[i]);
+						aiData = new SecurityGuardAIData(aiObjects[i]);
 					}
-					else if (type == typeof(DanishPoliceSpawnController))
+					else if (spawnControllerType == typeof(DanishPoliceSpawnController))
 					{
-						aidata = new DanishPoliceAIData(array[i]);
+						aiData = new DanishPoliceAIData(aiObjects[i]);
 					}
-					else if (type == typeof(PartyGuardSpawnController))
+					else if (spawnControllerType == typeof(PartyGuardSpawnController))
 					{
-						aidata = new PartyGuardAIData(array[i]);
+						aiData = new PartyGuardAIData(aiObjects[i]);
 					}
-					else if (type == typeof(MexicanFederaleSpawnController))
+					else if (spawnControllerType == typeof(MexicanFederaleSpawnController))
 					{
-						aidata = new MexicanFederaleAIData(array[i]);
+						aiData = new MexicanFederaleAIData(aiObjects[i]);
 					}
-					else if (type == typeof(MercenaryFrenchSpawnController))
+					else if (spawnControllerType == typeof(MercenaryFrenchSpawnController))
 					{
-						aidata = new MercenaryFrenchAIData(array[i]);
+						aiData = new MercenaryFrenchAIData(aiObjects[i]);
 					}
-					else if (type == typeof(FrenchPoliceSpawnController))
+					else if (spawnControllerType == typeof(FrenchPoliceSpawnController))
 					{
-						aidata = new FrenchPoliceAIData(array[i]);
+						aiData = new FrenchPoliceAIData(aiObjects[i]);
 					}
-					else if (type == typeof(MercenarySpawnController))
+					else if (spawnControllerType == typeof(MercenarySpawnController))
 					{
-						aidata = new MercenaryAIData(array[i]);
+						aiData = new MercenaryAIData(aiObjects[i]);
 					}
-					else if (type == typeof(TantalusSpawnController))
+					else if (spawnControllerType == typeof(TantalusSpawnController))
 					{
-						aidata = new TantalusAIData(array[i]);
+						aiData = new TantalusAIData(aiObjects[i]);
 					}
-					else if (type == typeof(CivilianSpawnController))
+					else if (spawnControllerType == typeof(CivilianSpawnController))
 					{
-						aidata = new CivilianAIData(array[i]);
+						aiData = new CivilianAIData(aiObjects[i]);
 					}
 					else
 					{
-						UnityEngine.Debug.LogError("UnknownSpawnController: " + type);
+						UnityEngine.Debug.LogError("UnknownSpawnController: " + spawnControllerType);
 					}
-					aidata.SaveData(ref dataToSaveTo);
+					aiData.SaveData(ref dataToSaveTo);
 				}
 			}
 			catch (Exception e)
@@ -559,16 +559,16 @@ public class SaveManager : Photon.MonoBehaviour
 
 	private void SaveInteractableObjects(ref MissionSaveData dataToSaveTo)
 	{
-		InteractableObject[] allMBsInLvl = SaveManager.GetAllMBsInLvl<InteractableObject>();
-		for (int i = 0; i < allMBsInLvl.Length; i++)
+		InteractableObject[] interactableObjects = SaveManager.GetAllMBsInLvl<InteractableObject>();
+		for (int i = 0; i < interactableObjects.Length; i++)
 		{
 			try
 			{
-				if (!(allMBsInLvl[i] is IntelPickupIObject) && !(allMBsInLvl[i] is WeaponPickableIObject) || allMBsInLvl[i].gameObject.activeInHierarchy)
+				if (!(interactableObjects[i] is IntelPickupIObject) && !(interactableObjects[i] is WeaponPickableIObject) || interactableObjects[i].gameObject.activeInHierarchy)
 				{
-					if (!(allMBsInLvl[i] is DialogCameraIObject) && (!(allMBsInLvl[i] is PickableIObject) || !((PickableIObject)allMBsInLvl[i]).HasBeenThrown || allMBsInLvl[i] is PagerIObject))
+					if (!(interactableObjects[i] is DialogCameraIObject) && (!(interactableObjects[i] is PickableIObject) || !((PickableIObject)interactableObjects[i]).HasBeenThrown || interactableObjects[i] is PagerIObject))
 					{
-						allMBsInLvl[i].SaveData(ref dataToSaveTo);
+						interactableObjects[i].SaveData(ref dataToSaveTo);
 					}
 				}
 			}
@@ -599,13 +599,13 @@ public class SaveManager : Photon.MonoBehaviour
 
 	private void SaveGenericGuidBased<T>(ref List<string> listToAddTo) where T : MonoBehaviour, ISaveGenericGuidBased
 	{
-		T[] allMBsInLvl = SaveManager.GetAllMBsInLvl<T>();
-		for (int i = 0; i < allMBsInLvl.Length; i++)
+		T[] guidBasedObjects = SaveManager.GetAllMBsInLvl<T>();
+		for (int i = 0; i < guidBasedObjects.Length; i++)
 		{
 			try
 			{
-				StringBuilder saveData = allMBsInLvl[i].GetSaveData();
-				SaveSerialization.Append(ref saveData, "guid", SaveManager.GetGuid(allMBsInLvl[i]));
+				StringBuilder saveData = guidBasedObjects[i].GetSaveData();
+				SaveSerialization.Append(ref saveData, "guid", SaveManager.GetGuid(guidBasedObjects[i]));
 				listToAddTo.Add(saveData.ToString());
 			}
 			catch (Exception e)
@@ -728,33 +728,33 @@ public class SaveManager : Photon.MonoBehaviour
 		{
 			SaveManager.ReportLoadException(e);
 		}
-		AgentWeaponController component = myAvatar.GetComponent<AgentWeaponController>();
+		AgentWeaponController weaponController = myAvatar.GetComponent<AgentWeaponController>();
 		try
 		{
-			component.LoadData(this.saveData);
+			weaponController.LoadData(this.saveData);
 		}
-		catch (Exception e2)
+		catch (Exception e)
 		{
-			SaveManager.ReportLoadException(e2);
+			SaveManager.ReportLoadException(e);
 		}
 		try
 		{
 			myAvatar.GetComponent<Inventory>().LoadData(this.saveData);
 		}
-		catch (Exception e3)
+		catch (Exception e)
 		{
-			SaveManager.ReportLoadException(e3);
+			SaveManager.ReportLoadException(e);
 		}
 		try
 		{
-			if (component.currentWeapon)
+			if (weaponController.currentWeapon)
 			{
-				component.currentWeapon.currentMagazine = Inventory.instance.AllMagazines[0];
+				weaponController.currentWeapon.currentMagazine = Inventory.instance.AllMagazines[0];
 			}
 		}
-		catch (Exception e4)
+		catch (Exception e)
 		{
-			SaveManager.ReportLoadException(e4);
+			SaveManager.ReportLoadException(e);
 		}
 		if (MissionFlowManager.LoadingType != SaveManager.GameLoading.LevelTransition)
 		{
@@ -763,9 +763,9 @@ public class SaveManager : Photon.MonoBehaviour
 				SaveDictionary data = SaveSerialization.DecodeSaveData(this.saveData.ccLevelsInfo);
 				AgentCameraController.instance.LoadData(data);
 			}
-			catch (Exception e5)
+			catch (Exception e)
 			{
-				SaveManager.ReportLoadException(e5);
+				SaveManager.ReportLoadException(e);
 			}
 		}
 	}
@@ -821,7 +821,7 @@ public class SaveManager : Photon.MonoBehaviour
 
 	public List<AIData> LoadEnemies()
 	{
-		List<AIData> list = new List<AIData>();
+		List<AIData> enemies = new List<AIData>();
 		for (int i = 0; i < this.saveData.enemiesInfo.Count; i++)
 		{
 			try
@@ -830,42 +830,42 @@ public class SaveManager : Photon.MonoBehaviour
 				GameVersion gameVersion = GameVersionUtil.StringToGV(this.saveData.gameVersion);
 				string typeString = data[Enum<AIData.SavedAIData>.ToString(AIData.SavedAIData.aiDataType)];
 				Type aiDataType = Type.GetType(typeString);
-				AIData aidata = null;
+				AIData aiData = null;
 				if (aiDataType == typeof(CivilianAIData))
 				{
-					aidata = new CivilianAIData(data, gameVersion);
+					aiData = new CivilianAIData(data, gameVersion);
 				}
 				else if (aiDataType == typeof(DanishPoliceAIData))
 				{
-					aidata = new DanishPoliceAIData(data, gameVersion);
+					aiData = new DanishPoliceAIData(data, gameVersion);
 				}
 				else if (aiDataType == typeof(MercenaryAIData))
 				{
-					aidata = new MercenaryAIData(data, gameVersion);
+					aiData = new MercenaryAIData(data, gameVersion);
 				}
 				else if (aiDataType == typeof(MercenaryFrenchAIData))
 				{
-					aidata = new MercenaryFrenchAIData(data, gameVersion);
+					aiData = new MercenaryFrenchAIData(data, gameVersion);
 				}
 				else if (aiDataType == typeof(FrenchPoliceAIData))
 				{
-					aidata = new FrenchPoliceAIData(data, gameVersion);
+					aiData = new FrenchPoliceAIData(data, gameVersion);
 				}
 				else if (aiDataType == typeof(MexicanFederaleAIData))
 				{
-					aidata = new MexicanFederaleAIData(data, gameVersion);
+					aiData = new MexicanFederaleAIData(data, gameVersion);
 				}
 				else if (aiDataType == typeof(PartyGuardAIData))
 				{
-					aidata = new PartyGuardAIData(data, gameVersion);
+					aiData = new PartyGuardAIData(data, gameVersion);
 				}
 				else if (aiDataType == typeof(SecurityGuardAIData))
 				{
-					aidata = new SecurityGuardAIData(data, gameVersion);
+					aiData = new SecurityGuardAIData(data, gameVersion);
 				}
 				else if (aiDataType == typeof(TantalusAIData))
 				{
-					aidata = new TantalusAIData(data, gameVersion);
+					aiData = new TantalusAIData(data, gameVersion);
 				}
 				else if (aiDataType == typeof(AIData) || aiDataType == typeof(EnemyAIData))
 				{
@@ -875,7 +875,7 @@ public class SaveManager : Photon.MonoBehaviour
 				{
 					UnityEngine.Debug.LogError("AIData was null, shouldn't be! AIDataType: " + aiDataType);
 				}
-				list.Add(aidata);
+				enemies.Add(aiData);
 			}
 			catch (Exception e)
 			{
@@ -883,7 +883,7 @@ public class SaveManager : Photon.MonoBehaviour
 			}
 		}
 		AISpawnController.IdCounter = this.saveData.enemyIdCount;
-		return list;
+		return enemies;
 	}
 
 	public void LoadDetectedEnemies()
@@ -950,7 +950,7 @@ public class SaveManager : Photon.MonoBehaviour
 				SaveDictionary saveDictionary = SaveSerialization.DecodeSaveData(this.saveData.ioInfo[i]);
 				string guid = saveDictionary[InteractableObject.SavedIOData.guid.ToString()];
 				string typeName = saveDictionary[InteractableObject.SavedIOData.typeName.ToString()];
-				if (!(guid == "Dynamic") && !(typeName == InteractableObjectType.ConversationCamera.ToString()))
+				if (guid != "Dynamic" && typeName != InteractableObjectType.ConversationCamera.ToString())
 				{
 					InteractableObject interactableObject = null;
 					for (int j = 0; j < ios.Count; j++)
@@ -975,13 +975,13 @@ public class SaveManager : Photon.MonoBehaviour
 					}
 					else
 					{
-						string text = "Seems like the interactable object with guid " + guid + " is in the save file but not in scene, yet it is not Dynamic IO, shouldn't happen!";
-						text += Environment.NewLine;
-						text += "--------------------------";
-						text += Environment.NewLine;
-						text += saveDictionary.GetDebugInformation();
-						UnityEngine.Debug.LogError(text, this);
-						ProdLog.Log(text);
+						string errorMessage = "Seems like the interactable object with guid " + guid + " is in the save file but not in scene, yet it is not Dynamic IO, shouldn't happen!";
+						errorMessage += Environment.NewLine;
+						errorMessage += "--------------------------";
+						errorMessage += Environment.NewLine;
+						errorMessage += saveDictionary.GetDebugInformation();
+						UnityEngine.Debug.LogError(errorMessage, this);
+						ProdLog.Log(errorMessage);
 					}
 				}
 			}
@@ -1025,9 +1025,9 @@ public class SaveManager : Photon.MonoBehaviour
 		{
 			this.LoadGenericGuidBased<CheckPoint>(ref this.saveData.checkpointInfo, GameVersionUtil.StringToGV(this.saveData.gameVersion));
 		}
-		catch (Exception e2)
+		catch (Exception e)
 		{
-			SaveManager.ReportLoadException(e2);
+			SaveManager.ReportLoadException(e);
 		}
 		if (GameVersionUtil.StringToGV(this.saveData.gameVersion) >= GameVersion.v2_0_0)
 		{
@@ -1035,17 +1035,17 @@ public class SaveManager : Photon.MonoBehaviour
 			{
 				this.LoadGenericGuidBased<PoliceTapeBreak>(ref this.saveData.tapes, GameVersionUtil.StringToGV(this.saveData.gameVersion));
 			}
-			catch (Exception e3)
+			catch (Exception e)
 			{
-				SaveManager.ReportLoadException(e3);
+				SaveManager.ReportLoadException(e);
 			}
 			try
 			{
 				this.LoadGenericGuidBased<DeadDropLogic>(ref this.saveData.deadDrops, GameVersionUtil.StringToGV(this.saveData.gameVersion));
 			}
-			catch (Exception e4)
+			catch (Exception e)
 			{
-				SaveManager.ReportLoadException(e4);
+				SaveManager.ReportLoadException(e);
 			}
 		}
 		if (GameVersionUtil.StringToGV(this.saveData.gameVersion) >= GameVersion.v2_1_2)
@@ -1054,9 +1054,9 @@ public class SaveManager : Photon.MonoBehaviour
 			{
 				this.LoadGenericGuidBased<SecurityZone>(ref this.saveData.secZones, GameVersionUtil.StringToGV(this.saveData.gameVersion));
 			}
-			catch (Exception e5)
+			catch (Exception e)
 			{
-				SaveManager.ReportLoadException(e5);
+				SaveManager.ReportLoadException(e);
 			}
 		}
 	}
@@ -1088,37 +1088,37 @@ public class SaveManager : Photon.MonoBehaviour
 
 	private void LoadGenericGuidBased<T>(ref List<string> dataToLoad, GameVersion gameVersion) where T : MonoBehaviour, ISaveGenericGuidBased
 	{
-		List<T> list = SaveManager.GetAllMBsInLvl<T>().ToList<T>();
+		List<T> guidBasedObjects = SaveManager.GetAllMBsInLvl<T>().ToList<T>();
 		for (int i = 0; i < dataToLoad.Count; i++)
 		{
 			try
 			{
 				SaveDictionary data = SaveSerialization.DecodeSaveData(dataToLoad[i]);
 				string guid = data["guid"];
-				T t = (T)((object)null);
-				for (int j = 0; j < list.Count; j++)
+				T guidObject = null;
+				for (int j = 0; j < guidBasedObjects.Count; j++)
 				{
-					if (SaveManager.GetGuid(list[j]) == guid)
+					if (SaveManager.GetGuid(guidBasedObjects[j]) == guid)
 					{
-						t = list[j];
+						guidObject = guidBasedObjects[j];
 						break;
 					}
 				}
-				SaveManager.Log("Loading GUID: " + guid + " | " + t);
-				if (t != null)
+				SaveManager.Log("Loading GUID: " + guid + " | " + guidObject);
+				if (guidObject != null)
 				{
-					t.LoadData(data, gameVersion);
-					list.Remove(t);
+					guidObject.LoadData(data, gameVersion);
+					guidBasedObjects.Remove(guidObject);
 				}
 				else
 				{
-					string text = "Seems like the object with guid " + guid + " is in the save file but not in scene, yet it is not Dynamic IO, shouldn't happen!";
-					text += Environment.NewLine;
-					text += "--------------------------";
-					text += Environment.NewLine;
-					text += data.GetDebugInformation();
-					UnityEngine.Debug.LogError(text, this);
-					ProdLog.Log(text);
+					string errorMessage = "Seems like the object with guid " + guid + " is in the save file but not in scene, yet it is not Dynamic IO, shouldn't happen!";
+					errorMessage += Environment.NewLine;
+					errorMessage += "--------------------------";
+					errorMessage += Environment.NewLine;
+					errorMessage += data.GetDebugInformation();
+					UnityEngine.Debug.LogError(errorMessage, this);
+					ProdLog.Log(errorMessage);
 				}
 			}
 			catch (Exception e)
@@ -1126,26 +1126,26 @@ public class SaveManager : Photon.MonoBehaviour
 				SaveManager.ReportLoadException(e);
 			}
 		}
-		for (int k = 0; k < list.Count; k++)
+		for (int k = 0; k < guidBasedObjects.Count; k++)
 		{
-			UnityEngine.Debug.LogError("There was a leftover GUID object, shouldn't happen: " + list[k].gameObject.name);
+			UnityEngine.Debug.LogError("There was a leftover GUID object, shouldn't happen: " + guidBasedObjects[k].gameObject.name);
 		}
 	}
 
 	public void RemoveAllPickables()
 	{
-		List<InteractableObject> list = (from ios in SaveManager.GetAllMBsInLvl<InteractableObject>()
+		List<InteractableObject> dynamicIOs = (from ios in SaveManager.GetAllMBsInLvl<InteractableObject>()
 		where ios.GetType() != typeof(DialogCameraIObject) && ios.GetType() != typeof(SemtexIObject) && SaveManager.GetGuid(ios) == "Dynamic"
 		select ios).ToList<InteractableObject>();
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < dynamicIOs.Count; i++)
 		{
-			if (list[i].IORoot != null)
+			if (dynamicIOs[i].IORoot != null)
 			{
-				PhotonNetwork.Destroy(list[i].IORoot.transform.gameObject);
+				PhotonNetwork.Destroy(dynamicIOs[i].IORoot.transform.gameObject);
 			}
 			else
 			{
-				PhotonNetwork.Destroy(list[i].transform.gameObject);
+				PhotonNetwork.Destroy(dynamicIOs[i].transform.gameObject);
 			}
 		}
 	}
@@ -1157,9 +1157,9 @@ public class SaveManager : Photon.MonoBehaviour
 			try
 			{
 				SaveDictionary saveDictionary = SaveSerialization.DecodeSaveData(this.saveData.ioInfo[i]);
-				string text = saveDictionary[InteractableObject.SavedIOData.guid.ToString()];
+				string guid = saveDictionary[InteractableObject.SavedIOData.guid.ToString()];
 				InteractableObjectType ioType = Enum<InteractableObjectType>.Parse(saveDictionary[InteractableObject.SavedIOData.typeName.ToString()], false, true);
-				if (!(text != "Dynamic"))
+				if (guid == "Dynamic")
 				{
 					PickableObjectType pickableType = Enum<PickableObjectType>.Parse(saveDictionary[PickableIObject.SavedPickableData.pickableType.ToString()], false, true);
 					if (ioType == InteractableObjectType.IntelPickup)
@@ -1255,45 +1255,45 @@ public class SaveManager : Photon.MonoBehaviour
 
 	public void LoadPickablePager(SaveDictionary infoIO)
 	{
-		GameObject gameObject = this.LoadPickableGadget(infoIO, PagerGadget.PrefabString);
-		gameObject.GetComponentInChildren<PagerIObject>().Initialize();
+		GameObject pagerObject = this.LoadPickableGadget(infoIO, PagerGadget.PrefabString);
+		pagerObject.GetComponentInChildren<PagerIObject>().Initialize();
 	}
 
 	public GameObject LoadPickableGadget(SaveDictionary infoIO, string gadgetString)
 	{
 		Vector3 pos = SaveSerialization.ParseVec3(infoIO, Enum<InteractableObject.SavedIOData>.ToString(InteractableObject.SavedIOData.pos));
 		Quaternion rot = SaveSerialization.ParseQuaternion(infoIO, Enum<InteractableObject.SavedIOData>.ToString(InteractableObject.SavedIOData.rot));
-		GameObject gameObject = GadgetController.InstantiateGadget(gadgetString, pos, rot);
-		InteractableObject interactableObject = gameObject.GetComponentsInChildren<InteractableObject>(true).FirstOrDefault<InteractableObject>();
+		GameObject gadgetObject = GadgetController.InstantiateGadget(gadgetString, pos, rot);
+		InteractableObject interactableObject = gadgetObject.GetComponentsInChildren<InteractableObject>(true).FirstOrDefault<InteractableObject>();
 		if (interactableObject != null)
 		{
 			interactableObject.LoadData(infoIO);
 		}
-		return gameObject;
+		return gadgetObject;
 	}
 
 	public GameObject LoadDossier(SaveDictionary infoIO)
 	{
-		GameObject gameObject = this.LoadGenericPickable(infoIO, "Items/Pickups/AssetDossierPickup");
-		AssetDossierIObject assetDossierIObject = gameObject.GetComponentsInChildren<AssetDossierIObject>(true).FirstOrDefault<AssetDossierIObject>();
+		GameObject dossierObject = this.LoadGenericPickable(infoIO, "Items/Pickups/AssetDossierPickup");
+		AssetDossierIObject assetDossierIObject = dossierObject.GetComponentsInChildren<AssetDossierIObject>(true).FirstOrDefault<AssetDossierIObject>();
 		if (assetDossierIObject != null)
 		{
 			assetDossierIObject.IsDeactivated = false;
 		}
-		return gameObject;
+		return dossierObject;
 	}
 
 	public GameObject LoadGenericPickable(SaveDictionary infoIO, string prefabString)
 	{
 		Vector3 pos = SaveSerialization.ParseVec3(infoIO, Enum<InteractableObject.SavedIOData>.ToString(InteractableObject.SavedIOData.pos));
 		Quaternion rot = SaveSerialization.ParseQuaternion(infoIO, Enum<InteractableObject.SavedIOData>.ToString(InteractableObject.SavedIOData.rot));
-		GameObject gameObject = PhotonNetwork.Instantiate(prefabString, pos, rot, 0);
-		InteractableObject interactableObject = gameObject.GetComponentsInChildren<InteractableObject>(true).FirstOrDefault<InteractableObject>();
+		GameObject pickableObject = PhotonNetwork.Instantiate(prefabString, pos, rot, 0);
+		InteractableObject interactableObject = pickableObject.GetComponentsInChildren<InteractableObject>(true).FirstOrDefault<InteractableObject>();
 		if (interactableObject != null)
 		{
 			interactableObject.LoadData(infoIO);
 		}
-		return gameObject;
+		return pickableObject;
 	}
 
 	public void LoadNetworkView()
@@ -1310,9 +1310,9 @@ public class SaveManager : Photon.MonoBehaviour
 		{
 			HackersControls.instance.hacker.GetComponent<ShowHackerIcon>().LoadData(this.saveData);
 		}
-		catch (Exception e2)
+		catch (Exception e)
 		{
-			SaveManager.ReportLoadException(e2);
+			SaveManager.ReportLoadException(e);
 		}
 	}
 
@@ -1365,12 +1365,12 @@ public class SaveManager : Photon.MonoBehaviour
 		SaveManager saveManager;
 		if (SaveManager.instance == null)
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("SaveManager");
-			if (gameObject == null)
+			GameObject saveManagerObject = GameObject.FindGameObjectWithTag("SaveManager");
+			if (saveManagerObject == null)
 			{
 				return null;
 			}
-			saveManager = gameObject.GetComponent<SaveManager>();
+			saveManager = saveManagerObject.GetComponent<SaveManager>();
 		}
 		else
 		{
@@ -1390,12 +1390,12 @@ public class SaveManager : Photon.MonoBehaviour
 		SaveManager saveManager;
 		if (SaveManager.instance == null)
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("SaveManager");
-			if (gameObject == null)
+			GameObject saveManagerObject = GameObject.FindGameObjectWithTag("SaveManager");
+			if (saveManagerObject == null)
 			{
 				return null;
 			}
-			saveManager = gameObject.GetComponent<SaveManager>();
+			saveManager = saveManagerObject.GetComponent<SaveManager>();
 		}
 		else
 		{
