@@ -272,8 +272,7 @@ public class GameInfo : MonoBehaviour
 		string levelName = GetLevelName();
 		// The scene name must match a GameLevels member exactly, including case. On failure the
 		// out value is KBEHQ and false is returned.
-		bool flag = Enum.IsDefined(typeof(GameLevels), levelName);
-		if (flag)
+		if (Enum.IsDefined(typeof(GameLevels), levelName))
 		{
 			gameLevel = (GameLevels)Enum.Parse(typeof(GameLevels), levelName);
 			return true;
