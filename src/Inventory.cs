@@ -424,7 +424,7 @@ public class Inventory : Photon.MonoBehaviour, ISaveMissionData
 		return (!IsGadgetInventoryFull() ||
 			(IsGadgetInventoryFull() &&
 				(currentGadget != null &&
-				!(currentGadget.gadgetType == GadgetType.GadgetBanshee))));
+				currentGadget.gadgetType != GadgetType.GadgetBanshee)));
 	}
 
 	public void AddOrSwapGadget(GadgetType type, Transform pickedupItem = null)
@@ -442,21 +442,21 @@ public class Inventory : Photon.MonoBehaviour, ISaveMissionData
 		}
 		else if (IsGadgetInventoryFull() && pickedupItem) // swap for enemy gadget, drop gadget
 		{
-			PlayerGadget temp = GadgetController.instance.CurrentGadget;
-			if (temp != null)
+			PlayerGadget currentGadget = GadgetController.instance.CurrentGadget;
+			if (currentGadget != null)
 			{
-				String gadgetPrefabName = temp.GetCurrentPrefabString();
+				String gadgetPrefabName = currentGadget.GetCurrentPrefabString();
 				if (gadgetPrefabName != null)
 				{
-					GameObject newGadget = GadgetController.InstantiateGadget(temp.GetCurrentPrefabString(), pickedupItem.position, pickedupItem.rotation);
-					InteractableObject component = newGadget.GetComponentInChildren<InteractableObject>();
-					if (component)
+					GameObject newGadget = GadgetController.InstantiateGadget(currentGadget.GetCurrentPrefabString(), pickedupItem.position, pickedupItem.rotation);
+					InteractableObject interactableObject = newGadget.GetComponentInChildren<InteractableObject>();
+					if (interactableObject)
 					{
-						component.EnableTrigger();
+						interactableObject.EnableTrigger();
 					}
 					// The count moves from the dropped type to the picked-up one, so the total
 					// stays the same.
-					PlayerGadgetsDictionary[temp.gadgetType]--;
+					PlayerGadgetsDictionary[currentGadget.gadgetType]--;
 					PlayerGadgetsDictionary[type]++;
 				}
 			}
@@ -628,9 +628,9 @@ public class Inventory : Photon.MonoBehaviour, ISaveMissionData
 		var magazineCount = int.Parse(magazineInfo[prefix + EnumOptimization.Generics.Enum<SavedInventoryData>.ToString(SavedInventoryData.numberOfMagazines)]);
 		for (int i = 0; i < magazineCount; i++)
 		{
-			Magazine m = new Magazine();
-			m.LoadData(magazineInfo, prefix, i.ToString(CultureInfo.InvariantCulture));
-			allMagazines.Add(m);
+			Magazine magazine = new Magazine();
+			magazine.LoadData(magazineInfo, prefix, i.ToString(CultureInfo.InvariantCulture));
+			allMagazines.Add(magazine);
 		}
 
 		// Copied before the insert at index 0, so spareMagazines holds only the saved magazines.
