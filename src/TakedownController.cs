@@ -172,12 +172,12 @@ public class TakedownController : Photon.MonoBehaviour
 
 		if (GameInfo.gameRole == GameRole.Agent)
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("AgentCamera");
-			cameraTransform = gameObject.transform;
+			GameObject agentCamera = GameObject.FindGameObjectWithTag("AgentCamera");
+			cameraTransform = agentCamera.transform;
 			cameraForwardXZ = cameraTransform.GetComponent<ForwardXZ>();
 		}
-		PlayerHealth component = GameInfoHelper.GetMyAvatar().GetComponent<PlayerHealth>();
-		component.PlayerDiesEvent += InterruptTakedown;
+		PlayerHealth playerHealth = GameInfoHelper.GetMyAvatar().GetComponent<PlayerHealth>();
+		playerHealth.PlayerDiesEvent += InterruptTakedown;
 	}
 
 	private void InterruptTakedown()
@@ -188,8 +188,8 @@ public class TakedownController : Photon.MonoBehaviour
 		}
 		// When the player dies mid-takedown the victim is ragdolled at once and the sequence ends
 		// early, with the completion cue played at the player's position.
-		Joints component = Victim.GetComponent<Joints>();
-		if (component != null)
+		Joints victimJoints = Victim.GetComponent<Joints>();
+		if (victimJoints != null)
 		{
 			Victim.GetComponent<AIHealth>().ActivateRagdoll();
 		}
@@ -207,7 +207,7 @@ public class TakedownController : Photon.MonoBehaviour
 		{
 			return;
 		}
-		if (GameInfo.gameRole != 0)
+		if (GameInfo.gameRole != GameRole.Agent)
 		{
 			return;
 		}
@@ -245,22 +245,22 @@ public class TakedownController : Photon.MonoBehaviour
 
 	private void DetectTakedownOpportunity()
 	{
-		GameObject gameObject = null;
-		float num = -1f;
-		bool flag = false;
+		GameObject closestVictim = null;
+		float closestDistance = -1f;
+		bool closestAtCorner = false;
 		GameObject[] potentialTakedownVictims = GetPotentialTakedownVictims();
-		foreach (GameObject gameObject2 in potentialTakedownVictims)
+		foreach (GameObject candidate in potentialTakedownVictims)
 		{
-			AIKnowledge component = gameObject2.GetComponent<AIKnowledge>();
-			Joints component2 = gameObject2.GetComponent<Joints>();
-			Vector3 hipProjectedToFloor = GetHipProjectedToFloor(component2);
-			Vector3 hipForward = GetHipForward(component2);
+			AIKnowledge knowledge = candidate.GetComponent<AIKnowledge>();
+			Joints joints = candidate.GetComponent<Joints>();
+			Vector3 hipProjectedToFloor = GetHipProjectedToFloor(joints);
+			Vector3 hipForward = GetHipForward(joints);
 			// A guard that saw the player less than 3 seconds ago cannot be taken down.
-			if (component.SecsSincePlayerSeen() < 3f)
+			if (knowledge.SecsSincePlayerSeen() < 3f)
 			{
 				continue;
 			}
-			if (!component.takedownable)
+			if (!knowledge.takedownable)
 			{
 				continue;
 			}
@@ -280,61 +280,62 @@ public class TakedownController : Photon.MonoBehaviour
 			// and a clear path. The player must be out of cover and outside the guard's front
 			// wedge, and the guard must be conscious and within 120 degrees of the player's
 			// facing. Friendly civilians are excluded.
-			if (AIWithinDistance(hipProjectedToFloor, 2f) && AIWithinElevation(hipProjectedToFloor, 0.25f) && AIUnobstructed(gameObject2, hipProjectedToFloor) && !IsInCover() && !IsInFront(hipForward, hipProjectedToFloor) && IsActive(gameObject2) && PlayerWithinAngle(hipProjectedToFloor) && (component.aiType != AIType.Civilian || component.civType != AICivilianType.Friendly))
+			if (AIWithinDistance(hipProjectedToFloor, 2f) && AIWithinElevation(hipProjectedToFloor, 0.25f) && AIUnobstructed(candidate, hipProjectedToFloor) && !IsInCover() && !IsInFront(hipForward, hipProjectedToFloor) && IsActive(candidate) && PlayerWithinAngle(hipProjectedToFloor) && (knowledge.aiType != AIType.Civilian || knowledge.civType != AICivilianType.Friendly))
 			{
-				float num2 = Vector3.Distance(hipProjectedToFloor, base.transform.position);
-				// num == -1 marks that no candidate has been found yet. The closest qualifying
-				// guard wins, and flag records whether it came through the corner test.
-				if (num == -1f || num2 < num)
+				float distance = Vector3.Distance(hipProjectedToFloor, base.transform.position);
+				// closestDistance == -1 marks that no candidate has been found yet. The closest
+				// qualifying guard wins, and closestAtCorner records whether it came through the
+				// corner test.
+				if (closestDistance == -1f || distance < closestDistance)
 				{
-					gameObject = gameObject2;
-					num = num2;
-					flag = false;
+					closestVictim = candidate;
+					closestDistance = distance;
+					closestAtCorner = false;
 				}
 			}
-			else if (AIWithinDistance(hipProjectedToFloor, 3f) && AIWithinElevation(hipProjectedToFloor, 0.25f) && IsInCover() && (AtLeftCorner() || AtRightCorner()) && IsActive(gameObject2))
+			else if (AIWithinDistance(hipProjectedToFloor, 3f) && AIWithinElevation(hipProjectedToFloor, 0.25f) && IsInCover() && (AtLeftCorner() || AtRightCorner()) && IsActive(candidate))
 			{
-				float num3 = Vector3.Distance(hipProjectedToFloor, base.transform.position);
-				if (num == -1f || num3 < num)
+				float distance = Vector3.Distance(hipProjectedToFloor, base.transform.position);
+				if (closestDistance == -1f || distance < closestDistance)
 				{
-					gameObject = gameObject2;
-					num = num3;
-					flag = true;
+					closestVictim = candidate;
+					closestDistance = distance;
+					closestAtCorner = true;
 				}
 			}
 		}
-		if (gameObject != null)
+		if (closestVictim != null)
 		{
 			agentPromptController.ShowPrompt(AgentPromptController.AgentPrompt.Takedown);
-			Joints component3 = gameObject.GetComponent<Joints>();
-			Vector3 hipProjectedToFloor2 = GetHipProjectedToFloor(component3);
-			Vector3 hipForward2 = GetHipForward(component3);
-			float num4;
+			Joints victimJoints = closestVictim.GetComponent<Joints>();
+			Vector3 victimHipProjectedToFloor = GetHipProjectedToFloor(victimJoints);
+			Vector3 victimHipForward = GetHipForward(victimJoints);
+			float mode;
 			// takedownMode codes: 0 is from behind, 1 is from the left, 2 is from the right, 4 is
 			// the left cover corner and 5 is the right cover corner. When neither the left nor the
 			// right wedge matches, the back move is used.
-			if (!flag)
+			if (!closestAtCorner)
 			{
-				if (IsLeft(hipProjectedToFloor2, hipForward2))
+				if (IsLeft(victimHipProjectedToFloor, victimHipForward))
 				{
-					num4 = 1f;
+					mode = 1f;
 				}
-				else if (IsRight(hipProjectedToFloor2, hipForward2))
+				else if (IsRight(victimHipProjectedToFloor, victimHipForward))
 				{
-					num4 = 2f;
+					mode = 2f;
 				}
 				else
 				{
-					num4 = 0f;
+					mode = 0f;
 				}
 			}
 			else if (AtLeftCorner())
 			{
-				num4 = 4f;
+				mode = 4f;
 			}
 			else
 			{
-				num4 = 5f;
+				mode = 5f;
 			}
 			// The press has to be seen while a victim is offered. A press made before a guard came
 			// into range does not count on release.
@@ -348,7 +349,7 @@ public class TakedownController : Photon.MonoBehaviour
 				holdTimer = 0f;
 				if (holdTimer < 0.5f && takedownButtonDown)
 				{
-					StartTakedown(gameObject, false, num4);
+					StartTakedown(closestVictim, false, mode);
 				}
 				takedownButtonDown = false;
 			}
@@ -361,7 +362,7 @@ public class TakedownController : Photon.MonoBehaviour
 				if (holdTimer > 0.5f && takedownButtonDown)
 				{
 					holdTimer = 0f;
-					StartTakedown(gameObject, true, num4);
+					StartTakedown(closestVictim, true, mode);
 				}
 			}
 		}
@@ -418,15 +419,15 @@ public class TakedownController : Photon.MonoBehaviour
 		{
 			this.NonLethalTakeDownEvent();
 		}
-		// vector2 is the offset of the moved body in the other body's local space. num is the
+		// offset is the position of the moved body in the other body's local space. yaw is the
 		// victim's yaw relative to the player: -90 turns a left-side victim side-on and 90 turns a
 		// right-side one.
-		Vector3 vector2;
-		float num;
+		Vector3 offset;
+		float yaw;
 		if (takedownMode == 1f)
 		{
-			vector2 = new Vector3(-0.95903f, 0f, 0f);
-			num = -90f;
+			offset = new Vector3(-0.95903f, 0f, 0f);
+			yaw = -90f;
 			cameraOffset = new Vector3(0f, 1f, 0f);
 			cameraDistance = 2.5f;
 			if (this.LeftTakeDownEvent != null)
@@ -436,8 +437,8 @@ public class TakedownController : Photon.MonoBehaviour
 		}
 		else if (takedownMode == 2f)
 		{
-			vector2 = new Vector3(0.89671f, 0f, -0.19057f);
-			num = 90f;
+			offset = new Vector3(0.89671f, 0f, -0.19057f);
+			yaw = 90f;
 			cameraOffset = new Vector3(0f, 1f, 0f);
 			cameraDistance = 2.5f;
 			if (this.RigthTakeDownEvent != null)
@@ -447,8 +448,8 @@ public class TakedownController : Photon.MonoBehaviour
 		}
 		else if (takedownMode == 4f)
 		{
-			vector2 = new Vector3(1.03895f, 0f, -0.42833f);
-			num = 0f;
+			offset = new Vector3(1.03895f, 0f, -0.42833f);
+			yaw = 0f;
 			cameraOffset = new Vector3(0f, 1f, 0f);
 			cameraDistance = 2.5f;
 			if (this.LeftCornerTakeDownEvent != null)
@@ -458,8 +459,8 @@ public class TakedownController : Photon.MonoBehaviour
 		}
 		else if (takedownMode == 5f)
 		{
-			vector2 = new Vector3(-1.03895f, 0f, -0.42833f);
-			num = 0f;
+			offset = new Vector3(-1.03895f, 0f, -0.42833f);
+			yaw = 0f;
 			cameraOffset = new Vector3(0f, 1f, 0f);
 			cameraDistance = 2.5f;
 			if (this.RigthCornerTakeDownEvent != null)
@@ -469,8 +470,8 @@ public class TakedownController : Photon.MonoBehaviour
 		}
 		else
 		{
-			vector2 = new Vector3(0f, 0f, -0.82621f);
-			num = 0f;
+			offset = new Vector3(0f, 0f, -0.82621f);
+			yaw = 0f;
 			cameraOffset = new Vector3(0f, 1f, 0f);
 			cameraDistance = 2.5f;
 			if (this.BackTakeDownEvent != null)
@@ -489,9 +490,9 @@ public class TakedownController : Photon.MonoBehaviour
 			// behind.
 			playerTargetPosition = base.transform.position;
 			playerTargetRotation = base.transform.rotation;
-			// For corner modes num is 0, so the victim takes the player's facing.
-			victimTargetRotation = Quaternion.Euler(playerTargetRotation.eulerAngles.x, playerTargetRotation.eulerAngles.y + num, playerTargetRotation.eulerAngles.z);
-			victimTargetPosition = playerTargetRotation * vector2 + base.transform.position;
+			// For corner modes yaw is 0, so the victim takes the player's facing.
+			victimTargetRotation = Quaternion.Euler(playerTargetRotation.eulerAngles.x, playerTargetRotation.eulerAngles.y + yaw, playerTargetRotation.eulerAngles.z);
+			victimTargetPosition = playerTargetRotation * offset + base.transform.position;
 		}
 		else
 		{
@@ -500,10 +501,10 @@ public class TakedownController : Photon.MonoBehaviour
 			// only yaws and never tilts.
 			playerTargetRotation = Quaternion.LookRotation((new Vector3(Victim.transform.position.x, base.transform.position.y, Victim.transform.position.z) - base.transform.position).normalized);
 			victimTargetPosition = Victim.transform.position;
-			victimTargetRotation = Quaternion.Euler(playerTargetRotation.eulerAngles.x, playerTargetRotation.eulerAngles.y + num, playerTargetRotation.eulerAngles.z);
+			victimTargetRotation = Quaternion.Euler(playerTargetRotation.eulerAngles.x, playerTargetRotation.eulerAngles.y + yaw, playerTargetRotation.eulerAngles.z);
 			// The player's spot is the mode's offset turned into the victim's final facing. For
 			// the back mode (0, 0, -0.82621) puts the player about 0.83 units behind the victim.
-			playerTargetPosition = victimTargetRotation * vector2 + Victim.transform.position;
+			playerTargetPosition = victimTargetRotation * offset + Victim.transform.position;
 		}
 		cameraTargetPosition = victimTargetPosition;
 		inTakedown = true;
@@ -511,12 +512,12 @@ public class TakedownController : Photon.MonoBehaviour
 		characterController.enabled = false;
 		// 1 when the player holds a weapon and 0 otherwise. It is passed to the guard's takedown
 		// animation next to the ARM/UNARM layer choice.
-		float num2 = ((weaponController.currentWeapon != null) ? 1 : 0);
+		float armed = ((weaponController.currentWeapon != null) ? 1 : 0);
 		AnimationEventLayer.Get(Victim).SetActiveLayer((weaponController.currentWeapon != null) ? "ARM" : "UNARM", true);
 		if (lethal)
 		{
 			animationController.StartLethalTakedown(takedownMode);
-			aiGameObject.GetComponent<AIAnimationController>().Takedown(true, num2, takedownMode);
+			aiGameObject.GetComponent<AIAnimationController>().Takedown(true, armed, takedownMode);
 			// Health is changed at the start, so the guard counts as dead or knocked out for the
 			// whole animation.
 			aiGameObject.GetComponent<AIHealth>().Kill(IncapacitationType.LethalTakedown);
@@ -524,7 +525,7 @@ public class TakedownController : Photon.MonoBehaviour
 		else
 		{
 			animationController.StartNonlethalTakedown(takedownMode);
-			aiGameObject.GetComponent<AIAnimationController>().Takedown(false, num2, takedownMode);
+			aiGameObject.GetComponent<AIAnimationController>().Takedown(false, armed, takedownMode);
 			aiGameObject.GetComponent<AIHealth>().KnockOut(IncapacitationType.NonlethalTakedown, false, true);
 		}
 		aiGameObject.GetComponent<CharacterController>().enabled = false;
@@ -551,24 +552,24 @@ public class TakedownController : Photon.MonoBehaviour
 
 	private bool AIUnobstructed(GameObject ai, Vector3 aiPosition)
 	{
-		CharacterController component = ai.GetComponent<CharacterController>();
-		if (component == null)
+		CharacterController aiController = ai.GetComponent<CharacterController>();
+		if (aiController == null)
 		{
 			return false;
 		}
 		// A half-width capsule of the guard's height is swept from just above the player's feet
 		// toward the guard. Any hit that is not tagged Chair blocks the takedown, and a guard
 		// without a CharacterController never counts as reachable.
-		Capsule capsule = new Capsule(base.transform.position + Vector3.up * 0.01f, component.radius * 0.5f, component.height);
+		Capsule capsule = new Capsule(base.transform.position + Vector3.up * 0.01f, aiController.radius * 0.5f, aiController.height);
 		Vector3 direction = aiPosition - base.transform.position;
 		direction = MiscUtils.NormalizeXZ(direction);
 		float maxDistance = Vector3.Distance(aiPosition, base.transform.position);
 		int layerMask = MiscUtils.MakeLayerMask("Default", "Door", "FenceDoor", "BlockPlayer", "Glass");
-		RaycastHit[] array = Physics.CapsuleCastAll(capsule.start, capsule.end, capsule.radius, direction, maxDistance, layerMask);
+		RaycastHit[] hits = Physics.CapsuleCastAll(capsule.start, capsule.end, capsule.radius, direction, maxDistance, layerMask);
 		bool result = true;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < hits.Length; i++)
 		{
-			if (!array[i].transform.CompareTag("Chair"))
+			if (!hits[i].transform.CompareTag("Chair"))
 			{
 				result = false;
 			}
@@ -583,8 +584,8 @@ public class TakedownController : Photon.MonoBehaviour
 
 	private bool PlayerWithinAngle(Vector3 aiPosition)
 	{
-		Vector3 normalized = (aiPosition - base.transform.position).normalized;
-		return Vector3.Angle(base.transform.forward, normalized) < 120f;
+		Vector3 directionToAI = (aiPosition - base.transform.position).normalized;
+		return Vector3.Angle(base.transform.forward, directionToAI) < 120f;
 	}
 
 	private bool CameraWithinAngle(Vector3 aiPosition)
@@ -604,9 +605,9 @@ public class TakedownController : Photon.MonoBehaviour
 		// 90-degree wedges. IsInFront, IsBehind, IsLeft and IsRight each pick one wedge by which
 		// side of each plane the player is on.
 		Vector3 normal = Vector3.Cross(Vector3.up, aiForward);
-		Plane plane = new Plane(Vector3.Normalize(aiForward + normal), aiPosition);
-		Plane plane2 = new Plane(Vector3.Normalize(aiForward + -normal), aiPosition);
-		return plane.GetSide(base.transform.position) && plane2.GetSide(base.transform.position);
+		Plane frontRightPlane = new Plane(Vector3.Normalize(aiForward + normal), aiPosition);
+		Plane frontLeftPlane = new Plane(Vector3.Normalize(aiForward + -normal), aiPosition);
+		return frontRightPlane.GetSide(base.transform.position) && frontLeftPlane.GetSide(base.transform.position);
 	}
 
 	private bool IsInCover()
@@ -627,25 +628,25 @@ public class TakedownController : Photon.MonoBehaviour
 	private bool IsBehind(Vector3 aiPosition, Vector3 aiForward)
 	{
 		Vector3 normal = Vector3.Cross(Vector3.up, aiForward);
-		Plane plane = new Plane(Vector3.Normalize(aiForward + normal), aiPosition);
-		Plane plane2 = new Plane(Vector3.Normalize(aiForward + -normal), aiPosition);
-		return !plane.GetSide(base.transform.position) && !plane2.GetSide(base.transform.position);
+		Plane frontRightPlane = new Plane(Vector3.Normalize(aiForward + normal), aiPosition);
+		Plane frontLeftPlane = new Plane(Vector3.Normalize(aiForward + -normal), aiPosition);
+		return !frontRightPlane.GetSide(base.transform.position) && !frontLeftPlane.GetSide(base.transform.position);
 	}
 
 	private bool IsLeft(Vector3 aiPosition, Vector3 aiForward)
 	{
 		Vector3 normal = Vector3.Cross(Vector3.up, aiForward);
-		Plane plane = new Plane(Vector3.Normalize(aiForward + normal), aiPosition);
-		Plane plane2 = new Plane(Vector3.Normalize(aiForward + -normal), aiPosition);
-		return !plane.GetSide(base.transform.position) && plane2.GetSide(base.transform.position);
+		Plane frontRightPlane = new Plane(Vector3.Normalize(aiForward + normal), aiPosition);
+		Plane frontLeftPlane = new Plane(Vector3.Normalize(aiForward + -normal), aiPosition);
+		return !frontRightPlane.GetSide(base.transform.position) && frontLeftPlane.GetSide(base.transform.position);
 	}
 
 	private bool IsRight(Vector3 aiPosition, Vector3 aiForward)
 	{
 		Vector3 normal = Vector3.Cross(Vector3.up, aiForward);
-		Plane plane = new Plane(Vector3.Normalize(aiForward + normal), aiPosition);
-		Plane plane2 = new Plane(Vector3.Normalize(aiForward + -normal), aiPosition);
-		return plane.GetSide(base.transform.position) && !plane2.GetSide(base.transform.position);
+		Plane frontRightPlane = new Plane(Vector3.Normalize(aiForward + normal), aiPosition);
+		Plane frontLeftPlane = new Plane(Vector3.Normalize(aiForward + -normal), aiPosition);
+		return frontRightPlane.GetSide(base.transform.position) && !frontLeftPlane.GetSide(base.transform.position);
 	}
 
 	private bool IsActive(GameObject ai)
@@ -820,30 +821,30 @@ public class TakedownController : Photon.MonoBehaviour
 		{
 			// The knife is created over the network once and then reused. Other clients attach
 			// their copy through RPC_SetupKnife, using the view ID.
-			GameObject gameObject = PhotonNetwork.Instantiate("Items/Weapons/KnifeKatya", Vector3.zero, Quaternion.identity, 0);
-			SetupKnife(gameObject);
-			photonView.RPC("RPC_SetupKnife", PhotonTargets.Others, gameObject.GetComponent<PhotonView>().viewID);
+			GameObject knife = PhotonNetwork.Instantiate("Items/Weapons/KnifeKatya", Vector3.zero, Quaternion.identity, 0);
+			SetupKnife(knife);
+			photonView.RPC("RPC_SetupKnife", PhotonTargets.Others, knife.GetComponent<PhotonView>().viewID);
 		}
 	}
 
 	[RPC]
 	private void RPC_SetupKnife(int knifePVID)
 	{
-		PhotonView photonView = PhotonView.Find(knifePVID);
-		SetupKnife(photonView.gameObject);
+		PhotonView knifeView = PhotonView.Find(knifePVID);
+		SetupKnife(knifeView.gameObject);
 	}
 
 	private void SetupKnife(GameObject knifeGo)
 	{
 		KnifeGO = knifeGo;
 		knifeComponent = KnifeGO.GetComponent<Knife>();
-		Transform transform = knifeComponent.joint;
-		Joints component = base.gameObject.GetComponent<Joints>();
-		KnifeGO.transform.parent = component.leftHand;
-		KnifeGO.transform.rotation = component.leftHand.rotation;
+		Transform gripJoint = knifeComponent.joint;
+		Joints joints = base.gameObject.GetComponent<Joints>();
+		KnifeGO.transform.parent = joints.leftHand;
+		KnifeGO.transform.rotation = joints.leftHand.rotation;
 		// The knife is placed so that its own grip joint, rather than its pivot, sits on the left
 		// hand. It starts hidden.
-		KnifeGO.transform.position = component.leftHand.position - (transform.position - KnifeGO.transform.position);
+		KnifeGO.transform.position = joints.leftHand.position - (gripJoint.position - KnifeGO.transform.position);
 		knifeComponent.Disappear();
 	}
 
@@ -905,138 +906,138 @@ public class TakedownController : Photon.MonoBehaviour
 	/// </summary>
 	private void PlayTakedownSound(string cue)
 	{
-		string[] array = cue.Split('_');
-		float result = 0f;
-		if (array.Length > 1)
+		string[] parts = cue.Split('_');
+		float fadeIn = 0f;
+		if (parts.Length > 1)
 		{
-			float.TryParse(array[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
+			float.TryParse(parts[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fadeIn);
 		}
-		switch (array[0])
+		switch (parts[0])
 		{
 		case "Snap Neck":
 			if (this.SoundNeckSnap != null)
 			{
-				this.SoundNeckSnap(base.transform.position, result);
+				this.SoundNeckSnap(base.transform.position, fadeIn);
 			}
 			break;
 		case "Punch":
 			if (this.SoundLightHit != null)
 			{
-				this.SoundLightHit(base.transform.position, result);
+				this.SoundLightHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Kick":
 			if (this.SoundHeavyHit != null)
 			{
-				this.SoundHeavyHit(base.transform.position, result);
+				this.SoundHeavyHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Heavy":
 			if (this.SoundHeavyHit != null)
 			{
-				this.SoundHeavyHit(base.transform.position, result);
+				this.SoundHeavyHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Kick Knee":
 			if (this.SoundDullHit != null)
 			{
-				this.SoundDullHit(base.transform.position, result);
+				this.SoundDullHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Knee Strike Back":
 			if (this.SoundDullHit != null)
 			{
-				this.SoundDullHit(base.transform.position, result);
+				this.SoundDullHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Slap":
 			if (this.SoundSlapHit != null)
 			{
-				this.SoundSlapHit(base.transform.position, result);
+				this.SoundSlapHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Light":
 			if (this.SoundLightHit != null)
 			{
-				this.SoundLightHit(base.transform.position, result);
+				this.SoundLightHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Dull":
 			if (this.SoundDullHit != null)
 			{
-				this.SoundDullHit(base.transform.position, result);
+				this.SoundDullHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Throw":
 			if (this.SoundThrow != null)
 			{
-				this.SoundThrow(base.transform.position, result);
+				this.SoundThrow(base.transform.position, fadeIn);
 			}
 			break;
 		case "Soft Throw":
 			if (this.SoundSoftThrow != null)
 			{
-				this.SoundSoftThrow(base.transform.position, result);
+				this.SoundSoftThrow(base.transform.position, fadeIn);
 			}
 			break;
 		case "Struggle":
 			if (this.SoundStruggle != null)
 			{
-				this.SoundStruggle(base.transform.position, result);
+				this.SoundStruggle(base.transform.position, fadeIn);
 			}
 			break;
 		case "Arm Lock":
 			if (this.SoundArmLock != null)
 			{
-				this.SoundArmLock(base.transform.position, result);
+				this.SoundArmLock(base.transform.position, fadeIn);
 			}
 			break;
 		case "Spine Snap":
 			if (this.SoundSpineSnap != null)
 			{
-				this.SoundSpineSnap(base.transform.position, result);
+				this.SoundSpineSnap(base.transform.position, fadeIn);
 			}
 			break;
 		case "Gun Hit":
 			if (this.SoundGunHit != null)
 			{
-				this.SoundGunHit(base.transform.position, result);
+				this.SoundGunHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Heavy Lethal Hit":
 			if (this.SoundHeavyLethalHit != null)
 			{
-				this.SoundHeavyLethalHit(base.transform.position, result);
+				this.SoundHeavyLethalHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Heavy Lethal":
 			if (this.SoundHeavyLethalHit != null)
 			{
-				this.SoundHeavyLethalHit(base.transform.position, result);
+				this.SoundHeavyLethalHit(base.transform.position, fadeIn);
 			}
 			break;
 		case "Knife Stab":
 			if (this.SoundKnifeStab != null)
 			{
-				this.SoundKnifeStab(base.transform.position, result);
+				this.SoundKnifeStab(base.transform.position, fadeIn);
 			}
 			break;
 		case "Knife Slice":
 			if (this.SoundKnifeSlice != null)
 			{
-				this.SoundKnifeSlice(base.transform.position, result);
+				this.SoundKnifeSlice(base.transform.position, fadeIn);
 			}
 			break;
 		case "Abort":
 			if (this.SoundAbort != null)
 			{
-				this.SoundAbort(base.transform.position, result);
+				this.SoundAbort(base.transform.position, fadeIn);
 			}
 			break;
 		case "Complete":
 			if (this.SoundCompleteCue != null)
 			{
-				this.SoundCompleteCue(base.transform.position, result);
+				this.SoundCompleteCue(base.transform.position, fadeIn);
 			}
 			break;
 		}
@@ -1072,14 +1073,14 @@ public class TakedownController : Photon.MonoBehaviour
 		{
 			return;
 		}
-		Joints component = Victim.GetComponent<Joints>();
+		Joints victimJoints = Victim.GetComponent<Joints>();
 		// The splat goes on whatever lies straight below the victim's head. If nothing is hit,
 		// nothing is drawn.
-		Ray ray = new Ray(component.head.position, Vector3.down);
-		RaycastHit result;
-		if (Physics.Raycast(ray, out result))
+		Ray ray = new Ray(victimJoints.head.position, Vector3.down);
+		RaycastHit hit;
+		if (Physics.Raycast(ray, out hit))
 		{
-			bloodSplatterManager.SpawnBloodSplatter(result.point, result.normal, result.transform, 0.75f);
+			bloodSplatterManager.SpawnBloodSplatter(hit.point, hit.normal, hit.transform, 0.75f);
 		}
 	}
 
@@ -1187,10 +1188,10 @@ public class TakedownController : Photon.MonoBehaviour
 		}
 
 		int layerMask = 1 << LayerMask.NameToLayer("Default") | 1 << LayerMask.NameToLayer("Ground") | 1 << LayerMask.NameToLayer("Door");
-		RaycastHit result;
-		if (Physics.Raycast(ray, out result, 2f, layerMask))
+		RaycastHit hit;
+		if (Physics.Raycast(ray, out hit, 2f, layerMask))
 		{
-			bloodSplatterManager.SpawnBloodSplatter(result.point, result.normal, result.transform, 0.5f);
+			bloodSplatterManager.SpawnBloodSplatter(hit.point, hit.normal, hit.transform, 0.5f);
 		}
 	}
 
@@ -1234,7 +1235,7 @@ public class TakedownController : Photon.MonoBehaviour
 
 	private bool AISitting(GameObject ai)
 	{
-		AIAnimationController component = ai.GetComponent<AIAnimationController>();
-		return component.IsSitting();
+		AIAnimationController aiAnimationController = ai.GetComponent<AIAnimationController>();
+		return aiAnimationController.IsSitting();
 	}
 }
