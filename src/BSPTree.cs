@@ -13,7 +13,7 @@ public class BSPTree
 	/// </summary>
 	public BSPTree(Vector3[] pointCloud)
 	{
-		DateTime now = DateTime.Now;
+		DateTime startTime = DateTime.Now;
 		this.pointCloud = pointCloud;
 		this.root = new BSPNode();
 		this.root.indices = new int[pointCloud.Length];
@@ -22,7 +22,7 @@ public class BSPTree
 			this.root.indices[i] = i;
 		}
 		this.SplitNode(this.root);
-		Debug.Log("BSPTree generated in " + (DateTime.Now - now));
+		Debug.Log("BSPTree generated in " + (DateTime.Now - startTime));
 	}
 
 	/// <summary>
@@ -30,59 +30,59 @@ public class BSPTree
 	/// </summary>
 	public int SearchNearestNeighbour(Vector3 searchVector)
 	{
-		bool flag = false;
-		BSPNode bspnode = this.root;
-		while (!flag)
+		bool atLeaf = false;
+		BSPNode node = this.root;
+		while (!atLeaf)
 		{
-			if (bspnode.child1 == null && bspnode.child2 == null)
+			if (node.child1 == null && node.child2 == null)
 			{
-				flag = true;
+				atLeaf = true;
 			}
-			else if (bspnode.plane.GetSide(searchVector))
+			else if (node.plane.GetSide(searchVector))
 			{
-				bspnode = bspnode.child1;
+				node = node.child1;
 			}
 			else
 			{
-				bspnode = bspnode.child2;
+				node = node.child2;
 			}
 		}
 		// Stays -1 only for an empty point set, because children are never created empty.
 		int result = -1;
 		// float.MaxValue, so the first point tested always becomes the current best.
-		float num = 3.40282347E+38f;
-		for (int i = 0; i < bspnode.indices.Length; i++)
+		float bestDistance = 3.40282347E+38f;
+		for (int i = 0; i < node.indices.Length; i++)
 		{
-			if (Vector3.Distance(searchVector, this.pointCloud[bspnode.indices[i]]) < num)
+			if (Vector3.Distance(searchVector, this.pointCloud[node.indices[i]]) < bestDistance)
 			{
-				num = Vector3.Distance(searchVector, this.pointCloud[bspnode.indices[i]]);
-				result = bspnode.indices[i];
+				bestDistance = Vector3.Distance(searchVector, this.pointCloud[node.indices[i]]);
+				result = node.indices[i];
 			}
 		}
-		this.SearchNode(this.root, searchVector, ref result, ref num);
+		this.SearchNode(this.root, searchVector, ref result, ref bestDistance);
 		return result;
 	}
 
-	private void SearchNode(BSPNode node, Vector3 searchVector, ref int result, ref float num)
+	private void SearchNode(BSPNode node, Vector3 searchVector, ref int result, ref float bestDistance)
 	{
 		if (node.child1 == null && node.child2 == null)
 		{
 			for (int i = 0; i < node.indices.Length; i++)
 			{
-				float num2 = Vector3.Distance(searchVector, this.pointCloud[node.indices[i]]);
-				if (num2 < num)
+				float distance = Vector3.Distance(searchVector, this.pointCloud[node.indices[i]]);
+				if (distance < bestDistance)
 				{
-					num = num2;
+					bestDistance = distance;
 					result = node.indices[i];
 				}
 			}
 			return;
 		}
 		bool side = node.plane.GetSide(searchVector);
-		this.SearchNode(side ? node.child1 : node.child2, searchVector, ref result, ref num);
-		if (Mathf.Abs(node.plane.GetDistanceToPoint(searchVector)) < num)
+		this.SearchNode(side ? node.child1 : node.child2, searchVector, ref result, ref bestDistance);
+		if (Mathf.Abs(node.plane.GetDistanceToPoint(searchVector)) < bestDistance)
 		{
-			this.SearchNode(side ? node.child2 : node.child1, searchVector, ref result, ref num);
+			this.SearchNode(side ? node.child2 : node.child1, searchVector, ref result, ref bestDistance);
 		}
 	}
 
@@ -93,13 +93,13 @@ public class BSPTree
 	public static int LinearSearch(Vector3[] pointCloud, Vector3 searchVector)
 	{
 		int result = -1;
-		float num = 3.40282347E+38f;
+		float bestDistance = 3.40282347E+38f;
 		for (int i = 0; i < pointCloud.Length; i++)
 		{
-			float num2 = Vector3.Distance(searchVector, pointCloud[i]);
-			if (num2 < num)
+			float distance = Vector3.Distance(searchVector, pointCloud[i]);
+			if (distance < bestDistance)
 			{
-				num = num2;
+				bestDistance = distance;
 				result = i;
 			}
 		}
@@ -111,42 +111,42 @@ public class BSPTree
 	/// </summary>
 	private void SplitNode(BSPNode node)
 	{
-		Vector3 point = Vector3.zero;
-		foreach (int num in node.indices)
+		Vector3 centroid = Vector3.zero;
+		foreach (int index in node.indices)
 		{
-			point += this.pointCloud[num];
+			centroid += this.pointCloud[index];
 		}
-		point /= (float)node.indices.Length;
-		List<int> list = new List<int>();
-		List<int> list2 = new List<int>();
+		centroid /= node.indices.Length;
+		List<int> child1Indices = new List<int>();
+		List<int> child2Indices = new List<int>();
 		Vector3 normal = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f));
 		normal.Normalize();
-		node.plane = new Plane(normal, point);
-		foreach (int num2 in node.indices)
+		node.plane = new Plane(normal, centroid);
+		foreach (int index in node.indices)
 		{
 			// Points on the normal's side go to child1, matching the descent in
 			// SearchNearestNeighbour.
-			if (node.plane.GetSide(this.pointCloud[num2]))
+			if (node.plane.GetSide(this.pointCloud[index]))
 			{
-				list.Add(num2);
+				child1Indices.Add(index);
 			}
 			else
 			{
-				list2.Add(num2);
+				child2Indices.Add(index);
 			}
 		}
 		// Children are created only when both sides are non-empty; otherwise the node stays a
 		// leaf.
-		if (list.Count > 0 && list2.Count > 0)
+		if (child1Indices.Count > 0 && child2Indices.Count > 0)
 		{
 			node.child1 = new BSPNode();
-			node.child1.indices = list.ToArray();
+			node.child1.indices = child1Indices.ToArray();
 			node.child2 = new BSPNode();
-			node.child2.indices = list2.ToArray();
+			node.child2.indices = child2Indices.ToArray();
 		}
 		// Recursion stops as soon as either side holds one point. For example, a 1 / 500 split
 		// leaves a 500-point leaf.
-		if (list.Count > 1 && list2.Count > 1)
+		if (child1Indices.Count > 1 && child2Indices.Count > 1)
 		{
 			this.SplitNode(node.child1);
 			this.SplitNode(node.child2);
