@@ -19,12 +19,12 @@ public class FindNetworkViewHelper : MonoBehaviour {
 	/// </summary>
 	public static NetworkViewIconInfo GetRelatedNetworkIcon(string interactableObjectTag) {
 		
-		List<NetworkViewIconInfo> list = GetNetworkviewIconInfoList();
+		List<NetworkViewIconInfo> icons = GetNetworkviewIconInfoList();
 		
-		for (int i=0; i < list.Count; i++) {
-			if (list[i] != null)	{
-				if (list[i].tag == interactableObjectTag) {
-					return list[i];
+		for (int i=0; i < icons.Count; i++) {
+			if (icons[i] != null)	{
+				if (icons[i].tag == interactableObjectTag) {
+					return icons[i];
 				}
 			}
 		}
@@ -48,23 +48,23 @@ public class FindNetworkViewHelper : MonoBehaviour {
 	/// </summary>
 	public static void UpdateNetworkLines() {
 		
-		List<NetworkViewIconInfo> list = GetNetworkviewLayout().GetNetworkViewButtonsList();
+		List<NetworkViewIconInfo> icons = GetNetworkviewLayout().GetNetworkViewButtonsList();
 		
-		for (int i=0; i < list.Count; i++) {
+		for (int i=0; i < icons.Count; i++) {
 			
 			
-			NetworkViewIconInfo component = list[i];
-			for (int j=0; j < component.connectionsLinesInfo.Count; j++) {
-				ConnectionLineInfo subItem = component.connectionsLinesInfo[j];
+			NetworkViewIconInfo icon = icons[i];
+			for (int j=0; j < icon.connectionsLinesInfo.Count; j++) {
+				ConnectionLineInfo connectionLine = icon.connectionsLinesInfo[j];
 				
-				NetworkViewIconInfo from = component;
+				NetworkViewIconInfo from = icon;
 				
 				NetworkViewIconInfo to = null;
 				
 				int count = 0;
 				
-				if (subItem.connectsTo.GetComponent<NetworkViewIconInfo>() != component) {
-					to = subItem.connectsTo.GetComponent<NetworkViewIconInfo>();
+				if (connectionLine.connectsTo.GetComponent<NetworkViewIconInfo>() != icon) {
+					to = connectionLine.connectsTo.GetComponent<NetworkViewIconInfo>();
 					count++;
 					
 					from.ShowLines(from, to, 0.0f, count-1);				
@@ -152,11 +152,11 @@ public class FindNetworkViewHelper : MonoBehaviour {
 	
 	public static void FindNetworkNode(string ipAddress) {
 		
-		NetworkViewIPAddress[] objects = GameObject.FindObjectsOfType(typeof(NetworkViewIPAddress)) as NetworkViewIPAddress[];
+		NetworkViewIPAddress[] nodes = GameObject.FindObjectsOfType(typeof(NetworkViewIPAddress)) as NetworkViewIPAddress[];
 		
-		for (int i=0; i < objects.Length; i++) {
-			if (objects[i].ipAddress == ipAddress) {
-				Debug.LogError("We found the ip address and it is: " +objects[i].type.ToString());
+		for (int i=0; i < nodes.Length; i++) {
+			if (nodes[i].ipAddress == ipAddress) {
+				Debug.LogError("We found the ip address and it is: " +nodes[i].type.ToString());
 			}
 		}
 	}
@@ -166,12 +166,12 @@ public class FindNetworkViewHelper : MonoBehaviour {
 	/// </summary>
 	public static NetworkViewIPAddress GetNetworkNode(string ipAddress) {
 		
-		NetworkViewIPAddress[] objects = GameObject.FindObjectsOfType(typeof(NetworkViewIPAddress)) as NetworkViewIPAddress[];
+		NetworkViewIPAddress[] nodes = GameObject.FindObjectsOfType(typeof(NetworkViewIPAddress)) as NetworkViewIPAddress[];
 		
-		for (int i=0; i < objects.Length; i++) {
-			if (objects[i].ipAddress == ipAddress) {
+		for (int i=0; i < nodes.Length; i++) {
+			if (nodes[i].ipAddress == ipAddress) {
 				
-				return objects[i];
+				return nodes[i];
 			}
 		}
 		
