@@ -114,16 +114,16 @@ public class PersonalHeatMapController : MonoBehaviour
 
 	public void UpdateCombatCell(int cellIndex)
 	{
-		float num = visibilityAreaMap[cellIndex];
+		float visibility = visibilityAreaMap[cellIndex];
 		// Squaring distance favours far cells strongly: a cell at distance 4 scores 16, one at 2
 		// scores 4.
-		float num2 = Mathf.Pow(distanceToSelfMap[cellIndex], 2f);
+		float distanceWeight = Mathf.Pow(distanceToSelfMap[cellIndex], 2f);
 		// Cells other guards have reserved score zero.
-		float num3 = ((!reservedCells.Contains(cellIndex)) ? 1f : 0f);
-		float num4 = coverMap[cellIndex];
-		combatHeatMap[cellIndex] = num * num3 * num2;
+		float reservedWeight = ((!reservedCells.Contains(cellIndex)) ? 1f : 0f);
+		float cover = coverMap[cellIndex];
+		combatHeatMap[cellIndex] = visibility * reservedWeight * distanceWeight;
 		// Cells without cover lose 10 percent, so cover wins only between similar scores.
-		if (num4 < 0.1f)
+		if (cover < 0.1f)
 		{
 			combatHeatMap[cellIndex] *= 0.9f;
 		}
@@ -131,64 +131,64 @@ public class PersonalHeatMapController : MonoBehaviour
 
 	public Vector3 GetCombatPosition()
 	{
-		float num = 0f;
-		int num2 = -1;
+		float bestScore = 0f;
+		int bestCell = -1;
 		for (int i = 0; i < combatHeatMap.Length; i++)
 		{
 			// Only positive scores count; when every cell is 0 the result is Vector3.zero.
-			if (combatHeatMap[i] > num)
+			if (combatHeatMap[i] > bestScore)
 			{
-				num = combatHeatMap[i];
-				num2 = i;
+				bestScore = combatHeatMap[i];
+				bestCell = i;
 			}
 		}
-		if (num2 == -1)
+		if (bestCell == -1)
 		{
 			return Vector3.zero;
 		}
-		Vector3 vector = heatMapGenerator.bakedHeatMap[num2].cellCenter.ToVector3();
-		return vector;
+		Vector3 position = heatMapGenerator.bakedHeatMap[bestCell].cellCenter.ToVector3();
+		return position;
 	}
 
 	private float[] GetTargetDistanceHeatMap(int targetIndex)
 	{
-		float[] array = new float[heatMapGenerator.bakedHeatMap.Length];
-		ProtoHeatMap.BakedCell bakedCell = heatMapGenerator.bakedHeatMap[targetIndex];
+		float[] distanceHeatMap = new float[heatMapGenerator.bakedHeatMap.Length];
+		ProtoHeatMap.BakedCell targetCell = heatMapGenerator.bakedHeatMap[targetIndex];
 		for (int i = 0; i < heatMapGenerator.bakedHeatMap.Length; i++)
 		{
 			// Peaks at distance 12 and falls linearly to 0 at 18 units or more away from it; e.g.
 			// distance 27 gives 1 - 15/30 = 0.5.
-			array[i] = 1f - Mathf.Clamp01(Mathf.Abs(12f - bakedCell.distance[i]) / 30f);
+			distanceHeatMap[i] = 1f - Mathf.Clamp01(Mathf.Abs(12f - targetCell.distance[i]) / 30f);
 		}
-		return array;
+		return distanceHeatMap;
 	}
 
 	private static HashSet<int> GetReservedCells(GameObject self, bool onlyNoncombatants = false)
 	{
-		HashSet<int> hashSet = new HashSet<int>();
+		HashSet<int> reservedCells = new HashSet<int>();
 		for (int i = 0; i < AICoordinator.instance.activeAI.Count; i++)
 		{
-			GameObject gameObject = AICoordinator.instance.activeAI[i];
-			if (gameObject == self)
+			GameObject ai = AICoordinator.instance.activeAI[i];
+			if (ai == self)
 			{
 				continue;
 			}
 			if (onlyNoncombatants)
 			{
-				AIKnowledge component = gameObject.GetComponent<AIKnowledge>();
-				if (component.IsInCombat())
+				AIKnowledge knowledge = ai.GetComponent<AIKnowledge>();
+				if (knowledge.IsInCombat())
 				{
 					continue;
 				}
 			}
-			int reservedCell = gameObject.GetComponent<AILocomotionController>().reservedCell;
+			int reservedCell = ai.GetComponent<AILocomotionController>().reservedCell;
 			// A reservedCell of -1 means nothing is reserved.
 			if (reservedCell != -1)
 			{
-				hashSet.Add(reservedCell);
+				reservedCells.Add(reservedCell);
 			}
 		}
-		return hashSet;
+		return reservedCells;
 	}
 
 	public void ForceUpdate()
@@ -212,23 +212,23 @@ public class PersonalHeatMapController : MonoBehaviour
 			return base.transform.position;
 		}
 		int[] hottestInvestigationCells = heatMapManager.GetHottestInvestigationCells();
-		List<int> list = new List<int>();
+		List<int> candidateCells = new List<int>();
 		// Only non-combatants' reservations are counted here, so guards in combat do not block
 		// cells.
 		HashSet<int> reservedCells = GetReservedCells(base.gameObject, true);
 		for (int i = 0; i < hottestInvestigationCells.Length; i++)
 		{
 			int closestsReservedCellToOtherCell = GetClosestsReservedCellToOtherCell(hottestInvestigationCells[i], reservedCells);
-			bool flag = closestsReservedCellToOtherCell != -1 && heatMapManager.WithinBakedRange(hottestInvestigationCells[i], closestsReservedCellToOtherCell, 10f);
-			bool flag2 = heatMapManager.WithinBakedRange(hottestInvestigationCells[i], locomotionController.occupiedCell, 254f);
-			if (!flag && flag2)
+			bool nearReservedCell = closestsReservedCellToOtherCell != -1 && heatMapManager.WithinBakedRange(hottestInvestigationCells[i], closestsReservedCellToOtherCell, 10f);
+			bool withinReach = heatMapManager.WithinBakedRange(hottestInvestigationCells[i], locomotionController.occupiedCell, 254f);
+			if (!nearReservedCell && withinReach)
 			{
-				list.Add(hottestInvestigationCells[i]);
+				candidateCells.Add(hottestInvestigationCells[i]);
 			}
 		}
 		// With no candidate, heat is added back for the next call and Vector3.zero is returned as
 		// "no position".
-		if (list.Count == 0)
+		if (candidateCells.Count == 0)
 		{
 			if (aiCoordinator.currentInvestigation == InvestigationType.PerpetualInvestigation)
 			{
@@ -240,23 +240,23 @@ public class PersonalHeatMapController : MonoBehaviour
 			}
 			return Vector3.zero;
 		}
-		int num = -1;
-		float num2 = float.MaxValue;
-		for (int j = 0; j < list.Count; j++)
+		int closestHotCell = -1;
+		float closestDistance = float.MaxValue;
+		for (int j = 0; j < candidateCells.Count; j++)
 		{
-			if (heatMapManager.WithinBakedRange(list[j], locomotionController.occupiedCell, num2))
+			if (heatMapManager.WithinBakedRange(candidateCells[j], locomotionController.occupiedCell, closestDistance))
 			{
-				num2 = heatMapManager.BakedDistance(list[j], locomotionController.occupiedCell);
-				num = list[j];
+				closestDistance = heatMapManager.BakedDistance(candidateCells[j], locomotionController.occupiedCell);
+				closestHotCell = candidateCells[j];
 			}
 		}
 		try
 		{
-			return heatMapGenerator.bakedHeatMap[num].nodePosition.ToVector3();
+			return heatMapGenerator.bakedHeatMap[closestHotCell].nodePosition.ToVector3();
 		}
 		catch (Exception ex)
 		{
-			Debug.LogError("closestHotCell: " + num);
+			Debug.LogError("closestHotCell: " + closestHotCell);
 			Debug.LogException(ex);
 			return Vector3.zero;
 		}
@@ -264,15 +264,15 @@ public class PersonalHeatMapController : MonoBehaviour
 
 	public static int GetClosestsReservedCellToOtherCell(int cellIndex, HashSet<int> reservedCells)
 	{
-		float num = float.MaxValue;
+		float closestDistance = float.MaxValue;
 		int result = -1;
 		foreach (int reservedCell in reservedCells)
 		{
 			// The range check uses the best distance so far, so each match shrinks the search; an
 			// empty set gives -1.
-			if (HeatMapManager.instance.WithinBakedRange(cellIndex, reservedCell, num))
+			if (HeatMapManager.instance.WithinBakedRange(cellIndex, reservedCell, closestDistance))
 			{
-				num = HeatMapManager.instance.BakedDistance(cellIndex, reservedCell);
+				closestDistance = HeatMapManager.instance.BakedDistance(cellIndex, reservedCell);
 				result = reservedCell;
 			}
 		}
@@ -284,16 +284,16 @@ public class PersonalHeatMapController : MonoBehaviour
 		StringBuilder stringBuilder = new StringBuilder();
 		for (int i = 0; i < GetComponent<PersonalHeatMapController>().combatHeatMap.Length; i++)
 		{
-			float num = GetComponent<PersonalHeatMapController>().combatHeatMap[i];
+			float value = GetComponent<PersonalHeatMapController>().combatHeatMap[i];
 			if (GetComponent<PersonalHeatMapController>().combatHeatMap.Length - 1 != i)
 			{
 				// Values are comma-separated in invariant culture, so a comma decimal separator
 				// cannot break the list.
-				stringBuilder.Append(num.ToString(CultureInfo.InvariantCulture)).Append(',');
+				stringBuilder.Append(value.ToString(CultureInfo.InvariantCulture)).Append(',');
 			}
 			else
 			{
-				stringBuilder.Append(num.ToString(CultureInfo.InvariantCulture));
+				stringBuilder.Append(value.ToString(CultureInfo.InvariantCulture));
 			}
 		}
 		StringBuilder newSerializer = new StringBuilder();
@@ -304,12 +304,12 @@ public class PersonalHeatMapController : MonoBehaviour
 	public void LoadData(params object[] data)
 	{
 		SaveDictionary saveDictionary = SaveSerialization.DecodeSaveData(data[0]);
-		string[] array = saveDictionary[Enum<SavedAIHeatMapData>.ToString(SavedAIHeatMapData.combatPositionHeatMap)].Split(',');
-		combatHeatMap = new float[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] values = saveDictionary[Enum<SavedAIHeatMapData>.ToString(SavedAIHeatMapData.combatPositionHeatMap)].Split(',');
+		combatHeatMap = new float[values.Length];
+		for (int i = 0; i < values.Length; i++)
 		{
-			float num = float.Parse(array[i], CultureInfo.InvariantCulture);
-			combatHeatMap[i] = num;
+			float value = float.Parse(values[i], CultureInfo.InvariantCulture);
+			combatHeatMap[i] = value;
 		}
 	}
 
