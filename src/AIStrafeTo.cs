@@ -32,10 +32,10 @@ public class AIStrafeTo : AILocomotionState
 	{
 		if (!navMeshAgent.pathPending)
 		{
-			Vector3 vector = AILocomotionState.FindCloseByPosition(navMeshAgent.destination, transform.position);
-			if (vector != navMeshAgent.destination)
+			Vector3 closeByPosition = AILocomotionState.FindCloseByPosition(navMeshAgent.destination, transform.position);
+			if (closeByPosition != navMeshAgent.destination)
 			{
-				navMeshAgent.SetDestination(vector);
+				navMeshAgent.SetDestination(closeByPosition);
 			}
 			NavVisualization();
 			GettingStuckPrevention();
@@ -46,14 +46,14 @@ public class AIStrafeTo : AILocomotionState
 				isDone = true;
 				// On arrival the character turns toward the target, or the destination, unless it
 				// is within 0.4 units or already less than 5 degrees off.
-				Vector3 vector2 = ((!(knowledge.target == null)) ? knowledge.target.lastKnownPosition : navMeshAgent.destination);
-				if (!MiscUtils.WithinDistance(vector2, transform.position, 0.4f))
+				Vector3 lookTarget = ((knowledge.target != null) ? knowledge.target.lastKnownPosition : navMeshAgent.destination);
+				if (!MiscUtils.WithinDistance(lookTarget, transform.position, 0.4f))
 				{
-					Vector3 direction = MiscUtils.NormalizeXZ(vector2 - transform.position);
-					float num = MiscUtils.SignedAngle(transform.forward, direction);
-					if (Mathf.Abs(num) > 5f && !animationController.InTurnOnTheSpotState())
+					Vector3 direction = MiscUtils.NormalizeXZ(lookTarget - transform.position);
+					float angle = MiscUtils.SignedAngle(transform.forward, direction);
+					if (Mathf.Abs(angle) > 5f && !animationController.InTurnOnTheSpotState())
 					{
-						animationController.TurnOnTheSpot(num, false);
+						animationController.TurnOnTheSpot(angle, false);
 					}
 				}
 				locomotionController.speed = 0f;
@@ -61,20 +61,20 @@ public class AIStrafeTo : AILocomotionState
 			}
 			else
 			{
-				Vector3 vector3 = ((knowledge.target == null) ? MiscUtils.NormalizeXZ(navMeshAgent.destination - transform.position) : MiscUtils.NormalizeXZ(knowledge.target.lastKnownPosition - transform.position));
+				Vector3 lookDirection = ((knowledge.target == null) ? MiscUtils.NormalizeXZ(navMeshAgent.destination - transform.position) : MiscUtils.NormalizeXZ(knowledge.target.lastKnownPosition - transform.position));
 				Vector3 desiredVelocity = navMeshAgent.desiredVelocity;
 				if (animationController.InAimState())
 				{
 					// Facing eases toward the look direction at 4 times deltaTime per frame, and
 					// only while the aim animation is playing.
-					transform.forward = Vector3.Lerp(transform.forward, vector3, Time.deltaTime * 4f);
+					transform.forward = Vector3.Lerp(transform.forward, lookDirection, Time.deltaTime * 4f);
 				}
 				// Desired velocity in local space, scaled by its own magnitude, then rounded so
 				// the animator gets whole forward and sideways values; e.g. 1.5 forward at speed
 				// 1.5 gives 2.25, rounded to 2.
-				Vector3 vector4 = transform.InverseTransformDirection(desiredVelocity) * navMeshAgent.desiredVelocity.magnitude;
-				float x = vector4.x;
-				float z = vector4.z;
+				Vector3 localVelocity = transform.InverseTransformDirection(desiredVelocity) * navMeshAgent.desiredVelocity.magnitude;
+				float x = localVelocity.x;
+				float z = localVelocity.z;
 				locomotionController.speed = Mathf.Round(z);
 				locomotionController.direction = Mathf.Round(x);
 			}
