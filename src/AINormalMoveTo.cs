@@ -18,7 +18,7 @@ public class AINormalMoveTo : AILocomotionState
 	{
 		// A non-positive stoppingDistance falls back to the agent's own stopping distance, since
 		// the field is still 0 while the constructor runs.
-		this.stoppingDistance = ((stoppingDistance <= 0f) ? ((!(this.stoppingDistance == 0f)) ? this.stoppingDistance : navMeshAgent.stoppingDistance) : stoppingDistance);
+		this.stoppingDistance = ((stoppingDistance <= 0f) ? ((this.stoppingDistance != 0f) ? this.stoppingDistance : navMeshAgent.stoppingDistance) : stoppingDistance);
 		locomotionController.moveMode = moveMode;
 		locomotionController.isAiming = false;
 		animationController.sweep = ((!gunUp) ? 0f : 1f);
@@ -66,10 +66,10 @@ public class AINormalMoveTo : AILocomotionState
 		}
 		if (!navMeshAgent.pathPending)
 		{
-			Vector3 vector = AILocomotionState.FindCloseByPosition(navMeshAgent.destination, transform.position);
-			if (vector != navMeshAgent.destination)
+			Vector3 closeByPosition = AILocomotionState.FindCloseByPosition(navMeshAgent.destination, transform.position);
+			if (closeByPosition != navMeshAgent.destination)
 			{
-				navMeshAgent.SetDestination(vector);
+				navMeshAgent.SetDestination(closeByPosition);
 			}
 			// Finishes once within stoppingDistance; without decelerate the current speed is kept
 			// so the next state can carry on moving.
@@ -83,45 +83,45 @@ public class AINormalMoveTo : AILocomotionState
 			}
 			else if (!(navMeshAgent.desiredVelocity == Vector3.zero))
 			{
-				float num = MiscUtils.SignedAngle(transform.forward, navMeshAgent.desiredVelocity);
+				float angle = MiscUtils.SignedAngle(transform.forward, navMeshAgent.desiredVelocity);
 				// Standing (speed under 0.1) and more than 5 degrees off the path: turn on the
 				// spot first, and only move once a turn has been started.
-				if (locomotionController.speed < 0.1f && Mathf.Abs(num) > 5f)
+				if (locomotionController.speed < 0.1f && Mathf.Abs(angle) > 5f)
 				{
 					if (totsSequence == AnimationSequence.Done)
 					{
-						animationController.TurnOnTheSpot(num, false);
+						animationController.TurnOnTheSpot(angle, false);
 						totsSequence = AnimationSequence.Initianted;
 					}
 					else
 					{
-						float magnitude = navMeshAgent.desiredVelocity.magnitude;
-						locomotionController.speed = magnitude;
+						float desiredSpeed = navMeshAgent.desiredVelocity.magnitude;
+						locomotionController.speed = desiredSpeed;
 					}
 				}
 				else
 				{
 					// Over 90 degrees off while moving, speed drops to 0 so the character turns
 					// rather than sweeping a wide arc.
-					if (Mathf.Abs(num) > 90f)
+					if (Mathf.Abs(angle) > 90f)
 					{
 						locomotionController.speed = 0f;
 					}
 					else
 					{
-						float magnitude2 = navMeshAgent.desiredVelocity.magnitude;
-						locomotionController.speed = magnitude2;
+						float desiredSpeed = navMeshAgent.desiredVelocity.magnitude;
+						locomotionController.speed = desiredSpeed;
 					}
-					locomotionController.direction = num;
+					locomotionController.direction = angle;
 					if (animationController.InWalkState() || animationController.InRunState())
 					{
 						// Past 135 degrees either way a walking or running character plays a
 						// reverse turn.
-						if (num > 135f)
+						if (angle > 135f)
 						{
 							animationController.ReverseRight();
 						}
-						if (num < -135f)
+						if (angle < -135f)
 						{
 							animationController.ReverseLeft();
 						}
