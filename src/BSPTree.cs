@@ -30,39 +30,18 @@ public class BSPTree
 	/// </summary>
 	public int SearchNearestNeighbour(Vector3 searchVector)
 	{
-		bool atLeaf = false;
-		BSPNode node = this.root;
-		while (!atLeaf)
-		{
-			if (node.child1 == null && node.child2 == null)
-			{
-				atLeaf = true;
-			}
-			else if (node.plane.GetSide(searchVector))
-			{
-				node = node.child1;
-			}
-			else
-			{
-				node = node.child2;
-			}
-		}
 		// Stays -1 only for an empty point set, because children are never created empty.
 		int result = -1;
 		// float.MaxValue, so the first point tested always becomes the current best.
 		float bestDistance = 3.40282347E+38f;
-		for (int i = 0; i < node.indices.Length; i++)
-		{
-			if (Vector3.Distance(searchVector, this.pointCloud[node.indices[i]]) < bestDistance)
-			{
-				bestDistance = Vector3.Distance(searchVector, this.pointCloud[node.indices[i]]);
-				result = node.indices[i];
-			}
-		}
 		this.SearchNode(this.root, searchVector, ref result, ref bestDistance);
 		return result;
 	}
 
+	/// <summary>
+	/// Scans the leaf on the point's side of each plane first, then the other side only when the
+	/// plane lies closer than the best distance so far.
+	/// </summary>
 	private void SearchNode(BSPNode node, Vector3 searchVector, ref int result, ref float bestDistance)
 	{
 		if (node.child1 == null && node.child2 == null)
