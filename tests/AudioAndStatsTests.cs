@@ -78,6 +78,16 @@ public class AudioAndStatsTests : RussiaTest
 		NoExceptions();
 	}
 
+	/// <summary>The audio zone where the agent comes in: a 10 m trigger on the layer zones are looked up on.</summary>
+	static AudioZone Courtyard()
+	{
+		AudioZone zone = new GameObject("Courtyard", typeof(BoxCollider), typeof(AudioZone)).GetComponent<AudioZone>();
+		zone.GetComponent<BoxCollider>().isTrigger = true;
+		zone.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 10f);
+		zone.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+		return zone;
+	}
+
 	[Fact]
 	public void J57_WalkIntoAudioZone_PlaysItsAmbienceLoop_HeardOnceTheLoadingScreenIsGone()
 	{
@@ -97,9 +107,7 @@ public class AudioAndStatsTests : RussiaTest
 			Russia(() =>
 			{
 				// The courtyard where the agent comes in rains.
-				zone = new GameObject("Courtyard", typeof(BoxCollider), typeof(AudioZone)).GetComponent<AudioZone>();
-				zone.GetComponent<BoxCollider>().isTrigger = true;
-				zone.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 10f);
+				zone = Courtyard();
 				zone.ambienceLoop = rain;
 				zone.ambienceLoopVolume = 0.5f;
 			});
@@ -135,10 +143,7 @@ public class AudioAndStatsTests : RussiaTest
 		LevelSound sound = null;
 		Russia(() =>
 		{
-			AudioZone zone = new GameObject("Courtyard", typeof(BoxCollider), typeof(AudioZone)).GetComponent<AudioZone>();
-			zone.GetComponent<BoxCollider>().isTrigger = true;
-			zone.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 10f);
-			zone.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+			Courtyard();
 			// A bird call in the courtyard, every minute from the start.
 			var periodically = new GameObject("Bird", typeof(LevelSoundPlayPeriodically)).GetComponent<LevelSoundPlayPeriodically>();
 			sound = periodically.GetComponent<LevelSound>();
