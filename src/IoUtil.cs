@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Xml;
 using UnityEngine;
@@ -34,13 +35,24 @@ public static class IoUtil
 			return true;
 		}
 
+		/// <summary>
+		/// A written name resolves only to a type of the game or of the core library (its
+		/// primitives and collections), so bytes from a peer or a file make no other type.
+		/// </summary>
 		public override Type ResolveName(string typeName, string typeNamespace, Type declaredType, DataContractResolver knownTypeResolver)
 		{
 			if (typeNamespace == TypeNamespace)
 			{
-				return Type.GetType(typeName);
+				return Type.GetType(typeName, ReadableAssembly, null, false);
 			}
 			return knownTypeResolver.ResolveName(typeName, typeNamespace, declaredType, null);
+		}
+
+		private static Assembly ReadableAssembly(AssemblyName name)
+		{
+			Assembly game = typeof(IoUtil).Assembly;
+			Assembly core = typeof(object).Assembly;
+			return name.Name == game.GetName().Name ? game : name.Name == core.GetName().Name ? core : null;
 		}
 	}
 
