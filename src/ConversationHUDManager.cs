@@ -108,14 +108,14 @@ public class ConversationHUDManager : MonoBehaviour {
                 // only toggles when the panel and HUD state disagree.
                 switch (GameOptions.instance.GameplayOptions.Subtitles.Value)
                 {
-                    case (int)GameOptionsType.Subtitle.AlwaysShow:
+                    case (int)GameOptionsType.Subtitle.AlwaysHide:
                         if (panelDialog.enabled && CurrentHUDState != HUDState.Dialog)
                         {
                             EnableDisableDialog(false);
                         }
                         else if (CurrentHUDState == HUDState.Dialog)
                         {
-                            // In AlwaysShow the dialog panel stays on for the options, but its
+                            // In AlwaysHide the dialog panel stays on for the options, but its
                             // subtitle and speaker labels are hidden.
                             EnableDisableDialog(true);
                             dialogElements.subtitleLabel.enabled = false;
@@ -132,9 +132,9 @@ public class ConversationHUDManager : MonoBehaviour {
                             EnableDisableDialog(false);
                         }                        
                         break;
-                    // AlwaysHide still enables the full dialog panel every frame, regardless of
-                    // HUD state.
-                    case (int)GameOptionsType.Subtitle.AlwaysHide:
+                    // AlwaysShow enables the full dialog panel every frame, regardless of HUD
+                    // state.
+                    case (int)GameOptionsType.Subtitle.AlwaysShow:
                         EnableDisableDialog(true);
                         break;
                 }

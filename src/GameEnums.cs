@@ -421,15 +421,15 @@ public enum GameMode
 }
 
 /// <summary>
-/// Subtitle is compared as an int with the Subtitles game option, whose default is 2.
+/// Subtitle is compared as an int with the Subtitles game option, whose default is 2: always show.
 /// </summary>
 public static class GameOptionsType
 {
     public enum Subtitle
     {
-        AlwaysShow,
+        AlwaysHide,
         OnlyOptions,
-        AlwaysHide
+        AlwaysShow
     }
 }
 

@@ -991,7 +991,7 @@ public static partial class Program
 	{
 		Child<OptionsDescription>(hud, "Description", typeof(UILabel));
 		GameObject game = Child<Transform>(hud, "Game").gameObject;
-		Choice(game, "Subtitles", 0, 0, "OnIntOptionChanged", "OptionsValueSubtitlesAlwaysShow", "OptionsValueSubtitlesOnlyOptions", "OptionsValueSubtitlesAlwaysHide");
+		Choice(game, "Subtitles", 0, 0, "OnIntOptionChanged", "OptionsValueSubtitlesAlwaysHide", "OptionsValueSubtitlesOnlyOptions", "OptionsValueSubtitlesAlwaysShow");
 		Checkbox(game, "AutoReload", 0, 1, "OnBoolOptionChanged");
 		Slider(game, "AimAssist", 0, 2, "OnFloatOptionChanged").showPercentage = true;
 		Checkbox(game, "BloodEffects", 0, 3, "OnBoolOptionChanged");

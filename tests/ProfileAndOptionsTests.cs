@@ -704,6 +704,10 @@ public class ProfileAndOptionsTests : RussiaTest
 		Assert.Contains("MasterVolume=1", File.ReadAllText(SettingsIni));
 		Release(volume);
 		Assert.Contains("MasterVolume=0.25", File.ReadAllText(SettingsIni));
+		// Subtitles: the default, always show, keeps the dialog panel on; always hide takes it off.
+		Assert.True(ConversationHUDManager.instance.panelDialog.enabled);
+		ChooseInDropdown(Widget<DropdownList>("Game", "Subtitles"), "Always hide");
+		Assert.False(ConversationHUDManager.instance.panelDialog.enabled);
 
 		PlayerLoop.PressKey(KeyCode.Escape);
 		PlayerLoop.Run(2);
