@@ -74,7 +74,7 @@ public class MissionEvaluationHUDManager : MissionEvaluationScreen
 		yield return new WaitForSeconds(1);
 		int numKilled = 0;
 		numEnemiesKilled.enabled = true;
-		while (numKilled <= FootprintManager.instance.DeadBodiesFootprint) 
+		while (numKilled <= FootprintManager.instance.NonaccidentalKillCount) 
 	    {
 	        yield return new WaitForSeconds(NUMBER_TIME);
 	        numEnemiesKilled.text = numKilled.ToString();
