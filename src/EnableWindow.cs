@@ -22,15 +22,15 @@ public class EnableWindow : MonoBehaviour {
             {
                 shortcutPrefab.GetComponent<EnableView>().ChangeToView();
                 
-            }
-			// previousMainMCView holds each view once. The Contains check prevents duplicates.
-			if (!HackersControls.instance.previousMainMCView.Contains(shortcutPrefab.GetComponent<EnableView>().currentView))
-			{
-				Debug.Log(string.Format("Hello password nuker {0}, {1} and does it contains it {2}", shortcutPrefab.GetComponent<EnableView>().currentView.ToString(), HackersControls.instance.previousMainMCView.Count, HackersControls.instance.previousMainMCView.Contains(shortcutPrefab.GetComponent<EnableView>().currentView)));
-				HackersControls.instance.previousMainMCView.Add(shortcutPrefab.GetComponent<EnableView>().currentView);
+				// previousMainMCView holds each view once. The Contains check prevents duplicates.
+				if (!HackersControls.instance.previousMainMCView.Contains(shortcutPrefab.GetComponent<EnableView>().currentView))
+				{
+					Debug.Log(string.Format("Hello password nuker {0}, {1} and does it contains it {2}", shortcutPrefab.GetComponent<EnableView>().currentView.ToString(), HackersControls.instance.previousMainMCView.Count, HackersControls.instance.previousMainMCView.Contains(shortcutPrefab.GetComponent<EnableView>().currentView)));
+					HackersControls.instance.previousMainMCView.Add(shortcutPrefab.GetComponent<EnableView>().currentView);
 				
-			}
-			Debug.Log(string.Format("Hello password nuker {0}, {1} and does it contains it {2}", shortcutPrefab.GetComponent<EnableView>().currentView.ToString(), HackersControls.instance.previousMainMCView.Count, HackersControls.instance.previousMainMCView.Contains(shortcutPrefab.GetComponent<EnableView>().currentView)));
+				}
+				Debug.Log(string.Format("Hello password nuker {0}, {1} and does it contains it {2}", shortcutPrefab.GetComponent<EnableView>().currentView.ToString(), HackersControls.instance.previousMainMCView.Count, HackersControls.instance.previousMainMCView.Contains(shortcutPrefab.GetComponent<EnableView>().currentView)));
+            }
             hasInstantiated = true;
         }
         else
@@ -44,11 +44,11 @@ public class EnableWindow : MonoBehaviour {
             if (shortcutPrefab.GetComponent<EnableView>() != null)
             {
                 shortcutPrefab.GetComponent<EnableView>().ChangeToView();
-            }
-            if (!HackersControls.instance.previousMainMCView.Contains(shortcutPrefab.GetComponent<EnableView>().currentView))
-            {
-                HackersControls.instance.previousMainMCView.Add(shortcutPrefab.GetComponent<EnableView>().currentView);
+                if (!HackersControls.instance.previousMainMCView.Contains(shortcutPrefab.GetComponent<EnableView>().currentView))
+                {
+                    HackersControls.instance.previousMainMCView.Add(shortcutPrefab.GetComponent<EnableView>().currentView);
 
+                }
             }
         }
     }
