@@ -326,7 +326,7 @@ public static class GameInfoHelper
 			}
 		}
 
-		return true;
+		return missionNumber != null;
 	}
 
     public static int[] GetAllStorylineNumbers()
