@@ -6,6 +6,6 @@ public class LevelSoundPlayAlways : LevelSoundTriggererBase
 	void Start ()
 	{
 		// Activation alone is enough: LevelSound restarts looping cues itself.
-		levelSound.Activate();
+		LevelSound.Activate();
 	}
 }

@@ -30,7 +30,7 @@ public class LevelSoundPlayPeriodically : LevelSoundTriggererBase
 		}
 		
 		// The countdown pauses while the sound has no outlet, so it never fires unheard.
-		if(!levelSound.CanPlay)
+		if(!LevelSound.CanPlay)
 		{
 			return;
 		}
@@ -39,7 +39,7 @@ public class LevelSoundPlayPeriodically : LevelSoundTriggererBase
 		if(_remaining <= 0f)		
 		{
 			_remaining		= NewTime();
-			levelSound.Activate();
+			LevelSound.Activate();
 		}
 	}
 	

@@ -9,7 +9,7 @@ public abstract class LevelSoundTriggererBase : MonoBehaviour
 	public LevelSound levelSound;
 	
 	/// <summary>
-	/// Lazily fills the serialized field; the subclasses shown read the field directly.
+	/// Lazily fills the serialized field from the LevelSound on this object when the inspector left it empty.
 	/// </summary>
 	public LevelSound LevelSound
 	{

@@ -140,15 +140,18 @@ public class AudioAndStatsTests : RussiaTest
 	[Fact]
 	public void J57_PeriodicLevelSound_PlaysItsOneShotWhenItFires()
 	{
-		LevelSound sound = null;
+		LevelSound sound = null, wind = null;
 		Russia(() =>
 		{
 			Courtyard();
+			// A wind loop that always plays; neither trigger's levelSound field is set, as when RequireComponent adds the LevelSound.
+			wind = new GameObject("Wind", typeof(LevelSoundPlayAlways)).GetComponent<LevelSound>();
+			wind.audioCue = Cue("Audio/Ambience/Rain");
+			wind.loops = true;
 			// A bird call in the courtyard, every minute from the start.
 			var periodically = new GameObject("Bird", typeof(LevelSoundPlayPeriodically)).GetComponent<LevelSoundPlayPeriodically>();
 			sound = periodically.GetComponent<LevelSound>();
 			sound.audioCue = Cue("Audio/Ambience/Rain");
-			periodically.levelSound = sound;
 			periodically.triggerFirstImmediately = true;
 			periodically.triggerInterval = new Vector2(60f, 60f);
 		});
@@ -157,6 +160,7 @@ public class AudioAndStatsTests : RussiaTest
 		PlayerLoop.Run(5);
 		Assert.False(sound.isActivated);
 		Assert.Null(sound.PlayingAudioSource);
+		Assert.True(wind.isActivated);
 		NoExceptions();
 	}
 
