@@ -70,9 +70,8 @@ public class NetworkViewIcon{
 		allConnections =  new List<GameObject>();
 		connectors = new List <NetworkViewIconInfo>();
 		trueInmediateConnectionsIDs = new List<string>();
-		// This is the same list as inmediateConnectionsIDs, not a copy, so adding the parent id
-		// changes both lists.
-		trueInmediateConnectionsIDs = this.inmediateConnectionsIDs;
+		// A copy of inmediateConnectionsIDs, so adding the parent id leaves the outgoing list as it is.
+		trueInmediateConnectionsIDs.AddRange(this.inmediateConnectionsIDs);
 		// The parent id is added even when it is null.
 		trueInmediateConnectionsIDs.Add(inmediateParentId);
 	}
